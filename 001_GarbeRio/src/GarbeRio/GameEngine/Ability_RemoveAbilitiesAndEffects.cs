@@ -1,0 +1,78 @@
+using GarbeRio.MarshaledClasses.Messages;
+using System;
+using System.Collections.Generic;
+
+namespace GarbeRio.GameEngine
+{
+    public class Ability_RemoveAbilitiesAndEffects : Ability
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="owner"></param>
+        public Ability_RemoveAbilitiesAndEffects(Card owner) : base(owner)
+        {
+            cEffect = new CreatureEffect();
+            cEffect.okIfInStronghold = true;
+            cEffect.effect = new CreatureStats();
+        }
+
+        /// <summary>
+        /// copy constructor
+        /// </summary>
+        /// <param name="c"></param>
+        public Ability_RemoveAbilitiesAndEffects(Ability_RemoveAbilitiesAndEffects c) : base(c) { }
+
+
+
+        /// <summary>
+        /// Activate this ability
+        /// </summary>
+        /// <param name="targetObjects"></param>
+        /// <returns></returns>
+        public override bool ActivateCreatureAbility(List<Creature> targetObjects)
+        {
+
+            // This ability should only have ONE target
+            if (targetObjects.Count != 1)
+            {
+                // The count is checked without a null guard, so a null list throws a
+                // NullReferenceException instead of this exception.
+                throw new Exception("Ability given too many targets.");
+            }
+
+            Creature target = targetObjects[0] as Creature;
+            // don't check only on null, as types can mismatch in checks...
+            if (target == null || ! (target is Creature))
+            {
+                throw new Exception("Ability target is of a wrong type.");
+            }
+
+
+            // Remove all abilities, but don't remove them from OUR node
+            Node targetsNode = target.HostNode;
+
+            // HostNode is cleared while abilities and effects are wiped so the current node is
+            // left untouched.
+            target.HostNode = null;
+            target.ClearAllAbilitiesAndEffects();
+            target.HostNode = targetsNode;
+            
+            base.ActivateCreatureAbility(targetObjects);
+            Creature t = target as Creature;
+            // ConquerNode re-establishes the node's control and effect for the stripped unit; this
+            // assumes HostNode is non-null.
+            Customization.ConquerNode(t.HostNode, t); // Re-apply this to node where this card is
+
+
+            return true;
+        }
+
+        public override object Clone()
+        {
+            return new Ability_RemoveAbilitiesAndEffects(this);
+        }
+
+
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Declares no members.
+/// </summary>
+public class smcsHack
+{
+
+
+}
