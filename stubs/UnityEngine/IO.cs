@@ -76,6 +76,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void Forget() { values = null; }
+
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void SetInt(string key, int value) { Values[key] = "i:" + value; }

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static Action<string> SceneBuilder;
         public static string ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static float FrameTime = 0.02f;
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; private set; }
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static int Frame { get; private set; }
@@ -26,7 +26,7 @@ namespace UnityEngine
         static readonly List<Pending> destroys = new List<Pending>();
         static string levelToLoad;
         static AsyncOperation levelOp;
-        static bool quitting;
+        static bool quitting, inTick;
         static int stamp;
         internal static HashSet<string> pressedNext = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Dictionary<int, string> typedNext = new Dictionary<int, string>(), typed = new Dictionary<int, string>();
@@ -41,7 +41,8 @@ namespace UnityEngine
 
         public static void Tick()
         {
-            LoadPendingLevel();
+            inTick = true;
+            LoadPendingLevel(false);
             Frame++;
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
@@ -67,17 +68,20 @@ namespace UnityEngine
             RunCoroutines(c => c.wait is WaitForEndOfFrame);
 
             foreach (var p in destroys.Where(p => p.due <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.target); }
-            LoadPendingLevel();
+            LoadPendingLevel(true);
             pressed.Clear();
             typed.Clear();
             KeysDown.Clear();
             KeysUp.Clear();
-            if (quitting && !QuitRequested)
-            {
-                QuitRequested = true;
-                foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
-                PlayerPrefs.Save();
-            }
+            inTick = false;
+            if (quitting) SendQuit();
+        }
+
+        static void SendQuit()
+        {
+            quitting = false;
+            foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
+            PlayerPrefs.Save();
         }
 
         // Everything goes: objects, coroutines, invokes, time, level. For a fresh start (tests).
@@ -91,6 +95,7 @@ namespace UnityEngine
             levelToLoad = null; levelOp = null; quitting = false; QuitRequested = false;
             Application.loadedLevel = -1; Application.loadedLevelName = "";
             Resources.cache.Clear();
+            PlayerPrefs.Forget();
         }
 
         static List<MonoBehaviour> Behaviours()
@@ -210,11 +215,18 @@ namespace UnityEngine
             levelOp = op;
         }
 
-        internal static void RequestQuit() { quitting = true; }
-
-        static void LoadPendingLevel()
+        // The flag is up at once; the scripts hear OnApplicationQuit at the end of the frame.
+        internal static void RequestQuit()
         {
-            if (levelToLoad == null) return;
+            if (QuitRequested) return;
+            QuitRequested = quitting = true;
+            if (!inTick) SendQuit();
+        }
+
+        // A level asked for during a frame is loaded at its end; an asynchronous one at the start of the next frame.
+        static void LoadPendingLevel(bool endOfFrame)
+        {
+            if (levelToLoad == null || (endOfFrame && levelOp != null)) return;
             string name = levelToLoad;
             var op = levelOp;
             levelToLoad = null; levelOp = null;
