@@ -28,6 +28,7 @@ namespace UnityEngine
         static AsyncOperation levelOp;
         static bool quitting, inTick;
         static int stamp;
+        static double now;
         internal static HashSet<string> pressedNext = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Dictionary<int, string> typedNext = new Dictionary<int, string>(), typed = new Dictionary<int, string>();
         internal static int guiField;
@@ -44,9 +45,9 @@ namespace UnityEngine
             inTick = true;
             LoadPendingLevel(false);
             Frame++;
+            now += FrameTime;
             Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
-            Time.fixedTime += FrameTime;
+            Time.time = Time.fixedTime = (float)now;
             (pressed, pressedNext) = (pressedNext, pressed);
             (typed, typedNext) = (typedNext, typed);
 
@@ -91,6 +92,7 @@ namespace UnityEngine
             live.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); Exceptions.Clear();
             pressed.Clear(); pressedNext.Clear(); typed.Clear(); typedNext.Clear(); KeysDown.Clear(); KeysUp.Clear();
             Time.time = Time.deltaTime = Time.fixedTime = 0f;
+            now = 0;
             Frame = 0;
             levelToLoad = null; levelOp = null; quitting = false; QuitRequested = false;
             Application.loadedLevel = -1; Application.loadedLevelName = "";
