@@ -51,9 +51,7 @@ namespace UnityEngine
             (pressed, pressedNext) = (pressedNext, pressed);
             (typed, typedNext) = (typedNext, typed);
 
-            var behaviours = Behaviours();
-            foreach (var b in behaviours)
-                if (!b.started && b.awoken && b.enabled && b.go.activeInHierarchy && !b.destroyed) { b.started = true; Call(b, "Start"); }
+            foreach (var b in Behaviours()) if (!b.started && b.awoken && Runs(b)) { b.started = true; Call(b, "Start"); }
             foreach (var b in Behaviours()) if (b.started && Runs(b)) Call(b, "FixedUpdate");
             RunCoroutines(c => c.wait is WaitForFixedUpdate);
             foreach (var b in Behaviours()) if (b.started && Runs(b)) Call(b, "Update");
