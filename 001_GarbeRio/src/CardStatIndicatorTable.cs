@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using P31;
 using GarbeRio.GameEngine;
-using Utility.Unity;
-using GarbeRio.Unity3D;
 
 public class CardStatIndicatorTable : CardStatIndicatorCommon {
 	protected PackedSprite healthSprite;

@@ -1,7 +1,5 @@
-using GarbeRio.Extraordinaries.Common.Message.Response;
 using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// One row of the friends list, filled by Set and reused for different friends.
@@ -142,7 +140,7 @@ public class FriendsListItem : MonoBehaviour
 			
 		switch (info.status)
 		{
-		case FriendRequestStatus.ACCEPTED:
+		case FriendRequestStatus.Accepted:
 			_buttonsContainer.SetActive(true);
 			UpdateButtons(info.online);
 			_profileButton.UpdateColors(info.online);
@@ -162,7 +160,7 @@ public class FriendsListItem : MonoBehaviour
         	// Challenge needs both an online friend and a current state that allows battles.
         	UpdateButton(_challengeButton, StateMachine.currentStateObject._allowBattle && info.online);
 			break;
-		case FriendRequestStatus.REQUESTED:
+		case FriendRequestStatus.Pending:
 			
 			statusString = "Pending";
 			statusColor = Color.gray;
@@ -184,9 +182,7 @@ public class FriendsListItem : MonoBehaviour
 			}
 			_profileButton.UpdateColors(false);
 			break;
-		case FriendRequestStatus.REJECTED:
-			break;
-		case FriendRequestStatus.REMOVED:
+		case FriendRequestStatus.Ignored:
 			break;
 		}
 		
@@ -295,7 +291,7 @@ public class FriendsListItem : MonoBehaviour
 	
 	    // Both sender and receiver ids are sent with the chosen status; the list is refreshed only
 	    // when the reply succeeds.
-	    MessageCreator._ConfirmFriendRequests(PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.ACCEPTED);
+	    MessageCreator._ConfirmFriendRequests(PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.Accepted);
 		
         _friendsOverlay.UpdateNotifications();
 	}
@@ -304,7 +300,7 @@ public class FriendsListItem : MonoBehaviour
 	{
 		GlobalUIController.playSoundEffect();
 		
-        MessageCreator._ConfirmFriendRequests(PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.REJECTED);
+        MessageCreator._ConfirmFriendRequests(PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.Ignored);
 		
         _friendsOverlay.UpdateNotifications();
 	}

@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GarbeRio.Extraordinaries.GameEngine.NewResource;
-using GarbeRio.Extraordinaries.Network;
 using GarbeRio.Extraordinaries.Server;
-using LCQ;
 using UnityEngine;
 
 public class FriendsOverlay : MonoBehaviour
@@ -394,7 +391,7 @@ public class FriendsOverlay : MonoBehaviour
         for (int i = 0; i < toBeOrderedFriendList.Count; i++)
         {
             FriendInformation friend = toBeOrderedFriendList[i];
-            if (friend.status == FriendRequestStatus.RequestSent && friend.senderId == MainSupport.UserId)
+            if (friend.status == FriendRequestStatus.Pending && friend.senderId == MainSupport.UserId)
             {
                 reposition.Add(friend);
                 toBeOrderedFriendList.Remove(friend);
@@ -454,7 +451,7 @@ public class FriendsOverlay : MonoBehaviour
                             item.UpdateChatButton(true);
                         }
                     }
-                    if (friend.status == FriendRequestStatus.RequestSent && friend.receiverId == MainSupport.userId)
+                    if (friend.status == FriendRequestStatus.Pending && friend.receiverId == MainSupport.userId)
                     {
                         UpdateNotifications();
                     }
@@ -501,7 +498,7 @@ public class FriendsOverlay : MonoBehaviour
                         }
                     }
 
-                    if (friend.status == FriendRequestStatus.RequestSent && friend.receiverId == MainSupport.userId)
+                    if (friend.status == FriendRequestStatus.Pending && friend.receiverId == MainSupport.userId)
                     {
                         UpdateNotifications();
                     }

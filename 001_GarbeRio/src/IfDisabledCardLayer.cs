@@ -117,7 +117,7 @@ public class IfDisabledCardLayer : MonoBehaviour {
 					highlight.SetVisible(false);
 				}
 			} else if (transform.parent.GetComponent<IfMiniCard>().Card.Owner == Game.Instance.LocalPlayerID
-			           && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.NORMAL
+			           && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.STANDARD
 			           && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
 				// Highlight follows usability, so usable cards glow on the local player's turn.
 				if (card.CardClass < 196) {

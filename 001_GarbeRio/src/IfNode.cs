@@ -294,7 +294,7 @@ public class IfNode : MonoBehaviour
 		// In a live online game the colour choice is always made from P1's point of view, not from
 		// the local player's. Own-colour frame 0 and enemy-colour frame 1 follow from that.
 		Player.PLAYER_ID    p1    = Game.Instance.LocalPlayerID;
-		if (Game.Instance.Type == Game.TYPE.TWO_PLAYER_ONLINE_LIVE)
+		if (Game.Instance.Type == Game.GameType.REMOTE)
 			p1 = Player.PLAYER_ID.P1;
 
         // This work runs every physics step, so the node's look follows ownership and type changes

@@ -218,11 +218,11 @@ public class IfZoomedCard : IfZoomedObject
     {
         switch (card.Rarity)
         {
-            case GameConstants.CardRarity.COMMON:
+            case (int)GameConstants.CardRarity.COMMON:
                 return COLOR_COMMON;
-            case GameConstants.CardRarity.UNCOMMON:
+            case (int)GameConstants.CardRarity.UNCOMMON:
                 return COLOR_UNCOMMON;
-            case GameConstants.CardRarity.RARE:
+            case (int)GameConstants.CardRarity.RARE:
                 return COLOR_RARE;
             default:
                 return COLOR_DEFAULT;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
-using Extraordinaries;
-using Messages;
 
 public class QuestCompletePopup : MonoBehaviour
 {	
@@ -97,28 +95,6 @@ public class QuestCompletePopup : MonoBehaviour
 			_randomCardRewardIcon.gameObject.SetActive(false);
 			break;
 		
-		case QuestRewardType.ENERGY:
-		case QuestRewardType.VILLAIN_POINTS:
-		case QuestRewardType.KNOWLEDGE: // used to be guardian pieces
-		case QuestRewardType.GODS_FAVOR:
-		case QuestRewardType.EXP:
-		case QuestRewardType.NB_WINTOKENS:
-		case QuestRewardType.NB_PREDATORNATION:
-		case QuestRewardType.NB_GUIDEDBOMB:
-		case QuestRewardType.DAILY_REWARD:
-		case QuestRewardType.LEVELUP:
-		case QuestRewardType.ACHIEVEMENT:
-		case QuestRewardType.EXTRAORDINARY:
-		case QuestRewardType.CITY_DEFENSE_OLYMPUS:
-		case QuestRewardType.CITY_DEFENSE_NOVA:
-		case QuestRewardType.CITY_DEFENSE_MERCURY:
-		case QuestRewardType.CITY_DEFENSE_ATHENA:
-		case QuestRewardType.CITY_DEFENSE_VENUS:
-		case QuestRewardType.CITY_DEFENSE_APOLLO:
-		case QuestRewardType.TAG_TEAM_SPECIAL_OLYMPUS:
-			_influenceRewardIcon.gameObject.SetActive(false);
-			_randomCardRewardIcon.gameObject.SetActive(true);
-			break;
 		// Unlisted reward types keep whatever icons were active from the previous quest.
 		default:
 			_rewardAmountText.Text = "NO REWARD SET";
@@ -211,8 +187,8 @@ public class QuestCompletePopup : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(error))
 		{			
-			// reward has been claimed - set status in buffer to REWARD_CLAIMED
-			QuestManager.Instance.LastQuestInBuffer.status = QuestStatus.REWARD_CLAIMED;
+			// reward has been claimed - set status in buffer to CLAIMED
+			QuestManager.Instance.LastQuestInBuffer.status = QuestStatus.CLAIMED;
 			
 			LoaderIcon.Get().Hide(string.Empty, 0);
 			

@@ -42,11 +42,8 @@ public class QuestListItem : MonoBehaviour
         string name;
         switch(category)
         {
-        case GarbeRio.Extraordinaries.Server.QuestType.MAIN:
+        case GarbeRio.Extraordinaries.Server.QuestType.BASIC:
             name = Translations.GetString(1992);
-            break;
-        case GarbeRio.Extraordinaries.Server.QuestType.WEEKLY:
-            name = Translations.GetString(1993);
             break;
         case GarbeRio.Extraordinaries.Server.QuestType.DAILY:
             name = Translations.GetString(1991);
@@ -90,37 +87,14 @@ public class QuestListItem : MonoBehaviour
 
         string rewardText = string.Empty;
         
-        // Influence rewards show the number and hide the card; every listed item or set reward
-        // shows the card sprite instead. Unlisted types leave both sprites as the prefab has them.
+        // Influence rewards show the number and hide the card. Other types leave both sprites as the
+        // prefab has them.
         switch(quest.questReward.type)
         {
         case GarbeRio.Extraordinaries.Server.QuestRewardType.INFLUENCE:
             _card.gameObject.SetActive(false);
             _influence.SetNumber(quest.questReward.count);
             _influence.SetAppendedText(" ~");
-            break;
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.SHADOW_LEAGUE_BOX:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.CRAZY_BOX:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.STUMBLING_BLOCK_COUPON:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.MAD_SCIENTIST_COUPON:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.LANGEDIJK_GOLD:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.PLUTONIUM_PACK:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.GAZETTE: //expected behavior, image will be different on reward screen
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.MAGMA:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.FROZOAZOIC:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.ZBORNAK:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.EXAM:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.BOWIFE_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.EASTER_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.JUNGLE_FURY_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.RAMADAN_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.SPELL_CASTER_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.SUMMER_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.HALLOWEEN_SET:
-        case GarbeRio.Extraordinaries.Server.QuestRewardType.CHRISTMAS_SET:
-
-            _card.gameObject.SetActive(true);
-            _influence.gameObject.SetActive(false);
             break;
         default:
             rewardText = "No reward set";
@@ -151,7 +125,7 @@ public class QuestListItem : MonoBehaviour
         }
 
         //fix if quest is completed
-        if(quest.status == GarbeRio.Extraordinaries.Server.QuestStatus.DONE)
+        if(quest.status == GarbeRio.Extraordinaries.Server.QuestStatus.CLAIMED)
         {
             _card.gameObject.SetActive(false);
             _influence.gameObject.SetActive(false);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Messages;
 using GarbeRio.GameEngine;
 using GarbeRio.Extraordinaries.Server;
 using System.Collections;
@@ -361,7 +360,7 @@ public class QuestManager : MonoBehaviour {
     /// only valid while a progress reply is pending.
     /// </summary>
     public QuestPart LastQuestPartInBuffer { get { return questsProgressBuffer[0]; } set { questsProgressBuffer[0] = value; } }
-    public bool BufferHasUnclaimedQuest { get { return questsProgressBuffer.Find(x => x.quest.status == QuestStatus.CLAIMABLE) != null; } }
+    public bool BufferHasUnclaimedQuest { get { return questsProgressBuffer.Find(x => x.quest.status == QuestStatus.COMPLETE) != null; } }
 
     /// <summary>
     /// Reading the list while it is empty and no request is pending starts a fetch, so the first
@@ -411,7 +410,7 @@ public class QuestManager : MonoBehaviour {
                 }
                 q.QuestParts = parts;
                 _quests.Add(q);
-                if(q.questType == QuestType.DAILYLOGIN) {
+                if(q.questType == QuestType.DAILY) {
                     _dailyQuests.Add(q);
                 }
 			}
@@ -420,7 +419,7 @@ public class QuestManager : MonoBehaviour {
             timeUntilNewDailies = minutesToNewDailies > 0 ? minutesToNewDailies : 24 * 60 + minutesToNewDailies;
             getQuestsLastFetch = Mathf.RoundToInt(Time.time / 60);
 			foreach(Quest q in _quests){
-                if(q.status == QuestStatus.CLAIMABLE) {
+                if(q.status == QuestStatus.COMPLETE) {
                     // Quests already claimable on the server are queued again so their rewards are
                     // requested in this session.
                     questsProgressBuffer.Add(q.CurrentPart);
@@ -459,9 +458,9 @@ public class QuestManager : MonoBehaviour {
 
         int count;
         foreach (Quest quest in _quests) {
-            // Outside remote games and unstarted AI games, only NORMAL quests and quest 46 take
+            // Outside remote games and unstarted AI games, only BASIC quests and quest 46 take
             // events from a match.
-            if (quest.questType != QuestType.NORMAL && !quickTest && quest.questId != 46) {
+            if (quest.questType != QuestType.BASIC && !quickTest && quest.questId != 46) {
                 continue;
             }
             foreach (QuestPart qp in quest.questParts) {
@@ -484,10 +483,10 @@ public class QuestManager : MonoBehaviour {
     }
 
     public void CheckForQuestDone(Quest quest) {
-        if (quest.status == QuestStatus.IN_PROGRESS || quest.status == QuestStatus.CLAIMABLE) {
+        if (quest.status == QuestStatus.IN_PROGRESS || quest.status == QuestStatus.COMPLETE) {
             foreach (QuestPart part in quest.questParts) {
                 if (part.isComplete) {
-                    quest.status = QuestStatus.CLAIMABLE;
+                    quest.status = QuestStatus.COMPLETE;
                     questsProgressBuffer.Add(part);
                 }
             }
@@ -498,10 +497,10 @@ public class QuestManager : MonoBehaviour {
 
     public void CheckForQuestsDone() {
         foreach (Quest quest in _quests) {
-            if (quest.status == QuestStatus.IN_PROGRESS || quest.status == QuestStatus.CLAIMABLE) {
+            if (quest.status == QuestStatus.IN_PROGRESS || quest.status == QuestStatus.COMPLETE) {
                 foreach (QuestPart part in quest.questParts) {
                     if (part.isComplete) {
-                        quest.status = QuestStatus.CLAIMABLE;
+                        quest.status = QuestStatus.COMPLETE;
                     }
                     // Additive parts with any progress are also queued so partial counts reach the
                     // server; parts without progress are never sent.
@@ -519,7 +518,7 @@ public class QuestManager : MonoBehaviour {
         coroutineRunning = true;
         // The frame wait lets the loader icon appear before its text is set, and only when a
         // reward claim will follow.
-        if (questsProgressBuffer.Find(x => x.quest.status == QuestStatus.CLAIMABLE) != null) {
+        if (questsProgressBuffer.Find(x => x.quest.status == QuestStatus.COMPLETE) != null) {
             yield return null;
             LoaderIcon.Get().SetFeedbackText(Translations.GetString(1050), false);
         }
@@ -577,7 +576,7 @@ public class QuestManager : MonoBehaviour {
             Quest q;
             List<QuestPart> parts;
             foreach(QuestData questData in quests) {
-                if (questData.type == (int)QuestType.DAILYLOGIN) {
+                if (questData.type == (int)QuestType.DAILY) {
                     // A daily that is already known ends the whole reply handling, so the list is
                     // left as it is and the loader icon is not hidden.
                     if(_dailyQuests.Find(x => x.questId == questData.id) != null) {
@@ -592,7 +591,7 @@ public class QuestManager : MonoBehaviour {
                     newDailies.Add(q);
                 }
             }
-            _quests.RemoveAll(x => x.questType == QuestType.DAILYLOGIN);
+            _quests.RemoveAll(x => x.questType == QuestType.DAILY);
             _quests.AddRange(newDailies);
             _dailyQuests = newDailies;
 
@@ -632,7 +631,7 @@ public class QuestManager : MonoBehaviour {
     public List<Quest> GetDailies() {
         List<Quest> result = new List<Quest>();
         foreach(Quest quest in _quests) {
-            if (quest.questType == QuestType.DAILYLOGIN) {
+            if (quest.questType == QuestType.DAILY) {
                 result.Add(quest);
             }
             // At most three dailies are returned, in list order.

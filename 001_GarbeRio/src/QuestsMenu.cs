@@ -51,7 +51,7 @@ public class QuestsMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// Builds one header per quest type, skipping NONE and EVENT, and prepares hidden quest rows
+    /// Builds one header per quest type, skipping NULL, and prepares hidden quest rows
     /// ordered by status then questId.
     /// </summary>
     private void Initialize()
@@ -59,7 +59,7 @@ public class QuestsMenu : MonoBehaviour {
         //loop through each category
         foreach(var type in questTypes)
         {
-            if(type == QuestType.NONE || type == QuestType.EVENT)
+            if(type == QuestType.NULL)
             {
                 continue;
             }
@@ -88,7 +88,7 @@ public class QuestsMenu : MonoBehaviour {
             questItems.Add(type, questItemList);
 
             //update count
-            int count = questItemList.FindAll(x => x._quest.status == QuestStatus.DONE).Count;
+            int count = questItemList.FindAll(x => x._quest.status == QuestStatus.CLAIMED).Count;
             questItem.UpdateCount(count, questItemList.Count);
         }    
     }

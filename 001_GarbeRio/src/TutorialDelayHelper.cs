@@ -103,7 +103,7 @@ public class TutorialDelayHelper : MonoBehaviour {
         callback.Invoke();
     }
 
-    public void DelayedEvent(TutorialCallback callback, float delay, object data)
+    public void DelayedEvent(TutorialCallback callback, float delay, object data = null)
     {
         StartCoroutine(DelayedEventStart(callback, delay, data));
     }

@@ -1467,7 +1467,7 @@ public class TutorialUIController {
 		}
 	}
 	
-	private void UIModeChangedHandler(MainGameUIController.UI_MODE oldMode, MainGameUIController.UI_MODE newMode) {
+	private void UIModeChangedHandler(MainGameUIController.UI_MODE newMode, MainGameUIController.UI_MODE oldMode) {
 		if (   (TutorialManager.Instance.CurrentTutorial == TutorialManager.TutorialProgress.RULES_2 &&
 		     Game.Instance.TurnNumber == 5 &&
 		     Instance.TurnPart == 3
@@ -1863,12 +1863,12 @@ public class TutorialUIController {
 				}
 				break;
 			case 9:
-				if (nodeStats.controlledBy == creature.Owner) {
+				if ((int?)nodeStats.controlledBy == (int)creature.Owner) {
 					return false;
 				}
 				break;
 			case 11:
-				if (nodeStats.controlledBy == creature.Owner) {
+				if ((int?)nodeStats.controlledBy == (int)creature.Owner) {
 					return false;
 				}
 				break;

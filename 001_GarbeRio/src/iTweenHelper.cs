@@ -26,7 +26,7 @@ public partial class iTweenHelper : MonoBehaviour
 		return helper;
 	}
 	
-	public static void TweenToColor( GameObject go, UnityEngine.Color fromColor, UnityEngine.Color toColor, float time, float delay )
+	public static void TweenToColor( GameObject go, UnityEngine.Color fromColor, UnityEngine.Color toColor, float time, float delay = 0f )
 	{
 		iTweenHelper.TweenToColor( go, fromColor, toColor, time, delay, true );
 	}
@@ -42,7 +42,7 @@ public partial class iTweenHelper : MonoBehaviour
 		helper.TweenColor();
 	}
 	
-	public static void FadeInGameObject( GameObject go, float time, float delay )
+	public static void FadeInGameObject( GameObject go, float time, float delay = 0f )
 	{
 		iTweenHelper.FadeInGameObject(go, time, delay, 1f, true, false);
 	}
@@ -70,7 +70,7 @@ public partial class iTweenHelper : MonoBehaviour
 		iTweenHelper.TweenToColor( go, fromColor, toColor, time, delay, includeChildren);
 	}
 	
-	public static void FadeOutGameObject( GameObject go, float time, float delay )
+	public static void FadeOutGameObject( GameObject go, float time, float delay = 0f )
 	{
 		iTweenHelper.FadeOutGameObject(go, time, delay, 0f, true, false);
 	}
@@ -92,7 +92,17 @@ public partial class iTweenHelper : MonoBehaviour
 		
 		GetFromAndToColors(false, toBlack, out fromColor, out toColor, toAlpha);
 		
-		iTweenHelper.TweenToColor( go, UnityEngine.Color.white, new UnityEngine.Color(1f, 1f, 1f, toAlpha), time, delay, includeChildren);
+		iTweenHelper.TweenToColor( go, fromColor, toColor, time, delay, includeChildren);
+	}
+	
+	/// <summary>
+	/// White, or black with toBlack; a fade in goes from alpha 0 to alpha, a fade out from alpha 1.
+	/// </summary>
+	private static void GetFromAndToColors( bool fadeIn, bool toBlack, out UnityEngine.Color fromColor, out UnityEngine.Color toColor, float alpha )
+	{
+		float rgb = toBlack ? 0f : 1f;
+		fromColor = new UnityEngine.Color(rgb, rgb, rgb, fadeIn ? 0f : 1f);
+		toColor = new UnityEngine.Color(rgb, rgb, rgb, alpha);
 	}
 	
 	public float delay;
