@@ -22,6 +22,9 @@ public enum EZDragDropEvent
     Cancelled,// Drag cancelled.
     CancelDone,// Drag cancelled and completed.
     Dropped,  // Drag dropped
+    Grab,     // Control grabbed, before any movement.
+    Start,    // A drag has started.
+    StartDrag,// The pointer began moving the control.
 }
 
 /// <summary>
