@@ -83,8 +83,16 @@ public class MainGameUIController : MonoBehaviour {
 		_instance = this;
 	}
 
+	/// <summary>
+	/// UIModeChanged is raised only when the mode really changes; the mode left is kept for
+	/// ReturnToPreviousMode.
+	/// </summary>
 	private void ChangeUIMode(UI_MODE newMode) {
+		if (newMode == UIMode) {
+			return;
+		}
 		UI_MODE oldMode = UIMode;
+		_previousMode = oldMode;
 		UIMode = newMode;
 		if (UIModeChanged != null) {
 			UIModeChanged(newMode, oldMode);
@@ -124,17 +132,15 @@ public class MainGameUIController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The zoom view follows the mode change; ReturnToPreviousMode goes back to the mode before it.
+	/// The zoom view follows the mode change.
 	/// </summary>
 	public void ShowZoomedViewOf(Card card) {
 		ZoomedCard = card;
-		_previousMode = UIMode;
 		ChangeUIMode(UI_MODE.ZOOMED_CARD_VIEW);
 	}
 
 	public void ShowZoomedViewOfNonBatched(Card card) {
 		ZoomedCard = card;
-		_previousMode = UIMode;
 		ChangeUIMode(UI_MODE.ZOOMED_CARD_VIEW_NON_BATCHED);
 	}
 

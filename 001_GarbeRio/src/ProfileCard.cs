@@ -13,7 +13,7 @@ public class ProfileCard : MonoBehaviour
 		get { return _instance; }
 	}
 
-	public static bool Visible { get; set; }
+	public static bool Visible { get; private set; }
 
 	private void Awake()
 	{
