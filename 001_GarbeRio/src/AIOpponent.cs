@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using GarbeRio.GameEngine;
-using Messages;
 
 /// <summary>
 /// Class representing the AI-controlled opponent player

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.SinglePlayer;
 
 public class EnemyScenario {
     public enum ScenarioType {

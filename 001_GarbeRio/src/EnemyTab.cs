@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.SinglePlayer;
 
 
 

@@ -1,9 +1,6 @@
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.GameSystems;
-using GarbeRio.UI.Garage;
 using System;
 using UnityEngine;
-using P31;
 
 /// <summary>
 /// Campaign match state kept as one lazily created instance; the static flags outlive it until

@@ -126,7 +126,7 @@ namespace GarbeRio.GameEngine
 		/// Creature passes true for permanent ability changes to persistent stats and false for
 		/// temporary overlays on active stats.
 		/// </summary>
-		public abstract void ApplyReplacing(CreatureVariables newData, bool realEffect);
+		public abstract void ApplyReplacing(CreatureVariables newData, bool realEffect = true);
 		public abstract void ApplyAdditive(CreatureVariables newData, bool realEffect);
 		public abstract void SwapOwner();
 		public abstract void PreventConquerEffect(Card card);	

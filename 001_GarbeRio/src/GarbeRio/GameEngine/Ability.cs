@@ -3,11 +3,7 @@
 #pragma warning disable 0642
 #pragma warning disable 0693
 #pragma warning disable 1591
-using BitStream = KyyLibs.BitStream;
-using BitArray = KyyLibs.BitStream;
-using Boomlagoon.JSON;
 using System;
-using QuestManager = QuestManager_GenVer3;
 #pragma warning restore 0219
 #pragma warning restore 0618
 #pragma warning restore 0642
@@ -15,7 +11,6 @@ using QuestManager = QuestManager_GenVer3;
 #pragma warning restore 1591
 using System.Collections;
 using System.Collections.Generic;
-using GameConstants=Constants;
 using UnityEngine;
 
 namespace GarbeRio.GameEngine

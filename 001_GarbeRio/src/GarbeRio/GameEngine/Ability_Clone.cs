@@ -62,7 +62,7 @@ namespace GarbeRio.GameEngine
 			newCard.SpecialFeatureDescriptionKey = cOld.SpecialFeatureDescriptionKey;
 
 			// Do not overwrite the clone reason
-			if (newCard.reasonForClassChange == Card.ClassChangeReason.NONE)
+			if (newCard.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
 			{
 				newCard.reasonForClassChange = Card.ClassChangeReason.CLONE;
 			}

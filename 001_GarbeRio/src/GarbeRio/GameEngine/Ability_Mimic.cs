@@ -60,7 +60,7 @@ namespace GarbeRio.GameEngine
 			mimic.CardClass = newMimic.CardClass;
 			mimic.CheckData();
 			// An earlier reason, such as DOPPELGANGER, is not overwritten.
-			if (mimic.reasonForClassChange == Card.ClassChangeReason.NONE)
+			if (mimic.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
 				mimic.reasonForClassChange = Card.ClassChangeReason.MIMIC;
 
 			return true;

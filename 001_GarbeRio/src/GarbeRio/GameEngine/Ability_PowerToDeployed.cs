@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GarbeRio.MarshaledClasses.Messages;
-using GarbeRio.Libraries.NET.P31RestKit.Core;
 
 namespace GarbeRio.GameEngine 
 {

@@ -1,4 +1,3 @@
-using GarbeRio.MarshaledClasses.Messages;
 using System;
 using System.Collections.Generic;
 

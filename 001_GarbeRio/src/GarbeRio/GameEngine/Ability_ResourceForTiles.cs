@@ -1,5 +1,3 @@
-using GarbeRio.MarshaledClasses.Messages;
-using GarbeRio.Libraries.NET.P31RestKit.Core;
 
 namespace GarbeRio.GameEngine 
 {

@@ -1,4 +1,3 @@
-using GarbeRio.MarshaledClasses.Messages;
 using System.Collections.Generic;
 
 namespace GarbeRio.GameEngine 

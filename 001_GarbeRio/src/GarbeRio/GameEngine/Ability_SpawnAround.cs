@@ -1,5 +1,3 @@
-using GarbeRio.Libraries.NET.P31RestKit.Core;
-using GarbeRio.MarshaledClasses.Messages;
 using System.Collections.Generic;
 
 namespace GarbeRio.GameEngine 

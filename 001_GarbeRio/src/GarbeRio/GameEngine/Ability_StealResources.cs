@@ -1,4 +1,3 @@
-using GarbeRio.MarshaledClasses.Messages;
 
 namespace GarbeRio.GameEngine
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GarbeRio.MarshaledClasses.Messages;
-using GarbeRio.Libraries.NET.P31RestKit.Core;
 
 namespace GarbeRio.GameEngine 
 {

@@ -11,6 +11,10 @@ namespace GarbeRio.GameEngine {
 			MIMIC,
 			DOPPELGANGER
 		}
+		public static class CARD_ID {
+			public const int FERAL_SHAMAN_1 = 183, TREPHINATION_1 = 184, OVERHEAT_1 = 185, OVERHEAT_2 = 186, UNDERWORLD_STROKE_1 = 187, UNDERWORLD_STROKE_2 = 188, SIDHS_SHUFFLE_1 = 189;
+			public const int SIDHS_SHUFFLE_2 = 190, HERO_ASHLAR_ABILITY_TEST = 191, HERO_ANZAN_ABILITY_TEST = 192, NIL_TOUCH_1 = 193, TRACTATE_OF_SHADOW_1 = 194, ASHES_OF_LIFE_AND_DEATH_1 = 195;
+		}
 		public bool AI_COPY = false;
 
 		private int cardClass;

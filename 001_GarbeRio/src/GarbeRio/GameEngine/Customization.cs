@@ -1539,7 +1539,7 @@ public class Customization
     }
 
     // Convenient helper function for creating PlayerEffects directly.
-    public static PlayerEffect CreateResourceChange(int resources, int domination)
+    public static PlayerEffect CreateResourceChange(int resources, int domination = 0)
     {
         PlayerEffect pe = new PlayerEffect();
         pe.type = PlayerEffect.TYPE.ADDITIVE;

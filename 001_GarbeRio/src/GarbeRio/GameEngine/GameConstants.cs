@@ -56,7 +56,8 @@ namespace GarbeRio.GameEngine {
             OSIRIS = 7,
             DRAGON = 8,
             NETHER = 9,
-            NEUTRAL = 10
+            NEUTRAL = 10,
+            MALICE = 11, NOSTALGIA = 12, ARCANE = 13
         };
         public enum Trigger {
             DEPLOYED = 1,
@@ -90,7 +91,10 @@ namespace GarbeRio.GameEngine {
             P2_DISCARDED = 24,
 
             P1_USED_ACTION = 25,
-            P2_USED_ACTION = 26
+            P2_USED_ACTION = 26,
+            SPELL_USED_BY_P1 = 27, SPELL_USED_BY_P2 = 28,
+            ALLIED_UNIT_WAS_DEPLOYED = 29, ENEMY_UNIT_WAS_DEPLOYED = 30,
+            MY_DISCARD_PILE = 31, ENEMY_DISCARD_PILE = 32
 
         };
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using CardTypes;
-using Utils;
 using GarbeRio;
 using GarbeRio.GameEngine;
-using Messages;
 using UnityEngine;
 
 using Enum = System.Enum;
@@ -212,7 +209,7 @@ namespace GarbeRio.GameEngine
 			return RW(false);
 		}
 		
-		public virtual bool DeployCreature(Creature critter, Node toNode, Player.PLAYER_ID playerID, Customization.DEPLOYABLE_REASON reason)
+		public virtual bool DeployCreature(Creature critter, Node toNode, Player.PLAYER_ID playerID, Customization.DEPLOYABLE_REASON reason = Customization.DEPLOYABLE_REASON.NONE)
 		{
 			critter.WasDeployed = true;
 			
@@ -592,7 +589,7 @@ namespace GarbeRio.GameEngine
 		/// Every successful call is passed through here so Customization.PlayerMadeMove runs once
 		/// per accepted move; a false result is returned unchanged and records nothing.
 		/// </summary>
-		public bool RW(bool returnValue)
+		public bool RW(bool returnValue = true)
 		{
 			if (returnValue)
 			{

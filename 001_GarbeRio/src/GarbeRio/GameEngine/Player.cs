@@ -669,7 +669,7 @@ namespace GarbeRio.GameEngine
 
         #endregion
 
-        public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool test)
+        public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool test = false)
         {
             bool result = true;
             // ADDITIVE runs even in test mode so its result can be returned; REPLACE only changes
