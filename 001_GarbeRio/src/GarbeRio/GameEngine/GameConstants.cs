@@ -59,6 +59,7 @@ namespace GarbeRio.GameEngine {
             NEUTRAL = 10,
             MALICE = 11, NOSTALGIA = 12, ARCANE = 13
         };
+        public static class CardRarity { public const int COMMON = 0, UNCOMMON = 1, RARE = 2; }
         public enum Trigger {
             DEPLOYED = 1,
             DESTROYED = 2,
