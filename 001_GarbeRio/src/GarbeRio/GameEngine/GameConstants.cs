@@ -56,8 +56,10 @@ namespace GarbeRio.GameEngine {
             OSIRIS = 7,
             DRAGON = 8,
             NETHER = 9,
-            NEUTRAL = 10
+            NEUTRAL = 10,
+            MALICE = 11, NOSTALGIA = 12, ARCANE = 13
         };
+        public static class CardRarity { public const int COMMON = 0, UNCOMMON = 1, RARE = 2; }
         public enum Trigger {
             DEPLOYED = 1,
             DESTROYED = 2,
@@ -90,7 +92,10 @@ namespace GarbeRio.GameEngine {
             P2_DISCARDED = 24,
 
             P1_USED_ACTION = 25,
-            P2_USED_ACTION = 26
+            P2_USED_ACTION = 26,
+            SPELL_USED_BY_P1 = 27, SPELL_USED_BY_P2 = 28,
+            ALLIED_UNIT_WAS_DEPLOYED = 29, ENEMY_UNIT_WAS_DEPLOYED = 30,
+            MY_DISCARD_PILE = 31, ENEMY_DISCARD_PILE = 32
 
         };
 
