@@ -85,7 +85,7 @@ public class EventReporter
         }
     }
 
-    public static void ReportEvent(string id, bool includePlayerData, bool timed, params string[] parameters)
+    public static void ReportEvent(string id, bool includePlayerData = false, bool timed = false, params string[] parameters)
     {
 
         Dictionary<string, string> dParams = new Dictionary<string, string>();

@@ -352,19 +352,15 @@ public class GlobalUIController : MonoBehaviour
 		Debug.Log("buttonLoginPrivacy");
 		playSoundEffect();
 		
-		// Platforms other than the three below leave url null. Those players hear the click, but
+		// Platforms other than the two below leave url null. Those players hear the click, but
 		// no page opens.
 		string url = null;
 		PLATFORM platform = MessageCreator.GetPlatform();
-		if(platform == PLATFORM.TAPJOY) 
-		{ 
-			url = "http://www.publisher-one.example/privacy_for_android.html"; 
-		}
-		else if(platform == PLATFORM.GOOGLE)
+		if(platform == PLATFORM.ANDROID)
 		{ 
 			url = "http://www.publisher-two.example/privacy-policy-android/"; 
 		}
-		else if(platform == PLATFORM.APPLE)
+		else if(platform == PLATFORM.IOS)
 		{ 
 			url = "http://www.publisher-three.example/privacy-policy-ios/"; 
 		}

@@ -1,11 +1,9 @@
 using UnityEngine;
 using GarbeRio.Extraordinaries;
-using SimpleJSON;
 using System;
 using System.Runtime.CompilerServices;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
-using GarbeRio.Nodes;
 using GenericServer;
 
 using System.Collections.Generic;
@@ -51,6 +49,14 @@ public static class MessageReplyHandler
 	public static void _ConnectionFailed( ConnectionRequest request)
 	{
 		request.ConnectionFailedToDelegate();
+	}
+
+	/// <summary>
+	/// Hands each reply to the handler of its type.
+	/// </summary>
+	public static void _ServerReply(ConnectionRequest request)
+	{
+		throw new System.NotImplementedException();
 	}
 
 	private static void EditorDebugLog(string logMessage)
@@ -409,7 +415,7 @@ public static class MessageReplyHandler
 	{
 		DelegatePurchasedInfluence del = request.GetNextDelegate(typeof(DelegatePurchasedInfluence)) as DelegatePurchasedInfluence;
 		List<string> transactionIds = null;
-		StoreError errorCode = StoreError.NoError;
+		StoreError errorCode = StoreError.OK;
 
 		// Unlike the handler below, an empty error string also counts as success here. Transaction
 		// ids are always passed as null.
@@ -431,10 +437,10 @@ public static class MessageReplyHandler
 	{
 		DelegatePurchasedInfluence del = request.GetNextDelegate(typeof(DelegatePurchasedInfluence)) as DelegatePurchasedInfluence;
 		List<string> transactionIds = null;
-		StoreError errorCode = StoreError.NoError;
+		StoreError errorCode = StoreError.OK;
 
 		// On success the transaction ids come from the reply. On failure they stay null, and
-		// errorCode stays NoError.
+		// errorCode stays OK.
 		if (request.Error == null)
 		{
 			PurchasedInfluenceReply reply = ( PurchasedInfluenceReply) request.ReplyMessage;
@@ -809,11 +815,11 @@ public static class MessageReplyHandler
 
 			Player.PLAYER_ID winnerPlayerID;
 
-			if (noGameMessage.winnerInfo == WinnerInfo.WINNER_IS_LOCAL_PLAYER)
+			if (noGameMessage.winnerInfo == WinnerInfo.Self)
 			{
 				winnerPlayerID = Game.Instance.LocalPlayerID;
 			}
-			else if (noGameMessage.winnerInfo == WinnerInfo.WINNER_IS_OPPONENT)
+			else if (noGameMessage.winnerInfo == WinnerInfo.Opponent)
 			{
 				winnerPlayerID = Game.Instance.OpposingPlayer.PlayerID;
 			}

@@ -1,4 +1,3 @@
-using GarbeRio.Extraordinaries.Messages;
 
 
 using GarbeRio.GameEngine;
@@ -182,11 +181,7 @@ public abstract class State
 		DefaultAction(SM_EVENTS.EditDeck);
 	}
 
-	/// <summary>
-	/// Lacks the Trigger_ prefix, so Trigger(SM_EVENTS.DeleteDeck) does not reach this method or
-	/// its override.
-	/// </summary>
-	protected virtual void DeleteDeck()
+	protected virtual void Trigger_DeleteDeck()
 	{
 		DefaultAction(SM_EVENTS.DeleteDeck);
 	}

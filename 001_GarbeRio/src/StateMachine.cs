@@ -56,7 +56,7 @@ public class StateMachine {
 		}
         
         public static void StartOnlineMatch() {
-            Game.GameType gameType = FriendMatch.friendlyMatchStarted ? Game.GameType.FRIEND : Game.GameType.REMOTE;
+            Game.GameType gameType = FriendMatch.friendlyMatchStarted ? Game.GameType.FRIEND_MATCH : Game.GameType.REMOTE;
 
             Game game = new Game(null, null, gameType);
             RemotePlayController remote = new RemotePlayController(game);

@@ -1,8 +1,6 @@
 using System;
 
 
-using GarbeRio.Extraordinaries.Messages;
-using Extraordinaries.Client;
 
 using GarbeRio.Extraordinaries.Server;
 
@@ -497,7 +495,7 @@ public class DeckManagement : State
 		DeckEditor.ChangeSubState(DeckEditor.SUB_STATE.EDITING);
 	}
 
-	protected override void DeleteDeck()
+	protected override void Trigger_DeleteDeck()
 	{
 		DeckEditor.ChangeSubState(DeckEditor.SUB_STATE.DELETE);
 	}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using Messages;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using UnityEngine;

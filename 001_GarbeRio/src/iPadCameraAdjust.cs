@@ -98,9 +98,9 @@ public class iPadCameraAdjust : MonoBehaviour
     /// <summary>
     /// How far the camera was moved down.
     /// </summary>
-    public double PositionAdjustment()
+    public float PositionAdjustment()
     {
-        return sizeDiff;   
+        return (float)sizeDiff;   
     }
     
     public static bool IsLargerThanPixelPerfect()

@@ -1,0 +1,92 @@
+using UnityEngine;
+
+/// <summary>
+/// Chooses the music of each screen and plays the sound effects, as the player's audio settings
+/// allow. The engine here makes no sound, so what would play is recorded and logged.
+/// </summary>
+public class AudioManager : MonoBehaviour
+{
+	private static AudioManager _instance;
+
+	public string currentMusic;
+	public SFX lastSfx = SFX.None;
+
+	private bool musicOn = true;
+	private bool soundFxOn = true;
+
+	/// <summary>
+	/// Made on first use and kept across scene loads.
+	/// </summary>
+	public static AudioManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("AudioManager");
+				go.AddComponent<AudioManager>();
+			}
+			return _instance;
+		}
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		DontDestroyOnLoad(gameObject);
+		SaveManager.GetAudioPreferences(out musicOn, out soundFxOn);
+	}
+
+	public static void _PlaySfx(SFX sfx)
+	{
+		Instance.PlaySfx(sfx);
+	}
+
+	public static void _PlayMusicForState(STATES state)
+	{
+		Instance.PlayMusic(MusicForState(state));
+	}
+
+	/// <summary>
+	/// Keeps the music playing when the next screen has the same.
+	/// </summary>
+	public static void _ChangeMusicForState(STATES state)
+	{
+		string music = MusicForState(state);
+		if (music != Instance.currentMusic)
+		{
+			Instance.PlayMusic(music);
+		}
+	}
+
+	public void PlaySfx(SFX sfx)
+	{
+		if (sfx == SFX.None || !soundFxOn)
+		{
+			return;
+		}
+		lastSfx = sfx;
+		Debug.Log("AudioManager: sfx " + sfx);
+	}
+
+	private void PlayMusic(string music)
+	{
+		currentMusic = music;
+		if (musicOn)
+		{
+			Debug.Log("AudioManager: music " + music);
+		}
+	}
+
+	/// <summary>
+	/// Matches have their own music; every menu shares one.
+	/// </summary>
+	private static string MusicForState(STATES state)
+	{
+		if (state == STATES.MainGame)
+		{
+			return "BattleMusic";
+		}
+		return "MenuMusic";
+	}
+}

@@ -1,0 +1,4 @@
+public static class Language
+{
+	public const Languages English = Languages.en_US;
+}

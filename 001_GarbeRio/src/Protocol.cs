@@ -1,0 +1,8 @@
+namespace GenericServer
+{
+	public enum Protocol
+	{
+		Http,
+		Https
+	}
+}
