@@ -14,7 +14,7 @@ namespace UnityEngine
         public static Action<string> SceneBuilder;
         public static string ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static float FrameTime = 0.02f;
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; private set; }
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static int Frame { get; private set; }
@@ -26,8 +26,9 @@ namespace UnityEngine
         static readonly List<Pending> destroys = new List<Pending>();
         static string levelToLoad;
         static AsyncOperation levelOp;
-        static bool quitting;
+        static bool quitting, inTick;
         static int stamp;
+        static double now;
         internal static HashSet<string> pressedNext = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Dictionary<int, string> typedNext = new Dictionary<int, string>(), typed = new Dictionary<int, string>();
         internal static int guiField;
@@ -41,17 +42,16 @@ namespace UnityEngine
 
         public static void Tick()
         {
-            LoadPendingLevel();
+            inTick = true;
+            LoadPendingLevel(false);
             Frame++;
+            now += FrameTime;
             Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
-            Time.fixedTime += FrameTime;
+            Time.time = Time.fixedTime = (float)now;
             (pressed, pressedNext) = (pressedNext, pressed);
             (typed, typedNext) = (typedNext, typed);
 
-            var behaviours = Behaviours();
-            foreach (var b in behaviours)
-                if (!b.started && b.awoken && b.enabled && b.go.activeInHierarchy && !b.destroyed) { b.started = true; Call(b, "Start"); }
+            foreach (var b in Behaviours()) if (!b.started && b.awoken && Runs(b)) { b.started = true; Call(b, "Start"); }
             foreach (var b in Behaviours()) if (b.started && Runs(b)) Call(b, "FixedUpdate");
             RunCoroutines(c => c.wait is WaitForFixedUpdate);
             foreach (var b in Behaviours()) if (b.started && Runs(b)) Call(b, "Update");
@@ -67,17 +67,20 @@ namespace UnityEngine
             RunCoroutines(c => c.wait is WaitForEndOfFrame);
 
             foreach (var p in destroys.Where(p => p.due <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.target); }
-            LoadPendingLevel();
+            LoadPendingLevel(true);
             pressed.Clear();
             typed.Clear();
             KeysDown.Clear();
             KeysUp.Clear();
-            if (quitting && !QuitRequested)
-            {
-                QuitRequested = true;
-                foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
-                PlayerPrefs.Save();
-            }
+            inTick = false;
+            if (quitting) SendQuit();
+        }
+
+        static void SendQuit()
+        {
+            quitting = false;
+            foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
+            PlayerPrefs.Save();
         }
 
         // Everything goes: objects, coroutines, invokes, time, level. For a fresh start (tests).
@@ -87,10 +90,12 @@ namespace UnityEngine
             live.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); Exceptions.Clear();
             pressed.Clear(); pressedNext.Clear(); typed.Clear(); typedNext.Clear(); KeysDown.Clear(); KeysUp.Clear();
             Time.time = Time.deltaTime = Time.fixedTime = 0f;
+            now = 0;
             Frame = 0;
             levelToLoad = null; levelOp = null; quitting = false; QuitRequested = false;
             Application.loadedLevel = -1; Application.loadedLevelName = "";
             Resources.cache.Clear();
+            PlayerPrefs.Forget();
         }
 
         static List<MonoBehaviour> Behaviours()
@@ -210,11 +215,18 @@ namespace UnityEngine
             levelOp = op;
         }
 
-        internal static void RequestQuit() { quitting = true; }
-
-        static void LoadPendingLevel()
+        // The flag is up at once; the scripts hear OnApplicationQuit at the end of the frame.
+        internal static void RequestQuit()
         {
-            if (levelToLoad == null) return;
+            if (QuitRequested) return;
+            QuitRequested = quitting = true;
+            if (!inTick) SendQuit();
+        }
+
+        // A level asked for during a frame is loaded at its end; an asynchronous one at the start of the next frame.
+        static void LoadPendingLevel(bool endOfFrame)
+        {
+            if (levelToLoad == null || (endOfFrame && levelOp != null)) return;
             string name = levelToLoad;
             var op = levelOp;
             levelToLoad = null; levelOp = null;
