@@ -317,7 +317,7 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Spanish = 34 }
 
     public static class Application
     {
