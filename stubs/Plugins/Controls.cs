@@ -1,5 +1,4 @@
 // Stands in for EZ GUI's controls (UIButton, UIButton3D, UITextField, UIProgressBar, UIStateToggleBtn) and their input types.
-// Tap() and UITextField.Commit() are the stand-in's own calls: the host or a test taps a control as a finger would.
 using System;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -62,16 +61,11 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     public object data;
     public bool UseDefaultCancelDragAnim;
 
-    bool enabledControl = true;
     protected EZValueChangedDelegate changeDelegate;
     EZInputDelegate inputDelegate;
     EZDragDropDelegate dragDropDelegate;
 
-    public bool controlIsEnabled
-    {
-        get { return enabledControl; }
-        set { enabledControl = value; }
-    }
+    public bool controlIsEnabled { get; set; } = true;
 
     public object Data
     {
@@ -82,27 +76,15 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     public bool IsDraggable { get; set; }
 
     // The stand-in has no dragging finger: a drag never starts.
-    public bool IsDragging
-    {
-        get { return false; }
-    }
+    public bool IsDragging { get { return false; } }
 
     public bool DropHandled { get; set; }
 
     // Nothing is ever being dragged in the stand-in, so there is nothing to cancel.
-    public void CancelDrag()
-    {
-    }
+    public void CancelDrag() { }
 
-    GameObject IUIObject.gameObject
-    {
-        get { return gameObject; }
-    }
-
-    Transform IUIObject.transform
-    {
-        get { return transform; }
-    }
+    GameObject IUIObject.gameObject { get { return gameObject; } }
+    Transform IUIObject.transform { get { return transform; } }
 
     // The list item this control sits in, if any.
     public IUIContainer Container
@@ -135,7 +117,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     // control can't take input: inactive, hidden, disabled, or UIManager input blocked.
     public bool Tap()
     {
-        if (this == null || !gameObject.activeInHierarchy || !enabledControl || IsHidden() || UIManager.instance.blockInput)
+        if (this == null || !gameObject.activeInHierarchy || !controlIsEnabled || IsHidden() || UIManager.instance.blockInput)
             return false;
         Send(POINTER_INFO.INPUT_EVENT.PRESS);
         Send(POINTER_INFO.INPUT_EVENT.TAP);

@@ -8,7 +8,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
     public bool positionItemsImmediately = true;
 
     readonly List<IUIListObject> items = new List<IUIListObject>();
-    bool enabledControl = true;
     float scrollPos;
 
     public int Count
@@ -16,11 +15,7 @@ public class UIScrollList : MonoBehaviour, IUIObject
         get { return items.Count; }
     }
 
-    public bool controlIsEnabled
-    {
-        get { return enabledControl; }
-        set { enabledControl = value; }
-    }
+    public bool controlIsEnabled { get; set; } = true;
 
     // 0 is the top of the list, 1 the end.
     public float ScrollPosition
