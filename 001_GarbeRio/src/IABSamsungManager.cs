@@ -41,7 +41,7 @@ public class IABSamsungManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A network error keeps the saved tickets for a retry; temporary and rate-limit errors keep
+    /// A network error keeps the saved tickets for a retry; an unreachable store keeps
     /// them too; success and outright denial both remove them, as neither should be sent again.
     /// </summary>
     public void purchaseSucceededConfirmed(string error, StoreError errorCode, List<string> paymentIds)
@@ -54,13 +54,13 @@ public class IABSamsungManager : MonoBehaviour
         else
         {
             //Server confirms the purchase, so remove the purchase info and continue with consumption from Samsung Store
-            if (errorCode == StoreError.NONE)
+            if (errorCode == StoreError.OK)
             {
                 Debug.Log("Purchase confirmed by cabals server: " + paymentIds);
                 PurchaseEnded(null);
                 ConfirmPurchases(paymentIds);
             }
-            else if (errorCode == StoreError.TEMPORARY_ERROR || errorCode == StoreError.TOO_MANY_REQUESTS)
+            else if (errorCode == StoreError.COULD_NOT_REACH_APPSTORE)
             {
                 Debug.Log("Store error with transaction:" + paymentIds + " should retry");
                 PurchaseEnded(errorCode.ToString());

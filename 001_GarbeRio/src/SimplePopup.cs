@@ -76,10 +76,10 @@ public class SimplePopup : MonoBehaviour, IDismissable
 							string			message, 
 							bool 			centerMessage,
 							float			zPosition,
-							bool			yesButton,
-							bool			noButton,
-							bool			bgButton,
-							bool			destroySelf)
+							bool			yesButton = false,
+							bool			noButton = false,
+							bool			bgButton = true,
+							bool			destroySelf = true)
 	{
 		Vector3 pos = GetPositionFromCamera(zPosition);
 		

@@ -1,0 +1,7 @@
+public static class CardStackData
+{
+    public enum StackType
+    {
+        NORMAL
+    }
+}
