@@ -6,7 +6,6 @@ using UnityEngine;
 public class ShopListItem : MonoBehaviour
 {
     public enum ItemType { ITEM_TYPE_NORMAL, ITEM_TYPE_BOOSTER, ITEM_TYPE_STARTER_DECK }
-
     [SerializeField]
     private UIButton _tutorialInfoButton;
     [SerializeField]
