@@ -38,6 +38,22 @@ namespace UnityEngine
         // On the next frame, the text field drawn index-th (0-based, in drawing order) gives back this text.
         public static void TypeInto(int index, string text) { typedNext[index] = text; }
 
+        // Stand-in only: a prefab the project holds, which Resources.Load(path) gives. build makes its children
+        // (parent each child before adding its components); the whole tree is an asset, outside the scene.
+        public static GameObject AddPrefab(string path, Action<GameObject> build)
+        {
+            var root = new GameObject(System.IO.Path.GetFileName(path), true);
+            build(root);
+            foreach (var g in root.transform.Subtree().ToList())
+            {
+                live.Remove(g);
+                g.isAsset = true;
+                foreach (var c in g.components) c.isAsset = true;
+            }
+            Resources.cache[(path, typeof(Object))] = Resources.cache[(path, typeof(GameObject))] = root;
+            return root;
+        }
+
         public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Tick(); }
 
         public static void Tick()
