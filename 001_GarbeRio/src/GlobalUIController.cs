@@ -211,6 +211,7 @@ public class GlobalUIController : MonoBehaviour
 	{
 		Debug.Log("buttonMainMenuAccountManagement");
 		playSoundEffect();
+		StateMachine.Trigger(SM_EVENTS.AccountManager);
 	}
 	
 	void buttonMainMenuStatistics()
