@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Stand-in for the ad service: it counts when an ad would be due and shows none.
+/// Stand-in for the ad service: it logs when an ad would be due and shows none.
 /// </summary>
 public class Ads
 {
 	private static Ads _instance;
 
-	public bool adsEnabled;
-	public int adsShown;
+	private bool adsEnabled;
 
 	public static Ads Instance
 	{
@@ -33,7 +32,6 @@ public class Ads
 		{
 			return;
 		}
-		adsShown++;
 		Debug.Log("Ads: an ad would be shown here");
 	}
 }

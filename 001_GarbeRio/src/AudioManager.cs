@@ -8,8 +8,7 @@ public class AudioManager : MonoBehaviour
 {
 	private static AudioManager _instance;
 
-	public string currentMusic;
-	public SFX lastSfx = SFX.None;
+	private string currentMusic;
 
 	private bool musicOn = true;
 	private bool soundFxOn = true;
@@ -65,7 +64,6 @@ public class AudioManager : MonoBehaviour
 		{
 			return;
 		}
-		lastSfx = sfx;
 		Debug.Log("AudioManager: sfx " + sfx);
 	}
 
