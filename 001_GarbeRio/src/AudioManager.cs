@@ -2,12 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Chooses the music of each screen and plays the sound effects, as the player's audio settings
-/// allow. The engine here makes no sound, so what would play is recorded and logged.
+/// allow. The clips are Resources under "Audio", named after the music or the SFX value.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
 	private static AudioManager _instance;
 
+	private AudioSource musicSource;
+	private AudioSource sfxSource;
 	private string currentMusic;
 
 	private bool musicOn = true;
@@ -33,6 +35,9 @@ public class AudioManager : MonoBehaviour
 	{
 		_instance = this;
 		DontDestroyOnLoad(gameObject);
+		musicSource = gameObject.AddComponent<AudioSource>();
+		musicSource.loop = true;
+		sfxSource = gameObject.AddComponent<AudioSource>();
 		SaveManager.GetAudioPreferences(out musicOn, out soundFxOn);
 	}
 
@@ -64,15 +69,16 @@ public class AudioManager : MonoBehaviour
 		{
 			return;
 		}
-		Debug.Log("AudioManager: sfx " + sfx);
+		sfxSource.PlayOneShot(Resources.Load("Audio/" + sfx, typeof(AudioClip)) as AudioClip);
 	}
 
 	private void PlayMusic(string music)
 	{
 		currentMusic = music;
+		musicSource.clip = Resources.Load("Audio/" + music, typeof(AudioClip)) as AudioClip;
 		if (musicOn)
 		{
-			Debug.Log("AudioManager: music " + music);
+			musicSource.Play();
 		}
 	}
 

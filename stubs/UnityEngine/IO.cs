@@ -25,6 +25,7 @@ namespace UnityEngine
             if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) asset = Text(file);
             else if (systemTypeInstance.IsAssignableFrom(typeof(GameObject))) asset = new GameObject(name, true);
             else if (systemTypeInstance == typeof(Material)) asset = new Material { name = name };
+            else if (systemTypeInstance == typeof(AudioClip)) asset = new AudioClip { name = name };
             else if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D))) asset = new Texture2D { name = name };
             if (asset != null) { asset.isAsset = true; cache[(path, systemTypeInstance)] = asset; }
             return asset;

@@ -377,6 +377,18 @@ namespace UnityEngine
         }
     }
 
+    // No sound is made: a source keeps the clip it plays, and clips are blank placeholders.
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { }
+    }
+    public class AudioClip : Object { }
+
     public class Material : Object { }
     public class Texture : Object
     {
