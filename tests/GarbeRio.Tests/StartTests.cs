@@ -84,6 +84,7 @@ public class StartTests
 		Go("buttonPressedForward", STATES.LoginScreen);
 		// Back on the login screen asks whether to quit; No keeps the game running.
 		Tap("buttonPressedBack");
+		Assert.Equal("Are you sure you want to quit?", UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
 		Tap("ButtonNo");
 		Assert.False(Host.QuitRequested);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<SimplePopup>());
