@@ -34,6 +34,7 @@ public class EngineTests
 		{
 			Assert.True(DateTime.Now < end, "timed out");
 			Host.Tick();
+			Assert.Empty(Host.Exceptions);
 			System.Threading.Thread.Sleep(5);
 		}
 	}
@@ -215,6 +216,8 @@ public class EngineTests
 
 		pc.EndTurn(PID.P1);
 		RunUntil(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1);
+		// The hero's ability is ready again in P1's next turn.
+		Assert.True(pc.ActivateAbility(PID.P1, p1.HeroCard));
 		Creature c34 = (Creature)p1.HandCards.cards.First(c => c.CardClass == 34);
 		Assert.Equal(3, (int)(c34.GetActiveStats() as CreatureStats).strength);
 		// 33, ready now, may step one node but not two.

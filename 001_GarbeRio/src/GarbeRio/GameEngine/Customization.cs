@@ -828,6 +828,11 @@ public class Customization
                 tile.NeedsUpdate = true;
             }
         }
+        // The hero is not on the grid, so its once-a-turn ability is made ready here.
+        if (player.HeroCard.Ability != null)
+        {
+            player.HeroCard.Ability.usedThisTurn = false;
+        }
 
 
         // Outside the scripted tutorials, every turn after the first draws 1 card. Turns 1 and 2
