@@ -180,7 +180,7 @@ public class EngineTests
 		game.SetPlayerForID(new AIOpponent(PID.P1, game, game.PlayController), PID.P1);
 		PID? winner = null;
 		game.GameOverEvent += (w, v) => winner = w;
-		RunUntil(() => game.IsGameOver(), 600);
+		RunUntil(() => game.IsGameOver(), 300);
 		Assert.NotNull(winner);
 		Assert.True(game.TurnNumber > 2);
 	}
