@@ -5,23 +5,163 @@ using UnityEngine;
 /// </summary>
 public class LoginHandler : MonoBehaviour
 {
+	string _accountName;
+	string _password;
+	bool _rememberMe;
+	string _email;
+
 	public void Login(string accountName, string password, bool rememberMe)
 	{
-		throw new System.NotImplementedException();
+		_accountName = accountName;
+		_password = password;
+		_rememberMe = rememberMe;
+
+		MainSupport.facebook_id = null;
+		MessageCreator._LogIn(LoginReply, accountName, password);
 	}
 
+	void LoginReply(string error)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		if (_rememberMe)
+		{
+			SaveManager.SetLoginInformation(_accountName, _password);
+		}
+		else
+		{
+			SaveManager.CleanLoginInfo();
+		}
+		LoggedIn();
+	}
+
+	/// <summary>
+	/// A player already logged in (an account without a password yet) sets its name and password;
+	/// anyone else registers a new account and logs in with it.
+	/// </summary>
 	public void SetUserDetails(string accountName, string password, string email)
 	{
-		throw new System.NotImplementedException();
+		_accountName = accountName;
+		_password = password;
+		_email = email;
+
+		if (MainSupport.IsLoggedIn())
+		{
+			MessageCreator._SetPassword(SetUserDetailsReply, accountName, email, password, MainSupport.facebook_id);
+		}
+		else
+		{
+			MessageCreator._Register(RegisterReply, email != null ? email : accountName, password);
+		}
+	}
+
+	void RegisterReply(string error, string account)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		MessageCreator._LogIn(RegisterLoginReply, account, _password);
+	}
+
+	void RegisterLoginReply(string error)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		// The account was registered under the e-mail; the name is set afterwards.
+		if (_email != null)
+		{
+			MessageCreator._SetUserName(SetUserDetailsReply, _accountName, _email);
+		}
+		else
+		{
+			SetUserDetailsReply(null);
+		}
+	}
+
+	void SetUserDetailsReply(string error)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		if (_email != null)
+		{
+			MainSupport.accountName = _email;
+		}
+		GetComponent<RegisterMenu>().SaveAccountInformation();
+		SaveManager.SetPasswordSet(true);
+		LoggedIn();
 	}
 
 	public void FacebookLogin()
 	{
-		throw new System.NotImplementedException();
+		string userId = FacebookSignIn.SignIn();
+		if (userId == null)
+		{
+			return;
+		}
+
+		MainSupport.facebook_id = userId;
+		MessageCreator._LogInFacebook(FacebookLoginReply, userId, FacebookSignIn.Email);
 	}
 
 	public void FacebookRegistration()
 	{
-		throw new System.NotImplementedException();
+		string userId = FacebookSignIn.SignIn();
+		if (userId == null)
+		{
+			return;
+		}
+
+		MainSupport.facebook_id = userId;
+		MessageCreator._RegisterFacebook(FacebookRegisterReply, FacebookSignIn.Email, userId);
+	}
+
+	void FacebookRegisterReply(string error, string account)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		MessageCreator._LogInFacebook(FacebookLoginReply, MainSupport.facebook_id, FacebookSignIn.Email);
+	}
+
+	void FacebookLoginReply(string error)
+	{
+		if (error != null)
+		{
+			MainSupport.facebook_id = null;
+			ShowError(error);
+			return;
+		}
+
+		LoggedIn();
+	}
+
+	void LoggedIn()
+	{
+		SaveManager.LoggedOut = false;
+		StateMachine.Trigger(SM_EVENTS.Default);
+	}
+
+	void ShowError(string error)
+	{
+		Debug.Log("Login failed: " + error);
+		SimplePopup._PopupSmall().Initialize(string.Empty, MainSupport.TranslationFromError(error), true, -40);
 	}
 }

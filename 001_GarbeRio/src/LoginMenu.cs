@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The login form: account name (nick or e-mail), password and remember-me. A remembered login is
-/// filled in on start.
+/// filled in on start and logged in with.
 /// </summary>
 public class LoginMenu : MonoBehaviour
 {
@@ -22,6 +22,12 @@ public class LoginMenu : MonoBehaviour
 			{
 				_textFieldAccountName.Text = accountName;
 				_textFieldPassword.Text = SaveManager.GetLoginPassword();
+
+				// A remembered login goes in by itself, unless the player has just logged out.
+				if (!SaveManager.LoggedOut)
+				{
+					GetComponent<LoginHandler>().Login(AccountName(), Password(), RememberMe());
+				}
 			}
 		}
 	}

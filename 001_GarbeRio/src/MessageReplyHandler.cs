@@ -56,8 +56,64 @@ public static class MessageReplyHandler
 	/// </summary>
 	public static void _ServerReply(ConnectionRequest request)
 	{
-		throw new System.NotImplementedException();
+		Message reply = request.ReplyMessage;
+
+		if (reply is InvalidSessionMessage)
+		{
+			// The request waits in the queue until the automatic re-login has made a new session.
+			ConnectionManager.ResetSession();
+			ConnectionManager.Instance.AddRequestAsFirstInBuffer(request);
+			MessageCreator._AutoRelogin(new DelegateResult(AutoReloginComplete));
+			return;
+		}
+
+		if (reply is ResendReply)
+		{
+			ConnectionManager.Instance.AddRequestAsFirstInBuffer(request);
+			return;
+		}
+
+		if (reply is PollReply || reply is LogReply)
+		{
+			if (request.Error != null)
+			{
+				request.CallDelegateResult(request.Error);
+			}
+			return;
+		}
+
+		string handlerName;
+		if (!replyHandlerNames.TryGetValue(reply.GetType().Name, out handlerName))
+		{
+			handlerName = "_" + reply.GetType().Name;
+		}
+
+		System.Reflection.MethodInfo handler = typeof(MessageReplyHandler).GetMethod(handlerName, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(ConnectionRequest) }, null);
+
+		if (handler == null && reply is ReplyMessage)
+		{
+			// Replies whose callback only takes the error.
+			handler = typeof(MessageReplyHandler).GetMethod("_ResultDelegate", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		}
+
+		if (handler == null)
+		{
+			Debug.LogWarning("No handler for " + reply.GetType().Name);
+			return;
+		}
+
+		handler.Invoke(null, new object[] { request });
 	}
+
+	/// <summary>
+	/// Replies whose handler is not named "_" + the reply type.
+	/// </summary>
+	private static Dictionary<string, string> replyHandlerNames = new Dictionary<string, string>()
+	{
+		{ "GetProfileInfoReply", "_GetProfileInformationReply" },
+		{ "RegisterReply", "_RegisterResultDelegate" },
+		{ "RemovedFromQuickMatchQueue", "_RemovedFromQuickMatchQueueMessage" },
+	};
 
 	private static void EditorDebugLog(string logMessage)
 	{
