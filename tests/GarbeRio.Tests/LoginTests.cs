@@ -137,15 +137,23 @@ public class LoginTests : IDisposable {
                 return popup == null ? null : popup.Message.Text;
         }
 
-        void Register(string email, string password) {
-                server.Reply(MessageSerializer.serialize(new LoginMessage()));
+        void Account(string email, string password) {
+                server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString(password) }));
+        }
+
+        void LogIn(string account, string password) {
+                Start("LoginScreen");
+                Type("AccountName", account);
+                Type("Password", password);
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
         }
 
         // ---- jobs ----
 
         [Fact]
         public void LogInWithEmailAndPasswordReachesTheMainMenu() {
-                server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "ann@example.org", password = MessageCreator.HashString("pw1") }));
+                Account("ann@example.org", "pw1");
                 Start("LoginScreen");
                 Assert.True(Host.Exceptions.Count == 0, string.Join("\n", Host.Exceptions));
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
@@ -158,5 +166,173 @@ public class LoginTests : IDisposable {
                 Assert.NotEqual(-1, ConnectionManager.SessionId);
                 Assert.True(MainSupport.canMakePayments);
                 Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void RegisterAnAccountAndReachTheMainMenu() {
+                Start("RegisterScreen");
+                Type("AccountName", "Bob");
+                Type("Email", "bob@example.org");
+                Type("Password", "pw2");
+                Type("PasswordVerify", "pw2");
+                Assert.True(GameObject.Find("RegisterButton").GetComponent<UIButton>().controlIsEnabled);
+                Tap("RegisterButton");
+
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Empty(Host.Exceptions);
+                Assert.Equal("Bob", SaveManager.GetLoginAccountName());
+                // The account answers to its name and its e-mail.
+                Assert.IsType<LoginReply>(server.Reply(MessageSerializer.serialize(new LoginMessage { email = "Bob", password = MessageCreator.HashString("pw2") })));
+        }
+
+        [Fact]
+        public void WrongPasswordAndEmptyFieldAreRefusedWithTheServersMessage() {
+                Account("ann@example.org", "pw1");
+                Start("LoginScreen");
+                Type("AccountName", "ann@example.org");
+                Type("Password", "nope");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(GameServer.WrongLoginError, PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+
+                Start("LoginScreen");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(GameServer.WrongLoginError, PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.False(MainSupport.canMakePayments);
+        }
+
+        [Fact]
+        public void OldClientAndBannedAccountAreRefused() {
+                Account("ann@example.org", "pw1");
+                server.MinClientVersion = "99.0.0";
+                Start("LoginScreen");
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal("Client not up-to-date", PopupMessage());
+
+                server.MinClientVersion = VersionNumber.VERSION_NUMBER;
+                server.Ban("ann@example.org", new DateTime(2031, 3, 7));
+                Start("LoginScreen");
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal("Account is banned!2031-3-7", PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.False(MainSupport.canMakePayments);
+        }
+
+        [Fact]
+        public void RememberedLoginLogsInByItselfOnTheNextStart() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+
+                Start("LoginScreen");
+                Assert.Equal("ann@example.org", GameObject.Find("AccountName").GetComponent<UITextField>().Text);
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.NotEqual(-1, ConnectionManager.SessionId);
+        }
+
+        [Fact]
+        public void FacebookRegisterAndLogInThroughTheSignIn() {
+                Start("RegisterScreen");
+                FacebookSignIn.UserId = "fb-42";
+                FacebookSignIn.Email = "fb@example.org";
+                Tap("FacebookButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Equal("fb-42", server.FacebookIdOf("fb@example.org"));
+
+                Start("LoginScreen");
+                FacebookSignIn.UserId = "fb-42";
+                Tap("FacebookButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Equal("fb-42", MainSupport.facebook_id);
+                Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void SetAndRemoveTheFacebookId() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                string result = "none";
+                MessageCreator._SetFacebookId(e => result = e, "fb-7", null);
+                Assert.True(RunUntil(() => result != "none"));
+                Assert.Null(result);
+                Assert.Equal("fb-7", server.FacebookIdOf("ann@example.org"));
+
+                result = "none";
+                MessageCreator._RemoveFacebookId(e => result = e);
+                Assert.True(RunUntil(() => result != "none"));
+                Assert.Null(result);
+                Assert.Null(server.FacebookIdOf("ann@example.org"));
+        }
+
+        [Fact]
+        public void LostSessionLogsInAgainAndTheRequestGoesThrough() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                int before = ConnectionManager.SessionId;
+                server.ExpireSessions();
+
+                int userId = 0;
+                string error = "none";
+                MessageCreator._GetUserID((e, id) => { error = e; userId = id; });
+                Assert.True(RunUntil(() => error != "none"));
+                Assert.Null(error);
+                Assert.Equal(1, userId);
+                Assert.NotEqual(before, ConnectionManager.SessionId);
+                Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+        }
+
+        [Fact]
+        public void UnreachableServerEndsInConnectionFailedAfterTheRetries() {
+                Start("LoginScreen");
+                server.Stop();
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(ConnectionManager.ConnectionFailedError, PopupMessage());
+                Assert.True(ConnectionManager.isEmptyBuffer());
+        }
+
+        [Fact]
+        public void RequestsWaitForTheLoginWhichGoesFirst() {
+                Account("ann@example.org", "pw1");
+                Start("LoginScreen");
+                int userId = 0;
+                MessageCreator._GetUserID((e, id) => userId = id);
+                Host.RunFrames(20);
+                Assert.False(ConnectionManager.isEmptyBuffer());
+                Assert.Equal(0, userId);
+
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => userId != 0 && ConnectionManager.isEmptyBuffer()));
+                Assert.Equal(1, userId);
+        }
+
+        [Fact]
+        public void SetUserNameAndPasswordThenGetUserInformation() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                string nameError = "none", passwordError = "none", infoName = null;
+                MessageCreator._SetUserName(e => nameError = e, "Annie", null);
+                MessageCreator._SetPassword(e => passwordError = e, null, null, "pw3", null);
+                MessageCreator._GetUserInformation((e, id, email, username, rating, dev, wins, losses, influence, xp, code, rewards) => infoName = username + "/" + email);
+                Assert.True(RunUntil(() => infoName != null));
+                Assert.Null(nameError);
+                Assert.Null(passwordError);
+                Assert.Equal("Annie/ann@example.org", infoName);
+
+                LogIn("Annie", "pw3");
         }
 }
