@@ -156,6 +156,9 @@ public class LoginHandler : MonoBehaviour
 	void LoggedIn()
 	{
 		SaveManager.LoggedOut = false;
+		// The main menu reads offlineGame, which is decided from the session when the game is made.
+		SinglePlayerGame.ResetState();
+		SinglePlayerGame.Init();
 		StateMachine.Trigger(SM_EVENTS.Default);
 	}
 

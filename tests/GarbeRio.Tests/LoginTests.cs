@@ -18,33 +18,30 @@ public class LoginTests : IDisposable {
 
         // ---- the client, started as the player starts it, with the scenes holding their objects ----
 
-        void Start(string scene) {
-                Host.Reset();
-                Application.persistentDataPath = dataFolder;
-                if (!File.Exists(Path.Combine(Host.ResourcesFolder, "cards.xml"))) { // TEMP until the card base ships
-                        Host.ResourcesFolder = Path.Combine(dataFolder, "Resources");
-                        Directory.CreateDirectory(Host.ResourcesFolder);
-                        File.WriteAllText(Path.Combine(Host.ResourcesFolder, "cards.xml"), "<cards></cards>");
-                }
-                Host.Scenes = Enum.GetNames(typeof(STATES)).Where(n => n != "Null").ToList();
-                Host.SceneBuilder = BuildScene;
-                foreach (var f in new[] { "_instance", "changingState", "currentStateObject", "stateForOnExit" })
-                        typeof(StateMachine).GetField(f, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null is object ? Default(typeof(StateMachine).GetField(f, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).FieldType) : null);
-                StateMachine.currentState = STATES.Null;
+        // The player started as it starts (scene 0, Splash), then on to that screen.
+        void Start(STATES screen) {
+                foreach (string f in new[] { "_instance", "currentStateObject", "stateForOnExit" })
+                        typeof(StateMachine).GetField(f, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+                typeof(StateMachine).GetField("changingState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
                 ((System.Collections.IList)typeof(StateMachine).GetField("previousStates", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+                StateMachine.currentState = STATES.Null;
                 typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
                 ConnectionManager.ResetSession();
-                ConnectionManager.ServerURL = server.URL;
                 MainSupport.facebook_id = null;
                 MainSupport.canMakePayments = false;
+                MainSupport.offlinePopupShown = true;
+                MainSupport.emailPopupShown = true;
                 MessageCreator.autoReloginCount = 0;
+                SinglePlayerGame.ResetState();
                 FacebookSignIn.UserId = null;
                 FacebookSignIn.Email = null;
-                Application.LoadLevel(scene);
+
+                Player.Boot(server.URL, dataFolder);
+                Host.SceneBuilder = BuildScene;
+                if (screen == STATES.Splash) StateMachine.Trigger(SM_EVENTS.Default);
+                else StateMachine.ChangeState(screen);
                 Host.RunFrames(2);
         }
-
-        static object Default(Type t) { return t.IsValueType ? Activator.CreateInstance(t) : null; }
 
         static void Set(object target, string field, object value) {
                 target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -95,6 +92,23 @@ public class LoginTests : IDisposable {
                         Set(menu, "_cancelButton", Button(go, "CancelButton", "buttonRegisterCancel"));
                         go.SetActive(true);
                 }
+                if (scene == "MainMenu") {
+                        GameObject go = new GameObject("MainMenuManager");
+                        go.SetActive(false);
+                        MainMenuManager menu = go.AddComponent<MainMenuManager>();
+                        foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" }) {
+                                UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
+                                Child<SpriteText>(b.gameObject, "Label");
+                                Set(menu, "_" + f + "Button", b);
+                        }
+                        NewsView news = Child<NewsView>(go, "NewsView");
+                        MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
+                        background.itemAmount = 0;
+                        Set(news, "_backgroundAnimation", background);
+                        Set(menu, "_newsView", news);
+                        Child<Transform>(Child<Transform>(go, "Main").gameObject, "ExitGameButton");
+                        go.SetActive(true);
+                }
                 new GameObject("StateMachine").AddComponent<StateMachineUnityHook>();
         }
 
@@ -142,7 +156,7 @@ public class LoginTests : IDisposable {
         }
 
         void LogIn(string account, string password) {
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 Type("AccountName", account);
                 Type("Password", password);
                 Tap("LoginButton");
@@ -154,8 +168,8 @@ public class LoginTests : IDisposable {
         [Fact]
         public void LogInWithEmailAndPasswordReachesTheMainMenu() {
                 Account("ann@example.org", "pw1");
-                Start("LoginScreen");
-                Assert.True(Host.Exceptions.Count == 0, string.Join("\n", Host.Exceptions));
+                Start(STATES.LoginScreen);
+                Assert.Empty(Host.Exceptions);
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
 
                 Type("AccountName", "ann@example.org");
@@ -170,7 +184,7 @@ public class LoginTests : IDisposable {
 
         [Fact]
         public void RegisterAnAccountAndReachTheMainMenu() {
-                Start("RegisterScreen");
+                Start(STATES.RegisterScreen);
                 Type("AccountName", "Bob");
                 Type("Email", "bob@example.org");
                 Type("Password", "pw2");
@@ -188,7 +202,7 @@ public class LoginTests : IDisposable {
         [Fact]
         public void WrongPasswordAndEmptyFieldAreRefusedWithTheServersMessage() {
                 Account("ann@example.org", "pw1");
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 Type("AccountName", "ann@example.org");
                 Type("Password", "nope");
                 Tap("LoginButton");
@@ -197,7 +211,7 @@ public class LoginTests : IDisposable {
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
                 Assert.Equal(-1, ConnectionManager.SessionId);
 
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
@@ -210,7 +224,7 @@ public class LoginTests : IDisposable {
         public void OldClientAndBannedAccountAreRefused() {
                 Account("ann@example.org", "pw1");
                 server.MinClientVersion = "99.0.0";
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 Type("AccountName", "ann@example.org");
                 Type("Password", "pw1");
                 Tap("LoginButton");
@@ -219,7 +233,7 @@ public class LoginTests : IDisposable {
 
                 server.MinClientVersion = VersionNumber.VERSION_NUMBER;
                 server.Ban("ann@example.org", new DateTime(2031, 3, 7));
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 Type("AccountName", "ann@example.org");
                 Type("Password", "pw1");
                 Tap("LoginButton");
@@ -234,7 +248,8 @@ public class LoginTests : IDisposable {
                 Account("ann@example.org", "pw1");
                 LogIn("ann@example.org", "pw1");
 
-                Start("LoginScreen");
+                Start(STATES.Splash);
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
                 Assert.Equal("ann@example.org", GameObject.Find("AccountName").GetComponent<UITextField>().Text);
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
                 Assert.NotEqual(-1, ConnectionManager.SessionId);
@@ -242,14 +257,14 @@ public class LoginTests : IDisposable {
 
         [Fact]
         public void FacebookRegisterAndLogInThroughTheSignIn() {
-                Start("RegisterScreen");
+                Start(STATES.RegisterScreen);
                 FacebookSignIn.UserId = "fb-42";
                 FacebookSignIn.Email = "fb@example.org";
                 Tap("FacebookButton");
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
                 Assert.Equal("fb-42", server.FacebookIdOf("fb@example.org"));
 
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 FacebookSignIn.UserId = "fb-42";
                 Tap("FacebookButton");
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
@@ -293,7 +308,7 @@ public class LoginTests : IDisposable {
 
         [Fact]
         public void UnreachableServerEndsInConnectionFailedAfterTheRetries() {
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 server.Stop();
                 Type("AccountName", "ann@example.org");
                 Type("Password", "pw1");
@@ -306,7 +321,7 @@ public class LoginTests : IDisposable {
         [Fact]
         public void RequestsWaitForTheLoginWhichGoesFirst() {
                 Account("ann@example.org", "pw1");
-                Start("LoginScreen");
+                Start(STATES.LoginScreen);
                 int userId = 0;
                 MessageCreator._GetUserID((e, id) => userId = id);
                 Host.RunFrames(20);
@@ -334,5 +349,45 @@ public class LoginTests : IDisposable {
                 Assert.Equal("Annie/ann@example.org", infoName);
 
                 LogIn("Annie", "pw3");
+        }
+
+        [Fact]
+        public void LogOutFromTheMainMenuBackToTheLoginScreen() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                Host.RunFrames(2);
+                Assert.Empty(Host.Exceptions);
+
+                Player.Press("buttonPressedBack");
+                Host.RunFrames(50);
+                UnityEngine.Object.FindObjectOfType<SimplePopup>().ButtonYes.Tap();
+                Host.RunFrames(5);
+
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+                // Logged out: the remembered login is filled in but not sent.
+                Assert.Equal("ann@example.org", GameObject.Find("AccountName").GetComponent<UITextField>().Text);
+                Host.RunFrames(20);
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void OfflineModeOpensTheMainMenuWithShopAndDecksClosed() {
+                Start(STATES.LoginScreen);
+                Tap("PlayOfflineButton");
+                Host.RunFrames(5);
+
+                Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+                Assert.False(GameObject.Find("shopButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.False(GameObject.Find("deckManagerButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.True(GameObject.Find("playButton").GetComponent<UIButton>().controlIsEnabled);
+                // No request leaves while offline.
+                int userId = 0;
+                MessageCreator._GetUserID((e, id) => userId = id);
+                Host.RunFrames(20);
+                Assert.False(ConnectionManager.isEmptyBuffer());
+                Assert.Empty(Host.Exceptions);
         }
 }
