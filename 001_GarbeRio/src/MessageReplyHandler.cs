@@ -90,19 +90,20 @@ public static class MessageReplyHandler
 
 		System.Reflection.MethodInfo handler = typeof(MessageReplyHandler).GetMethod(handlerName, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(ConnectionRequest) }, null);
 
-		if (handler == null && reply is ReplyMessage)
+		if (handler != null)
+		{
+			DelegateRequest handlerDelegate = (DelegateRequest)Delegate.CreateDelegate(typeof(DelegateRequest), handler);
+			handlerDelegate(request);
+		}
+		else if (reply is ReplyMessage)
 		{
 			// Replies whose callback only takes the error.
-			handler = typeof(MessageReplyHandler).GetMethod("_ResultDelegate", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			_ResultDelegate(request);
 		}
-
-		if (handler == null)
+		else
 		{
 			Debug.LogWarning("No handler for " + reply.GetType().Name);
-			return;
 		}
-
-		handler.Invoke(null, new object[] { request });
 	}
 
 	/// <summary>
