@@ -14,9 +14,8 @@ public class LoginTests : IDisposable {
 
         public void Dispose() {
                 server.Stop();
+                if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
         }
-
-        // ---- the client, started as the player starts it, with the scenes holding their objects ----
 
         // The player started as it starts (scene 0, Splash), then on to that screen.
         void Start(STATES screen) {
