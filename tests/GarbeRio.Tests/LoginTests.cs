@@ -19,24 +19,16 @@ public class LoginTests : IDisposable {
 
         // The player started as it starts (scene 0, Splash), then on to that screen.
         void Start(STATES screen) {
-                foreach (string f in new[] { "_instance", "currentStateObject", "stateForOnExit" })
-                        typeof(StateMachine).GetField(f, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
-                typeof(StateMachine).GetField("changingState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-                ((System.Collections.IList)typeof(StateMachine).GetField("previousStates", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-                StateMachine.currentState = STATES.Null;
                 typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
                 ConnectionManager.ResetSession();
-                MainSupport.facebook_id = null;
-                MainSupport.canMakePayments = false;
-                MainSupport.offlinePopupShown = true;
-                MainSupport.emailPopupShown = true;
                 MessageCreator.autoReloginCount = 0;
                 SinglePlayerGame.ResetState();
                 FacebookSignIn.UserId = null;
                 FacebookSignIn.Email = null;
 
                 Player.Boot(server.URL, dataFolder);
-                Host.SceneBuilder = BuildScene;
+                Action<string> everyScene = Host.SceneBuilder;
+                Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
                 if (screen == STATES.Splash) StateMachine.Trigger(SM_EVENTS.Default);
                 else StateMachine.ChangeState(screen);
                 Host.RunFrames(2);
@@ -61,10 +53,9 @@ public class LoginTests : IDisposable {
                 return b;
         }
 
-        void BuildScene(string scene) {
-                new GameObject("Main Camera").AddComponent<Camera>().gameObject.AddComponent<iPadCameraAdjust>();
-                PopupPrefab();
-                ui = new GameObject("GlobalUIController").AddComponent<GlobalUIController>();
+        // The screens' objects as their scenes hold them.
+        static void BuildScene(string scene) {
+                ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
                 if (scene == "LoginScreen") {
                         GameObject go = new GameObject("LoginMenu");
                         go.SetActive(false);
@@ -108,22 +99,6 @@ public class LoginTests : IDisposable {
                         Child<Transform>(Child<Transform>(go, "Main").gameObject, "ExitGameButton");
                         go.SetActive(true);
                 }
-                new GameObject("StateMachine").AddComponent<StateMachineUnityHook>();
-        }
-
-        // The small popup prefab as the project holds it (Resources/Support/SimplePopupSmall).
-        static void PopupPrefab() {
-                GameObject asset = (GameObject)Resources.Load("Support/SimplePopupSmall");
-                if (asset.GetComponent<SimplePopup>() != null) return;
-                SimplePopup popup = asset.AddComponent<SimplePopup>();
-                popup.ButtonYes = Child<UIButton>(asset, "Yes");
-                popup.ButtonYesText = Child<SpriteText>(asset, "YesText");
-                popup.ButtonNo = Child<UIButton>(asset, "No");
-                popup.ButtonNoText = Child<SpriteText>(asset, "NoText");
-                popup.ButtonBG = Child<BgButton>(asset, "BG");
-                popup.ButtonBG.gameObject.AddComponent<UIButton>();
-                popup.Title = Child<SpriteText>(asset, "Title");
-                popup.Message = Child<SpriteText>(asset, "Message");
         }
 
         // Runs frames while the request is on the wire.
@@ -359,7 +334,7 @@ public class LoginTests : IDisposable {
 
                 Player.Press("buttonPressedBack");
                 Host.RunFrames(50);
-                UnityEngine.Object.FindObjectOfType<SimplePopup>().ButtonYes.Tap();
+                Assert.True(Player.Press("ButtonYes"));
                 Host.RunFrames(5);
 
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
