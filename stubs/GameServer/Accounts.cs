@@ -6,19 +6,19 @@ using System.Linq;
 using GarbeRio.Extraordinaries.Server;
 using GenericServer;
 
-public class Account
-{
-    public int UserId;
-    public string Email;
-    public string UserName;
-    public string PasswordHash;
-    public string FacebookId;
-    public DateTime Created;
-    public DateTime Banned;
-}
-
 public partial class GameServer
 {
+    public class Account
+    {
+        public int UserId;
+        public string Email;
+        public string UserName;
+        public string PasswordHash;
+        public string FacebookId;
+        public DateTime Created;
+        public DateTime Banned;
+    }
+
     public const string WrongLoginError = "Wrong account name or password";
     public const string AccountExistsError = "Account already exists";
     public const string BannedError = "Account is banned!";
