@@ -96,7 +96,9 @@ public class LoginTests : IDisposable {
                         background.itemAmount = 0;
                         Set(news, "_backgroundAnimation", background);
                         Set(menu, "_newsView", news);
-                        Child<Transform>(Child<Transform>(go, "Main").gameObject, "ExitGameButton");
+                        GameObject main = new GameObject("Main");
+                        main.transform.parent = go.transform;
+                        Child<UIButton>(main, "ExitGameButton");
                         go.SetActive(true);
                 }
         }
