@@ -1,0 +1,369 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests : IDisposable {
+
+        GameServer server = GameServer.Start(0);
+        string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioLoginTests-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() {
+                server.Stop();
+                if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+        }
+
+        // The player started as it starts (scene 0, Splash), then on to that screen.
+        void Start(STATES screen) {
+                typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+                ConnectionManager.ResetSession();
+                MessageCreator.autoReloginCount = 0;
+                SinglePlayerGame.ResetState();
+                FacebookSignIn.UserId = null;
+                FacebookSignIn.Email = null;
+
+                Player.Boot(server.URL, dataFolder);
+                Action<string> everyScene = Host.SceneBuilder;
+                Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
+                if (screen == STATES.Splash) StateMachine.Trigger(SM_EVENTS.Default);
+                else StateMachine.ChangeState(screen);
+                Host.RunFrames(2);
+        }
+
+        static void Set(object target, string field, object value) {
+                target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component {
+                GameObject go = new GameObject(name);
+                go.transform.parent = parent.transform;
+                return go.AddComponent<T>();
+        }
+
+        static GlobalUIController ui;
+
+        static UIButton Button(GameObject parent, string name, string handler) {
+                UIButton b = Child<UIButton>(parent, name);
+                b.scriptWithMethodToInvoke = ui;
+                b.methodToInvoke = handler;
+                return b;
+        }
+
+        // The screens' objects as their scenes hold them.
+        static void BuildScene(string scene) {
+                ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+                if (scene == "LoginScreen") {
+                        GameObject go = new GameObject("LoginMenu");
+                        go.SetActive(false);
+                        LoginMenu menu = go.AddComponent<LoginMenu>();
+                        go.AddComponent<LoginHandler>();
+                        Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
+                        Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
+                        Button(go, "LoginButton", "buttonLoginLogin");
+                        Button(go, "FacebookButton", "buttonLoginFacebook");
+                        Button(go, "PlayOfflineButton", "buttonLoginPlayOffline");
+                        go.SetActive(true);
+                }
+                if (scene == "RegisterScreen") {
+                        GameObject go = new GameObject("RegisterMenu");
+                        go.SetActive(false);
+                        RegisterMenu menu = go.AddComponent<RegisterMenu>();
+                        go.AddComponent<LoginHandler>();
+                        foreach (var f in new[] { "AccountName", "Password", "PasswordVerify", "Email" })
+                                Set(menu, "_textField" + f, Child<UITextField>(go, f));
+                        foreach (var f in new[] { "Username", "Email", "Password", "PasswordVerify" })
+                                Set(menu, "_label" + f, Child<SpriteText>(go, f + "Label"));
+                        Set(menu, "_registerButton", Button(go, "RegisterButton", "buttonRegisterRegister"));
+                        Set(menu, "_facebookLoginButton", Button(go, "FacebookButton", "buttonRegisterFacebook"));
+                        Set(menu, "_cancelButton", Button(go, "CancelButton", "buttonRegisterCancel"));
+                        go.SetActive(true);
+                }
+                if (scene == "MainMenu") {
+                        GameObject go = new GameObject("MainMenuManager");
+                        go.SetActive(false);
+                        MainMenuManager menu = go.AddComponent<MainMenuManager>();
+                        foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" }) {
+                                UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
+                                Child<SpriteText>(b.gameObject, "Label");
+                                Set(menu, "_" + f + "Button", b);
+                        }
+                        NewsView news = Child<NewsView>(go, "NewsView");
+                        MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
+                        background.itemAmount = 0;
+                        Set(news, "_backgroundAnimation", background);
+                        Set(menu, "_newsView", news);
+                        GameObject main = new GameObject("Main");
+                        main.transform.parent = go.transform;
+                        Child<UIButton>(main, "ExitGameButton");
+                        go.SetActive(true);
+                }
+        }
+
+        // Runs frames while the request is on the wire.
+        static bool RunUntil(Func<bool> done) {
+                DateTime end = DateTime.UtcNow.AddSeconds(10);
+                while (!done() && DateTime.UtcNow < end) {
+                        Host.Tick();
+                        Thread.Sleep(1);
+                }
+                return done();
+        }
+
+        static void Type(string field, string text) {
+                int at = 0;
+                GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
+        }
+
+        static void Tap(string button) {
+                GameObject.Find(button).GetComponent<UIButton>().Tap();
+        }
+
+        static string PopupMessage() {
+                SimplePopup popup = UnityEngine.Object.FindObjectOfType<SimplePopup>();
+                return popup == null ? null : popup.Message.Text;
+        }
+
+        void Account(string email, string password) {
+                server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString(password) }));
+        }
+
+        void LogIn(string account, string password) {
+                Start(STATES.LoginScreen);
+                Type("AccountName", account);
+                Type("Password", password);
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+        }
+
+        // ---- jobs ----
+
+        [Fact]
+        public void LogInWithEmailAndPasswordReachesTheMainMenu() {
+                Account("ann@example.org", "pw1");
+                Start(STATES.LoginScreen);
+                Assert.Empty(Host.Exceptions);
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.NotEqual(-1, ConnectionManager.SessionId);
+                Assert.True(MainSupport.canMakePayments);
+                Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void RegisterAnAccountAndReachTheMainMenu() {
+                Start(STATES.RegisterScreen);
+                Type("AccountName", "Bob");
+                Type("Email", "bob@example.org");
+                Type("Password", "pw2");
+                Type("PasswordVerify", "pw2");
+                Assert.True(GameObject.Find("RegisterButton").GetComponent<UIButton>().controlIsEnabled);
+                Tap("RegisterButton");
+
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Empty(Host.Exceptions);
+                Assert.Equal("Bob", SaveManager.GetLoginAccountName());
+                // The account answers to its name and its e-mail.
+                Assert.IsType<LoginReply>(server.Reply(MessageSerializer.serialize(new LoginMessage { email = "Bob", password = MessageCreator.HashString("pw2") })));
+        }
+
+        [Fact]
+        public void WrongPasswordAndEmptyFieldAreRefusedWithTheServersMessage() {
+                Account("ann@example.org", "pw1");
+                Start(STATES.LoginScreen);
+                Type("AccountName", "ann@example.org");
+                Type("Password", "nope");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(GameServer.WrongLoginError, PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+
+                Start(STATES.LoginScreen);
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(GameServer.WrongLoginError, PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.False(MainSupport.canMakePayments);
+        }
+
+        [Fact]
+        public void OldClientAndBannedAccountAreRefused() {
+                Account("ann@example.org", "pw1");
+                server.MinClientVersion = "99.0.0";
+                Start(STATES.LoginScreen);
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal("Client not up-to-date", PopupMessage());
+
+                server.MinClientVersion = VersionNumber.VERSION_NUMBER;
+                server.Ban("ann@example.org", new DateTime(2031, 3, 7));
+                Start(STATES.LoginScreen);
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal("Account is banned!2031-3-7", PopupMessage());
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.False(MainSupport.canMakePayments);
+        }
+
+        [Fact]
+        public void RememberedLoginLogsInByItselfOnTheNextStart() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+
+                Start(STATES.Splash);
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Equal("ann@example.org", GameObject.Find("AccountName").GetComponent<UITextField>().Text);
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.NotEqual(-1, ConnectionManager.SessionId);
+        }
+
+        [Fact]
+        public void FacebookRegisterAndLogInThroughTheSignIn() {
+                Start(STATES.RegisterScreen);
+                FacebookSignIn.UserId = "fb-42";
+                FacebookSignIn.Email = "fb@example.org";
+                Tap("FacebookButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Equal("fb-42", server.FacebookIdOf("fb@example.org"));
+
+                Start(STATES.LoginScreen);
+                FacebookSignIn.UserId = "fb-42";
+                Tap("FacebookButton");
+                Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+                Assert.Equal("fb-42", MainSupport.facebook_id);
+                Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void SetAndRemoveTheFacebookId() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                string result = "none";
+                MessageCreator._SetFacebookId(e => result = e, "fb-7", null);
+                Assert.True(RunUntil(() => result != "none"));
+                Assert.Null(result);
+                Assert.Equal("fb-7", server.FacebookIdOf("ann@example.org"));
+
+                result = "none";
+                MessageCreator._RemoveFacebookId(e => result = e);
+                Assert.True(RunUntil(() => result != "none"));
+                Assert.Null(result);
+                Assert.Null(server.FacebookIdOf("ann@example.org"));
+        }
+
+        [Fact]
+        public void LostSessionLogsInAgainAndTheRequestGoesThrough() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                int before = ConnectionManager.SessionId;
+                server.ExpireSessions();
+
+                int userId = 0;
+                string error = "none";
+                MessageCreator._GetUserID((e, id) => { error = e; userId = id; });
+                Assert.True(RunUntil(() => error != "none"));
+                Assert.Null(error);
+                Assert.Equal(1, userId);
+                Assert.NotEqual(before, ConnectionManager.SessionId);
+                Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+        }
+
+        [Fact]
+        public void UnreachableServerEndsInConnectionFailedAfterTheRetries() {
+                Start(STATES.LoginScreen);
+                server.Stop();
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => PopupMessage() != null));
+                Assert.Equal(ConnectionManager.ConnectionFailedError, PopupMessage());
+                Assert.True(ConnectionManager.isEmptyBuffer());
+        }
+
+        [Fact]
+        public void RequestsWaitForTheLoginWhichGoesFirst() {
+                Account("ann@example.org", "pw1");
+                Start(STATES.LoginScreen);
+                int userId = 0;
+                MessageCreator._GetUserID((e, id) => userId = id);
+                Host.RunFrames(20);
+                Assert.False(ConnectionManager.isEmptyBuffer());
+                Assert.Equal(0, userId);
+
+                Type("AccountName", "ann@example.org");
+                Type("Password", "pw1");
+                Tap("LoginButton");
+                Assert.True(RunUntil(() => userId != 0 && ConnectionManager.isEmptyBuffer()));
+                Assert.Equal(1, userId);
+        }
+
+        [Fact]
+        public void SetUserNameAndPasswordThenGetUserInformation() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                string nameError = "none", passwordError = "none", infoName = null;
+                MessageCreator._SetUserName(e => nameError = e, "Annie", null);
+                MessageCreator._SetPassword(e => passwordError = e, null, null, "pw3", null);
+                MessageCreator._GetUserInformation((e, id, email, username, rating, dev, wins, losses, influence, xp, code, rewards) => infoName = username + "/" + email);
+                Assert.True(RunUntil(() => infoName != null));
+                Assert.Null(nameError);
+                Assert.Null(passwordError);
+                Assert.Equal("Annie/ann@example.org", infoName);
+
+                LogIn("Annie", "pw3");
+        }
+
+        [Fact]
+        public void LogOutFromTheMainMenuBackToTheLoginScreen() {
+                Account("ann@example.org", "pw1");
+                LogIn("ann@example.org", "pw1");
+                Host.RunFrames(2);
+                Assert.Empty(Host.Exceptions);
+
+                Player.Press("buttonPressedBack");
+                Host.RunFrames(50);
+                Assert.True(Player.Press("ButtonYes"));
+                Host.RunFrames(5);
+
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+                // Logged out: the remembered login is filled in but not sent.
+                Assert.Equal("ann@example.org", GameObject.Find("AccountName").GetComponent<UITextField>().Text);
+                Host.RunFrames(20);
+                Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+                Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void OfflineModeOpensTheMainMenuWithShopAndDecksClosed() {
+                Start(STATES.LoginScreen);
+                Tap("PlayOfflineButton");
+                Host.RunFrames(5);
+
+                Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+                Assert.Equal(-1, ConnectionManager.SessionId);
+                Assert.False(GameObject.Find("shopButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.False(GameObject.Find("deckManagerButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.True(GameObject.Find("playButton").GetComponent<UIButton>().controlIsEnabled);
+                // No request leaves while offline.
+                int userId = 0;
+                MessageCreator._GetUserID((e, id) => userId = id);
+                Host.RunFrames(20);
+                Assert.False(ConnectionManager.isEmptyBuffer());
+                Assert.Empty(Host.Exceptions);
+        }
+}
