@@ -142,7 +142,8 @@ public class EngineTests
 			Play play = PlayOut(game);
 			Assert.True(play.deployed > 0 && play.moved > 0 && play.fights > 0 && play.drawn > 0, "deploy, move, fight, draw");
 			Assert.True(spells > 0 && abilities > 0, "a spell and an ability");
-			Assert.Equal(Game.VictoryType.Conquer, play.victory);
+			// Random decks: the AI may reach the domination limit before P1 conquers.
+			Assert.True(play.victory == Game.VictoryType.Conquer || play.victory == Game.VictoryType.Domination, "won: " + play.victory);
 		}
 		finally
 		{
