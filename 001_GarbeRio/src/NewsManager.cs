@@ -6,7 +6,10 @@ using System.Collections.Generic;
 
 public class NewsManager : MonoBehaviour
 {
-	public static readonly string urlNewsXml = "http://news.example/news/xml/news.xml";
+	/// <summary>
+	/// The address of the news XML, a setting: the scene or the player sets it.
+	/// </summary>
+	public static string urlNewsXml;
 
 	private List<News> _newsList = new List<News>();
 	public List<News> NewsList { get { return _newsList; } }

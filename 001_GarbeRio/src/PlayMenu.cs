@@ -42,6 +42,7 @@ public class PlayMenu : MonoBehaviour
 		}
 		else
 		{
+			MessageCreator._GetRank(GetRankReply);
 			// is this the first time we have been >= level 3?
 			if( XPManager.Instance.currentLevel < 3 )
 			{

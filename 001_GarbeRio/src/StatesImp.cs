@@ -399,9 +399,26 @@ public class ShopScreen : State
 
 public class Leaderboard : State 
 {
+	public System.Collections.Generic.List<LeaderboardPlayerData> leaderboard;
+
 	public Leaderboard()
 	{
 		state = STATES.Leaderboard;
+	}
+
+	protected override void Trigger_OnEnter()
+	{
+		MessageCreator._GetLeaderboards(GetLeaderboardsReply, false, 0);
+	}
+
+	void GetLeaderboardsReply(string error, System.Collections.Generic.List<LeaderboardPlayerData> leaderboards)
+	{
+		leaderboard = leaderboards;
+	}
+
+	protected override void Trigger_Back()
+	{
+		StateMachine.ChangeState(STATES.PlayMenu);
 	}
 }
 

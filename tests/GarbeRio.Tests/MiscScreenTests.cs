@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+// News, leaderboards, links, options, help, analytics and ads, the debug screens (issue 12).
+public class MiscScreenTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioMiscTests-" + Guid.NewGuid().ToString("N"));
+	WebSite web;
+
+	public void Dispose()
+	{
+		server.Stop();
+		if (web != null) web.Stop();
+		NewsManager.urlNewsXml = null;
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// ---- the start, the scenes' objects ----
+
+	static Action<string> extraScene;
+
+	// The player started as it starts, the screens' scenes holding their objects; then with
+	// remember-me stored, on past Splash.
+	void Boot(Action<string> scenes = null)
+	{
+		ConnectionManager.ResetSession();
+		SinglePlayerGame.ResetState();
+		FlurryAndroid.Events.Clear();
+		extraScene = scenes;
+		Player.Boot(server.URL, dataFolder);
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
+		Host.AddPrefab("News/NewsItem", BuildNewsItem);
+		Host.AddPrefab("Support/_XPManager", r => r.AddComponent<XPManager>());
+		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
+	}
+
+	void BootToMainMenu()
+	{
+		Boot();
+		SaveManager.SetLoginRememberMe(true);
+		Tap("buttonPressedForward");
+		Tap("buttonLoginPlayOffline");
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+	}
+
+	// Logged in through the program's own login call, then on to that screen.
+	void LogIn(string account, STATES screen)
+	{
+		Boot();
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = account, password = MessageCreator.HashString("pw") }));
+		string error = "none";
+		MessageCreator._LogIn(e => error = e, account, "pw");
+		Assert.True(RunUntil(() => error != "none"));
+		Assert.Null(error);
+		// What LoginHandler does next: the session decides offline play.
+		SinglePlayerGame.ResetState();
+		SinglePlayerGame.Init();
+		StateMachine.ChangeState(screen);
+		Host.RunFrames(50);
+	}
+
+	static void Tap(string handler)
+	{
+		Assert.True(Player.Press(handler), handler);
+		Host.RunFrames(50);
+	}
+
+	static bool RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	// What the program says on its log (standard error) while it does that.
+	static string Said(Action action)
+	{
+		TextWriter old = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try { action(); }
+		finally { Console.SetError(old); }
+		return log.ToString();
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	static UIButton Button(GameObject parent, string name, string handler)
+	{
+		UIButton b = Child<UIButton>(parent, name);
+		b.scriptWithMethodToInvoke = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+		b.methodToInvoke = handler;
+		return b;
+	}
+
+	static ScrollBar NewScrollBar(GameObject parent)
+	{
+		ScrollBar bar = Child<ScrollBar>(parent, "ScrollBar");
+		Set(bar, "_background", Child<SimpleSprite>(bar.gameObject, "Background"));
+		Set(bar, "_bar", Child<SimpleSprite>(bar.gameObject, "Bar"));
+		return bar;
+	}
+
+	// The news item prefab: what NewsItem's fields name.
+	static void BuildNewsItem(GameObject root)
+	{
+		NewsItem item = root.AddComponent<NewsItem>();
+		Set(item, "_image", Child<SimpleSprite>(root, "Image"));
+		foreach (string f in new[] { "title", "date", "content", "url" })
+			Set(item, "_" + f, Child<SpriteText>(root, f));
+		UIButton link = Child<UIButton>(root, "LinkButton");
+		link.gameObject.AddComponent<BoxCollider>();
+		link.scriptWithMethodToInvoke = item;
+		link.methodToInvoke = "GoToLink";
+		Set(item, "_linkButton", link);
+	}
+
+	static void BuildScene(string scene)
+	{
+		if (scene == "MainMenu")
+		{
+			GameObject go = new GameObject("MainMenuManager");
+			go.SetActive(false);
+			MainMenuManager menu = go.AddComponent<MainMenuManager>();
+			foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
+			{
+				UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
+				Child<SpriteText>(b.gameObject, "Label");
+				Set(menu, "_" + f + "Button", b);
+			}
+			GameObject main = new GameObject("Main");
+			main.transform.parent = go.transform;
+			Child<UIButton>(main, "ExitGameButton");
+
+			NewsView view = Child<NewsView>(go, "NewsView");
+			MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(view.gameObject, "Background");
+			background.itemAmount = 3;
+			Set(view, "_backgroundAnimation", background);
+			Set(view, "_scrollBar", NewScrollBar(view.gameObject));
+			Set(view, "_scrollList", Child<UIScrollList>(view.gameObject, "NewsList"));
+			Set(view, "_newsItemPrefab", Resources.Load("News/NewsItem"));
+			Set(menu, "_newsView", view);
+
+			NewsManager news = Child<NewsManager>(go, "NewsManager");
+			Set(news, "_newsView", view);
+			Set(news, "_newsStatus", Child<SpriteText>(news.gameObject, "NewsStatus"));
+			UIButton showNews = Set2(Child<UIButton>(go, "ShowNews"), news, "ShowNews");
+			UIButton refresh = Set2(Child<UIButton>(go, "RefreshNews"), news, "DownloadNews");
+			Set(menu, "_newsButton", showNews);
+			Child<SpriteText>(showNews.gameObject, "Label");
+			go.SetActive(true);
+		}
+		if (scene == "LinksMenu")
+			BuildLinksMenu();
+		if (scene == "PlayMenu")
+			BuildPlayMenu();
+	}
+
+	static void BuildLinksMenu()
+	{
+		GameObject go = new GameObject("LinksMenu");
+		go.SetActive(false);
+		go.AddComponent<LinksMenuManager>();
+		GameObject main = new GameObject("Main");
+		main.transform.parent = go.transform;
+		foreach (string b in new[] { "Website", "Forum", "Facebook", "GooglePlus", "Twitter", "GameCircle" })
+			Child<SpriteText>(Button(main, b + "Button", "buttonLinks" + b).gameObject, "Label");
+		go.SetActive(true);
+	}
+
+	static void BuildPlayMenu()
+	{
+		GameObject go = new GameObject("PlayMenu");
+		go.SetActive(false);
+		PlayMenu menu = go.AddComponent<PlayMenu>();
+		Set(menu, "_onlineMatch", Button(go, "OnlineMatch", "buttonMainMenuOnline"));
+		Set(menu, "_singlePlayer", Button(go, "SinglePlayer", "buttonMainMenuOffline"));
+		Set(menu, "_howToPlay", Button(go, "HowToPlay", "buttonMainMenuHelpMenu"));
+		Set(menu, "_replays", Child<UIButton>(go, "Replays"));
+		Set(menu, "_leaderboards", Button(go, "Leaderboards", "buttonMainMenuLeaderboards"));
+		Set(menu, "_questLog", Button(go, "QuestLog", "buttonMainMenuQuests"));
+		Set(menu, "_onlineMatchSubtitleLeft", Child<SpriteText>(go, "RankLabel"));
+		Set(menu, "_onlineMatchSubtitleRight", Child<SpriteText>(go, "RatingLabel"));
+		Set(menu, "_onlineMatchIcon", new GameObject("OnlineMatchIcon"));
+		Set(menu, "_lockIcon", Child<PackedSprite>(go, "LockIcon").gameObject);
+		go.SetActive(true);
+	}
+
+	static UIButton Set2(UIButton b, MonoBehaviour script, string method)
+	{
+		b.scriptWithMethodToInvoke = script;
+		b.methodToInvoke = method;
+		return b;
+	}
+
+	// A web site on loopback (a free port): path -> answer; a path it lacks answers 404.
+	class WebSite
+	{
+		readonly HttpListener listener = new HttpListener();
+		public readonly Dictionary<string, byte[]> Pages = new Dictionary<string, byte[]>();
+		public string URL;
+
+		public WebSite()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			URL = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(URL);
+			listener.Start();
+			new Thread(Serve) { IsBackground = true }.Start();
+		}
+
+		void Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext c;
+				try { c = listener.GetContext(); }
+				catch (Exception) { return; }
+				byte[] page;
+				lock (Pages)
+					if (!Pages.TryGetValue(c.Request.Url.AbsolutePath, out page)) page = null;
+				if (page == null) c.Response.StatusCode = 404;
+				else c.Response.OutputStream.Write(page, 0, page.Length);
+				c.Response.Close();
+			}
+		}
+
+		public void Stop() { listener.Close(); }
+	}
+
+	// ---- jobs ----
+
+	const string NewsXml =
+		"<?xml version=\"1.0\" encoding=\"utf-8\"?><news>"
+		+ "<n datetime=\"2026-11-02 09:00:00\" url=\"http://127.0.0.1/patch\" image=\"{0}patch.png\""
+		+ " title_en_US=\"Patch notes\" content_en_US=\"New cards are in.\" title_de_DE=\"Patchnotizen\" content_de_DE=\"Neue Karten.\"/>"
+		+ "<n datetime=\"2026-12-01 18:30:00\" url=\"http://127.0.0.1/cup\" image=\"{0}cup.png\""
+		+ " title_en_US=\"Winter cup\" content_en_US=\"Sign up now.\" title_de_DE=\"Winterpokal\" content_de_DE=\"Jetzt anmelden.\"/>"
+		+ "</news>";
+
+	static List<string> NewsTitles()
+	{
+		UIScrollList list = GameObject.Find("NewsList").GetComponent<UIScrollList>();
+		return Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.GetComponent<NewsItem>())
+			.Select(item => Get<SpriteText>(item, "_title").Text).ToList();
+	}
+
+	[Fact]
+	public void Job1_NewsLoadsFromTheNewsAddressAndShowsInEnglish_AFailedFeedLeavesTheMenu()
+	{
+		web = new WebSite();
+		web.Pages["/news.xml"] = Encoding.UTF8.GetBytes(string.Format(NewsXml, web.URL));
+		web.Pages["/patch.png"] = new byte[] { 1, 2, 3 };
+		NewsManager.urlNewsXml = web.URL + "news.xml";
+		LogIn("ann@example.org", STATES.MainMenu);
+
+		Assert.True(RunUntil(() => NewsTitles().Count == 2));
+		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles());
+		NewsItem first = GameObject.Find("NewsList").GetComponent<UIScrollList>().GetItem(0).gameObject.GetComponent<NewsItem>();
+		Assert.Equal("Sign up now.", Get<SpriteText>(first, "_content").Text);
+		Assert.Equal("Read more", Get<SpriteText>(first, "_url").Text);
+		Assert.StartsWith("News from ", GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text);
+
+		// The news button brings the view in; the link opens its address.
+		Assert.Empty(Host.Exceptions);
+		Assert.True(GameObject.Find("ShowNews").GetComponent<UIButton>().Tap());
+		Host.RunFrames(2);
+		Assert.True(UnityEngine.Object.FindObjectOfType<MainMenuManager>().NewsView.Visible);
+
+		// The feed fails: the items stay, the status tells.
+		web.Pages.Remove("/news.xml");
+		GameObject.Find("RefreshNews").GetComponent<UIButton>().Tap();
+		Assert.True(RunUntil(() => GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text.StartsWith("Could not load the news")));
+		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job2_LeaderboardAndThePlayersRankComeFromTheServer()
+	{
+		foreach (string a in new[] { "bea@example.org", "cid@example.org" })
+			server.Reply(MessageSerializer.serialize(new RegisterMessage { email = a, password = MessageCreator.HashString("pw") }));
+		server.SetRating("bea@example.org", 1720);
+		server.SetRating("cid@example.org", 1310);
+		LogIn("ann@example.org", STATES.PlayMenu);
+
+		// The play menu asks for the player's rank: second of three.
+		Assert.True(RunUntil(() => GameObject.Find("RankLabel").GetComponent<SpriteText>().Text == "Rank 2"));
+		Assert.Equal("Rating 1500", GameObject.Find("RatingLabel").GetComponent<SpriteText>().Text);
+		Assert.Equal(2, MainSupport.playerRank);
+		Assert.Equal(1500, MainSupport.playerRating);
+
+		Tap("buttonMainMenuLeaderboards");
+		Assert.Equal(STATES.Leaderboard, StateMachine.currentState);
+		Leaderboard board = (Leaderboard)StateMachine.currentStateObject;
+		Assert.True(RunUntil(() => board.leaderboard != null));
+		Assert.Equal(new[] { "1 bea@example.org 1720", "2 ann@example.org 1500", "3 cid@example.org 1310" },
+			board.leaderboard.Select(p => p.rank + " " + p.name + " " + p.rating));
+
+		Tap("buttonPressedBack");
+		Assert.Equal(STATES.PlayMenu, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job3_LinksAndPrivacyReportTheAddressTheyWouldOpen()
+	{
+		BootToMainMenu();
+		Tap("buttonMainMenuLinks");
+		Assert.Equal(STATES.LinksMenu, StateMachine.currentState);
+		Assert.Null(GameObject.Find("GameCircleButton"));
+
+		Assert.Contains("OpenURL: http://www.game-site.example/forum/", Said(() => GameObject.Find("ForumButton").GetComponent<UIButton>().Tap()));
+		Assert.Contains("OpenURL: http://twitter.com/examplegamepage", Said(() => GameObject.Find("TwitterButton").GetComponent<UIButton>().Tap()));
+		// The privacy page exists for Android and iOS; this client says it is a web player, so
+		// nothing opens, as the handler's comment says.
+		Assert.DoesNotContain("OpenURL", Said(() => Player.Press("buttonLoginPrivacy")));
+
+		Tap("buttonPressedBack");
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+}
