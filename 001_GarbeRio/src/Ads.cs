@@ -30,6 +30,7 @@ public class Ads
 	{
 		if (!adsEnabled)
 		{
+			Debug.Log("Ads: ads are off, no ad is shown");
 			return;
 		}
 		Debug.Log("Ads: an ad would be shown here");

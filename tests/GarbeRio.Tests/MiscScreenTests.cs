@@ -43,6 +43,7 @@ public class MiscScreenTests : IDisposable
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
 		Host.AddPrefab("News/NewsItem", BuildNewsItem);
+		Host.AddPrefab("Help/ListItem", BuildHelpItem);
 		Host.AddPrefab("Support/_XPManager", r => r.AddComponent<XPManager>());
 		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
@@ -186,6 +187,37 @@ public class MiscScreenTests : IDisposable
 			BuildLinksMenu();
 		if (scene == "PlayMenu")
 			BuildPlayMenu();
+		if (scene == "HelpMenu")
+			BuildHelpMenu();
+	}
+
+	// A row of the help list: title, subtitle, checkmark and the button.
+	static void BuildHelpItem(GameObject root)
+	{
+		HelpListItem item = root.AddComponent<HelpListItem>();
+		item.itemTitle = Child<SpriteText>(root, "LabelTitle");
+		item.itemSubTitle = Child<SpriteText>(root, "LabelSubTitle");
+		item.symbol = new GameObject("Symbol");
+		item.symbol.transform.parent = root.transform;
+		Child<UIButton>(root, "Button");
+	}
+
+	static void BuildHelpMenu()
+	{
+		GameObject go = new GameObject("HelpMenu");
+		go.SetActive(false);
+		HelpScrollList help = go.AddComponent<HelpScrollList>();
+		GameObject images = new GameObject("TutorialImages");
+		images.transform.parent = go.transform;
+		help.tutorialImages = HelpScrollList.howToPlayTopics.Select((t, i) => { GameObject img = new GameObject("Image" + i); img.transform.parent = images.transform; return img; }).ToArray();
+		help.scrollList = Child<UIScrollList>(go, "HelpList");
+		help.listItemPrefabNormal = help.listItemPrefabLight = (GameObject)Resources.Load("Help/ListItem");
+		help.popupItems = new GameObject("PopupItems");
+		help.popupItems.transform.parent = go.transform;
+		help.prevButton = Child<UIButton>(help.popupItems, "Prev");
+		help.nextButton = Child<UIButton>(help.popupItems, "Next");
+		help.pageNumber = Child<SpriteText>(help.popupItems, "PageNumber");
+		go.SetActive(true);
 	}
 
 	static void BuildLinksMenu()
@@ -354,5 +386,66 @@ public class MiscScreenTests : IDisposable
 		Tap("buttonPressedBack");
 		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	static HelpListItem HelpRow(int i)
+	{
+		return GameObject.Find("HelpList").GetComponent<UIScrollList>().GetItem(i).gameObject.GetComponent<HelpListItem>();
+	}
+
+	[Fact]
+	public void Job5_HelpListsItsTopicsAndOpensOne()
+	{
+		BootToMainMenu();
+		Tap("buttonMainMenuPlay");
+		Tap("buttonMainMenuHelpMenu");
+		Assert.Equal(STATES.HelpMenu, StateMachine.currentState);
+
+		Assert.Equal(7, GameObject.Find("HelpList").GetComponent<UIScrollList>().Count);
+		Assert.Equal("Tutorial 2", HelpRow(1).itemTitle.Text);
+		Assert.Equal(new[] { "The basics", "Resources", "Creatures", "Spells", "Heroes", "Domination", "Shop" },
+			Enumerable.Range(0, 7).Select(i => HelpRow(i).itemSubTitle.Text));
+
+		// Offline, the shop and AI topics are closed: a tap on one opens nothing.
+		HelpRow(3).GetComponentInChildren<UIButton>().Tap();
+		Host.RunFrames(50);
+		Assert.Equal(STATES.HelpMenu, StateMachine.currentState);
+
+		HelpRow(1).GetComponentInChildren<UIButton>().Tap();
+		Host.RunFrames(50);
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+		Assert.Equal(GarbeRio.GameEngine.TutorialManager.TutorialProgress.RULES_2, GarbeRio.GameEngine.TutorialManager.Instance.CurrentTutorial);
+		Assert.True(GarbeRio.GameEngine.TutorialManager.startedFromMenu);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job6_AnEventGoesToAnalyticsWithItsParameters_TheAdAskedForIsNotShown()
+	{
+		GarbeRio.GameEngine.Game.Release();
+		BootToMainMenu();
+		// The play menu asks for an ad; the start turned ads off.
+		string said = Said(() => Tap("buttonMainMenuPlay"));
+		Assert.Equal(STATES.PlayMenu, StateMachine.currentState);
+		Assert.Contains("Ads: ads are off, no ad is shown", said);
+		Assert.DoesNotContain("an ad would be shown", said);
+
+		// The player's hero ability in a practice match is reported, with the hero's name and the
+		// player's data.
+		EventReporter.SetPlayerData("PlayerLevel", 20);
+		Assert.True(Player.Press("buttonMainMenuPractice"));
+		GarbeRio.GameEngine.Game game = GarbeRio.GameEngine.Game.Instance;
+		GarbeRio.GameEngine.Player p1 = game.PlayerWithID(GarbeRio.GameEngine.Player.PLAYER_ID.P1);
+		p1.SetHeroCardWithClass(62);
+		Assert.True(RunUntil(() => game.TurnNumber > 0));
+		Assert.True(game.PlayController.ActivateAbility(GarbeRio.GameEngine.Player.PLAYER_ID.P1, p1.HeroCard));
+
+		KeyValuePair<string, Dictionary<string, string>> e = FlurryAndroid.Events.Last();
+		Assert.Equal("MATCH_USED_HERO_ABILITY", e.Key);
+		Assert.False(string.IsNullOrEmpty(p1.HeroCard.Name));
+		Assert.Equal(p1.HeroCard.Name, e.Value["Hero Name"]);
+		Assert.Equal("Regular", e.Value["PlayerLevel"]);
+		Assert.Empty(Host.Exceptions);
+		GarbeRio.GameEngine.Game.Release();
 	}
 }
