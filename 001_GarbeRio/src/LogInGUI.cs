@@ -102,6 +102,9 @@ public class LogInGUI : MonoBehaviour
     {
         // Same two-second pause lets the success message show before the state change.
         yield return new WaitForSeconds(2);
+        // As LoginHandler does: the new session decides offline play.
+        SinglePlayerGame.ResetState();
+        SinglePlayerGame.Init();
         StateMachine.Trigger(SM_EVENTS.Default);
     }
 }

@@ -44,6 +44,7 @@ public class MiscScreenTests : IDisposable
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
 		Host.AddPrefab("News/NewsItem", BuildNewsItem);
 		Host.AddPrefab("Help/ListItem", BuildHelpItem);
+		Host.AddPrefab("Support/Loader", BuildLoader);
 		Host.AddPrefab("Support/_XPManager", r => r.AddComponent<XPManager>());
 		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
@@ -189,6 +190,19 @@ public class MiscScreenTests : IDisposable
 			BuildPlayMenu();
 		if (scene == "HelpMenu")
 			BuildHelpMenu();
+	}
+
+	// The loader prefab: what LoaderIcon's fields name.
+	static void BuildLoader(GameObject root)
+	{
+		MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
+		animation.itemAmount = 0;
+		LoaderIcon loader = root.AddComponent<LoaderIcon>();
+		Set(loader, "_loadingAnimation", animation);
+		Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
+		Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
+		Set(loader, "_cancelButtonIcon", new GameObject("CancelIcon"));
+		Set(loader, "_menuBackground", new GameObject("MenuBackground"));
 	}
 
 	// A row of the help list: title, subtitle, checkmark and the button.
@@ -447,5 +461,75 @@ public class MiscScreenTests : IDisposable
 		Assert.Equal("Regular", e.Value["PlayerLevel"]);
 		Assert.Empty(Host.Exceptions);
 		GarbeRio.GameEngine.Game.Release();
+	}
+
+	// The debug login form in the login scene.
+	void BootToLogInGUI()
+	{
+		Boot(scene => { if (scene == "LoginScreen") new GameObject("LogInGUI").AddComponent<LogInGUI>().loaderPrefab = (GameObject)Resources.Load("Support/Loader"); });
+		SaveManager.SetLoginRememberMe(true);
+		Tap("buttonPressedForward");
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+	}
+
+	static void LogInThroughTheForm(string email, string password)
+	{
+		Host.TypeInto(0, email);
+		Host.TypeInto(1, password);
+		Host.PressButton("Log in / Register");
+		Host.Tick();
+	}
+
+	[Fact]
+	public void Job7_LogInGUIRegistersAnUnknownAccountAndLogsIn_AWrongPasswordIsRefused()
+	{
+		BootToLogInGUI();
+		LogInThroughTheForm("dan@example.org", "pw5");
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
+		Assert.NotEqual(-1, ConnectionManager.SessionId);
+		Assert.False(SinglePlayerGame.offlineGame);
+		Assert.IsType<LoginReply>(server.Reply(MessageSerializer.serialize(new LoginMessage { email = "dan@example.org", password = MessageCreator.HashString("pw5") })));
+
+		BootToLogInGUI();
+		LogInThroughTheForm("dan@example.org", "nope");
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LoaderIcon>() != null && GameObject.Find("Feedback").GetComponent<SpriteText>().Text == "Login failed - wrong password"));
+		// The form comes back after two seconds; the player stays at the login.
+		Host.RunFrames(110);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LoaderIcon>());
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Equal(-1, ConnectionManager.SessionId);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job7_RatingTestComputesNewRatingsFromItsFields()
+	{
+		// The debug screen in the first scene.
+		Boot();
+		RatingTest test = new GameObject("RatingTest").AddComponent<RatingTest>();
+		Host.Tick();
+		Assert.Equal(1500d, Get<double>(test, "p1Rating"));
+
+		// P1 1600 beats P2 1500: P1 rises, P2 falls, by the rating calculator's rule.
+		Host.TypeInto(0, "1600");
+		Host.Tick();
+		double p1 = 1600, p1RD = 300, p1DeckRD = 50, p2 = 1500, p2RD = 300, p2DeckRD = 50;
+		GarbeRio.Extraordinaries.Server.RatingCalculatorTest.UpdateRatings(ref p1, ref p1RD, ref p1DeckRD, ref p2, ref p2RD, ref p2DeckRD);
+		Host.PressButton("Calculate");
+		Host.Tick();
+		Assert.Equal(p1, Get<double>(test, "p1Rating"));
+		Assert.Equal(p2, Get<double>(test, "p2Rating"));
+		Assert.True(p1 > 1600 && p2 < 1500);
+
+		// Right wins the next one; Reset puts both back at 1500.
+		Host.PressButton("Right");
+		Host.PressButton("Calculate");
+		Host.Tick();
+		Assert.True(Get<double>(test, "p2Rating") > p2);
+		Host.PressButton("Reset");
+		Host.Tick();
+		Assert.Equal(1500d, Get<double>(test, "p1Rating"));
+		Assert.Equal(1500d, Get<double>(test, "p2Rating"));
+		Assert.Empty(Host.Exceptions);
 	}
 }
