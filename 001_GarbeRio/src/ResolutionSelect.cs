@@ -17,6 +17,11 @@ public class ResolutionSelect : MonoBehaviour
         Resolution resolution = Screen.currentResolution;
         // Startup always switches to fullscreen at the desktop's current resolution.
         Screen.SetResolution(resolution.width, Screen.currentResolution.height, true);
+        // Handed on: ResolutionEnforcer keeps a window at the chosen size, iPadCameraAdjust reads
+        // the saved pixel-perfect option.
+        MainSupport.ChosenScreenWidth = resolution.width;
+        MainSupport.ChosenScreenHeight = resolution.height;
+        MainSupport.CameraPixelPerfect = SaveManager.GetCameraPixelPerfect();
 
         ResumeStartUp();
     }

@@ -24,6 +24,7 @@ public class MiscScreenTests : IDisposable
 		server.Stop();
 		if (web != null) web.Stop();
 		NewsManager.urlNewsXml = null;
+		Screen.SetResolution(1024, 768, false);
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
@@ -37,6 +38,7 @@ public class MiscScreenTests : IDisposable
 	{
 		ConnectionManager.ResetSession();
 		SinglePlayerGame.ResetState();
+		SinglePlayerGame.offlineGame = true;
 		FlurryAndroid.Events.Clear();
 		extraScene = scenes;
 		Player.Boot(server.URL, dataFolder);
@@ -530,6 +532,64 @@ public class MiscScreenTests : IDisposable
 		Host.Tick();
 		Assert.Equal(1500d, Get<double>(test, "p1Rating"));
 		Assert.Equal(1500d, Get<double>(test, "p2Rating"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The first scene's start-up objects: the resolution choice, which then turns on the scene's
+	// base and splashes, and the window's size keeper.
+	static void StartUp()
+	{
+		GameObject go = new GameObject("ResolutionSelect");
+		go.SetActive(false);
+		ResolutionSelect select = go.AddComponent<ResolutionSelect>();
+		select.commonSceneBase = new GameObject("CommonSceneBase");
+		select.splashes = new GameObject("Splashes");
+		select.commonSceneBase.SetActive(false);
+		select.splashes.SetActive(false);
+		go.SetActive(true);
+		new GameObject("ResolutionEnforcer").AddComponent<ResolutionEnforcer>();
+		Host.Tick();
+		Assert.True(select.splashes.activeSelf);
+		Assert.Null(GameObject.Find("ResolutionSelect"));
+	}
+
+	[Fact]
+	public void Job4_TheResolutionAndAnOptionAreChosenAndKeptForTheNextStart()
+	{
+		// A tall desktop screen; the first start reports itself.
+		Screen.SetResolution(1536, 2048, false);
+		Boot();
+		StartUp();
+		Assert.Equal("GAME_FIRST_LOADED", FlurryAndroid.Events.Single().Key);
+		Assert.True(Screen.fullScreen);
+		Assert.Equal(new[] { 1536, 2048 }, new[] { MainSupport.ChosenScreenWidth, MainSupport.ChosenScreenHeight });
+
+		// Out of fullscreen into a smaller window: the chosen size comes back.
+		Screen.fullScreen = false;
+		Screen.width = 800;
+		Screen.height = 600;
+		Host.Tick();
+		Assert.Equal(new[] { 1536, 2048 }, new[] { Screen.width, Screen.height });
+		Assert.False(Screen.fullScreen);
+
+		// Without the pixel-perfect option the camera keeps its size.
+		SaveManager.SetLoginRememberMe(true);
+		Tap("buttonPressedForward");
+		Assert.Equal(5f, Camera.main.orthographicSize);
+
+		// The option is set (the options screen's setter) and kept through the quit.
+		SaveManager.SetCameraPixelPerfect(true);
+		Application.Quit();
+		Host.Tick();
+
+		Screen.SetResolution(1536, 2048, false);
+		Boot();
+		StartUp();
+		Assert.Empty(FlurryAndroid.Events);
+		Assert.True(MainSupport.CameraPixelPerfect);
+		Tap("buttonPressedForward");
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Equal(2048f / 48f, Camera.main.orthographicSize, 3);
 		Assert.Empty(Host.Exceptions);
 	}
 }
