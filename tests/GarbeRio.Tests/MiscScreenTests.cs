@@ -278,6 +278,7 @@ public class MiscScreenTests : IDisposable
 	{
 		readonly HttpListener listener = new HttpListener();
 		public readonly Dictionary<string, byte[]> Pages = new Dictionary<string, byte[]>();
+		public readonly List<string> Asked = new List<string>();
 		public string URL;
 
 		public WebSite()
@@ -301,7 +302,10 @@ public class MiscScreenTests : IDisposable
 				catch (Exception) { return; }
 				byte[] page;
 				lock (Pages)
+				{
+					Asked.Add(c.Request.Url.AbsolutePath);
 					if (!Pages.TryGetValue(c.Request.Url.AbsolutePath, out page)) page = null;
+				}
 				if (page == null) c.Response.StatusCode = 404;
 				else c.Response.OutputStream.Write(page, 0, page.Length);
 				c.Response.Close();
@@ -343,15 +347,18 @@ public class MiscScreenTests : IDisposable
 		Assert.Equal("Sign up now.", Get<SpriteText>(first, "_content").Text);
 		Assert.Equal("Read more", Get<SpriteText>(first, "_url").Text);
 		Assert.StartsWith("News from ", GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text);
+		// Each item's image comes from its address (one of them is missing: the item stays).
+		Assert.True(RunUntil(() => { lock (web.Pages) return web.Asked.Contains("/patch.png") && web.Asked.Contains("/cup.png"); }));
 
 		// The news button brings the view in; the link opens its address.
 		Assert.Empty(Host.Exceptions);
 		Assert.True(GameObject.Find("ShowNews").GetComponent<UIButton>().Tap());
 		Host.RunFrames(2);
 		Assert.True(UnityEngine.Object.FindObjectOfType<MainMenuManager>().NewsView.Visible);
+		Assert.Contains("OpenURL: http://127.0.0.1/cup", Said(() => first.GetComponentInChildren<UIButton>().Tap()));
 
 		// The feed fails: the items stay, the status tells.
-		web.Pages.Remove("/news.xml");
+		lock (web.Pages) web.Pages.Remove("/news.xml");
 		GameObject.Find("RefreshNews").GetComponent<UIButton>().Tap();
 		Assert.True(RunUntil(() => GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text.StartsWith("Could not load the news")));
 		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles());
