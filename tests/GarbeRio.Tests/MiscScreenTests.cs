@@ -32,8 +32,8 @@ public class MiscScreenTests : IDisposable
 
 	static Action<string> extraScene;
 
-	// The player started as it starts, the screens' scenes holding their objects; then with
-	// remember-me stored, on past Splash.
+	// The player started as it starts (a fresh process: offline until a login), the screens' scenes
+	// holding their objects and the prefabs they load.
 	void Boot(Action<string> scenes = null)
 	{
 		ConnectionManager.ResetSession();
@@ -51,6 +51,7 @@ public class MiscScreenTests : IDisposable
 		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
 
+	// An earlier start stored remember-me: past Splash to the login, then offline to the main menu.
 	void BootToMainMenu()
 	{
 		Boot();
@@ -158,7 +159,7 @@ public class MiscScreenTests : IDisposable
 			GameObject go = new GameObject("MainMenuManager");
 			go.SetActive(false);
 			MainMenuManager menu = go.AddComponent<MainMenuManager>();
-			foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
+			foreach (var f in new[] { "play", "options", "deckManager", "shop", "login", "register", "kickstarter" })
 			{
 				UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
 				Child<SpriteText>(b.gameObject, "Label");
@@ -180,10 +181,11 @@ public class MiscScreenTests : IDisposable
 			NewsManager news = Child<NewsManager>(go, "NewsManager");
 			Set(news, "_newsView", view);
 			Set(news, "_newsStatus", Child<SpriteText>(news.gameObject, "NewsStatus"));
-			UIButton showNews = Set2(Child<UIButton>(go, "ShowNews"), news, "ShowNews");
-			UIButton refresh = Set2(Child<UIButton>(go, "RefreshNews"), news, "DownloadNews");
-			Set(menu, "_newsButton", showNews);
+			// The news button shows the view, the view's refresh button downloads again.
+			UIButton showNews = Wire(Child<UIButton>(go, "ShowNews"), news, "ShowNews");
 			Child<SpriteText>(showNews.gameObject, "Label");
+			Set(menu, "_newsButton", showNews);
+			Wire(Child<UIButton>(view.gameObject, "RefreshNews"), news, "DownloadNews");
 			go.SetActive(true);
 		}
 		if (scene == "LinksMenu")
@@ -266,7 +268,7 @@ public class MiscScreenTests : IDisposable
 		go.SetActive(true);
 	}
 
-	static UIButton Set2(UIButton b, MonoBehaviour script, string method)
+	static UIButton Wire(UIButton b, MonoBehaviour script, string method)
 	{
 		b.scriptWithMethodToInvoke = script;
 		b.methodToInvoke = method;
