@@ -437,6 +437,9 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	public void Trigger(Triggers trigger, params object[] data){ // takes trigger and vars used for each quest
+        // The AI's search thread plays out moves that never happen.
+        if (!AIExtensions.OkToFireEvents())
+            return;
         if (_quests == null || _quests.Count == 0)
             return;
 

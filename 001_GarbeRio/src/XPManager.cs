@@ -311,7 +311,7 @@ public class XPManager : MonoBehaviour {
 		XPGained = XPGained + gain;
 		if (TotalXPGained == null)
 			TotalXPGained = 0;
-		TotalXPGained = TotalXPGained + XPGained;
+		TotalXPGained = TotalXPGained + gain;
 	}
 	
 	/// <summary>

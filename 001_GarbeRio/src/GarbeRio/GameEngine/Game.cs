@@ -240,6 +240,10 @@ namespace GarbeRio.GameEngine
             if (AIExtensions.OkToFireEvents())
             {
                 GameOverEvent(winner, vt);
+                if (!AI_COPY) {
+                    QuestManager.Instance.Trigger(QuestManager.Triggers.GAME_OVER, winner, vt);
+                    QuestManager.Instance.Trigger(QuestManager.Triggers.MATCH_END);
+                }
             }
 		}
 		
