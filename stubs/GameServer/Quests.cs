@@ -43,7 +43,7 @@ public partial class GameServer
     }
 
     // Every account starts with these (the conditions are QuestManager.Conditions: 5 DEPLOY_UNIT,
-    // 2 WIN_MATCH, 1 PLAY_MATCH, 37 KILL_ENEMY).
+    // 2 WIN_MATCH, 1 PLAY_MATCH, 26 KILL_ENEMY).
     static List<QuestData> StartingQuests()
     {
         return new List<QuestData>
@@ -51,7 +51,7 @@ public partial class GameServer
             NewQuest(1, QuestType.BASIC, 2100, "DeployUnit", 5, 3, new QuestRewardData { type = (int)QuestRewardType.INFLUENCE, influence = 100, cardId = -1 }),
             NewQuest(2, QuestType.BASIC, 2101, "WinMatch", 2, 1, new QuestRewardData { type = (int)QuestRewardType.CARD, influence = 0, cardId = 35 }),
             NewQuest(11, QuestType.DAILY, 2102, "PlayMatch", 1, 1, new QuestRewardData { type = (int)QuestRewardType.INFLUENCE, influence = 50, cardId = -1 }),
-            NewQuest(12, QuestType.DAILY, 2103, "KillEnemy", 37, 5, new QuestRewardData { type = (int)QuestRewardType.INFLUENCE, influence = 25, cardId = -1 }),
+            NewQuest(12, QuestType.DAILY, 2103, "KillEnemy", 26, 5, new QuestRewardData { type = (int)QuestRewardType.INFLUENCE, influence = 25, cardId = -1 }),
         };
     }
 

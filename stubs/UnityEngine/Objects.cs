@@ -162,8 +162,11 @@ namespace UnityEngine
             return null;
         }
 
-        // Tags are not part of this stand-in: no object carries one.
-        public static GameObject FindGameObjectWithTag(string tag) { return null; }
+        // The tag a scene or prefab gives the object ("Untagged" unless set).
+        public string tag = "Untagged";
+
+        // The first active object of the scene carrying that tag.
+        public static GameObject FindGameObjectWithTag(string tag) { return Host.live.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy); }
 
         internal void Activate()
         {
@@ -425,7 +428,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, false) { activeSelfFlag = src.activeSelfFlag };
+            var go = new GameObject(src.name, false) { activeSelfFlag = src.activeSelfFlag, tag = src.tag };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.CopyFrom(src.transform);

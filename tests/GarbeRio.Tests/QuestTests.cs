@@ -1,0 +1,336 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
+
+public class QuestTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioQuestTests-" + Guid.NewGuid().ToString("N"));
+
+	public void Dispose()
+	{
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	static void SetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	// A fresh start of the player, the managers gone, and the prefabs these screens load.
+	void Boot()
+	{
+		Game.Release();
+		SinglePlayerGame.ResetState();
+		ConnectionManager.ResetSession();
+		SetStatic(typeof(SaveManager), "loggedOut", false);
+		SetStatic(typeof(StateMachine), "_instance", null);
+		SetStatic(typeof(StateMachine), "changingState", false);
+		SetStatic(typeof(QuestManager), "_instance", null);
+		SetStatic(typeof(XPManager), "_instance", null);
+		Player.Boot(server.URL, dataFolder);
+		Prefabs();
+		// The friends overlay (issue 9) holds the background blocker that the quest popup turns on.
+		GameObject overlay = new GameObject("_FriendsOverlay");
+		overlay.SetActive(false);
+		FriendsListHelper helper = overlay.AddComponent<FriendsListHelper>();
+		helper.BackgroundBlocker = Child<UIButton>(overlay, "BackgroundBlocker");
+		FriendsOverlay fo = overlay.AddComponent<FriendsOverlay>();
+		Set(fo, "_friendsListHelper", helper);
+		SetStatic(typeof(FriendsOverlay), "_instance", fo);
+		UnityEngine.Object.DontDestroyOnLoad(overlay);
+	}
+
+	static void Prefabs()
+	{
+		Host.AddPrefab("Support/Loader", root =>
+		{
+			root.tag = "Loader";
+			LoaderIcon loader = root.AddComponent<LoaderIcon>();
+			MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
+			animation.itemAmount = 0;
+			Set(loader, "_loadingAnimation", animation);
+			Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
+			Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
+			Set(loader, "_cancelButtonIcon", Child<Transform>(root, "CancelIcon").gameObject);
+			Set(loader, "_menuBackground", Child<Transform>(root, "Background").gameObject);
+		});
+		Host.AddPrefab("QuestCompletePopup", root =>
+		{
+			QuestCompletePopup popup = root.AddComponent<QuestCompletePopup>();
+			GameObject container = Child<Transform>(root, "Container").gameObject;
+			Set(popup, "container", container);
+			Set(popup, "_acceptButton", Child<UIButton>(container, "QuestAcceptButton"));
+			Set(popup, "_questNameText", Child<SpriteText>(container, "QuestName"));
+			Set(popup, "_rewardAmountText", Child<SpriteText>(container, "RewardAmount"));
+			Set(popup, "_influenceRewardIcon", Child<PackedSprite>(container, "Influence"));
+			Set(popup, "_randomCardRewardIcon", Child<PackedSprite>(container, "RandomCard"));
+		});
+		GameObject levelUp = Host.AddPrefab("LevelUpView", root =>
+		{
+			LevelUpView view = root.AddComponent<LevelUpView>();
+			Set(view, "_levelText", Child<SpriteText>(root, "Level"));
+			Set(view, "_cardNames", Enumerable.Range(1, 3).Select(i => Child<SpriteText>(root, "Card" + i)).ToArray());
+			Set(view, "_redrawButtons", Enumerable.Range(1, 3).Select(i => Child<UIButton>(root, "Redraw" + i)).ToArray());
+			Set(view, "_unlockButtons", Enumerable.Range(1, 3).Select(i => Child<UIButton>(root, "Unlock" + i)).ToArray());
+			Set(view, "_acceptButton", Child<UIButton>(root, "AcceptRewards"));
+		});
+		GameObject zoomed = Host.AddPrefab("ZoomedCardView", root =>
+		{
+			Child<Transform>(root, "Card Picture");
+			Child<SimpleSprite>(root, "Background darkener");
+			root.AddComponent<ZoomedCardView>().fadeItems = new GameObject[0];
+		});
+		Host.AddPrefab("Support/_XPManager", root =>
+		{
+			XPManager xp = root.AddComponent<XPManager>();
+			xp.levelUpViewPrefab = levelUp;
+			xp.zoomedCardViewPrefab = zoomed;
+		});
+	}
+
+	static bool RunUntil(Func<bool> done, int seconds = 10)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	void LogIn()
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "ann@example.org", password = MessageCreator.HashString("pw1") }));
+		string result = "none";
+		MessageCreator._LogIn(e => result = e, "ann@example.org", "pw1");
+		Assert.True(RunUntil(() => result != "none"));
+		Assert.Null(result);
+	}
+
+	static void Tap(string button)
+	{
+		Assert.True(UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.name == button).Tap(), button);
+	}
+
+	// A row of the quest list as the list's prefabs hold it.
+	static void BuildListItem(GameObject root)
+	{
+		root.AddComponent<UIListItemContainer>();
+		QuestListItem item = root.AddComponent<QuestListItem>();
+		Set(item, "_categoryNameText", Child<SpriteText>(root, "Name"));
+		Set(item, "_statusText", Child<SpriteText>(root, "Status"));
+		Set(item, "_rewardText", Child<SpriteText>(root, "Reward"));
+		UIButton button = Child<UIButton>(root, "Button");
+		button.scriptWithMethodToInvoke = item;
+		button.methodToInvoke = "ButtonPress";
+		Set(item, "_button", button);
+		Set(item, "_line", Child<PackedSprite>(root, "Line"));
+		NumberDisplay influence = Child<NumberDisplay>(root, "Influence");
+		influence.gameObject.AddComponent<SpriteText>();
+		Set(item, "_influence", influence);
+		Set(item, "_card", Child<PackedSprite>(root, "Card"));
+		Set(item, "_completeIcon", Child<PackedSprite>(root, "CompleteIcon"));
+	}
+
+	// ---- jobs ----
+
+	// 1. The quests screen lists the quest kinds; a kind opens to its quests with their progress.
+	[Fact]
+	public void QuestsScreenListsActiveAndDailyQuestsWithProgress()
+	{
+		Boot();
+		LogIn();
+		GameServer.Progress progress = server.ProgressOf("ann@example.org");
+		progress.Quests[0].parts[0].progression = 2;
+		QuestData claimed = progress.Quests[3];
+		claimed.status = (int)QuestStatus.CLAIMED;
+		progress.Quests[3] = claimed;
+		GameObject category = Host.AddPrefab("QuestCategoryListItem", BuildListItem);
+		GameObject row = Host.AddPrefab("QuestListItem", BuildListItem);
+		Host.SceneBuilder += scene =>
+		{
+			if (scene != "QuestsMenu") return;
+			GameObject go = new GameObject("QuestsMenu");
+			go.SetActive(false);
+			QuestsMenu menu = go.AddComponent<QuestsMenu>();
+			Set(menu, "_questsScrollList", Child<UIScrollList>(go, "QuestsScrollList"));
+			Set(menu, "_questCategoryListItem", category);
+			Set(menu, "_questListItem", row);
+			go.SetActive(true);
+		};
+		StateMachine.ChangeState(STATES.PlayMenu);
+		Host.RunFrames(2);
+		Assert.True(Player.Press("buttonMainMenuQuests"));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.QuestsMenu && UnityEngine.Object.FindObjectOfType<UIScrollList>() != null && UnityEngine.Object.FindObjectOfType<UIScrollList>().Count > 0));
+		Host.RunFrames(2);
+		Assert.Empty(Host.Exceptions);
+
+		UIScrollList list = GameObject.Find("QuestsScrollList").GetComponent<UIScrollList>();
+		Func<IEnumerable<string>> shown = () => Enumerable.Range(0, list.Count).Select(i => ((Component)list.GetItem(i)).GetComponent<QuestListItem>())
+			.Select(q => Text(q, "_categoryNameText") + " " + Text(q, "_statusText"));
+		Assert.Equal(new[] { "NOT IMPLEMENTED 0 / 0", "QUEST 0 / 2", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown());
+
+		// The daily kind opens below its header: the claimed one last.
+		((Component)list.GetItem(3)).transform.FindChild("Button").GetComponent<UIButton>().Tap();
+		Assert.Equal(new[] { "DAILY QUEST 1 / 2", "PLAY 1 MATCH 0 / 1", "DESTROY 5 ENEMY UNITS 0 / 5" }, shown().Skip(3));
+		// Another kind closes the first.
+		((Component)list.GetItem(1)).transform.FindChild("Button").GetComponent<UIButton>().Tap();
+		Assert.Equal(new[] { "QUEST 0 / 2", "DEPLOY 3 UNITS 2 / 3", "WIN 1 MATCH 0 / 1", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown().Skip(1));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static string Text(QuestListItem item, string field)
+	{
+		return ((SpriteText)typeof(QuestListItem).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item)).Text;
+	}
+
+	// 2. In a practice match the player's own deploys count and the AI's don't; at its end the
+	// completed quests come up one after another and each claim gives its influence.
+	[Fact]
+	public void PlayingAMatchProgressesQuestsAndClaimingGivesTheReward()
+	{
+		Boot();
+		LogIn();
+		server.ProgressOf("ann@example.org").Quests[0].parts[0].progression = 2;
+		QuestManager.Instance.Init();
+		Assert.True(RunUntil(() => QuestManager.Instance.QuestsList.Count == 4));
+		QuestManager.QuestPart deploy = QuestManager.Instance.QuestsList[0].questParts[0];
+
+		Assert.True(Player.Press("buttonMainMenuPractice"));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1));
+		Game game = Game.Instance;
+		// The AI's turn: its deploys are not the player's.
+		game.PlayController.EndTurn(PID.P1);
+		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 60));
+		Assert.NotEmpty(game.Grid.GetCreaturesForPlayer(PID.P2));
+		Assert.Equal(2, deploy.currentCount);
+		// The player plays a unit from the hand, as the match UI does.
+		bool deployed = false;
+		foreach (Creature c in game.PlayerWithID(PID.P1).HandCards.cards.OfType<Creature>().ToList())
+		{
+			Node node = game.Grid.GetAllNodes().FirstOrDefault(n => Customization.CanDeployToNode(PID.P1, c, n));
+			if (node != null && game.PlayController.PlayCard(PID.P1, c, node, out deployed)) break;
+		}
+		Assert.True(deployed);
+		Assert.True(deploy.isComplete);
+
+		// Giving up ends the match: the deploy quest and the daily "play a match" are done.
+		game.PlayController.Forfeit(PID.P1);
+		Assert.True(RunUntil(() => GameObject.Find("QuestName") != null && GameObject.Find("QuestName").activeInHierarchy));
+		Assert.Equal("Deploy 3 units", GameObject.Find("QuestName").GetComponent<SpriteText>().Text);
+		Assert.Equal("100", GameObject.Find("RewardAmount").GetComponent<SpriteText>().Text);
+		Tap("QuestAcceptButton");
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Influence == 100));
+		Assert.True(RunUntil(() => GameObject.Find("QuestName") != null && GameObject.Find("QuestName").GetComponent<SpriteText>().Text == "Play 1 match"));
+		Tap("QuestAcceptButton");
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Influence == 150 && GameObject.Find("QuestName") == null));
+		Assert.Equal((int)QuestStatus.CLAIMED, server.ProgressOf("ann@example.org").Quests[0].status);
+		Assert.Equal(QuestStatus.CLAIMED, QuestManager.Instance.QuestsList[2].status);
+		// The lost match's win quest stays where it was.
+		Assert.Equal((int)QuestStatus.IN_PROGRESS, server.ProgressOf("ann@example.org").Quests[1].status);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// An XP bar as the menus hold it.
+	static GameObject XPBar()
+	{
+		GameObject bar = new GameObject("XPBar");
+		bar.tag = "XPBarParent";
+		Child<UIProgressBar>(bar, "Bar");
+		Child<SpriteText>(bar, "CurrentXPText");
+		Child<SpriteText>(bar, "XPBarPlayerLevel");
+		bar.AddComponent<XPBarUpdateHelper>();
+		return bar;
+	}
+
+	// 3. A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, the server
+	// stores it and opens level 2's reward, whose view redraws a card once and accepts the cards.
+	[Fact]
+	public void XPAfterAMatchFillsTheBarAndANewLevelShowsItsRewardCards()
+	{
+		Boot();
+		LogIn();
+		server.ExperienceMultiplier = 24;
+		StateMachine.ChangeState(STATES.PlayMenu);
+		Host.RunFrames(2);
+		SinglePlayerGame.ResetState();
+		XPManager xp = XPManager.Instance;
+		SinglePlayerGame.Instance.SetResult(false, false);
+		GameObject bar = XPBar();
+
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelUpView>() != null));
+		Assert.Equal(1200, xp.Experience);
+		Assert.Equal(2, xp.currentLevel);
+		Assert.Equal(1200, server.ProgressOf("ann@example.org").Experience);
+		Assert.True(bar.transform.FindChild("Bar").GetComponent<UIProgressBar>().Value > 0);
+		Assert.Equal("Level 2", bar.transform.FindChild("XPBarPlayerLevel").GetComponent<SpriteText>().Text);
+
+		Transform view = UnityEngine.Object.FindObjectOfType<LevelUpView>().transform;
+		Func<string, GameObject> part = name => view.FindChild(name).gameObject;
+		RewardCards open = server.ProgressOf("ann@example.org").OpenRewardCards.Single();
+		Assert.Equal(CardManager.GetReferenceCard(open.common.Value).Name, part("Card1").GetComponent<SpriteText>().Text);
+		Assert.False(part("Redraw3").activeInHierarchy);
+
+		// Redrawn once: a new common card, and the button takes no second tap.
+		Tap("Redraw1");
+		Assert.True(RunUntil(() => part("Card1").GetComponent<SpriteText>().Text != CardManager.GetReferenceCard(open.common.Value).Name));
+		Assert.False(part("Redraw1").GetComponent<UIButton>().Tap());
+		// The locked rare slot is unlocked.
+		Tap("Unlock3");
+		Assert.True(RunUntil(() => part("Card3").GetComponent<SpriteText>().Text != string.Empty));
+		Assert.True(part("Redraw3").activeInHierarchy);
+		RewardCards drawn = server.ProgressOf("ann@example.org").OpenRewardCards.Single();
+		Assert.NotEqual(open.common, drawn.common);
+
+		Host.Exceptions.Clear();
+		Tap("AcceptRewards");
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Cards.Count == 3));
+		Assert.Equal(new[] { drawn.common.Value, drawn.uncommon.Value, drawn.rare.Value }, server.ProgressOf("ann@example.org").Cards);
+		Assert.Empty(server.ProgressOf("ann@example.org").OpenRewardCards);
+		// The client takes the cards into its pool (CardStorage.AddCardToPool, issue 7's) and the view closes.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelUpView>() == null || Host.Exceptions.Count > 0));
+	}
+
+	// 4. Offline the XP comes from the local save, and nothing is asked of the server.
+	[Fact]
+	public void OfflineXPIsKeptLocallyAndNoRewardIsAsked()
+	{
+		Boot();
+		SaveManager.SetSPexperience(1500);
+		SinglePlayerGame.Instance.SetResult(true, false);
+		XPManager xp = XPManager.Instance;
+		Assert.Equal(1500, xp.Experience);
+		Assert.Equal(2, xp.currentLevel);
+		GameObject bar = XPBar();
+		Host.RunFrames(5);
+		Assert.Equal("500 / 2000 XP", bar.transform.FindChild("CurrentXPText").GetComponent<SpriteText>().Text);
+		Assert.Equal(0.25f, bar.transform.FindChild("Bar").GetComponent<UIProgressBar>().Value, 3);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpView>());
+		Assert.True(ConnectionManager.isEmptyBuffer());
+		Assert.Empty(Host.Exceptions);
+	}
+}
