@@ -223,6 +223,12 @@ public class QuestTests : IDisposable
 		Assert.True(Player.Press("buttonMainMenuPractice"));
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1));
 		Game game = Game.Instance;
+		// Neither a move the AI's search plays out on its thread nor the opponent's deploy counts.
+		Thread search = new Thread(() => QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_DEPLOYED, PID.P1, null, null)) { Name = "AI" };
+		search.Start();
+		search.Join();
+		QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_DEPLOYED, PID.P2, null, null);
+		Assert.Equal(2, deploy.currentCount);
 		// The AI's turn: its deploys are not the player's.
 		game.PlayController.EndTurn(PID.P1);
 		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 60));
