@@ -88,11 +88,11 @@ public partial class GameServer
         catch (Exception e)
         {
             Console.Error.WriteLine("GameServer: " + e);
-            context.Response.StatusCode = 500;
+            try { context.Response.StatusCode = 500; } catch (Exception) { }
         }
         finally
         {
-            context.Response.Close();
+            try { context.Response.Close(); } catch (Exception) { }
         }
     }
 
