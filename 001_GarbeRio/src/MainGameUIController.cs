@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using GarbeRio.GameEngine;
 
 /// <summary>
@@ -64,6 +65,16 @@ public class MainGameUIController : MonoBehaviour {
 	public GameObject opponentBar;
 	public MainGameGrid grid;
 
+	/// <summary>
+	/// The scene's board node (an IfNode with its children and a UIButton3D that calls Click), one
+	/// copy for each node of the game's grid.
+	/// </summary>
+	public GameObject nodePrefab;
+	/// <summary>
+	/// Where the local player's hand cards are laid out.
+	/// </summary>
+	public Transform handParent;
+
 	public bool AllowNextTutorial;
 	public bool continueTutorial;
 	public bool OngoingFight;
@@ -73,6 +84,12 @@ public class MainGameUIController : MonoBehaviour {
 
 	private UI_MODE _previousMode = UI_MODE.STANDARD;
 	private Card _selectedCard;
+	private float _idleTime;
+	private bool _handlersRegistered;
+	private bool _abilityHandlersRegistered;
+	private Game _game;
+	private readonly Dictionary<Card, GameObject> _handCards = new Dictionary<Card, GameObject>();
+	private readonly Dictionary<Card, GameObject> _miniCards = new Dictionary<Card, GameObject>();
 
 	public UI_MODE UIMode { get; private set; }
 	public Card AbilityCard { get; private set; }
@@ -81,6 +98,87 @@ public class MainGameUIController : MonoBehaviour {
 
 	private void Awake() {
 		_instance = this;
+	}
+
+	/// <summary>
+	/// The game is made before the scene loads; the board is built from its grid.
+	/// </summary>
+	private void Start() {
+		_game = Game.Instance;
+		foreach (Node node in _game.Grid.GetAllNodes()) {
+			GameObject go = (GameObject)Instantiate(nodePrefab);
+			go.transform.parent = grid.transform;
+			IfNode ifNode = go.GetComponent<IfNode>();
+			ifNode.SetNode(node);
+			grid.IfNodes.Add(ifNode);
+		}
+		HeroCard = _game.LocalPlayer.HeroCard;
+		RegisterEventHandlers(false);
+	}
+
+	private void OnDestroy() {
+		UnregisterEventHandlers(false);
+		if (_instance == this) {
+			_instance = null;
+		}
+	}
+
+	/// <summary>
+	/// The hand and the board follow the game: a card gets its view when it reaches the local hand
+	/// or a node and loses it when it leaves. The idle timer runs in the local player's turn.
+	/// </summary>
+	private void Update() {
+		if (_game == null || OngoingFight || dontUpdate) {
+			return;
+		}
+		SyncViews();
+
+		if (_game.IsGameOver() || isPauseMenuOpen || _game.PlayerIDWithTurn != _game.LocalPlayerID || TutorialManager.GameStarted) {
+			return;
+		}
+		_idleTime += Time.deltaTime;
+		TimeOutView timeOutView = FindObjectOfType(typeof(TimeOutView)) as TimeOutView;
+		if (timeOutView != null) {
+			timeOutView.UpdateTimeLeft(GameConstants.IDLE_TIME_LIMIT - _idleTime);
+		}
+		if (_idleTime >= GameConstants.IDLE_TIME_LIMIT) {
+			_game.GameOver(Game.OpponentOfPlayerID(_game.LocalPlayerID), Game.VictoryType.Time_Out);
+		}
+	}
+
+	private void SyncViews() {
+		List<Card> hand = _game.LocalPlayer.HandCards.cards;
+		List<Creature> board = _game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P1);
+		board.AddRange(_game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2));
+
+		foreach (Card card in new List<Card>(_handCards.Keys)) {
+			if (!hand.Contains(card)) {
+				Destroy(_handCards[card]);
+				_handCards.Remove(card);
+			}
+		}
+		foreach (Card card in new List<Card>(_miniCards.Keys)) {
+			if (!board.Contains(card as Creature)) {
+				Destroy(_miniCards[card]);
+				_miniCards.Remove(card);
+			}
+		}
+		for (int i = 0; i < hand.Count; i++) {
+			if (!_handCards.ContainsKey(hand[i])) {
+				GameObject go = CardToPrefab.getPrefabFor(hand[i], false, true, false, false);
+				go.transform.parent = handParent;
+				_handCards[hand[i]] = go;
+			}
+			_handCards[hand[i]].transform.localPosition = new Vector3(i * 4f, 0f, 0f);
+		}
+		foreach (Creature creature in board) {
+			if (!_miniCards.ContainsKey(creature)) {
+				GameObject go = CardToPrefab.getPrefabFor(creature, true, true, false, false);
+				_miniCards[creature] = go;
+			}
+			IfNode ifNode = grid.IfNodes.Find(n => n.node == creature.HostNode);
+			_miniCards[creature].transform.parent = ifNode.transform;
+		}
 	}
 
 	/// <summary>
@@ -103,12 +201,81 @@ public class MainGameUIController : MonoBehaviour {
 		return _selectedCard;
 	}
 
-	public void SelectCard(IfMainGameCard card) {
-		throw new System.NotImplementedException();
+	/// <summary>
+	/// A tap on a card. While an ability waits for its target or sacrifice, the card is that target
+	/// (or nothing happens). A selected creature of the local player moves into a fight with a
+	/// tapped enemy creature. Otherwise the card is selected: a creature in the hand for deploying,
+	/// any other card for inspecting.
+	/// </summary>
+	public void SelectCard(IfMainGameCard ifCard) {
+		if (!AllowCardSelection || UIMode == UI_MODE.GAME_OVER) {
+			return;
+		}
+		_idleTime = 0f;
+		Card card = ifCard.Card;
+		Creature creature = card as Creature;
+
+		if (AbilityCard != null) {
+			if (creature != null && creature.HostNode != null) {
+				if (UIMode == UI_MODE.SACRIFICE_SELECTION) {
+					ChooseSacrifice(creature);
+				}
+				else if (TargetsNodes()) {
+					UseAbilityOn(creature.HostNode);
+				}
+				else if (PlayController.Instance.ActivateAbilityWithTargetCreature(_game.LocalPlayerID, AbilityCard, creature)) {
+					DeselectAll();
+				}
+			}
+			return;
+		}
+
+		if (UIMode == UI_MODE.CARD_INSPECT && creature != null && creature.HostNode != null && card.Owner != _game.LocalPlayerID) {
+			if (PlayCreatureTo(creature.HostNode)) {
+				DeselectAll();
+				return;
+			}
+		}
+
+		_selectedCard = card;
+		if (SelectedCardChangedEvent != null) {
+			SelectedCardChangedEvent(ifCard);
+		}
+		if (creature != null && _game.LocalPlayer.HandCards.cards.Contains(card)) {
+			ChangeUIMode(UI_MODE.UNIT_DEPLOY);
+		}
+		else {
+			ChangeUIMode(UI_MODE.CARD_INSPECT);
+		}
 	}
 
+	/// <summary>
+	/// A tap on a node: the selected creature is deployed or moved there, or the waiting ability
+	/// takes it (or the creature on it) as its target. True when the tap did something.
+	/// </summary>
 	public bool SelectNode(Node node) {
-		throw new System.NotImplementedException();
+		if (UIMode == UI_MODE.GAME_OVER) {
+			return false;
+		}
+		_idleTime = 0f;
+		if (AbilityCard != null) {
+			if (UIMode == UI_MODE.SACRIFICE_SELECTION) {
+				return node.Card != null && ChooseSacrifice(node.Card);
+			}
+			if (TargetsNodes()) {
+				return UseAbilityOn(node);
+			}
+			if (node.Card != null && PlayController.Instance.ActivateAbilityWithTargetCreature(_game.LocalPlayerID, AbilityCard, node.Card)) {
+				DeselectAll();
+				return true;
+			}
+			return false;
+		}
+		if (PlayCreatureTo(node)) {
+			DeselectAll();
+			return true;
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -116,6 +283,9 @@ public class MainGameUIController : MonoBehaviour {
 	/// </summary>
 	public void DeselectAll() {
 		_selectedCard = null;
+		if (AbilityCard != null && AbilityCard.Ability != null) {
+			AbilityCard.Ability.chosenSacrifice = null;
+		}
 		AbilityCard = null;
 		if (SelectedCardChangedEvent != null) {
 			SelectedCardChangedEvent(null);
@@ -123,12 +293,148 @@ public class MainGameUIController : MonoBehaviour {
 		ChangeUIMode(UI_MODE.STANDARD);
 	}
 
+	/// <summary>
+	/// Deploys the selected hand creature to the node, or moves the selected creature on the board
+	/// there (into a fight when an enemy holds it).
+	/// </summary>
 	public bool PlayCreatureTo(Node node) {
-		throw new System.NotImplementedException();
+		Creature creature = _selectedCard as Creature;
+		if (creature == null) {
+			return false;
+		}
+		if (UIMode == UI_MODE.UNIT_DEPLOY) {
+			return PlayController.Instance.DeployCreature(_game.LocalPlayerID, creature, node);
+		}
+		if (UIMode == UI_MODE.CARD_INSPECT && creature.HostNode != null) {
+			return PlayController.Instance.MoveCreature(_game.LocalPlayerID, creature, node);
+		}
+		return false;
 	}
 
+	/// <summary>
+	/// Uses the card's ability. One that needs a target or a sacrifice first turns the UI into its
+	/// selection mode (the ability's events) and returns false.
+	/// </summary>
 	public bool UseAbility(Card card) {
-		throw new System.NotImplementedException();
+		_idleTime = 0f;
+		return PlayController.Instance.ActivateAbility(_game.LocalPlayerID, card);
+	}
+
+	/// <summary>
+	/// Called by name from the ability button: the selected card's ability, or the hero's when no
+	/// card is selected.
+	/// </summary>
+	private void AbilityButtonPressed() {
+		Card card = _selectedCard != null ? _selectedCard : HeroCard;
+		if (UseAbility(card)) {
+			DeselectAll();
+		}
+	}
+
+	/// <summary>
+	/// Called by name from the end turn button.
+	/// </summary>
+	private void EndTurnPressed() {
+		if (_game.PlayerIDWithTurn != _game.LocalPlayerID || UIMode == UI_MODE.GAME_OVER) {
+			return;
+		}
+		DeselectAll();
+		PlayController.Instance.EndTurn(_game.LocalPlayerID);
+	}
+
+	/// <summary>
+	/// Called by name from the pause button.
+	/// </summary>
+	private void PausePressed() {
+		MenuHandler menuHandler = FindObjectOfType(typeof(MenuHandler)) as MenuHandler;
+		menuHandler.InitializeState(MenuHandler.GAMEMENU_STATES.PAUSEMENU);
+		isPauseMenuOpen = true;
+	}
+
+	private bool TargetsNodes() {
+		return UIMode == UI_MODE.SACRIFICE_ADJ_EMPTY_NODE_SELECTION
+			|| AbilityCard.Ability.RequiresTargeting2() == Ability.TargetingType.Node;
+	}
+
+	private bool UseAbilityOn(Node node) {
+		if (PlayController.Instance.ActivateAbilityWithTargetNode(_game.LocalPlayerID, AbilityCard, node)) {
+			DeselectAll();
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The sacrifice chosen, the ability is used again: it resolves, or waits for its target.
+	/// </summary>
+	private bool ChooseSacrifice(Creature creature) {
+		Card card = AbilityCard;
+		card.Ability.chosenSacrifice = creature;
+		if (!Customization.ValidateAbilitySacrifice(_game, card)) {
+			card.Ability.chosenSacrifice = null;
+			return false;
+		}
+		AbilityCard = null;
+		if (PlayController.Instance.ActivateAbility(_game.LocalPlayerID, card)) {
+			DeselectAll();
+		}
+		return true;
+	}
+
+	private void HandleTargetingRequired(Card card) {
+		if (card.Owner != _game.LocalPlayerID) {
+			return;
+		}
+		AbilityCard = card;
+		ChangeUIMode(ModeForTarget(card.Ability.targetType));
+	}
+
+	private void HandleSacrificeRequired(Card card) {
+		if (card.Owner != _game.LocalPlayerID) {
+			return;
+		}
+		AbilityCard = card;
+		ChangeUIMode(UI_MODE.SACRIFICE_SELECTION);
+	}
+
+	private static UI_MODE ModeForTarget(Ability.TARGET target) {
+		switch (target) {
+			case Ability.TARGET.ENEMY_CREATURE:
+				return UI_MODE.ENEMY_CREATURE_SELECTION;
+			case Ability.TARGET.FRIENDLY_CREATURE:
+				return UI_MODE.FRIENDLY_CREATURE_SELECTION;
+			case Ability.TARGET.SINGLE_ADJACENT_ENEMY:
+				return UI_MODE.ADJACENT_ENEMY_SELECTION;
+			case Ability.TARGET.SINGLE_ADJACENT_FRIENDLY:
+				return UI_MODE.ADJACENT_FRIENDLY_SELECTION;
+			case Ability.TARGET.ANY_ADJACENT_UNIT:
+				return UI_MODE.ANY_ADJACENT_SELECTION;
+			case Ability.TARGET.ANY_FRIENDLY_CREATURE_NOT_ON_LOCATION:
+				return UI_MODE.ANY_FRIENDLY_CREATURE_NOT_ON_LOCATION;
+			case Ability.TARGET.SINGLE_SACRIFICE_ADJACENT_NODE:
+				return UI_MODE.SACRIFICE_ADJ_EMPTY_NODE_SELECTION;
+			case Ability.TARGET.NEUTRAL_NODE:
+				return UI_MODE.NEUTRAL_NODE_SELECTION;
+			case Ability.TARGET.FRIENDLY_NODE:
+				return UI_MODE.FRIENDLY_NODE_SELECTION;
+			case Ability.TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD:
+				return UI_MODE.ALL_FRIENDLY_NODES_SELECTION;
+			case Ability.TARGET.ANY_ADJACENT_NODE:
+				return UI_MODE.ADJACENT_EMPTY_NODE;
+			case Ability.TARGET.ADJACENT_NODE_OR_ENEMY_CREATURE:
+				return UI_MODE.ADJACENT_NODE_OR_ENEMY_CREATURE;
+			case Ability.TARGET.ADJACENT_NODE_OR_ANY_CREATURE:
+				return UI_MODE.ADJACENT_NODE_OR_ANY_CREATURE;
+			case Ability.TARGET.ENEMY_NODE:
+			case Ability.TARGET.ANY_NODE:
+				return UI_MODE.ANY_NODE_SELECTION;
+			case Ability.TARGET.PLAYER:
+				return UI_MODE.HERO_SELECTION;
+			case Ability.TARGET.OPPONENT:
+				return UI_MODE.ENEMY_HERO_SELECTION;
+			default:
+				return UI_MODE.ANY_CREATURE_SELECTION;
+		}
 	}
 
 	/// <summary>
@@ -149,19 +455,72 @@ public class MainGameUIController : MonoBehaviour {
 	}
 
 	public void Forfeit() {
-		throw new System.NotImplementedException();
+		PlayController.Instance.Forfeit(_game.LocalPlayerID);
 	}
 
 	public void ResetIdleTimer() {
-		throw new System.NotImplementedException();
+		_idleTime = 0f;
 	}
 
-	public void RegisterEventHandlers(bool aiTurn) {
-		throw new System.NotImplementedException();
+	/// <summary>
+	/// abilityEventsOnly: the AI takes the ability events off while it searches (its game copies
+	/// must not reach the board) and gives them back; false also covers the game's own events.
+	/// </summary>
+	public void RegisterEventHandlers(bool abilityEventsOnly) {
+		if (!_abilityHandlersRegistered) {
+			Ability.TargetingRequiredEvent += HandleTargetingRequired;
+			Ability.SacrificeRequiredEvent += HandleSacrificeRequired;
+			_abilityHandlersRegistered = true;
+		}
+		if (!abilityEventsOnly && !_handlersRegistered) {
+			_game.TurnChangedEvent += HandleTurnChanged;
+			_game.GameOverEvent += HandleGameOver;
+			_game.PlayController.FightStartingEvent += HandleFightStarting;
+			_game.PlayController.FightOverEvent += HandleFightOver;
+			_handlersRegistered = true;
+		}
 	}
 
-	public void UnregisterEventHandlers(bool aiTurn) {
-		throw new System.NotImplementedException();
+	public void UnregisterEventHandlers(bool abilityEventsOnly) {
+		if (_abilityHandlersRegistered) {
+			Ability.TargetingRequiredEvent -= HandleTargetingRequired;
+			Ability.SacrificeRequiredEvent -= HandleSacrificeRequired;
+			_abilityHandlersRegistered = false;
+		}
+		if (!abilityEventsOnly && _handlersRegistered) {
+			_game.TurnChangedEvent -= HandleTurnChanged;
+			_game.GameOverEvent -= HandleGameOver;
+			_game.PlayController.FightStartingEvent -= HandleFightStarting;
+			_game.PlayController.FightOverEvent -= HandleFightOver;
+			_handlersRegistered = false;
+		}
+	}
+
+	/// <summary>
+	/// The AI's search leaves the ability events off; the local player's turn needs them.
+	/// </summary>
+	private void HandleTurnChanged(Player.PLAYER_ID player) {
+		_idleTime = 0f;
+		DeselectAll();
+		if (player == _game.LocalPlayerID) {
+			RegisterEventHandlers(true);
+		}
+	}
+
+	private void HandleFightStarting() {
+		OngoingFight = true;
+	}
+
+	private void HandleFightOver() {
+		OngoingFight = false;
+	}
+
+	private void HandleGameOver(Player.PLAYER_ID winner, Game.VictoryType victoryType) {
+		OngoingFight = false;
+		SyncViews();
+		_selectedCard = null;
+		AbilityCard = null;
+		ChangeUIMode(UI_MODE.GAME_OVER);
 	}
 
 	public void DelayedForward(float delay) {

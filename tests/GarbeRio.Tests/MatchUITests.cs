@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GarbeRio.GameEngine;
+using UnityEngine;
+using Xunit;
+using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
+using UI_MODE = MainGameUIController.UI_MODE;
+
+public class MatchUITests
+{
+	// A fresh start of the player whose MainGame scene holds the match UI, then a practice match.
+	static Game StartPractice()
+	{
+		Game.Release();
+		SinglePlayerGame.ResetState();
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		StateMachine.currentState = STATES.Null;
+		StateMachine.currentStateObject = null;
+		Player.Boot("http://127.0.0.1:9/", Path.Combine(Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
+		Assert.True(Player.Press("buttonMainMenuPractice"));
+		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
+		// A card's first tap within 0.3 s of the start counts as a double tap (zoom).
+		Host.RunFrames(20);
+		return Game.Instance;
+	}
+
+	static MainGameUIController ui { get { return MainGameUIController.Instance; } }
+
+	static void RunUntil(Func<bool> done, int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.Now < end, "timed out");
+			Host.Tick();
+			Assert.Empty(Host.Exceptions);
+			System.Threading.Thread.Sleep(5);
+		}
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Sprite<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<PackedSprite>();
+		return go.AddComponent<T>();
+	}
+
+	static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
+	{
+		UIButton b = Child(parent, name).AddComponent<UIButton>();
+		b.scriptWithMethodToInvoke = script;
+		b.methodToInvoke = method;
+		return b;
+	}
+
+	// The MainGame scene's objects: the controller with its board, hand, and the match buttons.
+	static void BuildMainGame()
+	{
+		GameObject nodePrefab = Host.AddPrefab("MainGame/Node", root =>
+		{
+			IfNode ifNode = root.AddComponent<IfNode>();
+			UIButton3D tap = root.AddComponent<UIButton3D>();
+			tap.scriptWithMethodToInvoke = ifNode;
+			tap.methodToInvoke = "Click";
+			foreach (string name in new[] { "Base image", "Resource number", "Shadow" })
+				Sprite<Transform>(root, name);
+			Sprite<IfTargeting>(root, "Movement targeting");
+			Sprite<IfTargeting>(root, "Spell targeting");
+			Sprite<IfUnitChosen>(root, "Unit chosen");
+		});
+
+		GameObject go = new GameObject("MainGameUIController");
+		go.SetActive(false);
+		MainGameUIController controller = go.AddComponent<MainGameUIController>();
+		controller.grid = Child(go, "Grid").AddComponent<MainGameGrid>();
+		controller.handParent = Child(go, "Hand").transform;
+		controller.nodePrefab = nodePrefab;
+		controller.playerBar = Child(go, "PlayerBar");
+		controller.opponentBar = Child(go, "OpponentBar");
+		GameObject ability = Button(go, "AbilityButton", controller, "AbilityButtonPressed").gameObject;
+		Sprite<IfTargeting>(ability, "Ability targeting");
+		Child(ability, "Ability-Button Text").AddComponent<SpriteText>();
+		ability.AddComponent<IfAbilityButton>();
+		Button(go, "EndTurnButton", controller, "EndTurnPressed");
+		Button(go, "PauseButton", controller, "PausePressed");
+		go.AddComponent<MainGameBackgroundClick>();
+		go.SetActive(true);
+	}
+
+	static UIButton Tappable(Card card)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(IfMainGameCard)).Cast<IfMainGameCard>().First(v => v.Card == card).GetComponent<UIButton>();
+	}
+
+	static void TapNode(Node node)
+	{
+		Assert.True(ui.grid.IfNodes.First(n => n.node == node).GetComponent<UIButton3D>().Tap());
+		Host.RunFrames(2);
+	}
+
+	static void TapCard(Card card)
+	{
+		Assert.True(Tappable(card).Tap());
+		Host.RunFrames(2);
+	}
+
+	static UIButton Button(string name)
+	{
+		return GameObject.Find(name).GetComponent<UIButton>();
+	}
+
+	// A hand creature that can be deployed now, and a node for it.
+	static Tuple<Creature, Node> Deployable(Game game)
+	{
+		foreach (Creature c in game.LocalPlayer.HandCards.cards.OfType<Creature>())
+		{
+			Customization.DEPLOYABLE_REASON reason;
+			Node node = game.Grid.GetAllNodes().FirstOrDefault(n => Customization.CanDeployToNode(PID.P1, c, n, out reason)
+				&& Customization.PlayerDeploysCreature(game, PID.P1, c, n, true, reason));
+			if (node != null) return Tuple.Create(c, node);
+		}
+		return null;
+	}
+
+	[Fact]
+	public void PlayATurnByHandAgainstTheAI()
+	{
+		Game game = StartPractice();
+		Assert.Equal(PID.P1, game.PlayerIDWithTurn);
+
+		// Select a hand creature, then a node: it is deployed there.
+		var deploy = Deployable(game);
+		TapCard(deploy.Item1);
+		Assert.Equal(UI_MODE.UNIT_DEPLOY, ui.UIMode);
+		Assert.Same(deploy.Item1, ui.SelectedCard());
+		TapNode(deploy.Item2);
+		Assert.Same(deploy.Item2, deploy.Item1.HostNode);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+		Assert.DoesNotContain(deploy.Item1, game.LocalPlayer.HandCards.cards);
+
+		// End the turn; the AI plays its turn and gives it back.
+		Assert.True(Button("EndTurnButton").Tap());
+		Assert.Equal(PID.P2, game.PlayerIDWithTurn);
+		RunUntil(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
+		Assert.Equal(3, game.TurnNumber);
+	}
+}
