@@ -114,7 +114,8 @@ public class MatchUITests
 	static void TapCard(Card card)
 	{
 		Assert.True(Tappable(card).Tap());
-		Host.RunFrames(2);
+		// Two taps on a card within 0.3 s zoom it.
+		Host.RunFrames(16);
 	}
 
 	static UIButton Button(string name)
@@ -156,5 +157,62 @@ public class MatchUITests
 		Assert.Equal(PID.P2, game.PlayerIDWithTurn);
 		RunUntil(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
 		Assert.Equal(3, game.TurnNumber);
+	}
+
+	// A card of the card base put into the match for a side: on a node, or in the hand.
+	static Card Put(Game game, int cardClass, PID owner, Node node)
+	{
+		Card card = CardManager.GetCopyOfCard(game, cardClass, 9000 + cardClass + (int)owner * 500, owner);
+		if (node != null) (card as Creature).HostNode = node;
+		else game.PlayerWithID(owner).HandCards.cards.Add(card);
+		return card;
+	}
+
+	[Fact]
+	public void FightAbilityAndSpellOnAChosenTarget()
+	{
+		Game game = StartPractice();
+		(game.LocalPlayer.GetPlayerStats() as PlayerStats).resources = 20;
+		Node[] free = game.Grid.GetAllNodes().Where(n => n.Card == null && (n.GetActiveStats() as NodeStats).type != NodeStats.NODE_TYPE.STRONGHOLD).ToArray();
+		Node from = free.First(n => game.Grid.AdjacentNodesTo(n).Any(a => a.Card == null && free.Contains(a)));
+		Node to = game.Grid.AdjacentNodesTo(from).First(a => a.Card == null && free.Contains(a));
+		Card attacker = Put(game, 3, PID.P1, from);
+		Card defender = Put(game, 4, PID.P2, to);
+		Node[] rest = free.Where(n => n != from && n != to && n.Card == null).ToArray();
+		Card dragon = Put(game, 183, PID.P1, rest[0]);
+		Card target = Put(game, 6, PID.P2, rest[1]);
+		Card other = Put(game, 7, PID.P2, rest[2]);
+		Card spell = Put(game, 186, PID.P1, null);
+		int fights = 0;
+		game.PlayController.FightOverEvent += () => fights++;
+		Host.RunFrames(3);
+
+		// Select a creature, then tap an enemy next to it: it moves into a fight.
+		TapCard(attacker);
+		Assert.Equal(UI_MODE.CARD_INSPECT, ui.UIMode);
+		TapCard(defender);
+		Assert.Equal(1, fights);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// A creature's ability: selected, the ability button, its target mode, then the target.
+		TapCard(dragon);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.Equal(UI_MODE.ANY_CREATURE_SELECTION, ui.UIMode);
+		Assert.Same(dragon, ui.AbilityCard);
+		// A hand card is no target: the tap does nothing.
+		TapCard(spell);
+		Assert.Equal(UI_MODE.ANY_CREATURE_SELECTION, ui.UIMode);
+		TapCard(target);
+		Assert.True(dragon.Ability.usedThisTurn);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// A spell from the hand on a chosen enemy, by tapping the node it stands on.
+		TapCard(spell);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.Equal(UI_MODE.ENEMY_CREATURE_SELECTION, ui.UIMode);
+		TapNode(rest[2]);
+		Assert.DoesNotContain(spell, game.LocalPlayer.HandCards.cards);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+		Assert.Empty(Host.Exceptions);
 	}
 }
