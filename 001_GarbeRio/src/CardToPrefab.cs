@@ -23,7 +23,7 @@ public static class CardToPrefab {
 	}
 
 	/// <summary>
-	/// The zoomed card with the texts and sprites IfZoomedCard fills; the zoom view sets its card.
+	/// The zoomed card with the texts and sprites IfZoomedCard fills for the card.
 	/// </summary>
 	public static GameObject GetZoomedCard(Card card) {
 		GameObject go = Load("Cards/Zoomed/", card);
@@ -44,6 +44,7 @@ public static class CardToPrefab {
 		zoomed.spriteLoyaltyCost2 = Child(zoomed.spriteLoyaltyCostHolder, "LoyaltyCost2").AddComponent<PackedSprite>();
 		zoomed.spriteLoyaltyCost3 = Child(zoomed.spriteLoyaltyCostHolder, "LoyaltyCost3").AddComponent<PackedSprite>();
 		go.SetActive(true);
+		zoomed.Card = card;
 		return go;
 	}
 

@@ -98,6 +98,16 @@ public class MatchUITests
 		Button(go, "PauseButton", controller, "PausePressed");
 		go.AddComponent<MainGameBackgroundClick>();
 		go.SetActive(true);
+
+		GameObject zoom = new GameObject("ZoomedCardView");
+		zoom.SetActive(false);
+		Child(zoom, "Card Picture");
+		Child(zoom, "Background darkener").AddComponent<SimpleSprite>();
+		ZoomedCardView view = zoom.AddComponent<ZoomedCardView>();
+		view.fadeItems = new GameObject[0];
+		view.transitionTime = 0.2f;
+		Button(zoom, "DismissButton", view, "Dismiss");
+		zoom.SetActive(true);
 	}
 
 	static UIButton Tappable(Card card)
@@ -213,6 +223,28 @@ public class MatchUITests
 		TapNode(rest[2]);
 		Assert.DoesNotContain(spell, game.LocalPlayer.HandCards.cards);
 		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ZoomACardAndGoBack()
+	{
+		Game game = StartPractice();
+		Card card = game.LocalPlayer.HandCards.cards[0];
+		TapCard(card);
+		UI_MODE selected = ui.UIMode;
+
+		// A second tap on the selected card zooms it; the view's tap takes it back.
+		Assert.True(Tappable(card).Tap());
+		Host.RunFrames(20);
+		Assert.Equal(UI_MODE.ZOOMED_CARD_VIEW_NON_BATCHED, ui.UIMode);
+		Assert.Equal(card.CardClass, ZoomedCardView.Instance.DisplayedCard.CardClass);
+		Assert.True(ZoomedCardView.Visible);
+		Assert.True(Button("DismissButton").Tap());
+		Host.RunFrames(40);
+		Assert.False(ZoomedCardView.Visible);
+		Assert.Null(ZoomedCardView.Instance.DisplayedCard);
+		Assert.Equal(selected, ui.UIMode);
 		Assert.Empty(Host.Exceptions);
 	}
 }
