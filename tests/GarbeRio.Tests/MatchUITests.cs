@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using GarbeRio.GameEngine;
+using GenericServer;
+using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 using Xunit;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
@@ -10,23 +12,43 @@ using UI_MODE = MainGameUIController.UI_MODE;
 
 public class MatchUITests
 {
-	// A fresh start of the player whose MainGame scene holds the match UI, then a practice match.
-	static Game StartPractice()
+	// A fresh start of the player whose MainGame scene holds the match UI.
+	static void Boot(string server)
 	{
 		Game.Release();
 		SinglePlayerGame.ResetState();
+		ConnectionManager.ResetSession();
 		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		StateMachine.currentState = STATES.Null;
 		StateMachine.currentStateObject = null;
-		Player.Boot("http://127.0.0.1:9/", Path.Combine(Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
+		Player.Boot(server, Path.Combine(Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
-		Assert.True(Player.Press("buttonMainMenuPractice"));
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
+	}
+
+	// Frames run until the match has started and its board is built.
+	static Game WaitForMatch()
+	{
+		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
 		// A card's first tap within 0.3 s of the start counts as a double tap (zoom).
 		Host.RunFrames(20);
 		return Game.Instance;
+	}
+
+	static Game StartPractice()
+	{
+		Boot("http://127.0.0.1:9/");
+		Assert.True(Player.Press("buttonMainMenuPractice"));
+		return WaitForMatch();
+	}
+
+	// An account on the server, logged in (its session is the client's).
+	static void LogIn(GameServer server, string name)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = name, password = MessageCreator.HashString("pw") }));
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = name, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
+		ConnectionManager.SessionId = login.newSessionId;
 	}
 
 	static MainGameUIController ui { get { return MainGameUIController.Instance; } }
@@ -246,5 +268,28 @@ public class MatchUITests
 		Assert.Null(ZoomedCardView.Instance.DisplayedCard);
 		Assert.Equal(selected, ui.UIMode);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void OnlineAIMatchTellsTheServerItsStartAndWinner()
+	{
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			Boot(server.URL);
+			LogIn(server, "ann@example.org");
+			StateMachine.ChangeState(STATES.PlayMenu);
+			Host.RunFrames(2);
+			StateMachine.Trigger(SM_EVENTS.OnlineAIGame);
+			Game game = WaitForMatch();
+			GameServer.AIMatch match = Assert.Single(server.AIMatches);
+			Assert.Equal(match.AIHero, game.OpposingPlayer.HeroCard.CardClass);
+			Assert.Null(match.Winner);
+
+			ui.Forfeit();
+			RunUntil(() => match.Winner != null, 10);
+			Assert.Equal(WinnerInfo.Opponent, match.Winner);
+		}
+		finally { server.Stop(); }
 	}
 }
