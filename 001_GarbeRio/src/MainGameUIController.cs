@@ -82,6 +82,15 @@ public class MainGameUIController : MonoBehaviour {
 	public bool isPauseMenuOpen;
 	public bool AllowCardSelection = true;
 
+	// Translation ids of the result screen's title and reason.
+	private const int TXT_VICTORY = 1183;
+	private const int TXT_DEFEAT = 1185;
+	private const int TXT_CONQUERED = 1184;
+	private const int TXT_DOMINATED = 1186;
+	private const int TXT_FORFEITED = 1187;
+	private const int TXT_TIMED_OUT = 1188;
+	private const int TXT_CONNECTION_LOST = 1189;
+
 	private UI_MODE _previousMode = UI_MODE.STANDARD;
 	private Card _selectedCard;
 	private float _idleTime;
@@ -114,6 +123,15 @@ public class MainGameUIController : MonoBehaviour {
 		}
 		HeroCard = _game.LocalPlayer.HeroCard;
 		RegisterEventHandlers(false);
+
+		// The intro shows both heroes; against the AI the opponent is named by its hero (the game
+		// holds no opponent's name).
+		MatchIntroView intro = FindObjectOfType(typeof(MatchIntroView)) as MatchIntroView;
+		if (intro != null) {
+			bool sp = _game.Type == Game.GameType.LOCAL_AI;
+			intro.BringIn(HeroCard.CardClass, MainSupport.playerNick, MainSupport.playerRating,
+				_game.OpposingPlayer.HeroCard.CardClass, null, MainSupport.opponentLevel, sp);
+		}
 	}
 
 	private void OnDestroy() {
@@ -515,12 +533,48 @@ public class MainGameUIController : MonoBehaviour {
 		OngoingFight = false;
 	}
 
+	/// <summary>
+	/// The result screen tells who won, why, and the XP the match gained (an online match's XP is
+	/// counted here, a campaign match's by its scenario; the XP bar of the menu adds it up).
+	/// </summary>
 	private void HandleGameOver(Player.PLAYER_ID winner, Game.VictoryType victoryType) {
 		OngoingFight = false;
 		SyncViews();
 		_selectedCard = null;
 		AbilityCard = null;
 		ChangeUIMode(UI_MODE.GAME_OVER);
+
+		bool won = winner == _game.LocalPlayerID;
+		if (_game.Type == Game.GameType.REMOTE) {
+			XPManager.Instance.FinishedOnlineMatch(MainSupport.opponentLevel, won, victoryType);
+		}
+		else if (_game.Type == Game.GameType.FRIEND_MATCH) {
+			XPManager.Instance.FinishedFriendMatch(MainSupport.opponentLevel, won, victoryType);
+		}
+
+		ResultScreen resultScreen = FindObjectOfType(typeof(ResultScreen)) as ResultScreen;
+		if (resultScreen == null) {
+			return;
+		}
+		int xp = XPManager.Instance.XPGained.HasValue ? XPManager.Instance.XPGained.Value : 0;
+		bool levelUp = SPConfig.GetLevelWithXP(XPManager.Instance.Experience + xp) > XPManager.Instance.currentLevel;
+		resultScreen.BringIn(won ? TXT_VICTORY : TXT_DEFEAT, ResultReason(victoryType), won, _game.Type == Game.GameType.LOCAL_AI,
+			ConnectionManager.SessionId == -1, xp, levelUp);
+	}
+
+	private static int ResultReason(Game.VictoryType victoryType) {
+		switch (victoryType) {
+			case Game.VictoryType.Conquer:
+				return TXT_CONQUERED;
+			case Game.VictoryType.Domination:
+				return TXT_DOMINATED;
+			case Game.VictoryType.Forfeit:
+				return TXT_FORFEITED;
+			case Game.VictoryType.Time_Out:
+				return TXT_TIMED_OUT;
+			default:
+				return TXT_CONNECTION_LOST;
+		}
 	}
 
 	public void DelayedForward(float delay) {

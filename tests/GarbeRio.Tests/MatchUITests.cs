@@ -22,7 +22,7 @@ public class MatchUITests
 		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		StateMachine.currentState = STATES.Null;
 		StateMachine.currentStateObject = null;
-		Player.Boot(server, Path.Combine(Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
+		Player.Boot(server, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 	}
@@ -31,6 +31,9 @@ public class MatchUITests
 	static Game WaitForMatch()
 	{
 		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
+		// The intro shows the heroes, then goes (input is locked meanwhile).
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 10);
 		// A card's first tap within 0.3 s of the start counts as a double tap (zoom).
 		Host.RunFrames(20);
 		return Game.Instance;
@@ -88,9 +91,105 @@ public class MatchUITests
 		return b;
 	}
 
+	// A chain of children by path ("A/B/C"), made where missing.
+	static GameObject Path(GameObject root, string path)
+	{
+		foreach (string name in path.Split('/'))
+		{
+			Transform t = root.transform.FindChild(name);
+			root = t != null ? t.gameObject : Child(root, name);
+		}
+		return root;
+	}
+
+	static SpriteText Text(GameObject root, string path)
+	{
+		SpriteText text = Path(root, path).AddComponent<SpriteText>();
+		text.Text = "0";
+		return text;
+	}
+
+	static GameObject HeroInfo(string name)
+	{
+		return Host.AddPrefab("MainGame/" + name, root =>
+		{
+			Path(root, "Hero image");
+			foreach (string text in new[] { "Player name", "Player level" })
+			{
+				Text(root, text);
+				Path(root, text).AddComponent<FontLoader>();
+			}
+			root.AddComponent<ResultScreenHeroInfo>();
+		});
+	}
+
+	// The match's menus: intro, pause (with forfeit), timeout and the result screen.
+	static void BuildMenus()
+	{
+		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
+		new GameObject("Prefab Main Camera");
+		new GameObject("IpadBorders");
+		GameObject menus = new GameObject("MenuHandler");
+		menus.SetActive(false);
+		MenuHandler handler = menus.AddComponent<MenuHandler>();
+		handler.bigBackgroundAnimationGO = Path(menus, "BigBackground");
+		Path(menus, "BigBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
+		handler.smallBackgroundAnimationGO = Path(menus, "SmallBackground");
+		Path(menus, "SmallBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
+
+		GameObject intro = Path(menus, "MatchIntroView");
+		Path(intro, "LocalHero");
+		Path(intro, "OpponentHero");
+		intro.AddComponent<UIButton>();
+		MatchIntroView introView = intro.AddComponent<MatchIntroView>();
+		introView.fadeTime = 0.2f;
+		introView.autoHideTime = 0.3f;
+		introView.matchIntroPlayerInfoPrefab = Host.AddPrefab("MainGame/MatchIntroPlayerInfo", root =>
+		{
+			Path(root, "Hero image");
+			foreach (string text in new[] { "Hero name", "Player name", "Player rating" })
+				Text(root, text);
+			root.AddComponent<MatchIntroPlayerInfo>();
+		});
+
+		Text(menus, "TimeOutView/TimeLeft");
+		Path(menus, "TimeOutView").AddComponent<TimeOutView>();
+		Text(menus, "Menu Header/LabelTitle");
+		Text(menus, "Menu Header/LabelSubTitle");
+		Button(menus, "menuBackButton", handler, "Dismiss");
+		Button(menus, "menuForfeitButton", handler, "Forfeit");
+		Path(menus, "FadeElement");
+
+		handler.resultScreenPrefab = Host.AddPrefab("MainGame/ResultScreen", root =>
+		{
+			foreach (string side in new[] { "LocalPlayerStats", "OpponentStats" })
+			{
+				Text(root, side + "/Rank/Change");
+				Path(root, side + "/Rank/Change/Indicator up").AddComponent<PackedSprite>();
+				Path(root, side + "/Rank/Change/Indicator down").AddComponent<PackedSprite>();
+				Path(root, side + "/Rank/Change").AddComponent<IndicatorTextPlacement>();
+			}
+			Path(root, "LocalPlayerStats/LocalHero");
+			Text(root, "LocalPlayerStats/Rating/Change");
+			Text(root, "LocalPlayerStats/XP/Change");
+			Path(root, "OpponentStats/OpponentHero");
+			Text(root, "OpponentStats/Rating/Total");
+			Path(root, "OpponentStats/Played against");
+			Path(root, "ResultMenu/ShareButton");
+			Path(root, "ResultMenu/ShowReplayButton");
+			Path(root, "ClickDisabler").AddComponent<SimpleSprite>();
+			ResultScreen result = root.AddComponent<ResultScreen>();
+			result.resultScreenLocalHeroInfoPrefab = HeroInfo("ResultScreenLocalHeroInfo");
+			result.resultScreenOpponentHeroInfoPrefab = HeroInfo("ResultScreenOpponentHeroInfo");
+			Button(Path(root, "ResultMenu"), "BackToMenuButton", result, "Dismiss");
+		});
+		menus.SetActive(true);
+	}
+
 	// The MainGame scene's objects: the controller with its board, hand, and the match buttons.
 	static void BuildMainGame()
 	{
+		BuildMenus();
 		GameObject nodePrefab = Host.AddPrefab("MainGame/Node", root =>
 		{
 			IfNode ifNode = root.AddComponent<IfNode>();
@@ -289,6 +388,7 @@ public class MatchUITests
 			ui.Forfeit();
 			RunUntil(() => match.Winner != null, 10);
 			Assert.Equal(WinnerInfo.Opponent, match.Winner);
+			RunUntil(() => ConnectionManager.isEmptyBuffer(), 10);
 		}
 		finally { server.Stop(); }
 	}
