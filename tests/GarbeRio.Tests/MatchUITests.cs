@@ -392,4 +392,37 @@ public class MatchUITests
 		}
 		finally { server.Stop(); }
 	}
+
+	static void RunUntilInputFree(MenuHandler menus, MenuHandler.GAMEMENU_STATES state)
+	{
+		RunUntil(() => menus.CurrentState == state && !UIManager.instance.blockInput, 10);
+	}
+
+	[Fact]
+	public void PauseForfeitAndTheResultScreenBackToTheMenu()
+	{
+		Game game = StartPractice();
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		// The pause menu lists the friends; the friends overlay (built by the menus) stands here hidden.
+		GameObject friends = new GameObject("FriendsOverlay");
+		friends.SetActive(false);
+		typeof(FriendsOverlay).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, friends.AddComponent<FriendsOverlay>());
+
+		// The pause menu, then its forfeit button: the AI wins.
+		Assert.True(Button("PauseButton").Tap());
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.PAUSEMENU);
+		Assert.True(ui.isPauseMenuOpen);
+		Assert.True(Button("menuForfeitButton").Tap());
+		Assert.True(game.IsGameOver());
+		Assert.Equal(UI_MODE.GAME_OVER, ui.UIMode);
+
+		// The result screen: a loss by forfeit, no XP; its button leads back to the main menu.
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+		Assert.Equal("DEFEAT", GameObject.Find("LabelTitle").GetComponent<SpriteText>().Text);
+		Assert.Equal("A PLAYER FORFEITED THE MATCH.", GameObject.Find("LabelSubTitle").GetComponent<SpriteText>().Text);
+		// Played offline: no XP is counted.
+		Assert.Equal("-", GameObject.Find("LocalPlayerStats").transform.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
+		Assert.True(Button("BackToMenuButton").Tap());
+		RunUntil(() => StateMachine.currentState == STATES.MainMenu, 10);
+	}
 }
