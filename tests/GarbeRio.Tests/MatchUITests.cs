@@ -425,4 +425,36 @@ public class MatchUITests
 		Assert.True(Button("BackToMenuButton").Tap());
 		RunUntil(() => StateMachine.currentState == STATES.MainMenu, 10);
 	}
+
+	[Fact]
+	public void ResultScreenOfACampaignWinShowsItsXP()
+	{
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			Boot(server.URL);
+			LogIn(server, "bob@example.org");
+			StateMachine.ChangeState(STATES.SinglePlayerLobby);
+			RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby", 10);
+			// The opponent the lobby offers and the player picks (as in EngineTests).
+			SinglePlayerGame.Instance.chosenEnemy = new EnemyScenario(EnemyScenario.ScenarioType.Territory, (Hero)CardManager.GetCopyOfCard(50), 20, SinglePlayerGame.GetStarRatingForLevel(20), 0);
+			SinglePlayerGame.gameStarted = true;
+			GridTest.StartOfflineGame(false);
+			Game game = WaitForMatch();
+			MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+
+			// The AI leaves: a win, with the scenario's XP and the new level.
+			game.PlayController.Forfeit(PID.P2);
+			RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+			Assert.Equal("VICTORY", GameObject.Find("LabelTitle").GetComponent<SpriteText>().Text);
+			Transform local = GameObject.Find("LocalPlayerStats").transform;
+			Assert.Equal("+" + SinglePlayerGame.Instance.GetXPGainFromScenario(), local.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
+			Assert.StartsWith(Translations.GetString(1377) + " ", local.FindChild("LocalHero").FindChild("ResultScreenLocalHeroInfo(Clone)").FindChild("Player level").GetComponent<SpriteText>().Text);
+
+			// Back to the campaign's lobby.
+			Assert.True(Button("BackToMenuButton").Tap());
+			RunUntil(() => StateMachine.currentState == STATES.SinglePlayerLobby && ConnectionManager.isEmptyBuffer(), 10);
+		}
+		finally { server.Stop(); }
+	}
 }
