@@ -97,8 +97,9 @@ public class GridTest : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The game starts once the match scene is loaded, so the scene sees it start. Any scene
-	/// loaded after that ends this match's driver.
+	/// The game starts once the match scene is loaded, on the next frame, when the scene's scripts
+	/// have started and listen for it (GameStarting). Any scene loaded after that ends this match's
+	/// driver.
 	/// </summary>
 	void OnLevelWasLoaded(int level)
 	{
@@ -109,7 +110,6 @@ public class GridTest : MonoBehaviour
 		else if (Application.loadedLevelName == STATES.MainGame.ToString())
 		{
 			started = true;
-			game.InitGame();
 		}
 	}
 
@@ -121,6 +121,12 @@ public class GridTest : MonoBehaviour
 	{
 		if (!started || game.IsGameOver())
 		{
+			return;
+		}
+
+		if (game.TurnNumber == 0)
+		{
+			game.InitGame();
 			return;
 		}
 

@@ -223,7 +223,7 @@ public class MainGameUIController : MonoBehaviour {
 	/// A tap on a card. While an ability waits for its target or sacrifice, the card is that target
 	/// (or nothing happens). A selected creature of the local player moves into a fight with a
 	/// tapped enemy creature. Otherwise the card is selected: a creature in the hand for deploying,
-	/// any other card for inspecting.
+	/// a spell in the hand for its ability, a card on the board for inspecting.
 	/// </summary>
 	public void SelectCard(IfMainGameCard ifCard) {
 		if (!AllowCardSelection || UIMode == UI_MODE.GAME_OVER) {
@@ -259,11 +259,14 @@ public class MainGameUIController : MonoBehaviour {
 		if (SelectedCardChangedEvent != null) {
 			SelectedCardChangedEvent(ifCard);
 		}
-		if (creature != null && _game.LocalPlayer.HandCards.cards.Contains(card)) {
+		if (!_game.LocalPlayer.HandCards.cards.Contains(card)) {
+			ChangeUIMode(UI_MODE.CARD_INSPECT);
+		}
+		else if (creature != null) {
 			ChangeUIMode(UI_MODE.UNIT_DEPLOY);
 		}
 		else {
-			ChangeUIMode(UI_MODE.CARD_INSPECT);
+			ChangeUIMode(UI_MODE.ABILITY_ACTIVATION);
 		}
 	}
 
@@ -339,14 +342,26 @@ public class MainGameUIController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Called by name from the ability button: the selected card's ability, or the hero's when no
-	/// card is selected.
+	/// Called by name from the ability button: the selected card's ability (the hero's when the hero
+	/// is selected).
 	/// </summary>
 	private void AbilityButtonPressed() {
-		Card card = _selectedCard != null ? _selectedCard : HeroCard;
-		if (UseAbility(card)) {
+		if (_selectedCard != null && UseAbility(_selectedCard)) {
 			DeselectAll();
 		}
+	}
+
+	/// <summary>
+	/// Called by name from the local hero's button: the hero is selected for its ability.
+	/// </summary>
+	private void HeroButtonPressed() {
+		if (UIMode == UI_MODE.GAME_OVER) {
+			return;
+		}
+		_idleTime = 0f;
+		DeselectAll();
+		_selectedCard = HeroCard;
+		ChangeUIMode(UI_MODE.HERO_SELECTION);
 	}
 
 	/// <summary>
@@ -446,10 +461,6 @@ public class MainGameUIController : MonoBehaviour {
 			case Ability.TARGET.ENEMY_NODE:
 			case Ability.TARGET.ANY_NODE:
 				return UI_MODE.ANY_NODE_SELECTION;
-			case Ability.TARGET.PLAYER:
-				return UI_MODE.HERO_SELECTION;
-			case Ability.TARGET.OPPONENT:
-				return UI_MODE.ENEMY_HERO_SELECTION;
 			default:
 				return UI_MODE.ANY_CREATURE_SELECTION;
 		}

@@ -7,8 +7,8 @@ using GenericServer;
 
 public partial class GameServer
 {
-    // The heroes of the card base the server's AI plays (one is picked for each match), and its level.
-    public int[] AIHeroes = { 13, 47, 50, 62, 101, 102 };
+    // The heroes the server's AI plays (one is picked for each match: those the client holds AI decks for), and its level.
+    public int[] AIHeroes = { 13, 47, 50, 62, 191, 192 };
     public int AILevel = 1;
 
     // An AI match as the server knows it: who plays, the AI's hero, and the winner once told.

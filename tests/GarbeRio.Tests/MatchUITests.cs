@@ -215,6 +215,11 @@ public class MatchUITests
 		Sprite<IfTargeting>(ability, "Ability targeting");
 		Child(ability, "Ability-Button Text").AddComponent<SpriteText>();
 		ability.AddComponent<IfAbilityButton>();
+		GameObject hero = Button(go, "HeroButton", controller, "HeroButtonPressed").gameObject;
+		Sprite<IfTargeting>(hero, "Hero targeting");
+		Text(hero, "Hero name");
+		Path(hero, "Hero name").AddComponent<FontLoader>();
+		hero.AddComponent<IfHeroButton>();
 		Button(go, "EndTurnButton", controller, "EndTurnPressed");
 		Button(go, "PauseButton", controller, "PausePressed");
 		go.AddComponent<MainGameBackgroundClick>();
@@ -274,6 +279,9 @@ public class MatchUITests
 		Assert.Equal(PID.P1, game.PlayerIDWithTurn);
 
 		// Select a hand creature, then a node: it is deployed there.
+		(game.LocalPlayer.GetPlayerStats() as PlayerStats).resources = 20;
+		Put(game, 9, PID.P1, null);
+		Host.RunFrames(2);
 		var deploy = Deployable(game);
 		TapCard(deploy.Item1);
 		Assert.Equal(UI_MODE.UNIT_DEPLOY, ui.UIMode);
@@ -339,10 +347,18 @@ public class MatchUITests
 
 		// A spell from the hand on a chosen enemy, by tapping the node it stands on.
 		TapCard(spell);
+		Assert.Equal(UI_MODE.ABILITY_ACTIVATION, ui.UIMode);
 		Assert.True(Button("AbilityButton").Tap());
 		Assert.Equal(UI_MODE.ENEMY_CREATURE_SELECTION, ui.UIMode);
 		TapNode(rest[2]);
 		Assert.DoesNotContain(spell, game.LocalPlayer.HandCards.cards);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// The hero's ability: the hero button, then the ability button.
+		Assert.True(Button("HeroButton").Tap());
+		Assert.Equal(UI_MODE.HERO_SELECTION, ui.UIMode);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.True(game.LocalPlayer.HeroCard.Ability.usedThisTurn);
 		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
 		Assert.Empty(Host.Exceptions);
 	}
