@@ -154,6 +154,7 @@ public class MatchUITests
 
 		Text(menus, "TimeOutView/TimeLeft");
 		Path(menus, "TimeOutView").AddComponent<TimeOutView>();
+		Button(Path(menus, "TimeOutView"), "StillPlayingButton", handler, "TimeOutPrevented");
 		Text(menus, "Menu Header/LabelTitle");
 		Text(menus, "Menu Header/LabelSubTitle");
 		Button(menus, "menuBackButton", handler, "Dismiss");
@@ -472,5 +473,30 @@ public class MatchUITests
 			RunUntil(() => StateMachine.currentState == STATES.SinglePlayerLobby && ConnectionManager.isEmptyBuffer(), 10);
 		}
 		finally { server.Stop(); }
+	}
+
+	[Fact]
+	public void AnIdlePlayerIsAskedThenTimedOut()
+	{
+		Game game = StartPractice();
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		Game.VictoryType? end = null;
+		game.GameOverEvent += (w, v) => end = v;
+
+		// No tap in the player's turn: the timeout view asks (in the last 12 s), its button gives
+		// the time back.
+		Host.RunFrames((int)((GameConstants.IDLE_TIME_LIMIT - 10f) / Host.FrameTime));
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menus.CurrentState);
+		Assert.True(Button("StillPlayingButton").Tap());
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.NONE, menus.CurrentState);
+		Host.RunFrames((int)(60f / Host.FrameTime));
+		Assert.Null(end);
+
+		// Still idle: the match is lost on time.
+		Host.RunFrames((int)(31f / Host.FrameTime));
+		Assert.Equal(Game.VictoryType.Time_Out, end);
+		Assert.Empty(Host.Exceptions);
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+		Assert.Equal("THE TIME RAN OUT.", GameObject.Find("LabelSubTitle").GetComponent<SpriteText>().Text);
 	}
 }
