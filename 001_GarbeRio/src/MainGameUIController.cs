@@ -123,9 +123,13 @@ public class MainGameUIController : MonoBehaviour {
 		}
 		HeroCard = _game.LocalPlayer.HeroCard;
 		RegisterEventHandlers(false);
+	}
 
-		// The intro shows both heroes; against the AI the opponent is named by its hero (the game
-		// holds no opponent's name).
+	/// <summary>
+	/// The intro shows both heroes when the game starts (the scene's scripts have all started by
+	/// then); against the AI the opponent is named by its hero (the game holds no opponent's name).
+	/// </summary>
+	private void HandleGameStarting() {
 		MatchIntroView intro = FindObjectOfType(typeof(MatchIntroView)) as MatchIntroView;
 		if (intro != null) {
 			bool sp = _game.Type == Game.GameType.LOCAL_AI;
@@ -502,6 +506,7 @@ public class MainGameUIController : MonoBehaviour {
 			_abilityHandlersRegistered = true;
 		}
 		if (!abilityEventsOnly && !_handlersRegistered) {
+			_game.GameStarting += HandleGameStarting;
 			_game.TurnChangedEvent += HandleTurnChanged;
 			_game.GameOverEvent += HandleGameOver;
 			_game.PlayController.FightStartingEvent += HandleFightStarting;
@@ -517,6 +522,7 @@ public class MainGameUIController : MonoBehaviour {
 			_abilityHandlersRegistered = false;
 		}
 		if (!abilityEventsOnly && _handlersRegistered) {
+			_game.GameStarting -= HandleGameStarting;
 			_game.TurnChangedEvent -= HandleTurnChanged;
 			_game.GameOverEvent -= HandleGameOver;
 			_game.PlayController.FightStartingEvent -= HandleFightStarting;
