@@ -1,0 +1,502 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GarbeRio.GameEngine;
+using GenericServer;
+using GarbeRio.Extraordinaries.Server;
+using UnityEngine;
+using Xunit;
+using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
+using UI_MODE = MainGameUIController.UI_MODE;
+
+public class MatchUITests
+{
+	// A fresh start of the player whose MainGame scene holds the match UI.
+	static void Boot(string server)
+	{
+		Game.Release();
+		SinglePlayerGame.ResetState();
+		ConnectionManager.ResetSession();
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		StateMachine.currentState = STATES.Null;
+		StateMachine.currentStateObject = null;
+		Player.Boot(server, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
+	}
+
+	// Frames run until the match has started and its board is built.
+	static Game WaitForMatch()
+	{
+		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
+		// The intro shows the heroes, then goes (input is locked meanwhile).
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 10);
+		// A card's first tap within 0.3 s of the start counts as a double tap (zoom).
+		Host.RunFrames(20);
+		return Game.Instance;
+	}
+
+	static Game StartPractice()
+	{
+		Boot("http://127.0.0.1:9/");
+		Assert.True(Player.Press("buttonMainMenuPractice"));
+		return WaitForMatch();
+	}
+
+	// An account on the server, logged in (its session is the client's).
+	static void LogIn(GameServer server, string name)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = name, password = MessageCreator.HashString("pw") }));
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = name, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
+		ConnectionManager.SessionId = login.newSessionId;
+	}
+
+	static MainGameUIController ui { get { return MainGameUIController.Instance; } }
+
+	static void RunUntil(Func<bool> done, int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.Now < end, "timed out");
+			Host.Tick();
+			Assert.Empty(Host.Exceptions);
+			System.Threading.Thread.Sleep(5);
+		}
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Sprite<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<PackedSprite>();
+		return go.AddComponent<T>();
+	}
+
+	static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
+	{
+		UIButton b = Child(parent, name).AddComponent<UIButton>();
+		b.scriptWithMethodToInvoke = script;
+		b.methodToInvoke = method;
+		return b;
+	}
+
+	// A chain of children by path ("A/B/C"), made where missing.
+	static GameObject Path(GameObject root, string path)
+	{
+		foreach (string name in path.Split('/'))
+		{
+			Transform t = root.transform.FindChild(name);
+			root = t != null ? t.gameObject : Child(root, name);
+		}
+		return root;
+	}
+
+	static SpriteText Text(GameObject root, string path)
+	{
+		SpriteText text = Path(root, path).AddComponent<SpriteText>();
+		text.Text = "0";
+		return text;
+	}
+
+	static GameObject HeroInfo(string name)
+	{
+		return Host.AddPrefab("MainGame/" + name, root =>
+		{
+			Path(root, "Hero image");
+			foreach (string text in new[] { "Player name", "Player level" })
+			{
+				Text(root, text);
+				Path(root, text).AddComponent<FontLoader>();
+			}
+			root.AddComponent<ResultScreenHeroInfo>();
+		});
+	}
+
+	// The match's menus: intro, pause (with forfeit), timeout and the result screen.
+	static void BuildMenus()
+	{
+		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
+		new GameObject("Prefab Main Camera");
+		new GameObject("IpadBorders");
+		GameObject menus = new GameObject("MenuHandler");
+		menus.SetActive(false);
+		MenuHandler handler = menus.AddComponent<MenuHandler>();
+		handler.bigBackgroundAnimationGO = Path(menus, "BigBackground");
+		Path(menus, "BigBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
+		handler.smallBackgroundAnimationGO = Path(menus, "SmallBackground");
+		Path(menus, "SmallBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
+
+		GameObject intro = Path(menus, "MatchIntroView");
+		Path(intro, "LocalHero");
+		Path(intro, "OpponentHero");
+		intro.AddComponent<UIButton>();
+		MatchIntroView introView = intro.AddComponent<MatchIntroView>();
+		introView.fadeTime = 0.2f;
+		introView.autoHideTime = 0.3f;
+		introView.matchIntroPlayerInfoPrefab = Host.AddPrefab("MainGame/MatchIntroPlayerInfo", root =>
+		{
+			Path(root, "Hero image");
+			foreach (string text in new[] { "Hero name", "Player name", "Player rating" })
+				Text(root, text);
+			root.AddComponent<MatchIntroPlayerInfo>();
+		});
+
+		Text(menus, "TimeOutView/TimeLeft");
+		Path(menus, "TimeOutView").AddComponent<TimeOutView>();
+		Button(Path(menus, "TimeOutView"), "StillPlayingButton", handler, "TimeOutPrevented");
+		Text(menus, "Menu Header/LabelTitle");
+		Text(menus, "Menu Header/LabelSubTitle");
+		Button(menus, "menuBackButton", handler, "Dismiss");
+		Button(menus, "menuForfeitButton", handler, "Forfeit");
+		Path(menus, "FadeElement");
+
+		handler.resultScreenPrefab = Host.AddPrefab("MainGame/ResultScreen", root =>
+		{
+			foreach (string side in new[] { "LocalPlayerStats", "OpponentStats" })
+			{
+				Text(root, side + "/Rank/Change");
+				Path(root, side + "/Rank/Change/Indicator up").AddComponent<PackedSprite>();
+				Path(root, side + "/Rank/Change/Indicator down").AddComponent<PackedSprite>();
+				Path(root, side + "/Rank/Change").AddComponent<IndicatorTextPlacement>();
+			}
+			Path(root, "LocalPlayerStats/LocalHero");
+			Text(root, "LocalPlayerStats/Rating/Change");
+			Text(root, "LocalPlayerStats/XP/Change");
+			Path(root, "OpponentStats/OpponentHero");
+			Text(root, "OpponentStats/Rating/Total");
+			Path(root, "OpponentStats/Played against");
+			Path(root, "ResultMenu/ShareButton");
+			Path(root, "ResultMenu/ShowReplayButton");
+			Path(root, "ClickDisabler").AddComponent<SimpleSprite>();
+			ResultScreen result = root.AddComponent<ResultScreen>();
+			result.resultScreenLocalHeroInfoPrefab = HeroInfo("ResultScreenLocalHeroInfo");
+			result.resultScreenOpponentHeroInfoPrefab = HeroInfo("ResultScreenOpponentHeroInfo");
+			Button(Path(root, "ResultMenu"), "BackToMenuButton", result, "Dismiss");
+		});
+		menus.SetActive(true);
+	}
+
+	// The MainGame scene's objects: the controller with its board, hand, and the match buttons.
+	static void BuildMainGame()
+	{
+		BuildMenus();
+		GameObject nodePrefab = Host.AddPrefab("MainGame/Node", root =>
+		{
+			IfNode ifNode = root.AddComponent<IfNode>();
+			UIButton3D tap = root.AddComponent<UIButton3D>();
+			tap.scriptWithMethodToInvoke = ifNode;
+			tap.methodToInvoke = "Click";
+			foreach (string name in new[] { "Base image", "Resource number", "Shadow" })
+				Sprite<Transform>(root, name);
+			Sprite<IfTargeting>(root, "Movement targeting");
+			Sprite<IfTargeting>(root, "Spell targeting");
+			Sprite<IfUnitChosen>(root, "Unit chosen");
+		});
+
+		GameObject go = new GameObject("MainGameUIController");
+		go.SetActive(false);
+		MainGameUIController controller = go.AddComponent<MainGameUIController>();
+		controller.grid = Child(go, "Grid").AddComponent<MainGameGrid>();
+		controller.handParent = Child(go, "Hand").transform;
+		controller.nodePrefab = nodePrefab;
+		controller.playerBar = Child(go, "PlayerBar");
+		controller.opponentBar = Child(go, "OpponentBar");
+		GameObject ability = Button(go, "AbilityButton", controller, "AbilityButtonPressed").gameObject;
+		Sprite<IfTargeting>(ability, "Ability targeting");
+		Child(ability, "Ability-Button Text").AddComponent<SpriteText>();
+		ability.AddComponent<IfAbilityButton>();
+		GameObject hero = Button(go, "HeroButton", controller, "HeroButtonPressed").gameObject;
+		Sprite<IfTargeting>(hero, "Hero targeting");
+		Text(hero, "Hero name");
+		Path(hero, "Hero name").AddComponent<FontLoader>();
+		hero.AddComponent<IfHeroButton>();
+		Button(go, "EndTurnButton", controller, "EndTurnPressed");
+		Button(go, "PauseButton", controller, "PausePressed");
+		go.AddComponent<MainGameBackgroundClick>();
+		go.SetActive(true);
+
+		GameObject zoom = new GameObject("ZoomedCardView");
+		zoom.SetActive(false);
+		Child(zoom, "Card Picture");
+		Child(zoom, "Background darkener").AddComponent<SimpleSprite>();
+		ZoomedCardView view = zoom.AddComponent<ZoomedCardView>();
+		view.fadeItems = new GameObject[0];
+		view.transitionTime = 0.2f;
+		Button(zoom, "DismissButton", view, "Dismiss");
+		zoom.SetActive(true);
+	}
+
+	static UIButton Tappable(Card card)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(IfMainGameCard)).Cast<IfMainGameCard>().First(v => v.Card == card).GetComponent<UIButton>();
+	}
+
+	static void TapNode(Node node)
+	{
+		Assert.True(ui.grid.IfNodes.First(n => n.node == node).GetComponent<UIButton3D>().Tap());
+		Host.RunFrames(2);
+	}
+
+	static void TapCard(Card card)
+	{
+		Assert.True(Tappable(card).Tap());
+		// Two taps on a card within 0.3 s zoom it.
+		Host.RunFrames(16);
+	}
+
+	static UIButton Button(string name)
+	{
+		return GameObject.Find(name).GetComponent<UIButton>();
+	}
+
+	// A hand creature that can be deployed now, and a node for it.
+	static Tuple<Creature, Node> Deployable(Game game)
+	{
+		foreach (Creature c in game.LocalPlayer.HandCards.cards.OfType<Creature>())
+		{
+			Customization.DEPLOYABLE_REASON reason;
+			Node node = game.Grid.GetAllNodes().FirstOrDefault(n => Customization.CanDeployToNode(PID.P1, c, n, out reason)
+				&& Customization.PlayerDeploysCreature(game, PID.P1, c, n, true, reason));
+			if (node != null) return Tuple.Create(c, node);
+		}
+		return null;
+	}
+
+	[Fact]
+	public void PlayATurnByHandAgainstTheAI()
+	{
+		Game game = StartPractice();
+		Assert.Equal(PID.P1, game.PlayerIDWithTurn);
+
+		// Select a hand creature, then a node: it is deployed there.
+		(game.LocalPlayer.GetPlayerStats() as PlayerStats).resources = 20;
+		Put(game, 9, PID.P1, null);
+		Host.RunFrames(2);
+		var deploy = Deployable(game);
+		TapCard(deploy.Item1);
+		Assert.Equal(UI_MODE.UNIT_DEPLOY, ui.UIMode);
+		Assert.Same(deploy.Item1, ui.SelectedCard());
+		TapNode(deploy.Item2);
+		Assert.Same(deploy.Item2, deploy.Item1.HostNode);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+		Assert.DoesNotContain(deploy.Item1, game.LocalPlayer.HandCards.cards);
+
+		// End the turn; the AI plays its turn and gives it back.
+		Assert.True(Button("EndTurnButton").Tap());
+		Assert.Equal(PID.P2, game.PlayerIDWithTurn);
+		RunUntil(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
+		Assert.Equal(3, game.TurnNumber);
+	}
+
+	// A card of the card base put into the match for a side: on a node, or in the hand.
+	static Card Put(Game game, int cardClass, PID owner, Node node)
+	{
+		Card card = CardManager.GetCopyOfCard(game, cardClass, 9000 + cardClass + (int)owner * 500, owner);
+		if (node != null) (card as Creature).HostNode = node;
+		else game.PlayerWithID(owner).HandCards.cards.Add(card);
+		return card;
+	}
+
+	[Fact]
+	public void FightAbilityAndSpellOnAChosenTarget()
+	{
+		Game game = StartPractice();
+		(game.LocalPlayer.GetPlayerStats() as PlayerStats).resources = 20;
+		Node[] free = game.Grid.GetAllNodes().Where(n => n.Card == null && (n.GetActiveStats() as NodeStats).type != NodeStats.NODE_TYPE.STRONGHOLD).ToArray();
+		Node from = free.First(n => game.Grid.AdjacentNodesTo(n).Any(a => a.Card == null && free.Contains(a)));
+		Node to = game.Grid.AdjacentNodesTo(from).First(a => a.Card == null && free.Contains(a));
+		Card attacker = Put(game, 3, PID.P1, from);
+		Card defender = Put(game, 4, PID.P2, to);
+		Node[] rest = free.Where(n => n != from && n != to && n.Card == null).ToArray();
+		Card dragon = Put(game, 183, PID.P1, rest[0]);
+		Card target = Put(game, 6, PID.P2, rest[1]);
+		Card other = Put(game, 7, PID.P2, rest[2]);
+		Card spell = Put(game, 186, PID.P1, null);
+		int fights = 0;
+		game.PlayController.FightOverEvent += () => fights++;
+		Host.RunFrames(3);
+
+		// Select a creature, then tap an enemy next to it: it moves into a fight.
+		TapCard(attacker);
+		Assert.Equal(UI_MODE.CARD_INSPECT, ui.UIMode);
+		TapCard(defender);
+		Assert.Equal(1, fights);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// A creature's ability: selected, the ability button, its target mode, then the target.
+		TapCard(dragon);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.Equal(UI_MODE.ANY_CREATURE_SELECTION, ui.UIMode);
+		Assert.Same(dragon, ui.AbilityCard);
+		// A hand card is no target: the tap does nothing.
+		TapCard(spell);
+		Assert.Equal(UI_MODE.ANY_CREATURE_SELECTION, ui.UIMode);
+		TapCard(target);
+		Assert.True(dragon.Ability.usedThisTurn);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// A spell from the hand on a chosen enemy, by tapping the node it stands on.
+		TapCard(spell);
+		Assert.Equal(UI_MODE.ABILITY_ACTIVATION, ui.UIMode);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.Equal(UI_MODE.ENEMY_CREATURE_SELECTION, ui.UIMode);
+		TapNode(rest[2]);
+		Assert.DoesNotContain(spell, game.LocalPlayer.HandCards.cards);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+
+		// The hero's ability: the hero button, then the ability button.
+		Assert.True(Button("HeroButton").Tap());
+		Assert.Equal(UI_MODE.HERO_SELECTION, ui.UIMode);
+		Assert.True(Button("AbilityButton").Tap());
+		Assert.True(game.LocalPlayer.HeroCard.Ability.usedThisTurn);
+		Assert.Equal(UI_MODE.STANDARD, ui.UIMode);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ZoomACardAndGoBack()
+	{
+		Game game = StartPractice();
+		Card card = game.LocalPlayer.HandCards.cards[0];
+		TapCard(card);
+		UI_MODE selected = ui.UIMode;
+
+		// A second tap on the selected card zooms it; the view's tap takes it back.
+		Assert.True(Tappable(card).Tap());
+		Host.RunFrames(20);
+		Assert.Equal(UI_MODE.ZOOMED_CARD_VIEW_NON_BATCHED, ui.UIMode);
+		Assert.Equal(card.CardClass, ZoomedCardView.Instance.DisplayedCard.CardClass);
+		Assert.True(ZoomedCardView.Visible);
+		Assert.True(Button("DismissButton").Tap());
+		Host.RunFrames(40);
+		Assert.False(ZoomedCardView.Visible);
+		Assert.Null(ZoomedCardView.Instance.DisplayedCard);
+		Assert.Equal(selected, ui.UIMode);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void OnlineAIMatchTellsTheServerItsStartAndWinner()
+	{
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			Boot(server.URL);
+			LogIn(server, "ann@example.org");
+			StateMachine.ChangeState(STATES.PlayMenu);
+			Host.RunFrames(2);
+			StateMachine.Trigger(SM_EVENTS.OnlineAIGame);
+			Game game = WaitForMatch();
+			GameServer.AIMatch match = Assert.Single(server.AIMatches);
+			Assert.Equal(match.AIHero, game.OpposingPlayer.HeroCard.CardClass);
+			Assert.Null(match.Winner);
+
+			ui.Forfeit();
+			RunUntil(() => match.Winner != null, 10);
+			Assert.Equal(WinnerInfo.Opponent, match.Winner);
+			RunUntil(() => ConnectionManager.isEmptyBuffer(), 10);
+		}
+		finally { server.Stop(); }
+	}
+
+	static void RunUntilInputFree(MenuHandler menus, MenuHandler.GAMEMENU_STATES state)
+	{
+		RunUntil(() => menus.CurrentState == state && !UIManager.instance.blockInput, 10);
+	}
+
+	[Fact]
+	public void PauseForfeitAndTheResultScreenBackToTheMenu()
+	{
+		Game game = StartPractice();
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		// The pause menu lists the friends; the friends overlay (built by the menus) stands here hidden.
+		GameObject friends = new GameObject("FriendsOverlay");
+		friends.SetActive(false);
+		typeof(FriendsOverlay).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, friends.AddComponent<FriendsOverlay>());
+
+		// The pause menu, then its forfeit button: the AI wins.
+		Assert.True(Button("PauseButton").Tap());
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.PAUSEMENU);
+		Assert.True(ui.isPauseMenuOpen);
+		Assert.True(Button("menuForfeitButton").Tap());
+		Assert.True(game.IsGameOver());
+		Assert.Equal(UI_MODE.GAME_OVER, ui.UIMode);
+
+		// The result screen: a loss by forfeit, no XP; its button leads back to the main menu.
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+		Assert.Equal("DEFEAT", GameObject.Find("LabelTitle").GetComponent<SpriteText>().Text);
+		Assert.Equal("A PLAYER FORFEITED THE MATCH.", GameObject.Find("LabelSubTitle").GetComponent<SpriteText>().Text);
+		// Played offline: no XP is counted.
+		Assert.Equal("-", GameObject.Find("LocalPlayerStats").transform.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
+		Assert.True(Button("BackToMenuButton").Tap());
+		RunUntil(() => StateMachine.currentState == STATES.MainMenu, 10);
+	}
+
+	[Fact]
+	public void ResultScreenOfACampaignWinShowsItsXP()
+	{
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			Boot(server.URL);
+			LogIn(server, "bob@example.org");
+			StateMachine.ChangeState(STATES.SinglePlayerLobby);
+			RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby", 10);
+			// The opponent the lobby offers and the player picks (as in EngineTests).
+			SinglePlayerGame.Instance.chosenEnemy = new EnemyScenario(EnemyScenario.ScenarioType.Territory, (Hero)CardManager.GetCopyOfCard(50), 20, SinglePlayerGame.GetStarRatingForLevel(20), 0);
+			SinglePlayerGame.gameStarted = true;
+			GridTest.StartOfflineGame(false);
+			Game game = WaitForMatch();
+			MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+
+			// The AI leaves: a win, with the scenario's XP and the new level.
+			game.PlayController.Forfeit(PID.P2);
+			RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+			Assert.Equal("VICTORY", GameObject.Find("LabelTitle").GetComponent<SpriteText>().Text);
+			Transform local = GameObject.Find("LocalPlayerStats").transform;
+			Assert.Equal("+" + SinglePlayerGame.Instance.GetXPGainFromScenario(), local.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
+			Assert.StartsWith(Translations.GetString(1377) + " ", local.FindChild("LocalHero").FindChild("ResultScreenLocalHeroInfo(Clone)").FindChild("Player level").GetComponent<SpriteText>().Text);
+
+			// Back to the campaign's lobby.
+			Assert.True(Button("BackToMenuButton").Tap());
+			RunUntil(() => StateMachine.currentState == STATES.SinglePlayerLobby && ConnectionManager.isEmptyBuffer(), 10);
+		}
+		finally { server.Stop(); }
+	}
+
+	[Fact]
+	public void AnIdlePlayerIsAskedThenTimedOut()
+	{
+		Game game = StartPractice();
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		Game.VictoryType? end = null;
+		game.GameOverEvent += (w, v) => end = v;
+
+		// No tap in the player's turn: the timeout view asks (in the last 12 s), its button gives
+		// the time back.
+		Host.RunFrames((int)((GameConstants.IDLE_TIME_LIMIT - 10f) / Host.FrameTime));
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menus.CurrentState);
+		Assert.True(Button("StillPlayingButton").Tap());
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.NONE, menus.CurrentState);
+		Host.RunFrames((int)(60f / Host.FrameTime));
+		Assert.Null(end);
+
+		// Still idle: the match is lost on time.
+		Host.RunFrames((int)(31f / Host.FrameTime));
+		Assert.Equal(Game.VictoryType.Time_Out, end);
+		Assert.Empty(Host.Exceptions);
+		RunUntilInputFree(menus, MenuHandler.GAMEMENU_STATES.RESULT);
+		Assert.Equal("THE TIME RAN OUT.", GameObject.Find("LabelSubTitle").GetComponent<SpriteText>().Text);
+	}
+}
