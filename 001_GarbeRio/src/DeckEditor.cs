@@ -110,6 +110,21 @@ public class DeckEditor : MonoBehaviour
     {
         SubState = SUB_STATE.MAIN;
         enterDeckSelect();
+        MessageCreator._GetDecksAndCardPool(DecksAndCardPoolReceived);
+    }
+
+    /// <summary>
+    /// The server's pool and decks replace the stored ones, and the lists show them.
+    /// </summary>
+    private void DecksAndCardPoolReceived(string error, List<CardCountData> cardPool, List<DeckData> decks)
+    {
+        if (error != null)
+        {
+            Debug.Log("GetDecksAndCardPool failed: " + error);
+            return;
+        }
+        cardStorage.InitializeCards(cardPool, decks);
+        ReloadDeckList();
     }
 
     /// <summary>

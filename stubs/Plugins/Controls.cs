@@ -13,7 +13,8 @@ public struct POINTER_INFO
         PRESS,
         RELEASE,
         RELEASE_OFF,
-        TAP
+        TAP,
+        DRAG
     }
 
     public INPUT_EVENT evt;
@@ -124,16 +125,35 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
         return true;
     }
 
+    // Stand-in only: a finger presses the control at the first screen point, drags through the
+    // others and lifts at the last (PRESS, a DRAG for each point after the first, RELEASE), as EZ
+    // GUI sends it to the control's input delegates. False when the control can't take input.
+    public bool Drag(params Vector3[] screenPoints)
+    {
+        if (this == null || !gameObject.activeInHierarchy || !controlIsEnabled || IsHidden() || UIManager.instance.blockInput)
+            return false;
+        Send(POINTER_INFO.INPUT_EVENT.PRESS, screenPoints[0], screenPoints[0]);
+        for (int i = 1; i < screenPoints.Length; i++)
+            Send(POINTER_INFO.INPUT_EVENT.DRAG, screenPoints[i], screenPoints[0]);
+        Send(POINTER_INFO.INPUT_EVENT.RELEASE, screenPoints[screenPoints.Length - 1], screenPoints[0]);
+        return true;
+    }
+
+    void Send(POINTER_INFO.INPUT_EVENT evt)
+    {
+        Send(evt, transform.position, transform.position);
+    }
+
     // As EZ GUI: the input delegates see every event; a tap fires the value-changed delegates
     // and the method named on the script.
-    void Send(POINTER_INFO.INPUT_EVENT evt)
+    void Send(POINTER_INFO.INPUT_EVENT evt, Vector3 devicePos, Vector3 origPos)
     {
         POINTER_INFO ptr = new POINTER_INFO();
         ptr.evt = evt;
         ptr.active = true;
         ptr.targetObj = this;
-        ptr.devicePos = transform.position;
-        ptr.origPos = transform.position;
+        ptr.devicePos = devicePos;
+        ptr.origPos = origPos;
         UIManager.instance.Dispatch(ptr);
         if (inputDelegate != null)
             inputDelegate(ref ptr);

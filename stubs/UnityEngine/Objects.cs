@@ -162,8 +162,12 @@ namespace UnityEngine
             return null;
         }
 
-        // Tags are not part of this stand-in: no object carries one.
-        public static GameObject FindGameObjectWithTag(string tag) { return null; }
+        // The tag the scene gives the object; Find gives the first active object carrying it.
+        public string tag { get; set; } = "Untagged";
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return Host.live.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.tag == tag);
+        }
 
         internal void Activate()
         {
@@ -425,7 +429,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, false) { activeSelfFlag = src.activeSelfFlag };
+            var go = new GameObject(src.name, false) { activeSelfFlag = src.activeSelfFlag, tag = src.tag };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.CopyFrom(src.transform);

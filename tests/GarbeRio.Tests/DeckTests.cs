@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+public class DeckTests : IDisposable {
+
+	const string Email = "deck@example.org";
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioDeckTests-" + Guid.NewGuid().ToString("N"));
+
+	public void Dispose() {
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	static void Set(object target, string field, object value) {
+		for (Type t = target.GetType(); t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(target, value); return; }
+		}
+		throw new MissingFieldException(field);
+	}
+
+	static GameObject Child(GameObject parent, string name) {
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component {
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	static GameObject Tagged(string name, string tag) {
+		GameObject go = new GameObject(name);
+		go.tag = tag;
+		return go;
+	}
+
+	// ---- the program started and logged in, then on to the deck manager ----
+
+	void Boot() {
+		typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		typeof(CardStorage).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(FriendsOverlay).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		ConnectionManager.ResetSession();
+		MessageCreator.autoReloginCount = 0;
+		SinglePlayerGame.ResetState();
+		DeckEditor.Release();
+		Player.Boot(server.URL, dataFolder);
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
+	}
+
+	void LogIn() {
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		StateMachine.ChangeState(STATES.LoginScreen);
+		Host.RunFrames(2);
+		int at = 0;
+		GameObject.Find("AccountName").GetComponent<UITextField>().SetInputText(Email, ref at);
+		GameObject.Find("Password").GetComponent<UITextField>().SetInputText("pw", ref at);
+		GameObject.Find("LoginButton").GetComponent<UIButton>().Tap();
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu"));
+	}
+
+	// The account's server deck in that slot, made as the server makes decks (its starter deck).
+	void ServerDeck(int heroId) {
+		var login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		var reply = (ChooseDefaultDeckReply)server.Reply(MessageSerializer.serialize(new ChooseDefaultDeckMessage(login.newSessionId) { heroId = heroId }));
+		Assert.Null(reply.error);
+	}
+
+	// Main menu -> deck manager, the server's pool and decks loaded.
+	void OpenDeckManager() {
+		Assert.True(Player.Press("buttonMainMenuDeckManager"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "DeckManagement" && CardStorage.Instance.GetCardPool().Count > 0), StateMachine.currentState + string.Join("\n", Host.Exceptions));
+		Host.RunFrames(2);
+	}
+
+	static bool RunUntil(Func<bool> done) {
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done() && DateTime.UtcNow < end) {
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	// ---- the screens' objects as their scenes hold them ----
+
+	static GameObject Prefab(string path, Action<GameObject> build) {
+		return Host.AddPrefab(path, build);
+	}
+
+	static void BuildScene(string scene) {
+		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+		if (scene == "LoginScreen") {
+			GameObject go = new GameObject("LoginMenu");
+			go.SetActive(false);
+			LoginMenu menu = go.AddComponent<LoginMenu>();
+			go.AddComponent<LoginHandler>();
+			Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
+			Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
+			UIButton login = Child<UIButton>(go, "LoginButton");
+			login.scriptWithMethodToInvoke = ui;
+			login.methodToInvoke = "buttonLoginLogin";
+			go.SetActive(true);
+		}
+		if (scene == "DeckManagement")
+			BuildDeckManagement();
+	}
+
+	static void BuildDeckManagement() {
+		Prefab("Support/Loader", root => {
+			LoaderIcon loader = root.AddComponent<LoaderIcon>();
+			MenuBackgroundAnimation anim = Child<MenuBackgroundAnimation>(root, "Animation");
+			anim.itemAmount = 0;
+			Set(loader, "_loadingAnimation", anim);
+			Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
+			Set(loader, "_cancelButtonIcon", Child(root, "CancelIcon"));
+			Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
+			Set(loader, "_menuBackground", Child(root, "Background"));
+		});
+		GameObject loyalty = Prefab("Test/Loyalty", root => root.AddComponent<PackedSprite>());
+		GameObject cardButton = Prefab("Test/CardButton", root => {
+			root.AddComponent<UIButton>();
+			root.AddComponent<IfCard>();
+			GameObject stats = Child(root, "Stats");
+			GameObject strength = Child(stats, "Strength");
+			strength.AddComponent<PackedSprite>();
+			Child<SpriteText>(strength, "Number");
+			Child<PackedSprite>(stats, "Resource");
+			Child<PackedSprite>(stats, "Faction");
+			CardStatIndicatorCommon indicator = stats.AddComponent<CardStatIndicatorCommon>();
+			indicator.loyaltyPrefab = loyalty;
+			indicator.loyaltyHolder = stats.transform;
+			Child<IfDisabledHandCard>(root, "Disabled");
+		});
+		GameObject ring = Prefab("Test/DeckEditorCardRing", root => {
+			Child<DeckEditorCardCount>(root, "Count").countText = Child<SpriteText>(root.transform.GetChild(0).gameObject, "Text");
+		});
+		GameObject symbol = Prefab("Test/Symbol", root => root.AddComponent<PackedSprite>());
+		Func<string, GameObject> listItem = name => Prefab("Test/" + name, root => {
+			root.SetActive(false);
+			DeckListItem item = root.AddComponent<DeckListItem>();
+			item.symbolPrefab = symbol;
+			item.deckName = Child<SpriteText>(root, "Name");
+			item.deckCards = Child<SpriteText>(root, "Cards");
+			item.deckMatches = Child<SpriteText>(root, "Matches");
+			Child<UIButton>(root, "Button");
+			root.SetActive(true);
+		});
+
+		Tagged("Title", "LabelTitle").AddComponent<SpriteText>();
+		Tagged("Subtitle", "LabelSubtitle").AddComponent<SpriteText>();
+		Tagged("MenuBackground", "MenuBackground").AddComponent<MenuBackground>().BackgroundTiles = new PackedSprite[0];
+		Child<MenuBackgroundAnimation>(Tagged("MenuBackgroundAnimation", "MenuBackgroundAnimation"), "Animation").itemAmount = 0;
+		Tagged("IpadBorders", "IpadBorders");
+		Tagged("MenuHeader", "MenuHeader");
+
+		// The friends overlay is another screen's; only its icon is moved here.
+		GameObject friends = new GameObject("FriendsOverlay");
+		friends.SetActive(false);
+		FriendsOverlay overlay = friends.AddComponent<FriendsOverlay>();
+		Set(overlay, "_background", friends.AddComponent<PackedSprite>());
+		typeof(FriendsOverlay).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, overlay);
+
+		GameObject creator = Tagged("NewDeckCreator", "NewDeckCreator");
+		for (int i = 0; i < 6; i++)
+			Child<UIButton>(creator, "Symbol" + i);
+		creator.AddComponent<NewDeckCreator>();
+
+		GameObject list = Tagged("DeckScrollList", "DeckScrollList");
+		list.SetActive(false);
+		DeckScrollList decks = list.AddComponent<DeckScrollList>();
+		decks.scrollList = Child<UIScrollList>(list, "List");
+		decks.listItemPrefabNormal = listItem("DeckListItemNormal");
+		decks.listItemPrefabLight = listItem("DeckListItemLight");
+		list.SetActive(true);
+
+		GameObject editor = new GameObject("DeckEditor");
+		editor.SetActive(false);
+		foreach (string name in new[] { "MenuExit", "MenuTrash", "PopupBg", "DeckEditorBackButton", "DeckEditorTrashButton" })
+			Child(editor, name);
+		GameObject dark = Child(editor, "DarkBackgroundButton");
+		dark.AddComponent<UIButton>();
+		dark.AddComponent<BgButton>();
+
+		GameObject deckList = Child(editor, "DeckEdit");
+		deckList.transform.position = new Vector3(-15, 58, 0);
+		EditorDeckEdit deckEdit = deckList.AddComponent<EditorDeckEdit>();
+		deckEdit.labelDeckCardCount = Child<SpriteText>(deckList, "Count");
+		deckEdit.cardButtonPrefab = cardButton;
+		deckEdit.listArea = new Vector2(60, 8);
+		GameObject poolList = Child(editor, "CardPoolEdit");
+		poolList.transform.position = new Vector3(-15, 42, 0);
+		EditorCardPoolEdit pool = poolList.AddComponent<EditorCardPoolEdit>();
+		pool.cardButtonPrefab = cardButton;
+		pool.cardRingPrefab = ring;
+		pool.listArea = new Vector2(60, 12);
+
+		GameObject zoom = Child(editor, "ZoomedCardView");
+		zoom.SetActive(false);
+		Child(zoom, "Card Picture");
+		Child<SimpleSprite>(zoom, "Background darkener");
+		DeckEditor de = editor.AddComponent<DeckEditor>();
+		de.zoomedCardView = zoom.AddComponent<ZoomedCardView>();
+		de.deckEdit = deckEdit;
+		de.cardPoolEdit = pool;
+		de.loyaltyIconLeft = Child<PackedSprite>(editor, "LoyaltyLeft").gameObject;
+		de.loyaltyIconRight = Child<PackedSprite>(editor, "LoyaltyRight").gameObject;
+		editor.SetActive(true);
+	}
+
+	// ---- what the screen shows ----
+
+	static List<GameObject> Items(EditorScrollList list) {
+		return (List<GameObject>)typeof(EditorScrollList).GetField("_cardItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+	}
+
+	static GameObject PoolItem(int cardClass) {
+		return Items(DeckEditor.Instance.cardPoolEdit).First(i => CardManager.NormalVersionOf(i.GetComponent<IfCard>().Card.CardClass) == cardClass);
+	}
+
+	static string RingCount(GameObject poolItem) {
+		return poolItem.transform.FindChild("DeckEditorCardRing(Clone)").GetChild(0).GetComponent<DeckEditorCardCount>().countText.Text;
+	}
+
+	static Dictionary<int, int> DeckCounts() {
+		return DeckEditor.Instance.deckEdit.CardCounts.ToDictionary(c => c.cardClass, c => c.count);
+	}
+
+	// The screen point over a world point, for the main camera.
+	static Vector3 Screen(Vector3 world) {
+		Camera cam = Camera.main;
+		float aspect = (float)cam.pixelWidth / cam.pixelHeight;
+		Vector3 c = cam.transform.position;
+		return new Vector3(((world.x - c.x) / (cam.orthographicSize * aspect) + 1f) / 2f * cam.pixelWidth,
+			((world.y - c.y) / cam.orthographicSize + 1f) / 2f * cam.pixelHeight, 0f);
+	}
+
+	// A finger drags the card item to the point over that world height.
+	static bool DragTo(GameObject item, float worldY) {
+		Vector3 from = item.transform.position;
+		Vector3 to = new Vector3(from.x, worldY, from.z);
+		return item.GetComponent<UIButton>().Drag(Screen(from), Screen(Vector3.Lerp(from, to, 0.5f)), Screen(to));
+	}
+
+	// Pages the pool right until the card's item shows.
+	static GameObject ShowPoolItem(int cardClass) {
+		for (int i = 0; i < 20 && !PoolItem(cardClass).activeInHierarchy; i++)
+			Assert.True(Player.Press("buttonDeckManagerCardpoolScrollRight"));
+		return PoolItem(cardClass);
+	}
+
+	static void Tap(GameObject item) {
+		Assert.True(item.GetComponent<UIButton>().Tap());
+	}
+
+	DeckData ServerDeckIn(int slot) {
+		DeckData deck;
+		server.CollectionOf(Email).Decks.TryGetValue(slot, out deck);
+		return deck;
+	}
+
+	static int Count(DeckData deck, int cardClass) {
+		return deck.cards.Where(c => c.cardClass == cardClass).Sum(c => c.count);
+	}
+
+	// ---- jobs ----
+
+	[Fact]
+	public void CreateANewDeckFromThePoolByTapAndDragAndSaveIt() {
+		Boot();
+		LogIn();
+		OpenDeckManager();
+		Assert.Empty(Host.Exceptions);
+
+		Assert.True(Player.Press("buttonDeckManagerCreateDeck"));
+		Assert.Equal(DeckEditor.SUB_STATE.CREATE_NEW, DeckEditor.Instance.SubState);
+		Tap(GameObject.Find("Symbol2"));
+		Assert.Equal(DeckEditor.SUB_STATE.EDITING, DeckEditor.Instance.SubState);
+
+		// A new deck first takes a hero: the pool offers only heroes.
+		Assert.All(Items(DeckEditor.Instance.cardPoolEdit), i => Assert.True(i.GetComponent<IfCard>().Card is Hero));
+		Tap(PoolItem(62));
+		Assert.Equal(62, DeckEditor.Instance.deckEdit.Deck.heroId);
+		Assert.DoesNotContain(Items(DeckEditor.Instance.cardPoolEdit), i => i.GetComponent<IfCard>().Card is Hero);
+
+		// Card 11: four in the pool (two starter decks hold two each).
+		Assert.Equal("4", RingCount(PoolItem(11)));
+		Tap(ShowPoolItem(11));
+		Assert.True(DragTo(PoolItem(11), 58));
+		Assert.Equal(2, DeckCounts()[11]);
+		Assert.Equal("2", RingCount(PoolItem(11)));
+		Assert.StartsWith("3/30+", DeckEditor.Instance.deckEdit.labelDeckCardCount.Text);
+
+		// Leaving asks first; the answer saves.
+		Assert.True(Player.Press("buttonDeckManagerExitMenu"));
+		Assert.True(DeckEditor.Instance.ExitMenuActive);
+		Assert.True(Player.Press("buttonDeckManagerExitAndSave"));
+		Assert.True(RunUntil(() => ServerDeckIn(2) != null));
+		Assert.True(RunUntil(() => DeckEditor.Instance.SubState == DeckEditor.SUB_STATE.MAIN));
+		DeckData saved = ServerDeckIn(2);
+		Assert.Equal(62, saved.heroId);
+		Assert.Equal(2, Count(saved, 11));
+		Assert.True(saved.deckId > 0);
+		Assert.Equal(1, UnityEngine.Object.FindObjectOfType<DeckScrollList>().scrollList.Count);
+		// The slot is taken now.
+		Assert.False(GameObject.Find("Symbol2").GetComponent<UIButton>().controlIsEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+}
