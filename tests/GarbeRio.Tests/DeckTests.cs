@@ -114,8 +114,10 @@ public class DeckTests : IDisposable {
 			login.methodToInvoke = "buttonLoginLogin";
 			go.SetActive(true);
 		}
-		if (scene == "DeckManagement")
+		if (scene == "DeckManagement") {
+			ui.gameObject.tag = "GlobalUIController";
 			BuildDeckManagement();
+		}
 	}
 
 	static void BuildDeckManagement() {
@@ -316,6 +318,108 @@ public class DeckTests : IDisposable {
 		Assert.Equal(1, UnityEngine.Object.FindObjectOfType<DeckScrollList>().scrollList.Count);
 		// The slot is taken now.
 		Assert.False(GameObject.Find("Symbol2").GetComponent<UIButton>().controlIsEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The deck list's row of that slot opens the deck in the editor.
+	static void EditDeckInList(int slot) {
+		UIButton row = UnityEngine.Object.FindObjectsOfType<DeckListItem>().Select(i => i.GetComponentInChildren<UIButton>()).First(b => (int)b.data == slot);
+		Tap(row.gameObject);
+		Assert.Equal(DeckEditor.SUB_STATE.EDITING, DeckEditor.Instance.SubState);
+	}
+
+	static List<Card> Shown(EditorScrollList list) {
+		return Items(list).Where(i => i.activeInHierarchy).Select(i => i.GetComponent<IfCard>().Card).ToList();
+	}
+
+	[Fact]
+	public void EditADeckRemoveAndMoveCardsPageFilterAndSave() {
+		Boot();
+		LogIn();
+		ServerDeck(62);
+		OpenDeckManager();
+		EditDeckInList(0);
+		EditorDeckEdit deck = DeckEditor.Instance.deckEdit;
+		EditorCardPoolEdit pool = DeckEditor.Instance.cardPoolEdit;
+
+		// Hero and 25 cards, sorted (hero first), eight a page.
+		List<Card> all = Items(deck).Select(i => i.GetComponent<IfCard>().Card).ToList();
+		Assert.Equal(26, all.Count);
+		Assert.Equal(62, all[0].CardClass);
+		List<Card> sorted = new List<Card>(all);
+		sorted.Sort(DeckEditor.CardSorter);
+		Assert.Equal(sorted, all);
+		Assert.Equal(8, Shown(deck).Count);
+
+		Assert.True(Player.Press("buttonDeckManagerDeckScrollRight"));
+		Assert.Equal(1, deck.GetCurrentPage());
+		Assert.Equal(all.Skip(8).Take(8), Shown(deck));
+
+		// Remove by tap (the first tap selects, the second moves the card to the pool).
+		GameObject item = Items(deck)[9];
+		int removed = item.GetComponent<IfCard>().Card.CardClass;
+		int inDeck = DeckCounts()[removed];
+		Tap(item);
+		Tap(item);
+		Assert.Equal(inDeck - 1, DeckCounts().ContainsKey(removed) ? DeckCounts()[removed] : 0);
+		Assert.Equal(25, Items(deck).Count);
+		Host.RunFrames(1);
+
+		// Move by drag down onto the pool.
+		item = Items(deck).First(i => i.activeInHierarchy);
+		int moved = item.GetComponent<IfCard>().Card.CardClass;
+		int poolCount = pool.GetCardCount(moved);
+		Assert.True(DragTo(item, 42));
+		Assert.Equal(24, Items(deck).Count);
+		Assert.Equal(poolCount + 1, pool.GetCardCount(moved));
+
+		// The pool showed the page the card went back to; it pages too.
+		int page = pool.GetCurrentPage();
+		Assert.True(page > 0);
+		Assert.True(Player.Press("buttonDeckManagerCardpoolScrollLeft"));
+		Assert.Equal(page - 1, pool.GetCurrentPage());
+
+		// Filters: the next faction (with its pair and the neutrals), then spells only.
+		Assert.True(Player.Press("buttonDeckManagerChangeFactionFilter"));
+		var factions = new[] { GameConstants.Faction.COVENANT, GameConstants.Faction.MYSTICS, GameConstants.Faction.NEUTRAL };
+		Assert.NotEmpty(Items(pool));
+		Assert.All(Items(pool), i => Assert.Contains(i.GetComponent<IfCard>().Card.Faction, factions));
+		Assert.True(Player.Press("buttonDeckManagerChangeCardTypeFilter"));
+		Assert.NotEmpty(Items(pool));
+		Assert.All(Items(pool), i => Assert.True(i.GetComponent<IfCard>().Card is Spell));
+
+		// Leaving asks first; saving sends the deck.
+		Assert.True(Player.Press("buttonDeckManagerExitMenu"));
+		Assert.True(DeckEditor.Instance.ExitMenuActive);
+		Assert.Equal(DeckEditor.SUB_STATE.EDITING, DeckEditor.Instance.SubState);
+		Assert.True(Player.Press("buttonDeckManagerExitAndSave"));
+		Assert.True(RunUntil(() => DeckEditor.Instance.SubState == DeckEditor.SUB_STATE.MAIN));
+		DeckData saved = ServerDeckIn(0);
+		Assert.Equal(23, saved.cards.Sum(c => c.count));
+		Assert.Equal(inDeck - 1 - (moved == removed ? 1 : 0), Count(saved, removed));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void DeleteADeck() {
+		Boot();
+		LogIn();
+		ServerDeck(13);
+		OpenDeckManager();
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<DeckListItem>());
+		EditDeckInList(0);
+
+		Assert.True(Player.Press("buttonDeckManagerDelete"));
+		Assert.Equal(DeckEditor.SUB_STATE.DELETE, DeckEditor.Instance.SubState);
+		Assert.True(Player.Press("buttonDeckManagerTrashMenu"));
+		Assert.True(DeckEditor.Instance.TrashMenuActive);
+		Assert.True(Player.Press("buttonDeckManagerDeleteDeck"));
+		Assert.True(RunUntil(() => DeckEditor.Instance.SubState == DeckEditor.SUB_STATE.MAIN));
+
+		Assert.Null(ServerDeckIn(0));
+		Assert.Null(CardStorage.Instance.GetDeck(0));
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<DeckListItem>());
+		Assert.True(GameObject.Find("Symbol0").GetComponent<UIButton>().controlIsEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 }
