@@ -279,28 +279,29 @@ public class CardStorage
     }
 
     /// <summary>
-    /// The factions form a ring, each one's pair being the next: a deck may hold its hero's
-    /// faction, the pair and neutral cards.
+    /// The six factions form a ring, each one's pair being the next: ALCHEMISTS, UBERMEN, MYSTICS,
+    /// COVENANT, OSIRIS, DRAGON. A faction and its pair are what the pool shows together, as the
+    /// hybrid heroes join them (PRIMAL: ALCHEMISTS and UBERMEN, DOMINION: MYSTICS and COVENANT,
+    /// NETHER: OSIRIS and DRAGON); a hybrid's pair is its first faction.
     /// </summary>
     public GameConstants.Faction FactionPair(GameConstants.Faction faction)
     {
         switch (faction)
         {
             case GameConstants.Faction.ALCHEMISTS:
-            case GameConstants.Faction.PRIMAL:
-                return GameConstants.Faction.COVENANT;
-            case GameConstants.Faction.COVENANT:
-                return GameConstants.Faction.MYSTICS;
-            case GameConstants.Faction.MYSTICS:
-            case GameConstants.Faction.DOMINION:
                 return GameConstants.Faction.UBERMEN;
             case GameConstants.Faction.UBERMEN:
-                return GameConstants.Faction.DRAGON;
-            case GameConstants.Faction.DRAGON:
+                return GameConstants.Faction.MYSTICS;
+            case GameConstants.Faction.MYSTICS:
+                return GameConstants.Faction.COVENANT;
+            case GameConstants.Faction.COVENANT:
                 return GameConstants.Faction.OSIRIS;
             case GameConstants.Faction.OSIRIS:
+                return GameConstants.Faction.DRAGON;
+            case GameConstants.Faction.DOMINION:
+                return GameConstants.Faction.MYSTICS;
             case GameConstants.Faction.NETHER:
-                return GameConstants.Faction.NEUTRAL;
+                return GameConstants.Faction.OSIRIS;
             default:
                 return GameConstants.Faction.ALCHEMISTS;
         }

@@ -379,9 +379,12 @@ public class DeckTests : IDisposable {
 		Assert.True(Player.Press("buttonDeckManagerCardpoolScrollLeft"));
 		Assert.Equal(page - 1, pool.GetCurrentPage());
 
-		// Filters: the next faction (with its pair and the neutrals), then spells only.
+		// Filters: the hero's faction and its pair, then the next faction (with its pair and the
+		// neutrals), then spells only.
+		var factions = new[] { GameConstants.Faction.ALCHEMISTS, GameConstants.Faction.UBERMEN, GameConstants.Faction.NEUTRAL };
+		Assert.All(Items(pool), i => Assert.Contains(i.GetComponent<IfCard>().Card.Faction, factions));
 		Assert.True(Player.Press("buttonDeckManagerChangeFactionFilter"));
-		var factions = new[] { GameConstants.Faction.COVENANT, GameConstants.Faction.MYSTICS, GameConstants.Faction.NEUTRAL };
+		factions = new[] { GameConstants.Faction.UBERMEN, GameConstants.Faction.MYSTICS, GameConstants.Faction.NEUTRAL };
 		Assert.NotEmpty(Items(pool));
 		Assert.All(Items(pool), i => Assert.Contains(i.GetComponent<IfCard>().Card.Faction, factions));
 		Assert.True(Player.Press("buttonDeckManagerChangeCardTypeFilter"));
