@@ -425,4 +425,29 @@ public class DeckTests : IDisposable {
 		Assert.True(GameObject.Find("Symbol0").GetComponent<UIButton>().controlIsEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	[Fact]
+	public void ThePoolGivesNoCardItHoldsNoCopyOfAndNoFourthCopy() {
+		Boot();
+		LogIn();
+		OpenDeckManager();
+		Assert.True(Player.Press("buttonDeckManagerCreateDeck"));
+		Tap(GameObject.Find("Symbol1"));
+		Tap(PoolItem(62));
+
+		// Card 33: one copy in the pool. Once it is in the deck, neither a tap nor a drag adds it.
+		Tap(ShowPoolItem(33));
+		Assert.Equal("0", RingCount(PoolItem(33)));
+		Tap(PoolItem(33));
+		Assert.True(DragTo(PoolItem(33), 58));
+		Assert.Equal(1, DeckCounts()[33]);
+
+		// Card 11: four copies, but a deck holds three at most.
+		for (int i = 0; i < 4; i++)
+			Tap(ShowPoolItem(11));
+		Assert.True(DragTo(PoolItem(11), 58));
+		Assert.Equal(3, DeckCounts()[11]);
+		Assert.Equal("1", RingCount(PoolItem(11)));
+		Assert.Empty(Host.Exceptions);
+	}
 }
