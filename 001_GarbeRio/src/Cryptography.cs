@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -11,17 +12,17 @@ public static class Cryptography
 	private static readonly byte[] key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("GarbeRio.SaveManager.LocalData"));
 
 	/// <summary>
-	/// Gives Base64 of a fresh IV followed by the encrypted text, so one text encrypts differently
-	/// each time.
+	/// Gives Base64 of the IV followed by the encrypted text. The IV comes from the text, so one
+	/// text always encrypts the same: SaveManager finds its entries by their encrypted keys.
 	/// </summary>
 	public static string Encrypt(string text)
 	{
 		using (Aes aes = Aes.Create())
 		{
 			aes.Key = key;
-			aes.GenerateIV();
-
 			byte[] plain = Encoding.UTF8.GetBytes(text);
+			aes.IV = SHA256.Create().ComputeHash(plain).Take(aes.BlockSize / 8).ToArray();
+
 			byte[] crypted = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
 
 			byte[] result = new byte[aes.IV.Length + crypted.Length];

@@ -81,7 +81,7 @@ public class DeckTests : IDisposable {
 	// Main menu -> deck manager, the server's pool and decks loaded.
 	void OpenDeckManager() {
 		Assert.True(Player.Press("buttonMainMenuDeckManager"));
-		Assert.True(RunUntil(() => Application.loadedLevelName == "DeckManagement" && CardStorage.Instance.GetCardPool().Count > 0), StateMachine.currentState + string.Join("\n", Host.Exceptions));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "DeckManagement" && CardStorage.Instance.GetCardPool().Count > 0));
 		Host.RunFrames(2);
 	}
 
@@ -448,6 +448,53 @@ public class DeckTests : IDisposable {
 		Assert.True(DragTo(PoolItem(11), 58));
 		Assert.Equal(3, DeckCounts()[11]);
 		Assert.Equal("1", RingCount(PoolItem(11)));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A match handler whose match start only records that it began.
+	class MatchHandler : DeckSelectHandler {
+		public Action Started;
+		public MatchHandler(Action<string> error, Action<string> status) : base(() => { }, status, () => { }, error) { }
+		protected override void Start() { Started(); }
+	}
+
+	[Fact]
+	public void AShortDeckIsRefusedAndADeckChangedOfflineIsUploadedBeforeTheMatch() {
+		Boot();
+		LogIn();
+		ServerDeck(62);
+		OpenDeckManager();
+		string error = null;
+		int serverCardsAtStart = -1;
+		var handler = new MatchHandler(e => error = e, s => { });
+		handler.Started = () => serverCardsAtStart = ServerDeckIn(0).cards.Sum(c => c.count);
+
+		// The starter deck holds 25 cards; a deck needs 30.
+		handler.SelectDeck(0);
+		Assert.Equal(Translations.GetString(Messages.YouNeedCardsToBuildDeck), error);
+
+		// Five cards more, saved on this device only (the server's copy is older), then the
+		// program starts again.
+		DeckData deck = CardStorage.Instance.GetOrCreateDeck(0);
+		deck.cards.Add(new CardCountData(7, 2));
+		deck.cards.Add(new CardCountData(9, 1));
+		deck.cards.Add(new CardCountData(12, 2));
+		CardStorage.Instance.SaveDeckLocally(deck);
+		server.CollectionOf(Email).Decks[0].lastEdited = DateTime.Now.AddHours(-1);
+		Boot();
+		LogIn();
+		OpenDeckManager();
+		Assert.Equal(25, ServerDeckIn(0).cards.Sum(c => c.count));
+		Assert.True(CardStorage.Instance.IsDeckModified(0));
+
+		error = null;
+		handler = new MatchHandler(e => error = e, s => { });
+		handler.Started = () => serverCardsAtStart = ServerDeckIn(0).cards.Sum(c => c.count);
+		handler.SelectDeck(0);
+		Assert.True(RunUntil(() => serverCardsAtStart != -1 || error != null));
+		Assert.Null(error);
+		Assert.Equal(30, serverCardsAtStart);
+		Assert.False(CardStorage.Instance.IsDeckModified(0));
 		Assert.Empty(Host.Exceptions);
 	}
 }
