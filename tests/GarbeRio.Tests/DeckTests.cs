@@ -16,7 +16,9 @@ public class DeckTests : IDisposable {
 	GameServer server = GameServer.Start(0);
 	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioDeckTests-" + Guid.NewGuid().ToString("N"));
 
+	// The session ends with the test: the tests after it start logged out.
 	public void Dispose() {
+		ConnectionManager.ResetSession();
 		server.Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
@@ -55,6 +57,7 @@ public class DeckTests : IDisposable {
 		MessageCreator.autoReloginCount = 0;
 		SinglePlayerGame.ResetState();
 		DeckEditor.Release();
+		GarbeRio.GameEngine.Game.Release();
 		Player.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
