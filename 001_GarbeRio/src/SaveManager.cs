@@ -532,7 +532,7 @@ public static class SaveManager
 	public static DeckData StringToDeckData(string text) {
 		DeckData deck = new DeckData();
 		
-		string[] dataString = text.Split(',');
+		string[] dataString = text.TrimEnd(',').Split(',');
 		
 		deck.deckId = Convert.ToInt32(dataString[0]);
 		deck.saveSlot = Convert.ToInt32(dataString[1]);		
@@ -554,8 +554,8 @@ public static class SaveManager
 			str += cardData.cardClass + "," + cardData.count + ",";
 		}
 		
-		// Remove trailing comma		
-		str = str.Remove(str.Length-1);
+		// Remove trailing comma (an empty list has none)
+		str = str.TrimEnd(',');
 		
 		return str;
 	}
