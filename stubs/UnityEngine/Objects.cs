@@ -162,12 +162,11 @@ namespace UnityEngine
             return null;
         }
 
-        // The tag the scene gives the object; Find gives the first active object carrying it.
-        public string tag { get; set; } = "Untagged";
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Host.live.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.tag == tag);
-        }
+        // The tag a scene or prefab gives the object ("Untagged" unless set).
+        public string tag = "Untagged";
+
+        // The first active object of the scene carrying that tag.
+        public static GameObject FindGameObjectWithTag(string tag) { return Host.live.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy); }
 
         internal void Activate()
         {
