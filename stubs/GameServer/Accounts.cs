@@ -17,6 +17,8 @@ public partial class GameServer
         public string FacebookId;
         public DateTime Created;
         public DateTime Banned;
+        public int Influence;
+        public Dictionary<int, int> CardPool = new Dictionary<int, int>();
     }
 
     public const string WrongLoginError = "Wrong account name or password";

@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+// The shop (issue 8): its pages, boosters, single cards, starter decks, playsets and the vendor,
+// through the shop's scripts as the ShopScreen scene holds them, against the server stand-in.
+public class ShopTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioShopTests-" + Guid.NewGuid().ToString("N"));
+	const string Email = "shopper@example.org";
+
+	public void Dispose()
+	{
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// Logged in with that influence and pool, then into the shop (on its main page).
+	void OpenShop(int influence, params int[] cards)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		server.GiveInfluence(Email, influence);
+		foreach (int card in cards) server.GiveCard(Email, card, 1);
+
+		ConnectionManager.ResetSession();
+		MessageCreator.autoReloginCount = 0;
+		Player.Boot(server.URL, dataFolder);
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		ConnectionManager.SessionId = login.newSessionId;
+		CardStorage.Instance.InitializeCards(cards.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList(), new List<DeckData>());
+
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "ShopScreen") BuildShop(); };
+		StateMachine.ChangeState(STATES.MainMenu);
+		Host.RunFrames(2);
+		Assert.True(Player.Press("buttonMainMenuShop"));
+		Assert.True(RunUntil(() => Shop.Instance != null && Rows().Count == 8 && Shop.Instance.InfluenceCounter.GetInfluence() == influence));
+	}
+
+	// ---- the ShopScreen scene ----
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	// Each control, sprite, text or object field of the script gets a child of that name.
+	static void Fill(MonoBehaviour script)
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.GetValue(script) is UnityEngine.Object o && o != null) continue;
+			if (f.FieldType == typeof(GameObject)) f.SetValue(script, Child(script.gameObject, f.Name));
+			else if (f.FieldType == typeof(Transform)) f.SetValue(script, Child(script.gameObject, f.Name).transform);
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && new[] { typeof(SpriteText), typeof(PackedSprite), typeof(UIButton), typeof(UITextField), typeof(SimpleSprite) }.Contains(f.FieldType))
+				f.SetValue(script, Child(script.gameObject, f.Name).AddComponent(f.FieldType));
+		}
+	}
+
+	static GameObject ListItem(string path, params string[] buttons)
+	{
+		return Host.AddPrefab(path, root => {
+			foreach (string text in new[] { "Title", "Subtitle", "RightSide" }) Child<SpriteText>(root, text);
+			Child<PackedSprite>(root, "Glow");
+			Child<PackedSprite>(root, "Image");
+			Child(root, "FadeOverlay");
+			foreach (string button in new[] { "Button" }.Concat(buttons)) Child<UIButton>(root, button);
+			root.AddComponent<ShopListItem>();
+		});
+	}
+
+	static void BuildShop()
+	{
+		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+
+		Host.AddPrefab("CardStuff/ZoomedCardBoosterPrefab", root => {
+			Child<UIButton>(root, "TouchHandler");
+			Fill(root.AddComponent<IfZoomedCardBooster>());
+		});
+
+		GameObject listHolder = new GameObject("ScrollList");
+		GameObject list = Child(listHolder, "List");
+		list.AddComponent<UIScrollList>();
+		ShopScrollList scrollList = list.AddComponent<ShopScrollList>();
+		scrollList.shopListItemPrefabNormal = scrollList.shopListItemPrefabLight = ListItem("Shop/ListItem");
+		scrollList.shopBoosterListItemPrefabNormal = scrollList.shopBoosterListItemPrefabLight = ListItem("Shop/BoosterListItem", "ButtonBuyBooster");
+		scrollList.shopStarterDeckListItemPrefabNormal = scrollList.shopStarterDeckListItemPrefabLight = ListItem("Shop/StarterDeckListItem", "ButtonShowDeck", "ButtonBuyDeck");
+
+		GameObject go = new GameObject("Shop");
+		go.SetActive(false);
+		Shop shop = go.AddComponent<Shop>();
+		shop.scrollList = scrollList;
+
+		GameObject counter = Child(go, "InfluenceCounter");
+		shop.InfluenceCounter = counter.AddComponent<ShopInfluenceCounter>();
+		shop.InfluenceCounter.shop = shop;
+		shop.InfluenceCounter.NumberBg = Child(counter, "NumberBg").transform;
+		GameObject number = Child(counter, "Number");
+		number.AddComponent<SpriteText>();
+		number.AddComponent<NumberDisplay>();
+
+		GameObject booster = Child(go, "BoosterView");
+		foreach (string part in new[] { "BoosterPile", "BottomBlocker", "BoosterPack" }) Child(booster, part);
+		UIButton listButton = Child<UIButton>(Child(booster, "BoosterViewListButton"), "Button");
+		listButton.scriptWithMethodToInvoke = shop;
+		listButton.methodToInvoke = "ShowBoosterList";
+		shop.boosterView = booster.AddComponent<ShopBoosterView>();
+
+		GameObject vouchers = Child(go, "VoucherScreen");
+		shop.voucherScreen = vouchers.AddComponent<ShopVoucherScreen>();
+		Fill(shop.voucherScreen);
+
+		UIButton back = Child<UIButton>(go, "BackButton");
+		back.scriptWithMethodToInvoke = ui;
+		back.methodToInvoke = "buttonPressedBack";
+		shop.backButton = back.gameObject;
+
+		foreach (var (name, type, method) in new[] { ("BuyButton", ShopBuyButtonState.Type.BUY, "Buy"), ("SellButton", ShopBuyButtonState.Type.SELL, "Sell"), ("ConvertButton", ShopBuyButtonState.Type.CONVERT, "ConvertToElite") })
+		{
+			UIButton button = Child<UIButton>(go, name);
+			button.scriptWithMethodToInvoke = shop;
+			button.methodToInvoke = method;
+			Child<PackedSprite>(button.gameObject, "Image");
+			ShopBuyButtonState state = button.gameObject.AddComponent<ShopBuyButtonState>();
+			state.shop = shop;
+			state.type = type;
+		}
+		foreach (var (name, content) in new[] { ("Price", ShopPriceCountLabel.Content.PRICE), ("Count", ShopPriceCountLabel.Content.COUNT) })
+		{
+			GameObject label = Child(go, name);
+			label.AddComponent<SpriteText>();
+			label.AddComponent<ShopPriceCountLabel>().content = content;
+		}
+		go.SetActive(true);
+	}
+
+	// ---- helpers ----
+
+	static bool RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	static List<ShopListItem> Rows()
+	{
+		return Shop.Instance.GetScrollList().ItemsInUse;
+	}
+
+	static List<string> Titles()
+	{
+		return Rows().Select(r => r.Title).ToList();
+	}
+
+	static void TapRow(string title, string button = "Button")
+	{
+		ShopListItem row = Rows().First(r => r.Title == title);
+		Assert.True(row.transform.FindChild(button).GetComponent<UIButton>().Tap());
+	}
+
+	// A page of the main page, once its products are listed.
+	static void OpenPage(string title, Shop.SUB_STATE page)
+	{
+		TapRow(title);
+		Assert.Equal(page, Shop.Instance.SubState);
+		RunUntil(() => Rows().Count > 0);
+	}
+
+	static void Tap(string button)
+	{
+		Assert.True(GameObject.Find(button).GetComponent<UIButton>().Tap(), button);
+	}
+
+	static void Back()
+	{
+		Tap("BackButton");
+		Host.RunFrames(2);
+	}
+
+	static string PopupMessage()
+	{
+		SimplePopup popup = UnityEngine.Object.FindObjectOfType<SimplePopup>();
+		return popup == null ? null : popup.Message.Text;
+	}
+
+	static int Influence()
+	{
+		return Shop.Instance.InfluenceCounter.GetInfluence();
+	}
+
+	static int PoolCount(int cardClass)
+	{
+		int count;
+		CardStorage.Instance.GetCardPool().TryGetValue(cardClass, out count);
+		return count;
+	}
+
+	static Card CardOf(Func<Card, bool> which)
+	{
+		return CardManager.Cards.Values.Where(c => !c.IsElite && c.Rarity >= 0).OrderBy(c => c.CardClass).First(which);
+	}
+
+	// ---- jobs ----
+
+	[Fact]
+	public void Job1_BrowseTheShopsPages()
+	{
+		Card owned = CardOf(c => !(c is Hero));
+		OpenShop(1000, owned.CardClass);
+		Assert.Equal(new[] { "Influence", "Boosters", "Starter decks", "Card shop", "Hero shop", "Playsets", "My collection", "Vouchers" }, Titles());
+
+		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
+		Assert.Equal(server.Boosters.Select(b => b.name), Titles());
+		Back();
+		Assert.Equal(Shop.SUB_STATE.MAIN, Shop.Instance.SubState);
+
+		OpenPage("Starter decks", Shop.SUB_STATE.STARTER_DECKS);
+		Assert.Equal(new[] { "Mystics starter deck", "Covenant starter deck", "Ubermen starter deck", "Alchemists starter deck" }, Titles());
+		TapRow("Mystics starter deck", "ButtonShowDeck");
+		Assert.Equal(Shop.SUB_STATE.DECK_VIEW, Shop.Instance.SubState);
+		Assert.True(Rows()[0].Card is Hero);
+		Assert.All(Rows(), r => Assert.Equal(GameConstants.Faction.MYSTICS, r.Card.Faction));
+		Back();
+		Assert.Equal(Shop.SUB_STATE.STARTER_DECKS, Shop.Instance.SubState);
+		Back();
+
+		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
+		Assert.DoesNotContain(Rows(), r => r.Card is Hero);
+		Assert.Equal(1, Rows().First(r => r.Card.CardClass == owned.CardClass).GoldCount);
+		Back();
+		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
+		Assert.All(Rows(), r => Assert.IsType<Hero>(r.Card));
+		Back();
+		OpenPage("Playsets", Shop.SUB_STATE.PLAYSETS);
+		Assert.Contains("PRIMAL", Titles());
+		Back();
+
+		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
+		Assert.Equal(new[] { owned.Faction.ToString() }, Titles());
+		TapRow(owned.Faction.ToString());
+		Assert.Equal(Shop.SUB_STATE.FACTION_SHOP, Shop.Instance.SubState);
+		Assert.Equal(new[] { owned.Name }, Titles());
+		Back();
+		Assert.Equal(Shop.SUB_STATE.MY_COLLECTION, Shop.Instance.SubState);
+		Back();
+
+		OpenPage("Vouchers", Shop.SUB_STATE.VOUCHERS);
+		Assert.True(Shop.Instance.voucherScreen.gameObject.activeSelf);
+		Back();
+		Assert.False(Shop.Instance.voucherScreen.gameObject.activeSelf);
+		Back();
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+	}
+
+	[Fact]
+	public void Job2_BuyABoosterAndOpenItWithEnoughInfluenceOnly()
+	{
+		OpenShop(200);
+		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
+		BoosterProduct product = server.Boosters[0];
+		TapRow(product.name);
+		Assert.Equal(product.price, Shop.Instance.ActiveProductPrice);
+		Tap("BuyButton");
+
+		Assert.True(RunUntil(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER_OPEN));
+		Assert.Equal(200 - product.price, Influence());
+		Assert.Equal(200 - product.price, server.InfluenceOf(Email));
+		Assert.Equal(product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.All(CardStorage.Instance.GetCardPool(), c => Assert.Equal(server.CardCountOf(Email, c.Key), c.Value));
+
+		// The opened cards as a list, then back to the boosters.
+		Host.RunFrames(60);
+		Assert.True(GameObject.Find("BoosterViewListButton").GetComponentInChildren<UIButton>().Tap());
+		Assert.Equal(Shop.SUB_STATE.BOOSTER_LIST, Shop.Instance.SubState);
+		Assert.Equal(product.rare + product.uncommon + product.common, Rows().Count);
+		Back();
+		Assert.True(RunUntil(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER && Rows().Count > 0));
+
+		// 50 influence left: the server refuses, nothing changes.
+		TapRow(product.name);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		Assert.Equal(GameServer.NotEnoughInfluenceError, PopupMessage());
+		Assert.Equal(Shop.SUB_STATE.BOOSTER, Shop.Instance.SubState);
+		Assert.Equal(200 - product.price, Influence());
+		Assert.Equal(product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+	}
+
+	[Fact]
+	public void Job3_BuyASingleCardAStarterDeckAndAPlayset()
+	{
+		OpenShop(5000);
+		Card card = CardOf(c => !(c is Hero) && c.Rarity == 0);
+		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
+		TapRow(card.Name);
+		Assert.Equal(server.CardPrices[0], Shop.Instance.ActiveProductPrice);
+		Assert.Equal(0, Shop.Instance.ActiveProductCount);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => Shop.Instance.ActiveProductCount == 1));
+		Assert.Equal(1, PoolCount(card.CardClass));
+		Assert.Equal(1, server.CardCountOf(Email, card.CardClass));
+		int influence = 5000 - server.CardPrices[0];
+		Assert.Equal(influence, Influence());
+		Back();
+
+		OpenPage("Starter decks", Shop.SUB_STATE.STARTER_DECKS);
+		TapRow("Alchemists starter deck", "ButtonBuyDeck");
+		Assert.Equal(Shop.SUB_STATE.STARTER_DECKS, Shop.Instance.SubState);
+		Tap("BuyButton");
+		influence -= server.DeckPrice;
+		Assert.True(RunUntil(() => Influence() == influence));
+		Hero hero = (Hero)CardOf(c => c is Hero && c.Faction == GameConstants.Faction.ALCHEMISTS);
+		Assert.Equal(1, PoolCount(hero.CardClass));
+		Assert.Equal(1, server.CardCountOf(Email, hero.CardClass));
+		Back();
+
+		OpenPage("Playsets", Shop.SUB_STATE.PLAYSETS);
+		TapRow("PRIMAL");
+		Tap("BuyButton");
+		influence -= server.PlaysetPrice;
+		Assert.True(RunUntil(() => Influence() == influence));
+		Card primal = CardOf(c => !(c is Hero) && c.Faction == GameConstants.Faction.PRIMAL);
+		Assert.Equal(server.PlaysetCopies, server.CardCountOf(Email, primal.CardClass));
+		Assert.Equal(influence, server.InfluenceOf(Email));
+	}
+
+	[Fact]
+	public void Job4_SellACardToTheVendorAndConvertOneToElite()
+	{
+		Card card = CardOf(c => !(c is Hero) && c.Rarity == 1);
+		int elite = CardManager.NormalToElite[card.CardClass];
+		OpenShop(1000, card.CardClass, card.CardClass);
+		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
+		TapRow(card.Faction.ToString());
+		TapRow(card.Name);
+		Assert.Equal(server.Vendor.GetPrice(1, false), Shop.Instance.ActiveProductPrice);
+		Assert.False(Shop.Instance.CanBuy);
+
+		Tap("SellButton");
+		Assert.True(RunUntil(() => Influence() == 1000 + server.Vendor.GetPrice(1, false)));
+		Assert.Equal(1, server.CardCountOf(Email, card.CardClass));
+		Assert.True(RunUntil(() => PoolCount(card.CardClass) == 1));
+
+		Tap("ConvertButton");
+		Assert.True(RunUntil(() => PoolCount(elite) == 1));
+		Assert.Equal(0, PoolCount(card.CardClass));
+		Assert.Equal(0, server.CardCountOf(Email, card.CardClass));
+		Assert.Equal(1000 + server.Vendor.GetPrice(1, false) - server.ElitePrices[1], server.InfluenceOf(Email));
+	}
+}
