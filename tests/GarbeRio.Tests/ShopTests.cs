@@ -69,7 +69,7 @@ public class ShopTests : IDisposable
 			if (f.FieldType == typeof(GameObject)) f.SetValue(script, Child(script.gameObject, f.Name));
 			else if (f.FieldType == typeof(Transform)) f.SetValue(script, Child(script.gameObject, f.Name).transform);
 			else if (typeof(Component).IsAssignableFrom(f.FieldType) && new[] { typeof(SpriteText), typeof(PackedSprite), typeof(UIButton), typeof(UITextField), typeof(SimpleSprite) }.Contains(f.FieldType))
-				f.SetValue(script, Child(script.gameObject, f.Name).AddComponent(f.FieldType));
+				f.SetValue(script, typeof(GameObject).GetMethods().First(m => m.Name == "AddComponent" && m.IsGenericMethod).MakeGenericMethod(f.FieldType).Invoke(Child(script.gameObject, f.Name), null));
 		}
 	}
 
