@@ -266,10 +266,16 @@ public class Shop : MonoBehaviour
         InfluenceCounter.RefreshInfluence();
     }
 
+    /// <summary>
+    /// An owned card chosen before the prices came shows its price now.
+    /// </summary>
     private void ReceivedVendorPrices(string error, VendorPrices prices)
     {
-        if (error == null)
-            vendorPrices = prices;
+        if (error != null)
+            return;
+        vendorPrices = prices;
+        if (activeCard != null && !CanBuy)
+            CollectionCardPressed(activeCard, 0);
     }
 
     #endregion

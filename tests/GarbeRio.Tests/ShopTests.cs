@@ -24,16 +24,21 @@ public class ShopTests : IDisposable
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	// Logged in with that influence and pool, then into the shop (on its main page).
+	// The program started (the cards loaded), as the tests pick their cards from the card base.
+	void Boot()
+	{
+		ConnectionManager.ResetSession();
+		MessageCreator.autoReloginCount = 0;
+		Player.Boot(server.URL, dataFolder);
+	}
+
+	// Logged in with that influence and pool, then from the main menu into the shop (its main page).
 	void OpenShop(int influence, params int[] cards)
 	{
 		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
 		server.GiveInfluence(Email, influence);
 		foreach (int card in cards) server.GiveCard(Email, card, 1);
 
-		ConnectionManager.ResetSession();
-		MessageCreator.autoReloginCount = 0;
-		Player.Boot(server.URL, dataFolder);
 		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
 		ConnectionManager.SessionId = login.newSessionId;
 		CardStorage.Instance.InitializeCards(cards.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList(), new List<DeckData>());
@@ -218,7 +223,7 @@ public class ShopTests : IDisposable
 
 	static Card CardOf(Func<Card, bool> which)
 	{
-		return CardManager.Cards.Values.Where(c => !c.IsElite && c.Rarity >= 0).OrderBy(c => c.CardClass).First(which);
+		return CardManager.CardTable.Values.Where(c => !c.IsElite).OrderBy(c => c.CardClass).First(which);
 	}
 
 	// ---- jobs ----
@@ -226,6 +231,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void Job1_BrowseTheShopsPages()
 	{
+		Boot();
 		Card owned = CardOf(c => !(c is Hero));
 		OpenShop(1000, owned.CardClass);
 		Assert.Equal(new[] { "Influence", "Boosters", "Starter decks", "Card shop", "Hero shop", "Playsets", "My collection", "Vouchers" }, Titles());
@@ -271,11 +277,13 @@ public class ShopTests : IDisposable
 		Assert.False(Shop.Instance.voucherScreen.gameObject.activeSelf);
 		Back();
 		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
 	public void Job2_BuyABoosterAndOpenItWithEnoughInfluenceOnly()
 	{
+		Boot();
 		OpenShop(200);
 		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
 		BoosterProduct product = server.Boosters[0];
@@ -290,7 +298,7 @@ public class ShopTests : IDisposable
 		Assert.All(CardStorage.Instance.GetCardPool(), c => Assert.Equal(server.CardCountOf(Email, c.Key), c.Value));
 
 		// The opened cards as a list, then back to the boosters.
-		Host.RunFrames(60);
+		Assert.True(RunUntil(() => !UIManager.instance.blockInput));
 		Assert.True(GameObject.Find("BoosterViewListButton").GetComponentInChildren<UIButton>().Tap());
 		Assert.Equal(Shop.SUB_STATE.BOOSTER_LIST, Shop.Instance.SubState);
 		Assert.Equal(product.rare + product.uncommon + product.common, Rows().Count);
@@ -305,11 +313,13 @@ public class ShopTests : IDisposable
 		Assert.Equal(Shop.SUB_STATE.BOOSTER, Shop.Instance.SubState);
 		Assert.Equal(200 - product.price, Influence());
 		Assert.Equal(product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
 	public void Job3_BuyASingleCardAStarterDeckAndAPlayset()
 	{
+		Boot();
 		OpenShop(5000);
 		Card card = CardOf(c => !(c is Hero) && c.Rarity == 0);
 		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
@@ -343,18 +353,20 @@ public class ShopTests : IDisposable
 		Card primal = CardOf(c => !(c is Hero) && c.Faction == GameConstants.Faction.PRIMAL);
 		Assert.Equal(server.PlaysetCopies, server.CardCountOf(Email, primal.CardClass));
 		Assert.Equal(influence, server.InfluenceOf(Email));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
 	public void Job4_SellACardToTheVendorAndConvertOneToElite()
 	{
+		Boot();
 		Card card = CardOf(c => !(c is Hero) && c.Rarity == 1);
 		int elite = CardManager.NormalToElite[card.CardClass];
 		OpenShop(1000, card.CardClass, card.CardClass);
 		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
 		TapRow(card.Faction.ToString());
 		TapRow(card.Name);
-		Assert.Equal(server.Vendor.GetPrice(1, false), Shop.Instance.ActiveProductPrice);
+		Assert.True(RunUntil(() => Shop.Instance.ActiveProductPrice == server.Vendor.GetPrice(1, false)));
 		Assert.False(Shop.Instance.CanBuy);
 
 		Tap("SellButton");
@@ -367,5 +379,34 @@ public class ShopTests : IDisposable
 		Assert.Equal(0, PoolCount(card.CardClass));
 		Assert.Equal(0, server.CardCountOf(Email, card.CardClass));
 		Assert.Equal(1000 + server.Vendor.GetPrice(1, false) - server.ElitePrices[1], server.InfluenceOf(Email));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// ---- rules the jobs rest on ----
+
+	// An owned hero the player can't afford again hides the buy button; a hero not owned keeps it,
+	// its price in red, and the server refuses it.
+	[Fact]
+	public void BuyButtonAndPriceFollowTheInfluenceAndTheHeroesOwned()
+	{
+		Boot();
+		Hero owned = (Hero)CardOf(c => c is Hero);
+		Hero other = (Hero)CardOf(c => c is Hero && c.CardClass != owned.CardClass);
+		OpenShop(100, owned.CardClass);
+		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
+
+		TapRow(owned.Name);
+		Assert.True(Shop.Instance.IsActiveProductPurchasedHero());
+		Assert.False(GameObject.Find("BuyButton").GetComponent<UIButton>().Tap());
+
+		TapRow(other.Name);
+		Assert.False(Shop.Instance.IsActiveProductPurchasedHero());
+		Assert.StartsWith("[#dc3a29]" + server.HeroPrice, GameObject.Find("Price").GetComponent<SpriteText>().Text);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		Assert.Equal(GameServer.NotEnoughInfluenceError, PopupMessage());
+		Assert.Equal(0, PoolCount(other.CardClass));
+		Assert.Equal(100, Influence());
+		Assert.Empty(Host.Exceptions);
 	}
 }
