@@ -68,6 +68,7 @@ public class Shop : MonoBehaviour
     private GameConstants.Faction activeFaction;
     private VendorPrices vendorPrices;
     private List<Card> openedCards = new List<Card>();
+    private LoaderIcon loader;
 
     void Awake()
     {
@@ -79,7 +80,8 @@ public class Shop : MonoBehaviour
         // The state sets the page to open with (the influence page from the main menu's counter).
         ShopScreen shopScreen = StateMachine.currentStateObject as ShopScreen;
 
-        InfluenceCounter.PollServerForInfluenceOnce();
+        // The counter follows the server: influence from vouchers or the store shows when it comes.
+        InfluenceCounter.StartPolling();
         MessageCreator._GetVendorPrices(ReceivedVendorPrices);
 
         ChangeSubState(shopScreen != null ? shopScreen.InitWithSubstate : SUB_STATE.MAIN);
@@ -559,14 +561,16 @@ public class Shop : MonoBehaviour
 
     public void EnableLoader(string text)
     {
-        LoaderIcon loader = LoaderIcon.Get();
+        if (loader == null)
+            loader = LoaderIcon.Get();
         loader.Enable();
         loader.SetFeedbackText(text);
     }
 
     public void DisableLoader()
     {
-        LoaderIcon.Get().Disable();
+        if (loader != null)
+            loader.Disable();
     }
 
     public void ShowBackButton()

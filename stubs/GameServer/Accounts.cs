@@ -160,7 +160,7 @@ public partial class GameServer
 
     Message Answer(GetUserInformation msg, Account account)
     {
-        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = account.UserId.ToString("X7"), rewardCards = new List<RewardCards>() };
+        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = ReferralCodeOf(account.UserId), influence = account.Influence, rewardCards = new List<RewardCards>() };
     }
 
     Message Answer(GetUserIDMessage msg, Account account)

@@ -264,4 +264,64 @@ public partial class GameServer
     {
         return new GetWebStoreUrlReply { url = WebStoreURL + "?user=" + account.UserId + (msg.parameters == null ? "" : string.Concat(msg.parameters.Select(p => "&" + Uri.EscapeDataString(p)))) };
     }
+
+    // ---- codes: vouchers and gift codes, referral codes, the Kickstarter reward ----
+
+    public const string UnknownCodeError = "Unknown code";
+    public const string CodeUsedError = "Code already used";
+    public const string ReferrerSetError = "Referrer already set";
+
+    public class Voucher
+    {
+        public int Influence;
+        public int Card;
+        public string Description;
+    }
+
+    // The codes the server knows (gift codes hold a "-"); each account redeems a code once.
+    public Dictionary<string, Voucher> Vouchers = new Dictionary<string, Voucher>();
+    public int ReferralRewardCard = 3;
+    public int KickstarterRewardCard = 4;
+
+    readonly Dictionary<Account, HashSet<string>> redeemed = new Dictionary<Account, HashSet<string>>();
+    readonly HashSet<Account> referred = new HashSet<Account>();
+    readonly HashSet<Account> kickstarterRewarded = new HashSet<Account>();
+
+    static readonly char[] ReferralSymbols = "23456789ABCDEFGHJKLMNPQRSTUVWXYZ".ToCharArray();
+
+    // Seven symbols of the referral alphabet from the user id.
+    public static string ReferralCodeOf(int userId)
+    {
+        char[] code = new char[7];
+        for (int i = 6; i >= 0; i--, userId /= ReferralSymbols.Length) code[i] = ReferralSymbols[userId % ReferralSymbols.Length];
+        return new string(code);
+    }
+
+    Message Answer(RedeemVoucherMessage msg, Account account)
+    {
+        Voucher voucher;
+        if (msg.voucher == null || !Vouchers.TryGetValue(msg.voucher.ToUpperInvariant(), out voucher)) return Refuse<RedeemVoucherReply>(UnknownCodeError);
+        HashSet<string> used;
+        if (!redeemed.TryGetValue(account, out used)) redeemed[account] = used = new HashSet<string>();
+        if (!used.Add(msg.voucher.ToUpperInvariant())) return Refuse<RedeemVoucherReply>(CodeUsedError);
+        account.Influence += voucher.Influence;
+        if (voucher.Card != 0) AddCard(account, voucher.Card, 1);
+        return new RedeemVoucherReply { description = voucher.Description };
+    }
+
+    // Naming another account as the referrer gives a card, once.
+    Message Answer(SetReferrerMessage msg, Account account)
+    {
+        Account referrer = accounts.FirstOrDefault(a => ReferralCodeOf(a.UserId) == msg.referrerCode);
+        if (referrer == null || referrer == account) return Refuse<SetReferrerReply>(UnknownCodeError);
+        if (!referred.Add(account)) return Refuse<SetReferrerReply>(ReferrerSetError);
+        AddCard(account, ReferralRewardCard, 1);
+        return new SetReferrerReply { rewardClass = ReferralRewardCard };
+    }
+
+    Message Answer(GiveKickstarterRewardMessage msg, Account account)
+    {
+        if (kickstarterRewarded.Add(account)) AddCard(account, KickstarterRewardCard, 1);
+        return new GiveKickstarterRewardReply();
+    }
 }

@@ -94,6 +94,15 @@ public class ShopTests : IDisposable
 	{
 		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
 
+		Host.AddPrefab("Support/Loader", root => {
+			root.SetActive(false);
+			MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "_loadingAnimation");
+			animation.itemAmount = 0;
+			LoaderIcon loader = root.AddComponent<LoaderIcon>();
+			Fill(loader);
+			typeof(LoaderIcon).GetField("_loadingAnimation", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, animation);
+			root.SetActive(true);
+		});
 		Host.AddPrefab("CardStuff/ZoomedCardBoosterPrefab", root => {
 			Child<UIButton>(root, "TouchHandler");
 			Fill(root.AddComponent<IfZoomedCardBooster>());
@@ -115,6 +124,7 @@ public class ShopTests : IDisposable
 		GameObject counter = Child(go, "InfluenceCounter");
 		shop.InfluenceCounter = counter.AddComponent<ShopInfluenceCounter>();
 		shop.InfluenceCounter.shop = shop;
+		shop.InfluenceCounter.pollWaitTime = 5f;
 		shop.InfluenceCounter.NumberBg = Child(counter, "NumberBg").transform;
 		GameObject number = Child(counter, "Number");
 		number.AddComponent<SpriteText>();
@@ -130,6 +140,13 @@ public class ShopTests : IDisposable
 		GameObject vouchers = Child(go, "VoucherScreen");
 		shop.voucherScreen = vouchers.AddComponent<ShopVoucherScreen>();
 		Fill(shop.voucherScreen);
+		ShopVoucherScreen v = shop.voucherScreen;
+		v.tfVoucher.transform.parent = v.redeemButton.transform.parent = v.giftCodeGameObject.transform;
+		v.tfReferrer.transform.parent = v.setReferrerButton.transform.parent = v.referrerGameObject.transform;
+		v.stMyReferralCode.transform.parent = v.textItems.transform;
+		v.redeemButton.scriptWithMethodToInvoke = v.setReferrerButton.scriptWithMethodToInvoke = v;
+		v.redeemButton.methodToInvoke = "RedeemVoucher";
+		v.setReferrerButton.methodToInvoke = "SetReferrer";
 
 		UIButton back = Child<UIButton>(go, "BackButton");
 		back.scriptWithMethodToInvoke = ui;
@@ -271,7 +288,8 @@ public class ShopTests : IDisposable
 		Assert.Equal(Shop.SUB_STATE.MY_COLLECTION, Shop.Instance.SubState);
 		Back();
 
-		OpenPage("Vouchers", Shop.SUB_STATE.VOUCHERS);
+		TapRow("Vouchers");
+		Assert.Equal(Shop.SUB_STATE.VOUCHERS, Shop.Instance.SubState);
 		Assert.True(Shop.Instance.voucherScreen.gameObject.activeSelf);
 		Back();
 		Assert.False(Shop.Instance.voucherScreen.gameObject.activeSelf);
@@ -379,6 +397,63 @@ public class ShopTests : IDisposable
 		Assert.Equal(0, PoolCount(card.CardClass));
 		Assert.Equal(0, server.CardCountOf(Email, card.CardClass));
 		Assert.Equal(1000 + server.Vendor.GetPrice(1, false) - server.ElitePrices[1], server.InfluenceOf(Email));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static void Type(string field, string text)
+	{
+		int at = 0;
+		GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
+	}
+
+	// The popup's message, then the popup closed.
+	static string ClosePopup()
+	{
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		string message = PopupMessage();
+		// A popup takes input after 0.8 s.
+		Host.RunFrames(45);
+		Assert.True(Player.Press("ButtonYes") || Player.Press("ButtonBG"));
+		Assert.True(RunUntil(() => PopupMessage() == null));
+		return message;
+	}
+
+	[Fact]
+	public void Job5_RedeemAVoucherAGiftCodeAndAReferralCodeAnUnknownCodeIsRefused()
+	{
+		Boot();
+		Card gift = CardOf(c => !(c is Hero) && c.CardClass != server.ReferralRewardCard);
+		server.Vouchers["WELCOME"] = new GameServer.Voucher { Influence = 250, Description = "250 influence for you" };
+		server.Vouchers["GIFT-2024"] = new GameServer.Voucher { Card = gift.CardClass, Description = "A card for you" };
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "friend@example.org", password = MessageCreator.HashString("pw") }));
+		OpenShop(100);
+		TapRow("Vouchers");
+
+		Type("tfVoucher", "welcome");
+		Tap("redeemButton");
+		Assert.Equal("CODE ACCEPTED\n250 influence for you", ClosePopup());
+		Assert.True(RunUntil(() => Influence() == 350));
+		Assert.Equal(350, server.InfluenceOf(Email));
+		ClosePopup();
+
+		Type("tfVoucher", "gift-2024");
+		Tap("redeemButton");
+		Assert.Equal("CODE ACCEPTED\nA card for you", ClosePopup());
+		Assert.Equal(1, server.CardCountOf(Email, gift.CardClass));
+
+		Type("tfVoucher", "nope");
+		Tap("redeemButton");
+		Assert.Equal(GameServer.UnknownCodeError, ClosePopup());
+		Type("tfVoucher", "welcome");
+		Tap("redeemButton");
+		Assert.Equal(GameServer.CodeUsedError, ClosePopup());
+
+		Type("tfReferrer", GameServer.ReferralCodeOf(1));
+		Tap("setReferrerButton");
+		ClosePopup();
+		Assert.True(MainSupport.referrerSet);
+		Assert.Equal(1, PoolCount(server.ReferralRewardCard));
+		Assert.Equal(1, server.CardCountOf(Email, server.ReferralRewardCard));
 		Assert.Empty(Host.Exceptions);
 	}
 
