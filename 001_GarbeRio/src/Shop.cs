@@ -75,6 +75,16 @@ public class Shop : MonoBehaviour
         Instance = this;
     }
 
+    void OnEnable()
+    {
+        IABSamsungManager.PurchaseEnded += StorePurchaseEnded;
+    }
+
+    void OnDisable()
+    {
+        IABSamsungManager.PurchaseEnded -= StorePurchaseEnded;
+    }
+
     void Start()
     {
         // The state sets the page to open with (the influence page from the main menu's counter).
@@ -83,6 +93,11 @@ public class Shop : MonoBehaviour
         // The counter follows the server: influence from vouchers or the store shows when it comes.
         InfluenceCounter.StartPolling();
         MessageCreator._GetVendorPrices(ReceivedVendorPrices);
+
+        // Store purchases the server has not settled yet are sent again (Samsung builds hold the manager).
+        IABSamsungManager samsung = FindObjectOfType<IABSamsungManager>();
+        if (samsung != null)
+            samsung.handleUnfinishedPurchases();
 
         ChangeSubState(shopScreen != null ? shopScreen.InitWithSubstate : SUB_STATE.MAIN);
     }
@@ -295,6 +310,16 @@ public class Shop : MonoBehaviour
     private void InfluencePressed(object data, int action)
     {
         MessageCreator._GetWebStoreURL(ReceivedWebStoreUrl, new List<string> { ((InfluenceProduct)data).productID });
+    }
+
+    /// <summary>
+    /// A real-money purchase ended: the error (if any) is shown and the influence fetched again.
+    /// </summary>
+    private void StorePurchaseEnded(string error)
+    {
+        if (error != null)
+            ShowError(error);
+        InfluenceCounter.PollServerForInfluenceOnce();
     }
 
     private void ReceivedWebStoreUrl(string error, string url)

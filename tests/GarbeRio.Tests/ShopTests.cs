@@ -170,6 +170,7 @@ public class ShopTests : IDisposable
 			label.AddComponent<ShopPriceCountLabel>().content = content;
 		}
 		go.SetActive(true);
+		new GameObject("IABSamsungManager").AddComponent<IABSamsungManager>();
 	}
 
 	// ---- helpers ----
@@ -454,6 +455,42 @@ public class ShopTests : IDisposable
 		Assert.True(MainSupport.referrerSet);
 		Assert.Equal(1, PoolCount(server.ReferralRewardCard));
 		Assert.Equal(1, server.CardCountOf(Email, server.ReferralRewardCard));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static List<string> Tickets()
+	{
+		return SaveManager.GetUnfinishedSamsungPurchases().Select(t => t.paymentId).ToList();
+	}
+
+	// The store plug-in reports a purchase by name, as it does.
+	static void StoreReports(string purchase)
+	{
+		GameObject.Find("IABSamsungManager").GetComponent<IABSamsungManager>().SendMessage("purchaseSucceeded", purchase, SendMessageOptions.RequireReceiver);
+	}
+
+	[Fact]
+	public void Job6_RealMoneyInfluenceIsRefusedUnlessPaidAndATicketIsKeptOnANetworkError()
+	{
+		Boot();
+		OpenShop(100);
+
+		StoreReports("PAY1,https://verify.invalid/1");
+		Assert.Equal("RECEIPT_INVALID", ClosePopup());
+		Assert.Empty(Tickets());
+		Assert.Equal(100, server.InfluenceOf(Email));
+		Assert.Equal(100, Influence());
+
+		server.PayReceipt("PAY2", 500);
+		StoreReports("PAY2,https://verify.invalid/2");
+		Assert.StartsWith("INFLUENCE RECEIVED", ClosePopup());
+		Assert.Equal(600, Influence());
+		Assert.Empty(Tickets());
+
+		ConnectionManager.ServerURL = "http://127.0.0.1:1/";
+		StoreReports("PAY3,https://verify.invalid/3");
+		Assert.StartsWith("Lost network connection.", ClosePopup());
+		Assert.Equal(new[] { "PAY3" }, Tickets());
 		Assert.Empty(Host.Exceptions);
 	}
 
