@@ -88,7 +88,8 @@ public partial class GameServer
         catch (Exception e)
         {
             Console.Error.WriteLine("GameServer: " + e);
-            context.Response.StatusCode = 500;
+            // A stopped server has closed the response already.
+            try { context.Response.StatusCode = 500; } catch (ObjectDisposedException) { }
         }
         finally
         {

@@ -20,6 +20,8 @@ public class ShopTests : IDisposable
 
 	public void Dispose()
 	{
+		// The shop polls the server: its objects go before the server does.
+		Host.Reset();
 		server.Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
@@ -491,6 +493,22 @@ public class ShopTests : IDisposable
 		StoreReports("PAY3,https://verify.invalid/3");
 		Assert.StartsWith("Lost network connection.", ClosePopup());
 		Assert.Equal(new[] { "PAY3" }, Tickets());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The main menu's Kickstarter button: the reward comes once.
+	[Fact]
+	public void Job7_TheKickstarterRewardComesOnce()
+	{
+		Boot();
+		OpenShop(100);
+		Back();
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+		Assert.True(Player.Press("buttonMainMenuKickstarter"));
+		Assert.True(RunUntil(() => server.CardCountOf(Email, server.KickstarterRewardCard) == 1));
+		Assert.True(Player.Press("buttonMainMenuKickstarter"));
+		Host.RunFrames(20);
+		Assert.Equal(1, server.CardCountOf(Email, server.KickstarterRewardCard));
 		Assert.Empty(Host.Exceptions);
 	}
 
