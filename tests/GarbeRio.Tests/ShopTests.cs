@@ -451,6 +451,20 @@ public class ShopTests : IDisposable
 		Tap("redeemButton");
 		Assert.Equal(GameServer.CodeUsedError, ClosePopup());
 
+		// The Gamesload code dialog sends its code the new way.
+		server.Vouchers["GL7XK2P"] = new GameServer.Voucher { Influence = 50, Description = "Gamesload bonus" };
+		GameObject dialog = new GameObject("GamesloadCodeDialog");
+		dialog.SetActive(false);
+		GamesloadCodeDialog gamesload = dialog.AddComponent<GamesloadCodeDialog>();
+		Fill(gamesload);
+		gamesload.okButton.spriteText = Child<SpriteText>(gamesload.okButton.gameObject, "Text");
+		dialog.SetActive(true);
+		Type("codeField", "gl7xk2p");
+		gamesload.OkPressed();
+		Assert.Equal("Gamesload bonus", ClosePopup());
+		Assert.True(RunUntil(() => dialog == null));
+		Assert.False(SaveManager.GetAskGamesloadCode());
+
 		Type("tfReferrer", GameServer.ReferralCodeOf(1));
 		Tap("setReferrerButton");
 		ClosePopup();
