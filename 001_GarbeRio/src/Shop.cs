@@ -368,12 +368,12 @@ public class Shop : MonoBehaviour
     }
 
     /// <summary>
-    /// An owned card: its price is what the vendor pays for it.
+    /// An owned card: its price is what the vendor pays for it (heroes have no rarity, no price).
     /// </summary>
     private void CollectionCardPressed(object data, int action)
     {
         Card card = (Card)data;
-        SelectProduct(null, card, vendorPrices != null ? vendorPrices.GetPrice(card.Rarity, card.IsElite) : -1, false);
+        SelectProduct(null, card, vendorPrices != null && card.Rarity >= 0 ? vendorPrices.GetPrice(card.Rarity, card.IsElite) : -1, false);
     }
 
     public void CardShopViewCardCallback(Card card, int stackType)

@@ -18,7 +18,6 @@ public partial class GameServer
         public DateTime Created;
         public DateTime Banned;
         public int Influence;
-        public Dictionary<int, int> CardPool = new Dictionary<int, int>();
     }
 
     public const string WrongLoginError = "Wrong account name or password";

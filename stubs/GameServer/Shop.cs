@@ -14,6 +14,7 @@ public partial class GameServer
     public const string NotEnoughInfluenceError = "Not enough influence";
     public const string UnknownProductError = "Unknown product";
     public const string CardNotOwnedError = "Card not owned";
+    public const string NotSoldToVendorError = "The vendor deals in no such card";
 
     // The card base the shop sells from (the client's Resources/cards.xml).
     public string CardsFile = Path.Combine(AppContext.BaseDirectory, "Resources", "cards.xml");
@@ -40,7 +41,7 @@ public partial class GameServer
     }
 
     Dictionary<int, ShopCard> shopCards;
-    readonly Random random = new Random();
+    readonly Random shopRandom = new Random();
 
     Dictionary<int, ShopCard> ShopCards()
     {
@@ -76,18 +77,34 @@ public partial class GameServer
         return ShopCards().Values.FirstOrDefault(c => c.Elite == cardClass && c.Elite != 0);
     }
 
-    static void AddCard(Account account, int cardClass, int count)
+    readonly Dictionary<Account, Dictionary<int, int>> shopPools = new Dictionary<Account, Dictionary<int, int>>();
+
+    // The account's card pool: card class, count.
+    Dictionary<int, int> PoolOf(Account account)
     {
-        int have;
-        account.CardPool.TryGetValue(cardClass, out have);
-        if (have + count <= 0) account.CardPool.Remove(cardClass);
-        else account.CardPool[cardClass] = have + count;
+        Dictionary<int, int> pool;
+        if (!shopPools.TryGetValue(account, out pool)) shopPools[account] = pool = new Dictionary<int, int>();
+        return pool;
     }
 
-    static int CountOf(Account account, int cardClass)
+    public Dictionary<int, int> PoolOf(string emailOrName)
+    {
+        lock (gate) return new Dictionary<int, int>(PoolOf(Find(emailOrName)));
+    }
+
+    void AddCard(Account account, int cardClass, int count)
+    {
+        Dictionary<int, int> pool = PoolOf(account);
+        int have;
+        pool.TryGetValue(cardClass, out have);
+        if (have + count <= 0) pool.Remove(cardClass);
+        else pool[cardClass] = have + count;
+    }
+
+    int CountOf(Account account, int cardClass)
     {
         int have;
-        account.CardPool.TryGetValue(cardClass, out have);
+        PoolOf(account).TryGetValue(cardClass, out have);
         return have;
     }
 
@@ -129,12 +146,12 @@ public partial class GameServer
 
     // The starter decks: the title key and the faction of each. A deck holds the faction's hero and
     // DeckCopies of each of its other cards.
-    public int[][] StarterDecks = { new[] { 896, 2 }, new[] { 897, 3 }, new[] { 898, 4 }, new[] { 899, 1 } };
+    public int[][] StarterDeckProducts = { new[] { 896, 2 }, new[] { 897, 3 }, new[] { 898, 4 }, new[] { 899, 1 } };
 
     List<DeckProduct> DeckProducts()
     {
         var decks = new List<DeckProduct>();
-        foreach (int[] starter in StarterDecks)
+        foreach (int[] starter in StarterDeckProducts)
         {
             ShopCard hero = ShopCards().Values.First(c => c.Hero && c.Faction == starter[1]);
             var cards = new List<int>();
@@ -199,8 +216,8 @@ public partial class GameServer
             List<ShopCard> pick = ShopCards().Values.Where(c => !c.Hero && c.Rarity == rarity).ToList();
             for (int i = 0; i < count && pick.Count > 0; i++)
             {
-                ShopCard card = pick[random.Next(pick.Count)];
-                bool elite = card.Elite != 0 && booster.eliteChanceDenominator > 0 && random.Next(booster.eliteChanceDenominator) < booster.eliteChanceNumerator;
+                ShopCard card = pick[shopRandom.Next(pick.Count)];
+                bool elite = card.Elite != 0 && booster.eliteChanceDenominator > 0 && shopRandom.Next(booster.eliteChanceDenominator) < booster.eliteChanceNumerator;
                 int cardClass = elite ? card.Elite : card.Class;
                 AddCard(account, cardClass, 1);
                 cards.Add(new CardData(cards.Count + 1, cardClass));
@@ -244,6 +261,7 @@ public partial class GameServer
         bool elite;
         ShopCard card = CardOf(msg.cardId, out elite);
         if (card == null || CountOf(account, msg.cardId) == 0) return Refuse<SellCardToVendorReply>(CardNotOwnedError);
+        if (card.Rarity < 0) return Refuse<SellCardToVendorReply>(NotSoldToVendorError);
         AddCard(account, msg.cardId, -1);
         account.Influence += Vendor.GetPrice(card.Rarity, elite);
         return new SellCardToVendorReply();
@@ -254,6 +272,7 @@ public partial class GameServer
     {
         ShopCard card;
         if (!ShopCards().TryGetValue(msg.cardId, out card) || card.Elite == 0 || CountOf(account, msg.cardId) == 0) return Refuse<ConvertToEliteReply>(CardNotOwnedError);
+        if (card.Rarity < 0) return Refuse<ConvertToEliteReply>(NotSoldToVendorError);
         if (!Pay(account, ElitePrices[card.Rarity])) return Refuse<ConvertToEliteReply>(NotEnoughInfluenceError);
         AddCard(account, card.Class, -1);
         AddCard(account, card.Elite, 1);

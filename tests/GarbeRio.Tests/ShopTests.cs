@@ -34,7 +34,7 @@ public class ShopTests : IDisposable
 		Player.Boot(server.URL, dataFolder);
 	}
 
-	// Logged in with that influence and pool, then from the main menu into the shop (its main page).
+	// Logged in with that influence and these cards too, then from the main menu into the shop (its main page).
 	void OpenShop(int influence, params int[] cards)
 	{
 		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
@@ -43,7 +43,8 @@ public class ShopTests : IDisposable
 
 		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
 		ConnectionManager.SessionId = login.newSessionId;
-		CardStorage.Instance.InitializeCards(cards.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList(), new List<DeckData>());
+		// The pool as the login fetches it.
+		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new List<DeckData>());
 
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "ShopScreen") BuildShop(); };
@@ -273,7 +274,7 @@ public class ShopTests : IDisposable
 
 		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
 		Assert.DoesNotContain(Rows(), r => r.Card is Hero);
-		Assert.Equal(1, Rows().First(r => r.Card.CardClass == owned.CardClass).GoldCount);
+		Assert.Equal(server.CardCountOf(Email, owned.CardClass), Rows().First(r => r.Card.CardClass == owned.CardClass).GoldCount);
 		Back();
 		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
 		Assert.All(Rows(), r => Assert.IsType<Hero>(r.Card));
@@ -283,10 +284,11 @@ public class ShopTests : IDisposable
 		Back();
 
 		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
-		Assert.Equal(new[] { owned.Faction.ToString() }, Titles());
+		Assert.Equal(server.PoolOf(Email).Keys.Select(c => CardManager.GetReferenceCard(c).Faction.ToString()).Distinct().OrderBy(f => f), Titles().OrderBy(f => f));
 		TapRow(owned.Faction.ToString());
 		Assert.Equal(Shop.SUB_STATE.FACTION_SHOP, Shop.Instance.SubState);
-		Assert.Equal(new[] { owned.Name }, Titles());
+		Assert.Contains(owned.Name, Titles());
+		Assert.All(Rows(), r => Assert.Equal(owned.Faction, r.Card.Faction));
 		Back();
 		Assert.Equal(Shop.SUB_STATE.MY_COLLECTION, Shop.Instance.SubState);
 		Back();
@@ -306,6 +308,7 @@ public class ShopTests : IDisposable
 	{
 		Boot();
 		OpenShop(200);
+		int cards = CardStorage.Instance.GetCardPool().Values.Sum();
 		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
 		BoosterProduct product = server.Boosters[0];
 		TapRow(product.name);
@@ -315,7 +318,7 @@ public class ShopTests : IDisposable
 		Assert.True(RunUntil(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER_OPEN));
 		Assert.Equal(200 - product.price, Influence());
 		Assert.Equal(200 - product.price, server.InfluenceOf(Email));
-		Assert.Equal(product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.Equal(cards + product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
 		Assert.All(CardStorage.Instance.GetCardPool(), c => Assert.Equal(server.CardCountOf(Email, c.Key), c.Value));
 
 		// The opened cards as a list, then back to the boosters.
@@ -333,7 +336,7 @@ public class ShopTests : IDisposable
 		Assert.Equal(GameServer.NotEnoughInfluenceError, PopupMessage());
 		Assert.Equal(Shop.SUB_STATE.BOOSTER, Shop.Instance.SubState);
 		Assert.Equal(200 - product.price, Influence());
-		Assert.Equal(product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.Equal(cards + product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -343,36 +346,39 @@ public class ShopTests : IDisposable
 		Boot();
 		OpenShop(5000);
 		Card card = CardOf(c => !(c is Hero) && c.Rarity == 0);
+		int had = PoolCount(card.CardClass);
 		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
 		TapRow(card.Name);
 		Assert.Equal(server.CardPrices[0], Shop.Instance.ActiveProductPrice);
-		Assert.Equal(0, Shop.Instance.ActiveProductCount);
+		Assert.Equal(had, Shop.Instance.ActiveProductCount);
 		Tap("BuyButton");
-		Assert.True(RunUntil(() => Shop.Instance.ActiveProductCount == 1));
-		Assert.Equal(1, PoolCount(card.CardClass));
-		Assert.Equal(1, server.CardCountOf(Email, card.CardClass));
+		Assert.True(RunUntil(() => Shop.Instance.ActiveProductCount == had + 1));
+		Assert.Equal(had + 1, PoolCount(card.CardClass));
+		Assert.Equal(had + 1, server.CardCountOf(Email, card.CardClass));
 		int influence = 5000 - server.CardPrices[0];
 		Assert.Equal(influence, Influence());
 		Back();
 
+		Hero hero = (Hero)CardOf(c => c is Hero && c.Faction == GameConstants.Faction.ALCHEMISTS);
+		had = PoolCount(hero.CardClass);
 		OpenPage("Starter decks", Shop.SUB_STATE.STARTER_DECKS);
 		TapRow("Alchemists starter deck", "ButtonBuyDeck");
 		Assert.Equal(Shop.SUB_STATE.STARTER_DECKS, Shop.Instance.SubState);
 		Tap("BuyButton");
 		influence -= server.DeckPrice;
 		Assert.True(RunUntil(() => Influence() == influence));
-		Hero hero = (Hero)CardOf(c => c is Hero && c.Faction == GameConstants.Faction.ALCHEMISTS);
-		Assert.Equal(1, PoolCount(hero.CardClass));
-		Assert.Equal(1, server.CardCountOf(Email, hero.CardClass));
+		Assert.Equal(had + 1, PoolCount(hero.CardClass));
+		Assert.Equal(had + 1, server.CardCountOf(Email, hero.CardClass));
 		Back();
 
+		Card primal = CardOf(c => !(c is Hero) && c.Faction == GameConstants.Faction.PRIMAL);
+		had = server.CardCountOf(Email, primal.CardClass);
 		OpenPage("Playsets", Shop.SUB_STATE.PLAYSETS);
 		TapRow("PRIMAL");
 		Tap("BuyButton");
 		influence -= server.PlaysetPrice;
 		Assert.True(RunUntil(() => Influence() == influence));
-		Card primal = CardOf(c => !(c is Hero) && c.Faction == GameConstants.Faction.PRIMAL);
-		Assert.Equal(server.PlaysetCopies, server.CardCountOf(Email, primal.CardClass));
+		Assert.Equal(had + server.PlaysetCopies, server.CardCountOf(Email, primal.CardClass));
 		Assert.Equal(influence, server.InfluenceOf(Email));
 		Assert.Empty(Host.Exceptions);
 	}
@@ -384,6 +390,7 @@ public class ShopTests : IDisposable
 		Card card = CardOf(c => !(c is Hero) && c.Rarity == 1);
 		int elite = CardManager.NormalToElite[card.CardClass];
 		OpenShop(1000, card.CardClass, card.CardClass);
+		int had = PoolCount(card.CardClass), elites = PoolCount(elite);
 		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
 		TapRow(card.Faction.ToString());
 		TapRow(card.Name);
@@ -392,13 +399,13 @@ public class ShopTests : IDisposable
 
 		Tap("SellButton");
 		Assert.True(RunUntil(() => Influence() == 1000 + server.Vendor.GetPrice(1, false)));
-		Assert.Equal(1, server.CardCountOf(Email, card.CardClass));
-		Assert.True(RunUntil(() => PoolCount(card.CardClass) == 1));
+		Assert.Equal(had - 1, server.CardCountOf(Email, card.CardClass));
+		Assert.True(RunUntil(() => PoolCount(card.CardClass) == had - 1));
 
 		Tap("ConvertButton");
-		Assert.True(RunUntil(() => PoolCount(elite) == 1));
-		Assert.Equal(0, PoolCount(card.CardClass));
-		Assert.Equal(0, server.CardCountOf(Email, card.CardClass));
+		Assert.True(RunUntil(() => PoolCount(elite) == elites + 1));
+		Assert.Equal(had - 2, PoolCount(card.CardClass));
+		Assert.Equal(had - 2, server.CardCountOf(Email, card.CardClass));
 		Assert.Equal(1000 + server.Vendor.GetPrice(1, false) - server.ElitePrices[1], server.InfluenceOf(Email));
 		Assert.Empty(Host.Exceptions);
 	}
@@ -430,6 +437,7 @@ public class ShopTests : IDisposable
 		server.Vouchers["GIFT-2024"] = new GameServer.Voucher { Card = gift.CardClass, Description = "A card for you" };
 		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "friend@example.org", password = MessageCreator.HashString("pw") }));
 		OpenShop(100);
+		int gifts = PoolCount(gift.CardClass), rewards = PoolCount(server.ReferralRewardCard);
 		TapRow("Vouchers");
 
 		Type("tfVoucher", "welcome");
@@ -442,7 +450,7 @@ public class ShopTests : IDisposable
 		Type("tfVoucher", "gift-2024");
 		Tap("redeemButton");
 		Assert.Equal("CODE ACCEPTED\nA card for you", ClosePopup());
-		Assert.Equal(1, server.CardCountOf(Email, gift.CardClass));
+		Assert.Equal(gifts + 1, server.CardCountOf(Email, gift.CardClass));
 
 		Type("tfVoucher", "nope");
 		Tap("redeemButton");
@@ -469,8 +477,8 @@ public class ShopTests : IDisposable
 		Tap("setReferrerButton");
 		ClosePopup();
 		Assert.True(MainSupport.referrerSet);
-		Assert.Equal(1, PoolCount(server.ReferralRewardCard));
-		Assert.Equal(1, server.CardCountOf(Email, server.ReferralRewardCard));
+		Assert.Equal(rewards + 1, PoolCount(server.ReferralRewardCard));
+		Assert.Equal(rewards + 1, server.CardCountOf(Email, server.ReferralRewardCard));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -516,13 +524,14 @@ public class ShopTests : IDisposable
 	{
 		Boot();
 		OpenShop(100);
+		int had = PoolCount(server.KickstarterRewardCard);
 		Back();
 		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
 		Assert.True(Player.Press("buttonMainMenuKickstarter"));
-		Assert.True(RunUntil(() => server.CardCountOf(Email, server.KickstarterRewardCard) == 1));
+		Assert.True(RunUntil(() => server.CardCountOf(Email, server.KickstarterRewardCard) == had + 1));
 		Assert.True(Player.Press("buttonMainMenuKickstarter"));
 		Host.RunFrames(20);
-		Assert.Equal(1, server.CardCountOf(Email, server.KickstarterRewardCard));
+		Assert.Equal(had + 1, server.CardCountOf(Email, server.KickstarterRewardCard));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -535,8 +544,8 @@ public class ShopTests : IDisposable
 	{
 		Boot();
 		Hero owned = (Hero)CardOf(c => c is Hero);
-		Hero other = (Hero)CardOf(c => c is Hero && c.CardClass != owned.CardClass);
 		OpenShop(100, owned.CardClass);
+		Hero other = (Hero)CardOf(c => c is Hero && PoolCount(c.CardClass) == 0);
 		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
 
 		TapRow(owned.Name);
