@@ -88,8 +88,7 @@ public partial class GameServer
         catch (Exception e)
         {
             Console.Error.WriteLine("GameServer: " + e);
-            // A stopped server has closed the response already.
-            try { context.Response.StatusCode = 500; } catch (ObjectDisposedException) { }
+            context.Response.StatusCode = 500;
         }
         finally
         {
