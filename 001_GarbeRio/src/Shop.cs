@@ -58,7 +58,7 @@ public class Shop : MonoBehaviour
     public int ActiveProductCount { get; private set; }
 
     /// <summary>
-    /// The page titles of the main page, in the order they are listed.
+    /// The pages the main page lists, in order, and their titles' translation ids.
     /// </summary>
     private static readonly SUB_STATE[] mainPages = { SUB_STATE.INFLUENCE, SUB_STATE.BOOSTER, SUB_STATE.STARTER_DECKS, SUB_STATE.CARD_SHOP, SUB_STATE.HERO_SHOP, SUB_STATE.PLAYSETS, SUB_STATE.MY_COLLECTION, SUB_STATE.VOUCHERS };
     private static readonly int[] mainPageTitles = { 1900, 1901, 1902, 1903, 1904, 1905, 1906, 1907 };
