@@ -17,6 +17,7 @@ public partial class GameServer
         public string FacebookId;
         public DateTime Created;
         public DateTime Banned;
+        public int Influence;
     }
 
     public const string WrongLoginError = "Wrong account name or password";
@@ -158,7 +159,7 @@ public partial class GameServer
 
     Message Answer(GetUserInformation msg, Account account)
     {
-        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = account.UserId.ToString("X7"), rewardCards = new List<RewardCards>() };
+        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = ReferralCodeOf(account.UserId), influence = account.Influence, rewardCards = new List<RewardCards>() };
     }
 
     Message Answer(GetUserIDMessage msg, Account account)
