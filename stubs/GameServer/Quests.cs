@@ -9,15 +9,14 @@ using GenericServer;
 
 public partial class GameServer
 {
-    // What an account has gained here: quests, experience, open level rewards, influence and cards.
+    // What an account has gained here: quests, experience, open level rewards (influence and cards go
+    // to the account and its pool).
     public class Progress
     {
         public List<QuestData> Quests;
         public int Experience;
         public List<RewardCards> OpenRewardCards = new List<RewardCards>();
         public HashSet<string> Redrawn = new HashSet<string>();
-        public int Influence;
-        public List<int> Cards = new List<int>();
     }
 
     public const string AlreadyRedrawnError = "Reward card already redrawn";
@@ -94,8 +93,8 @@ public partial class GameServer
             if (quest.status != (int)QuestStatus.COMPLETE) return Refuse<UpdateQuestProgressReply>("Quest not complete");
             quest.status = (int)QuestStatus.CLAIMED;
             quest.completionDate = DateTime.UtcNow;
-            if (quest.reward.influence > 0) p.Influence += quest.reward.influence;
-            if (quest.reward.cardId > 0) p.Cards.Add(quest.reward.cardId);
+            if (quest.reward.influence > 0) account.Influence += quest.reward.influence;
+            if (quest.reward.cardId > 0) AddCard(account, quest.reward.cardId, 1);
             reply.reward = quest.reward;
         }
         else if (msg.status == (int)QuestStatus.COMPLETE && quest.parts.All(part => part.isComplete))
@@ -179,7 +178,7 @@ public partial class GameServer
         RewardCards r = p.OpenRewardCards[i];
         p.OpenRewardCards.RemoveAt(i);
         foreach (int? card in new[] { r.common, r.uncommon, r.rare })
-            if (card.HasValue) p.Cards.Add(card.Value);
+            if (card.HasValue) AddCard(account, card.Value, 1);
         return new AcceptRewardCardsReply { rewardCards = r };
     }
 }

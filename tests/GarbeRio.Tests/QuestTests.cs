@@ -250,10 +250,10 @@ public class QuestTests : IDisposable
 		Assert.Equal("Deploy 3 units", GameObject.Find("QuestName").GetComponent<SpriteText>().Text);
 		Assert.Equal("100", GameObject.Find("RewardAmount").GetComponent<SpriteText>().Text);
 		Tap("QuestAcceptButton");
-		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Influence == 100));
+		Assert.True(RunUntil(() => server.InfluenceOf("ann@example.org") == 100));
 		Assert.True(RunUntil(() => GameObject.Find("QuestName") != null && GameObject.Find("QuestName").GetComponent<SpriteText>().Text == "Play 1 match"));
 		Tap("QuestAcceptButton");
-		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Influence == 150 && GameObject.Find("QuestName") == null));
+		Assert.True(RunUntil(() => server.InfluenceOf("ann@example.org") == 150 && GameObject.Find("QuestName") == null));
 		Assert.Equal((int)QuestStatus.CLAIMED, server.ProgressOf("ann@example.org").Quests[0].status);
 		Assert.Equal(QuestStatus.CLAIMED, QuestManager.Instance.QuestsList[2].status);
 		// The lost match's win quest stays where it was.
@@ -313,12 +313,16 @@ public class QuestTests : IDisposable
 		Assert.NotEqual(open.common, drawn.common);
 
 		Host.Exceptions.Clear();
+		Dictionary<int, int> before = server.PoolOf("ann@example.org");
 		Tap("AcceptRewards");
-		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Cards.Count == 3));
-		Assert.Equal(new[] { drawn.common.Value, drawn.uncommon.Value, drawn.rare.Value }, server.ProgressOf("ann@example.org").Cards);
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").OpenRewardCards.Count == 0));
+		Dictionary<int, int> after = server.PoolOf("ann@example.org");
+		foreach (int card in new[] { drawn.common.Value, drawn.uncommon.Value, drawn.rare.Value })
+			Assert.True(after[card] > (before.ContainsKey(card) ? before[card] : 0));
 		Assert.Empty(server.ProgressOf("ann@example.org").OpenRewardCards);
-		// The client takes the cards into its pool (CardStorage.AddCardToPool, issue 7's) and the view closes.
+		// The client takes the cards into its pool and the view closes.
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelUpView>() == null || Host.Exceptions.Count > 0));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	// 4. Offline the XP comes from the local save, and nothing is asked of the server.
