@@ -15,15 +15,17 @@ public class EngineTests
 	public EngineTests(ITestOutputHelper output) { this.output = output; }
 
 	// A fresh start of the player: no game, a state machine that has not run, the campaign flags off.
-	static void Boot()
+	static void Boot(string server = "http://127.0.0.1:9/")
 	{
 		Game.Release();
+		ConnectionManager.ResetSession();
+		XPManager.CleanXPManager();
 		SinglePlayerGame.ResetState();
 		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		StateMachine.currentState = STATES.Null;
 		StateMachine.currentStateObject = null;
-		Player.Boot("http://127.0.0.1:9/", Path.Combine(Path.GetTempPath(), "EngineTests-" + Guid.NewGuid()));
+		Player.Boot(server, Path.Combine(Path.GetTempPath(), "EngineTests-" + Guid.NewGuid()));
 	}
 
 	// Frames run until the condition holds (the AI thinks on its own thread).
@@ -238,34 +240,171 @@ public class EngineTests
 		Assert.Equal(Customization.FIGHT_RESULT.TIE, Customization.CheckFightResult(weak2, weak, out a, out d, true));
 	}
 
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	// The campaign lobby as its scene holds it (the SinglePlayerManager with the campaign's heroes under
+	// "Heroes", each named with its card class last), and the prefabs the lobby, XPManager and the deck
+	// choice load.
+	static void BuildCampaign()
+	{
+		foreach (string path in new[] { "SP/EnemyTabNormal", "SP/EnemyTabLight" })
+			Host.AddPrefab(path, root =>
+			{
+				foreach (string label in new[] { "ScenarioLabel", "HeroNameLabel", "HeroLevelLabel" })
+					Child(root, label).AddComponent<SpriteText>();
+				Child(root, "EnemyFace");
+				root.AddComponent<UIButton>();
+				root.AddComponent<EnemyTab>();
+			});
+		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
+		Host.AddPrefab("DeckSelectionView", root =>
+		{
+			GameObject list = Child(root, "DeckScrollList");
+			MenuHeader header = Child(list, "Header").AddComponent<MenuHeader>();
+			header.Title = Child(header.gameObject, "Title").AddComponent<SpriteText>();
+			UIButton back = Child(list, "BackButton").AddComponent<UIButton>();
+			UIScrollList scroll = Child(list, "ScrollList").AddComponent<UIScrollList>();
+			DeckScrollList deckList = list.AddComponent<DeckScrollList>();
+			typeof(DeckScrollList).GetField("_header", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, header);
+			typeof(DeckScrollList).GetField("_backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, back);
+			deckList.scrollList = scroll;
+		});
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene =>
+		{
+			everyScene(scene);
+			if (scene != "SinglePlayerLobby") return;
+			GameObject manager = new GameObject("SinglePlayerManager");
+			GameObject heroes = Child(manager, "Heroes");
+			foreach (int hero in new[] { 62, 13, 50, 47, 191, 192 })
+				Child(heroes, "SP-Enemy-Hero-" + hero);
+			manager.AddComponent<SinglePlayerManager>();
+		};
+	}
+
+	// The lobby's opponent tabs in their order.
+	static EnemyTab[] Tabs()
+	{
+		return UnityEngine.Object.FindObjectsOfType<EnemyTab>().OrderBy(t => (int)t.GetComponent<UIButton>().Data).ToArray();
+	}
+
+	// The way back to the lobby after a match, as the result screen takes it.
+	static void BackToLobby()
+	{
+		StateMachine.Trigger(SM_EVENTS.OfflineGame);
+		RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+		Assert.False(SinglePlayerGame.gameStarted);
+		Assert.Null(SinglePlayerGame.Instance.gameWon);
+	}
+
+	// Taps the opponent's tab (AIOpponentSelected), which asks for the deck to play it with. The saved
+	// decks are CardStorage's (issue 7), so the match starts as SPMatchHandler starts it for a chosen
+	// deck, here without a save slot (the player's predefined deck).
+	static Game PlayAgainst(EnemyTab tab)
+	{
+		EnemyScenario scenario = tab.scenario;
+		Assert.True(tab.GetComponent<UIButton>().Tap());
+		Assert.Same(scenario, SinglePlayerGame.Instance.chosenEnemy);
+		Assert.True(DeckSelection.Visible);
+		new SPMatchHandler(() => { }, text => { }, () => { }, error => { }).SynchronizeDeck(-1);
+		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
+		return Game.Instance;
+	}
+
 	[Fact]
-	public void CampaignMatchAgainstTheScenariosDeckGivesItsResult()
+	public void CampaignMatchChosenInTheLobbyGivesStarsAndXP()
+	{
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			Boot(server.URL);
+			BuildCampaign();
+			// Logged in: a campaign played with a session earns XP.
+			server.Reply(GenericServer.MessageSerializer.serialize(new GenericServer.RegisterMessage { email = "sp@example.org", password = MessageCreator.HashString("pw") }));
+			MessageCreator._LogIn(error => Assert.Null(error), "sp@example.org", "pw");
+			RunUntil(() => ConnectionManager.SessionId != -1, 10);
+
+			// The play menu's single player button opens the lobby; at level 1 it offers two opponents of
+			// level 1 and one of level 2 or 3, each with one star and a hero of its own.
+			StateMachine.ChangeState(STATES.PlayMenu);
+			RunUntil(() => Application.loadedLevelName == "PlayMenu", 10);
+			Assert.True(Player.Press("buttonMainMenuOffline"));
+			RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+			EnemyTab[] tabs = Tabs();
+			Assert.Equal(3, tabs.Length);
+			Assert.Equal(new[] { 1, 1 }, tabs.Take(2).Select(t => t.scenario.level));
+			Assert.Contains(tabs[2].scenario.level, new[] { 2, 3 });
+			Assert.All(tabs, t => Assert.Equal(1, t.scenario.starRating));
+			Assert.Equal(3, tabs.Select(t => t.scenario.hero.CardClass).Distinct().Count());
+
+			// The match is on the scenario's board against its hero's deck, elite cards for its stars
+			// (none for one). Given up, it is lost with no XP, and the lobby offers the same opponent again.
+			EnemyScenario chosen = tabs[0].scenario;
+			Game game = PlayAgainst(tabs[0]);
+			GarbeRio.GameEngine.Player ai = game.PlayerWithID(PID.P2);
+			Assert.Equal(EnemyScenario.GetLayout(chosen.scenarioType), game.BoardLayout);
+			Assert.Equal(chosen.hero.CardClass, ai.HeroCard.CardClass);
+			Deck aiDeck = (Deck)typeof(GarbeRio.GameEngine.Player).GetField("deck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai);
+			Assert.Equal(0, ai.HandCards.cards.Concat(aiDeck.cards).Count(c => CardManager.IsElite(c.CardClass)));
+			game.PlayController.Forfeit(PID.P1);
+			Assert.False(SinglePlayerGame.Instance.gameWon);
+			Assert.Equal(0, XPManager.Instance.XPGained);
+			BackToLobby();
+			Assert.Same(chosen, Tabs()[0].scenario);
+
+			// Played again and won by domination after the AI's turn (P1 one point short of the limit):
+			// level 1 with one star on a first scenario gives 100 * 7 - 2 * 25 XP, and the lobby offers
+			// new opponents.
+			game = PlayAgainst(Tabs()[0]);
+			game.PlayerWithID(PID.P1).ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(game, PID.P1)), null);
+			game.PlayController.EndTurn(PID.P1);
+			RunUntil(() => game.IsGameOver(), 30);
+			Assert.True(SinglePlayerGame.Instance.gameWon);
+			Assert.Equal(650, XPManager.Instance.XPGained);
+			BackToLobby();
+			Assert.DoesNotContain(chosen, Tabs().Select(t => t.scenario));
+		}
+		finally
+		{
+			server.Stop();
+			ConnectionManager.ResetSession();
+		}
+	}
+
+	// Offline, the level comes from the experience kept on the device: at level 20 the opponents have four
+	// stars and the AI's deck nine elite cards; the lobby says once that play is offline, and a won match
+	// is recorded without XP.
+	[Fact]
+	public void OfflineCampaignAtItsSavedLevelGivesNoXP()
 	{
 		Boot();
-		StateMachine.ChangeState(STATES.SinglePlayerLobby);
-		RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby", 10);
-		// The opponent the lobby offers and the player picks, as EnemyTab.Init and
-		// SinglePlayerManager.EnemySelected make it (their prefabs are not in the stand-in).
-		EnemyScenario scenario = new EnemyScenario(EnemyScenario.ScenarioType.Territory, (Hero)CardManager.GetCopyOfCard(50), 20, SinglePlayerGame.GetStarRatingForLevel(20), 0);
-		SinglePlayerGame.Instance.chosenEnemy = scenario;
-		SinglePlayerGame.gameStarted = true;
-		Assert.Equal(4, scenario.starRating);
-		// What SPMatchHandler does once a deck is chosen (without the save slot: the saved decks are issue 7's).
-		GridTest.StartOfflineGame(false);
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
-		Game game = Game.Instance;
-		GarbeRio.GameEngine.Player ai = game.PlayerWithID(PID.P2);
-		Assert.Equal(EnemyScenario.GetLayout(EnemyScenario.ScenarioType.Territory), game.BoardLayout);
-		Assert.Equal(50, ai.HeroCard.CardClass);
-		Deck aiDeck = (Deck)typeof(GarbeRio.GameEngine.Player).GetField("deck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai);
-		List<Card> aiCards = ai.HandCards.cards.Concat(aiDeck.cards).ToList();
-		Assert.Equal(31, aiCards.Count);
-		Assert.Equal(9, aiCards.Count(c => CardManager.IsElite(c.CardClass)));
+		BuildCampaign();
+		typeof(SinglePlayerManager).GetField("offlineModePopupShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		SaveManager.SetSPexperience(SPConfig.XPRequirement(19));
+		StateMachine.ChangeState(STATES.PlayMenu);
+		RunUntil(() => Application.loadedLevelName == "PlayMenu", 10);
+		Assert.True(Player.Press("buttonMainMenuOffline"));
+		RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+		EnemyTab[] tabs = Tabs();
+		Assert.Equal(new[] { 19, 20, 20 }, tabs.Take(3).Select(t => t.scenario.level));
+		Assert.All(tabs, t => Assert.Equal(4, t.scenario.starRating));
+		Assert.Equal(Translations.GetString(1165), UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
 
-		Play play = PlayOut(game);
-		Assert.Equal(play.winner == PID.P1, SinglePlayerGame.Instance.gameWon);
-		// A win at level 20 (four stars) on Territory: (19 * 4 + 100) * 7, one star over three, bonus 5.
-		Assert.Equal(1232 + 25 + 5 * 15, SinglePlayerGame.Instance.GetXPGainFromScenario());
+		Game game = PlayAgainst(tabs[1]);
+		GarbeRio.GameEngine.Player ai = game.PlayerWithID(PID.P2);
+		Deck aiDeck = (Deck)typeof(GarbeRio.GameEngine.Player).GetField("deck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai);
+		Assert.Equal(9, ai.HandCards.cards.Concat(aiDeck.cards).Count(c => CardManager.IsElite(c.CardClass)));
+		game.PlayerWithID(PID.P1).ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(game, PID.P1)), null);
+		game.PlayController.EndTurn(PID.P1);
+		RunUntil(() => game.IsGameOver(), 30);
+		Assert.True(SinglePlayerGame.Instance.gameWon);
+		Assert.Null(XPManager.Instance.XPGained);
+		Assert.Equal(SPConfig.XPRequirement(19), SaveManager.GetSPexperience());
 	}
 
 	[Fact]
