@@ -312,7 +312,8 @@ public class EngineTests
 		Assert.Same(scenario, SinglePlayerGame.Instance.chosenEnemy);
 		Assert.True(DeckSelection.Visible);
 		new SPMatchHandler(() => { }, text => { }, () => { }, error => { }).SynchronizeDeck(-1);
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
+		// Until the player's turn (the AI may begin).
+		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 30);
 		return Game.Instance;
 	}
 
@@ -357,7 +358,8 @@ public class EngineTests
 			BackToLobby();
 			Assert.Same(chosen, Tabs()[0].scenario);
 
-			// Played again and won by domination after the AI's turn (P1 one point short of the limit):
+			// Played again and won by domination after the AI's turn (P1 one point short of the limit, the
+			// stronghold's income at its next turn reaches it):
 			// level 1 with one star on a first scenario gives 100 * 7 - 2 * 25 XP, and the lobby offers
 			// new opponents.
 			game = PlayAgainst(Tabs()[0]);
