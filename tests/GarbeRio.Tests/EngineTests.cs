@@ -262,6 +262,28 @@ public class EngineTests
 				root.AddComponent<EnemyTab>();
 			});
 		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
+		Host.AddPrefab("Support/Loader", root =>
+		{
+			LoaderIcon loader = root.AddComponent<LoaderIcon>();
+			MenuBackgroundAnimation animation = Child(root, "Animation").AddComponent<MenuBackgroundAnimation>();
+			animation.itemAmount = 0;
+			foreach (var field in new (string, object)[] { ("_loadingAnimation", animation), ("_cancelButton", Child(root, "Cancel").AddComponent<UIButton>()),
+				("_cancelButtonIcon", Child(root, "CancelIcon")), ("_feedbackLabel", Child(root, "Feedback").AddComponent<SpriteText>()), ("_menuBackground", Child(root, "Background")) })
+				typeof(LoaderIcon).GetField(field.Item1, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, field.Item2);
+		});
+		GameObject symbol = Host.AddPrefab("DeckSymbol", root => root.AddComponent<PackedSprite>());
+		Func<string, GameObject> listItem = path => Host.AddPrefab(path, root =>
+		{
+			root.SetActive(false);
+			DeckListItem item = root.AddComponent<DeckListItem>();
+			item.symbolPrefab = symbol;
+			item.deckName = Child(root, "Name").AddComponent<SpriteText>();
+			item.deckCards = Child(root, "Cards").AddComponent<SpriteText>();
+			item.deckMatches = Child(root, "Matches").AddComponent<SpriteText>();
+			Child(root, "Button").AddComponent<UIButton>();
+			root.SetActive(true);
+		});
+		GameObject itemNormal = listItem("DeckListItemNormal"), itemLight = listItem("DeckListItemLight");
 		Host.AddPrefab("DeckSelectionView", root =>
 		{
 			GameObject list = Child(root, "DeckScrollList");
@@ -273,6 +295,8 @@ public class EngineTests
 			typeof(DeckScrollList).GetField("_header", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, header);
 			typeof(DeckScrollList).GetField("_backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, back);
 			deckList.scrollList = scroll;
+			deckList.listItemPrefabNormal = itemNormal;
+			deckList.listItemPrefabLight = itemLight;
 		});
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene =>
@@ -302,18 +326,29 @@ public class EngineTests
 		Assert.Null(SinglePlayerGame.Instance.gameWon);
 	}
 
-	// Taps the opponent's tab (AIOpponentSelected), which asks for the deck to play it with. The saved
-	// decks are CardStorage's (issue 7), so the match starts as SPMatchHandler starts it for a chosen
-	// deck, here without a save slot (the player's predefined deck).
+	// The deck the player saved in slot 0 (a hero and 30 cards), as the deck editor keeps it on the device.
+	static void SaveDeck(int hero)
+	{
+		typeof(CardStorage).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		List<GarbeRio.Extraordinaries.Server.CardCountData> cards = new[] { 11, 15, 16, 32, 33, 34, 35, 36, 37, 48 }
+			.Select(c => new GarbeRio.Extraordinaries.Server.CardCountData(c, 3)).ToList();
+		CardStorage.Instance.SaveDeckLocally(new GarbeRio.Extraordinaries.Server.DeckData(-1, 0, hero, cards, DateTime.Now));
+	}
+
+	// Taps the opponent's tab (AIOpponentSelected), then in the deck list that comes up the saved deck;
+	// the match starts once it is the player's turn (the AI may begin).
 	static Game PlayAgainst(EnemyTab tab)
 	{
 		EnemyScenario scenario = tab.scenario;
 		Assert.True(tab.GetComponent<UIButton>().Tap());
 		Assert.Same(scenario, SinglePlayerGame.Instance.chosenEnemy);
 		Assert.True(DeckSelection.Visible);
-		new SPMatchHandler(() => { }, text => { }, () => { }, error => { }).SynchronizeDeck(-1);
-		// Until the player's turn (the AI may begin).
+		Host.Tick();
+		UIButton deck = DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Single(b => b.data is int);
+		Assert.Equal(0, deck.data);
+		Assert.True(deck.Tap());
 		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 30);
+		Assert.Equal(191, Game.Instance.PlayerWithID(PID.P1).HeroCard.CardClass);
 		return Game.Instance;
 	}
 
@@ -325,6 +360,7 @@ public class EngineTests
 		{
 			Boot(server.URL);
 			BuildCampaign();
+			SaveDeck(191);
 			// Logged in: a campaign played with a session earns XP.
 			server.Reply(GenericServer.MessageSerializer.serialize(new GenericServer.RegisterMessage { email = "sp@example.org", password = MessageCreator.HashString("pw") }));
 			MessageCreator._LogIn(error => Assert.Null(error), "sp@example.org", "pw");
@@ -386,6 +422,7 @@ public class EngineTests
 	{
 		Boot();
 		BuildCampaign();
+		SaveDeck(191);
 		typeof(SinglePlayerManager).GetField("offlineModePopupShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		SaveManager.SetSPexperience(SPConfig.XPRequirement(19));
 		StateMachine.ChangeState(STATES.PlayMenu);
