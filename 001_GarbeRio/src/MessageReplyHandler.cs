@@ -82,6 +82,13 @@ public static class MessageReplyHandler
 			return;
 		}
 
+		// The reply to the last move sent carries both discard piles as the server holds them.
+		GameReplyMessage gameReply = reply as GameReplyMessage;
+		if (gameReply != null && gameReply.p1DiscardCards != null && request.Error == null && reply.sequence == MessageCreator.discardMessageSequence && PlayController.Instance is RemotePlayController)
+		{
+			((RemotePlayController) PlayController.Instance).ReceivedDiscardPileCardsFromServer(null, gameReply.p1DiscardCards, gameReply.p2DiscardCards);
+		}
+
 		string handlerName;
 		if (!replyHandlerNames.TryGetValue(reply.GetType().Name, out handlerName))
 		{
@@ -837,6 +844,26 @@ public static class MessageReplyHandler
 		// Generic completion for requests whose callback only takes an error string.
 		DelegateResult del = request.GetNextDelegate(typeof(DelegateResult)) as DelegateResult;
 		del(request.Error);
+	}
+
+	/// <summary>
+	/// The server paired this client with an opponent: the match starts.
+	/// </summary>
+	private static void _StartGameMessage(ConnectionRequest request)
+	{
+		if (!((StartGameMessage) request.ReplyMessage).cancelled)
+		{
+			StateMachine.Trigger(SM_EVENTS.StartOnlineGame);
+		}
+	}
+
+	/// <summary>
+	/// The server refused a move: client and server are out of step.
+	/// </summary>
+	private static void _IllegalActionReply(ConnectionRequest request)
+	{
+		desyncronized();
+		_ResultDelegate(request);
 	}
 
 	private static void _RemovedFromQuickMatchQueueMessage(ConnectionRequest request)

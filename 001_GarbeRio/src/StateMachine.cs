@@ -1,5 +1,7 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
+using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 
 public class StateMachine {
@@ -58,10 +60,31 @@ public class StateMachine {
         public static void StartOnlineMatch() {
             Game.GameType gameType = FriendMatch.friendlyMatchStarted ? Game.GameType.FRIEND_MATCH : Game.GameType.REMOTE;
 
+            // The match before this one is over; only one game may exist at a time.
+            Game.Release();
             Game game = new Game(null, null, gameType);
             RemotePlayController remote = new RemotePlayController(game);
+            game.PlayController = remote;
 
-            ChangeState(STATES.MainGame);
+            // The server names the sides, heroes, seed and board; the match scene comes after, and
+            // the poll runs while the opponent plays.
+            MessageCreator._InitPlayer(delegate(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int gridType, int randomSeed, string boardLayout) {
+                Player.PLAYER_ID opponentId = Game.OpponentOfPlayerID(playerId);
+                game.SetPlayerForID(new Player(playerId, game, remote), playerId);
+                game.SetPlayerForID(new RemotePlayer(opponentId, game, remote, playerData[(int)opponentId - 1].deckSize), opponentId);
+                game.LocalPlayerID = playerId;
+                game.LocalPlayer.SetHeroCardWithClass(playerData[(int)playerId - 1].heroClass);
+                game.OpposingPlayer.SetHeroCardWithClass(playerData[(int)opponentId - 1].heroClass);
+                game.RandomSeed = randomSeed;
+                game.InitGrid(boardLayout);
+                game.TurnChangedEvent += delegate(Player.PLAYER_ID player) {
+                    if (player != game.LocalPlayerID) {
+                        MessageCreator._StartPoll();
+                    }
+                };
+                ChangeState(STATES.MainGame);
+                ConnectionManager.Instance.StartCoroutine(StartOnlineGameWhenLoaded(game));
+            });
 
             if (gameType == Game.GameType.REMOTE) {
                 // Reporting
@@ -75,6 +98,18 @@ public class StateMachine {
             }
 
             ConnectionManager._StopPoll();
+        }
+        
+        /// <summary>
+        /// The game starts on the first frame after the match scene loaded, so the scene's scripts
+        /// see GameStarting.
+        /// </summary>
+        private static IEnumerator StartOnlineGameWhenLoaded(Game game) {
+            while (changingState || Application.loadedLevelName != STATES.MainGame.ToString()) {
+                yield return null;
+            }
+            yield return null;
+            game.InitGame();
         }
         
         public static void ChangeState(STATES nextState) {
