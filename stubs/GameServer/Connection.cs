@@ -5,10 +5,11 @@ using GenericServer;
 
 public partial class GameServer
 {
-    // Nothing is pushed yet: the areas with pushed messages (matches) answer the poll with them.
+    // The poll hands over the next message pushed to the account (matches: StartGameMessage, the
+    // opponent's moves, NoGameMessage), else PollReply.
     Message Answer(PollMessage msg, Account account)
     {
-        return new PollReply();
+        return NextPushed(account) ?? new PollReply();
     }
 
     Message Answer(StillAliveMessage msg, Account account)

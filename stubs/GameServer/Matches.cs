@@ -1,7 +1,10 @@
 // The stand-in's matches: the AI match a client plays on its own (the server is told that it starts
-// and who won).
+// and who won), and the quick match: two clients waiting are paired, each gets StartGameMessage through
+// its poll, the server deals each side's hand from the deck it holds and hands each side's moves to the
+// other's poll; a move it can't follow (not that side's turn, a card it didn't deal) is illegal.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GarbeRio.Extraordinaries.Server;
 using GenericServer;
 
@@ -38,5 +41,158 @@ public partial class GameServer
         if (match == null) return Refuse<FinishedAIMatchReply>("No AI match");
         match.Winner = msg.winner;
         return new FinishedAIMatchReply();
+    }
+
+    // How long a client waits for an opponent before its AI match (seconds), and the board the
+    // server's matches are played on (a layout string as the client's NodeGrid reads it).
+    public int QuickMatchWaitTime = 30;
+    public string BoardLayout;
+
+    public const string NotWaitingError = "Not waiting for a match";
+    public const string NoMatchError = "No match";
+    public const string IllegalMoveError = "Illegal move";
+
+    // A match between two accounts: side 0 is P1 (it plays first), side 1 is P2.
+    public class OnlineMatch
+    {
+        public Account[] Players = new Account[2];
+        public DeckData[] Decks = new DeckData[2];
+        public List<CardData>[] Piles = { new List<CardData>(), new List<CardData>() };
+        public List<CardData>[] Hands = { new List<CardData>(), new List<CardData>() };
+        public int[] Draws = new int[2];
+        public int Turn;
+        public int Seed;
+        public bool Over;
+
+        public int SideOf(Account account) { return Players[0] == account ? 0 : 1; }
+    }
+
+    public readonly List<OnlineMatch> OnlineMatches = new List<OnlineMatch>();
+    readonly List<KeyValuePair<Account, DeckData>> quickMatchQueue = new List<KeyValuePair<Account, DeckData>>();
+    readonly Dictionary<Account, Queue<Message>> pushed = new Dictionary<Account, Queue<Message>>();
+
+    // The next message the poll hands to that account, or null.
+    Message NextPushed(Account account)
+    {
+        Queue<Message> queue;
+        if (!pushed.TryGetValue(account, out queue) || queue.Count == 0) return null;
+        return queue.Dequeue();
+    }
+
+    void Push(Account account, Message msg)
+    {
+        if (!pushed.ContainsKey(account)) pushed[account] = new Queue<Message>();
+        pushed[account].Enqueue(msg);
+    }
+
+    OnlineMatch MatchOf(Account account)
+    {
+        return OnlineMatches.FindLast(m => !m.Over && (m.Players[0] == account || m.Players[1] == account));
+    }
+
+    Message Answer(WaitForQuickMatchMessage msg, Account account)
+    {
+        if (OldVersion(msg.clientVersion)) return new OldVersionReply();
+        DeckData deck = CollectionOf(account).Decks.Values.FirstOrDefault(d => d.deckId == msg.deckId);
+        if (deck == null) return Refuse<WaitForQuickMatchReply>(NoSuchDeckError);
+        quickMatchQueue.RemoveAll(w => w.Key == account);
+        if (quickMatchQueue.Count == 0)
+        {
+            quickMatchQueue.Add(new KeyValuePair<Account, DeckData>(account, deck));
+        }
+        else
+        {
+            var waiting = quickMatchQueue[0];
+            quickMatchQueue.RemoveAt(0);
+            var match = new OnlineMatch { Seed = random.Next() };
+            match.Players[0] = waiting.Key;
+            match.Decks[0] = waiting.Value;
+            match.Players[1] = account;
+            match.Decks[1] = deck;
+            for (int side = 0; side < 2; side++)
+            {
+                // Card ids as the server deals them: 20000 up for P1, 40000 up for P2, shuffled.
+                int id = side == 0 ? 20000 : 40000;
+                foreach (CardCountData ccd in match.Decks[side].cards)
+                    for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
+                match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
+                Push(match.Players[side], new StartGameMessage());
+            }
+            OnlineMatches.Add(match);
+        }
+        return new WaitForQuickMatchReply { maxWaitTime = QuickMatchWaitTime };
+    }
+
+    // Refused once the server has paired the account (its StartGameMessage waits in its poll).
+    Message Answer(CancelWaitForQuickMatch msg, Account account)
+    {
+        if (quickMatchQueue.RemoveAll(w => w.Key == account) == 0) return Refuse<CancelWaitForQuickMatchReply>(NotWaitingError);
+        return new CancelWaitForQuickMatchReply();
+    }
+
+    // The playerData are by side (P1 first).
+    Message Answer(InitPlayerMessage msg, Account account)
+    {
+        OnlineMatch match = MatchOf(account);
+        if (match == null) return Refuse<InitPlayerReply>(NoMatchError);
+        var reply = new InitPlayerReply { myPlayerId = match.SideOf(account) + 1, randomSeed = match.Seed, boardLayout = BoardLayout };
+        reply.playerData = new InitPlayerData[2];
+        for (int side = 0; side < 2; side++)
+        {
+            Account player = match.Players[side];
+            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Piles[side].Count, level = 1 };
+        }
+        return reply;
+    }
+
+    // A side's draw at the start of its turn: seven the first time, then one (a hand holds eight).
+    Message Answer(CurrentHandMessage msg, Account account)
+    {
+        OnlineMatch match = MatchOf(account);
+        if (match == null) return Refuse<CurrentHandReply>(NoMatchError);
+        int side = match.SideOf(account);
+        for (int i = match.Draws[side] == 0 ? 7 : 1; i > 0 && match.Piles[side].Count > 0 && match.Hands[side].Count < 8; i--)
+        {
+            match.Hands[side].Add(match.Piles[side][0]);
+            match.Piles[side].RemoveAt(0);
+        }
+        match.Draws[side]++;
+        return new CurrentHandReply { cards = match.Hands[side].ToArray() };
+    }
+
+    // A move of the side with the turn goes to the other side's poll; a card played from the hand
+    // leaves it, and a creature the server didn't deal into that hand is illegal (IllegalActionReply).
+    Message Relay(Account account, ToOpponentMessage msg, CardData fromHand, ReplyMessage reply)
+    {
+        OnlineMatch match = MatchOf(account);
+        if (match == null) return Refuse<IllegalActionReply>(NoMatchError);
+        int side = match.SideOf(account);
+        if (match.Turn != side) return Refuse<IllegalActionReply>(IllegalMoveError);
+        if (fromHand != null)
+        {
+            CardData held = match.Hands[side].FirstOrDefault(c => c.id == fromHand.id);
+            if (held != null) match.Hands[side].Remove(held);
+            else if (msg is DeployCreatureMessage) return Refuse<IllegalActionReply>(IllegalMoveError);
+        }
+        if (msg is EndTurnMessage) match.Turn = 1 - side;
+        Push(match.Players[1 - side], msg);
+        return reply;
+    }
+
+    Message Answer(DeployCreatureMessage msg, Account account) { return Relay(account, msg, msg.card, new DeployCreatureReply()); }
+    Message Answer(MoveCreatureMessage msg, Account account) { return Relay(account, msg, null, new MoveCreatureReply()); }
+    Message Answer(ActivateAbilityMessage msg, Account account) { return Relay(account, msg, msg.card, new ActivateAbilityReply()); }
+    Message Answer(ActivateAbilityTargetNodeMessage msg, Account account) { return Relay(account, msg, msg.card, new ActivateAbilityTargetNodeReply()); }
+    Message Answer(ActivateAbilityTargetCreatureMessage msg, Account account) { return Relay(account, msg, msg.card, new ActivateAbilityTargetCreatureReply()); }
+    Message Answer(EndTurnMessage msg, Account account) { return Relay(account, msg, null, new EndTurnReply()); }
+
+    // The side that forfeits loses; the other's poll hands it the match's end.
+    Message Answer(ForfeitMessage msg, Account account)
+    {
+        OnlineMatch match = MatchOf(account);
+        if (match == null) return Refuse<ForfeitReply>(NoMatchError);
+        match.Over = true;
+        Push(match.Players[1 - match.SideOf(account)], new NoGameMessage { winnerInfo = WinnerInfo.Self });
+        return new ForfeitReply();
     }
 }
