@@ -104,23 +104,31 @@ public partial class GameServer
         {
             var waiting = quickMatchQueue[0];
             quickMatchQueue.RemoveAt(0);
-            var match = new OnlineMatch { Seed = random.Next() };
-            match.Players[0] = waiting.Key;
-            match.Decks[0] = waiting.Value;
-            match.Players[1] = account;
-            match.Decks[1] = deck;
-            for (int side = 0; side < 2; side++)
-            {
-                // Card ids as the server deals them: 20000 up for P1, 40000 up for P2, shuffled.
-                int id = side == 0 ? 20000 : 40000;
-                foreach (CardCountData ccd in match.Decks[side].cards)
-                    for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
-                match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
-                Push(match.Players[side], new StartGameMessage());
-            }
-            OnlineMatches.Add(match);
+            StartOnlineMatch(waiting.Key, waiting.Value, account, deck);
         }
         return new WaitForQuickMatchReply { maxWaitTime = QuickMatchWaitTime };
+    }
+
+    // A match of these two accounts with these decks (the first plays first): each gets
+    // StartGameMessage through its poll. Friend matches start here too.
+    OnlineMatch StartOnlineMatch(Account p1, DeckData deck1, Account p2, DeckData deck2)
+    {
+        var match = new OnlineMatch { Seed = random.Next() };
+        match.Players[0] = p1;
+        match.Decks[0] = deck1;
+        match.Players[1] = p2;
+        match.Decks[1] = deck2;
+        for (int side = 0; side < 2; side++)
+        {
+            // Card ids as the server deals them: 20000 up for P1, 40000 up for P2, shuffled.
+            int id = side == 0 ? 20000 : 40000;
+            foreach (CardCountData ccd in match.Decks[side].cards)
+                for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
+            match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
+            Push(match.Players[side], new StartGameMessage());
+        }
+        OnlineMatches.Add(match);
+        return match;
     }
 
     // Refused once the server has paired the account (its StartGameMessage waits in its poll).
