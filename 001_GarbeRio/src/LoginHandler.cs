@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 
 /// <summary>
@@ -159,6 +161,28 @@ public class LoginHandler : MonoBehaviour
 		// The main menu reads offlineGame, which is decided from the session when the game is made.
 		SinglePlayerGame.ResetState();
 		SinglePlayerGame.Init();
+		MessageCreator._GetUserInfoAndCards(UserInfoAndCardsReply);
+	}
+
+	/// <summary>
+	/// The pool and decks go to CardStorage; an account that has not chosen its starter deck yet
+	/// chooses it first (DefaultDeckSelection moves on to the main menu).
+	/// </summary>
+	void UserInfoAndCardsReply(string error, UserInformation userInfo, List<CardCountData> cardPool, List<DeckData> deckList, bool isDefaultDeckChosen, bool isBoosterChosen, int tutorialElite, bool userSkippedTutorial, List<int> tutorialsDone, List<RewardCards> rewardCards, int rankedMatches, int friendMatches, int influenceSpent, bool kickstarterCampaignEnabled, int ongoingDuel)
+	{
+		if (error != null)
+		{
+			ShowError(error);
+			return;
+		}
+
+		CardStorage.Instance.InitializeCards(cardPool, deckList);
+		MainSupport.defaultDeckChosen = isDefaultDeckChosen;
+		if (!isDefaultDeckChosen)
+		{
+			Instantiate(Resources.Load("DefaultDeckSelection"));
+			return;
+		}
 		StateMachine.Trigger(SM_EVENTS.Default);
 	}
 
