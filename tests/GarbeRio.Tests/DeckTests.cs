@@ -65,6 +65,7 @@ public class DeckTests : IDisposable {
 
 	void LogIn() {
 		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		server.CollectionOf(Email).DefaultDeckChosen = true;
 		StateMachine.ChangeState(STATES.LoginScreen);
 		Host.RunFrames(2);
 		int at = 0;
@@ -76,6 +77,7 @@ public class DeckTests : IDisposable {
 
 	// The account's server deck in that slot, made as the server makes decks (its starter deck).
 	void ServerDeck(int heroId) {
+		server.CollectionOf(Email).DefaultDeckChosen = false;
 		var login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
 		var reply = (ChooseDefaultDeckReply)server.Reply(MessageSerializer.serialize(new ChooseDefaultDeckMessage(login.newSessionId) { heroId = heroId }));
 		Assert.Null(reply.error);
@@ -85,7 +87,9 @@ public class DeckTests : IDisposable {
 	void OpenDeckManager() {
 		Assert.True(Player.Press("buttonMainMenuDeckManager"));
 		Assert.True(RunUntil(() => Application.loadedLevelName == "DeckManagement" && CardStorage.Instance.GetCardPool().Count > 0));
+		// The login filled the pool already: the deck manager's own request is answered too.
 		Host.RunFrames(2);
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer()));
 	}
 
 	static bool RunUntil(Func<bool> done) {

@@ -112,7 +112,7 @@ public class EngineTests
 		// The state machine loaded the resource "cards" on the first scene.
 		Assert.IsType<Creature>(CardManager.GetReferenceCard(33));
 		Assert.IsType<Spell>(CardManager.GetReferenceCard(11));
-		Assert.Equal(10, CardManager.GetAllHeroes().Count);
+		Assert.Equal(11, CardManager.GetAllHeroes().Count);
 		int elite = CardManager.EliteVersionOf(35);
 		Assert.True(CardManager.IsElite(elite));
 		Assert.Equal(35, CardManager.NormalVersionOf(elite));

@@ -129,6 +129,7 @@ public class LoginTests : IDisposable {
 
         void Account(string email, string password) {
                 server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString(password) }));
+                server.CollectionOf(email).DefaultDeckChosen = true;
         }
 
         void LogIn(string account, string password) {
@@ -168,6 +169,10 @@ public class LoginTests : IDisposable {
                 Assert.True(GameObject.Find("RegisterButton").GetComponent<UIButton>().controlIsEnabled);
                 Tap("RegisterButton");
 
+                // A new account chooses its starter deck first.
+                Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DefaultDeckSelection>() != null));
+                Host.RunFrames(2);
+                Assert.True(Player.Press("ChooseDeckButton"));
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
                 Assert.Empty(Host.Exceptions);
                 Assert.Equal("Bob", SaveManager.GetLoginAccountName());
@@ -237,6 +242,10 @@ public class LoginTests : IDisposable {
                 FacebookSignIn.UserId = "fb-42";
                 FacebookSignIn.Email = "fb@example.org";
                 Tap("FacebookButton");
+                // A new account chooses its starter deck first.
+                Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DefaultDeckSelection>() != null));
+                Host.RunFrames(2);
+                Assert.True(Player.Press("ChooseDeckButton"));
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
                 Assert.Equal("fb-42", server.FacebookIdOf("fb@example.org"));
 
