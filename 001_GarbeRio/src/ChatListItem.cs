@@ -6,8 +6,17 @@ using GarbeRio.Extraordinaries.Server;
 /// </summary>
 public class ChatListItem : MonoBehaviour
 {
+	[SerializeField]
+	private SpriteText _senderName;
+	[SerializeField]
+	private SpriteText _message;
+	[SerializeField]
+	private SpriteText _time;
+
 	public void Init(string senderName, ChatMessageData message)
 	{
-		throw new System.NotImplementedException();
+		_senderName.Text = senderName;
+		_message.Text = message.message;
+		_time.Text = message.time.ToLocalTime().ToString("HH:mm");
 	}
 }

@@ -99,6 +99,13 @@ public class MainMenuManager : MonoBehaviour
 
             SetMenuItemState(_shopButton, true);
 
+            // The friends overlay starts once the player's own id and name are known.
+            MessageCreator._GetUserInformation((error, userId, email, username, rating, deviation, wins, losses, influence, experience, referralCode, rewardCards) =>
+            {
+                MainSupport.userId = userId;
+                MainSupport.playerNick = username;
+                FriendsOverlay.Instance.Init(Resources.Load("FriendsOverlay") as GameObject);
+            });
 
             // The email reminder needs a password set, an account name that fails the email format
             // check, no popup yet this run, and the saved reminder still on.

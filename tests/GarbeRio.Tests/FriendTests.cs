@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+// Friends, chat and profiles with two players. The client's statics (state machine, session, the
+// overlay's singleton) hold one player a process, so the program plays Ann and Bob's side is driven
+// through the server stand-in with his own session and messages, as his client would send them.
+public class FriendTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioFriendTests-" + Guid.NewGuid().ToString("N"));
+	int bob;
+
+	public void Dispose()
+	{
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// ---- the start: accounts, Ann logged in by the program and on the main menu, Bob by the server ----
+
+	int Register(string name, string email)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString("pw") }));
+		int session = ((LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = email, password = MessageCreator.HashString("pw") }))).newSessionId;
+		server.Reply(MessageSerializer.serialize(new SetUserNameMessage { sessionId = session, newUserName = name }));
+		return session;
+	}
+
+	void Start()
+	{
+		ConnectionManager.ResetSession();
+		SinglePlayerGame.ResetState();
+		FriendMatch.Reset();
+		ChallengePopup.Visible = false;
+		Register("Ann", "ann@example.org");
+		bob = Register("Bob", "bob@example.org");
+
+		Player.Boot(server.URL, dataFolder);
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
+		Host.AddPrefab("Support/Loader", BuildLoader);
+		string error = "none";
+		MessageCreator._LogIn(e => error = e, "ann@example.org", "pw");
+		Assert.True(RunUntil(() => error != "none"));
+		Assert.Null(error);
+		SinglePlayerGame.Init();
+		StateMachine.ChangeState(STATES.MainMenu);
+		Assert.True(RunUntil(() => Overlay() != null && Overlay().OverlayTitle.Text == "FRIEND LIST"));
+		Tap(Overlay().OpenButton.GetComponent<UIButton>());
+	}
+
+	static FriendsListHelper Overlay()
+	{
+		return UnityEngine.Object.FindObjectOfType<FriendsListHelper>();
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	// The main menu's objects as its scene holds them.
+	static void BuildScene(string scene)
+	{
+		if (scene != "MainMenu") return;
+		GameObject go = new GameObject("MainMenuManager");
+		go.SetActive(false);
+		MainMenuManager menu = go.AddComponent<MainMenuManager>();
+		foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
+		{
+			UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
+			Child<SpriteText>(b.gameObject, "Label");
+			Set(menu, "_" + f + "Button", b);
+		}
+		NewsView news = Child<NewsView>(go, "NewsView");
+		MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
+		background.itemAmount = 0;
+		Set(news, "_backgroundAnimation", background);
+		Set(menu, "_newsView", news);
+		GameObject main = new GameObject("Main");
+		main.transform.parent = go.transform;
+		Child<UIButton>(main, "ExitGameButton");
+		go.SetActive(true);
+	}
+
+	// The loader prefab: what LoaderIcon's fields name.
+	static void BuildLoader(GameObject root)
+	{
+		MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
+		animation.itemAmount = 0;
+		LoaderIcon loader = root.AddComponent<LoaderIcon>();
+		Set(loader, "_loadingAnimation", animation);
+		Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
+		Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
+		Set(loader, "_cancelButtonIcon", new GameObject("CancelIcon"));
+		Set(loader, "_menuBackground", new GameObject("MenuBackground"));
+	}
+
+	// Runs frames (the friend poll goes every 2 s of game time) while requests are on the wire.
+	static bool RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	static void Tap(UIButton button)
+	{
+		Assert.True(button.Tap(), button.name);
+		Host.RunFrames(2);
+	}
+
+	static UIButton Button(Component under, string name)
+	{
+		return under.GetComponentsInChildren<UIButton>(true).First(b => b.name == name);
+	}
+
+	static void Type(UITextField field, string text)
+	{
+		int at = 0;
+		field.SetInputText(text, ref at);
+	}
+
+	static FriendsListItem Row(string name)
+	{
+		return Overlay()._friendsScrollList.GetComponentsInChildren<FriendsListItem>(true).FirstOrDefault(i => i.playerName == name);
+	}
+
+	static string Status(string name)
+	{
+		FriendsListItem row = Row(name);
+		return row == null ? null : Get<SpriteText>(row, "statusText").Text;
+	}
+
+	T Bob<T>(ToServerMessage msg) where T : Message
+	{
+		msg.sessionId = bob;
+		return (T)server.Reply(MessageSerializer.serialize(msg));
+	}
+
+	// ---- jobs ----
+
+	// Ann asks Bob by his name; Bob accepts; Ann sees him online, then removes him. A name no
+	// account has is refused.
+	[Fact]
+	public void AddAFriendByNameTheOtherAcceptsThenRemoveHim()
+	{
+		Start();
+		Type(Overlay()._addFriendTextField, "Bob");
+		Tap(Button(Overlay(), "AddFriendButton"));
+		Assert.True(RunUntil(() => Status("Bob") == "Pending"));
+		Assert.Equal("", Overlay()._addFriendTextField.Text);
+
+		FriendInformation request = Bob<GetFriendsReply>(new GetFriendsMessage()).friends.Single();
+		Assert.Equal(FriendRequestStatus.Pending, request.status);
+		Assert.Equal("Ann", request.username);
+		Assert.Null(Bob<ConfirmFriendRequestsReply>(new ConfirmFriendRequestsMessage { senderId = request.senderId, receiverId = request.receiverId, status = FriendRequestStatus.Accepted }).error);
+		Assert.True(RunUntil(() => Status("Bob") == "Online"));
+		Assert.True(Button(Row("Bob"), "ChatButton").controlIsEnabled);
+		Assert.Equal("1", Overlay().OnlineCountText.Text);
+
+		Tap(Button(Row("Bob"), "RemoveButton"));
+		SimplePopup popup = UnityEngine.Object.FindObjectOfType<SimplePopup>();
+		Assert.Contains("Bob", popup.Message.Text);
+		Host.RunFrames(50);
+		Tap(popup.ButtonYes);
+		Assert.True(RunUntil(() => Row("Bob") == null));
+		Assert.Empty(Bob<GetFriendsReply>(new GetFriendsMessage()).friends);
+
+		Type(Overlay()._addFriendTextField, "Nobody");
+		Tap(Button(Overlay(), "AddFriendButton"));
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer()));
+		Host.RunFrames(10);
+		Assert.Equal(0, Overlay()._friendsScrollList.Count);
+		Assert.Empty(server.Friendships);
+		Assert.Empty(Host.Exceptions);
+	}
+}
