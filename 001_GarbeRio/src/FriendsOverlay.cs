@@ -533,6 +533,7 @@ public class FriendsOverlay : MonoBehaviour
                 _friendsScrollBarEnabled = true;
             }
             UpdateIndicators();
+            UpdateNotifications();
         }
         else
         {

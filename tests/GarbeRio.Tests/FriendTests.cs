@@ -39,6 +39,7 @@ public class FriendTests : IDisposable
 		SinglePlayerGame.ResetState();
 		FriendMatch.Reset();
 		ChallengePopup.Visible = false;
+		typeof(ProfileCard).GetProperty("Visible").SetValue(null, false);
 		Register("Ann", "ann@example.org");
 		bob = Register("Bob", "bob@example.org");
 
@@ -127,8 +128,10 @@ public class FriendTests : IDisposable
 		return done();
 	}
 
+	// A frame passes before the finger taps.
 	static void Tap(UIButton button)
 	{
+		Host.RunFrames(1);
 		Assert.True(button.Tap(), button.name);
 		Host.RunFrames(2);
 	}
@@ -157,8 +160,26 @@ public class FriendTests : IDisposable
 
 	T Bob<T>(ToServerMessage msg) where T : Message
 	{
-		msg.sessionId = bob;
+		return As<T>(bob, msg);
+	}
+
+	T As<T>(int session, ToServerMessage msg) where T : Message
+	{
+		msg.sessionId = session;
 		return (T)server.Reply(MessageSerializer.serialize(msg));
+	}
+
+	// Bob asks Ann and she accepts, through the server (Ann's side as her client would send it).
+	void MakeFriends()
+	{
+		FriendInformation request = Bob<AddFriendReply>(new AddFriendMessage { friendNameOrEmail = "Ann" }).friend;
+		As<ConfirmFriendRequestsReply>(ConnectionManager.SessionId, new ConfirmFriendRequestsMessage { senderId = request.senderId, receiverId = request.receiverId, status = FriendRequestStatus.Accepted });
+		Assert.True(RunUntil(() => Status("Bob") == "Online"));
+	}
+
+	static int Unread(string name)
+	{
+		return Get<NotificationIndicator>(Row(name), "_chatMessageIndicator").Notifications;
 	}
 
 	// ---- jobs ----
@@ -196,6 +217,90 @@ public class FriendTests : IDisposable
 		Host.RunFrames(10);
 		Assert.Equal(0, Overlay()._friendsScrollList.Count);
 		Assert.Empty(server.Friendships);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Bob asks Ann by her e-mail: the request shows with its badge, and Ann accepts it; Carl's
+	// request Ann ignores: it leaves her list, while Carl still sees it pending.
+	[Fact]
+	public void TheAskedOneAcceptsOrIgnoresTheRequest()
+	{
+		Start();
+		Assert.Null(Bob<AddFriendReply>(new AddFriendMessage { friendNameOrEmail = "ann@example.org" }).error);
+		Assert.True(RunUntil(() => Status("Bob") == "Pending"));
+		Assert.True(Get<GameObject>(Row("Bob"), "pendingContainer").activeSelf);
+		Assert.Equal(1, Overlay().NotificationIndicator.Notifications);
+		Assert.True(Overlay().NotificationIndicator.gameObject.activeSelf);
+
+		Tap(Button(Row("Bob"), "AcceptButton"));
+		Assert.True(RunUntil(() => Status("Bob") == "Online"));
+		Assert.Equal(FriendRequestStatus.Accepted, Bob<GetFriendsReply>(new GetFriendsMessage()).friends.Single().status);
+		Assert.Equal(0, Overlay().NotificationIndicator.Notifications);
+
+		int carl = Register("Carl", "carl@example.org");
+		As<AddFriendReply>(carl, new AddFriendMessage { friendNameOrEmail = "Ann" });
+		Assert.True(RunUntil(() => Status("Carl") == "Pending"));
+		Tap(Button(Row("Carl"), "DeclineButton"));
+		Assert.True(RunUntil(() => Row("Carl") == null));
+		Assert.NotNull(Row("Bob"));
+		Assert.Equal(FriendRequestStatus.Pending, As<GetFriendsReply>(carl, new GetFriendsMessage()).friends.Single().status);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Bob writes: the line arrives, Bob's row and the overlay count it; opening the chat shows it and
+	// clears the count; Ann's answer reaches Bob; a line while the chat is open counts nothing.
+	[Fact]
+	public void ChatWithAFriend()
+	{
+		Start();
+		MakeFriends();
+		int ann = MainSupport.userId;
+		Assert.Null(Bob<ChatReply>(new ChatMessage { chatMessage = new ChatMessageData { receiverId = ann, message = "hello" } }).error);
+		Assert.True(RunUntil(() => Unread("Bob") == 1));
+		Assert.Equal(1, Overlay().NotificationIndicator.Notifications);
+		Assert.True(Overlay().NotificationIndicator.gameObject.activeSelf);
+
+		Tap(Button(Row("Bob"), "ChatButton"));
+		Assert.Equal("BOB", Overlay().OverlayTitle.Text);
+		Assert.Equal(0, Unread("Bob"));
+		Assert.False(Overlay().NotificationIndicator.gameObject.activeSelf);
+		ChatListItem line = Overlay()._chatScrollList.GetItem(0).gameObject.GetComponent<ChatListItem>();
+		Assert.Equal("Bob", Get<SpriteText>(line, "_senderName").Text);
+		Assert.Equal("hello", Get<SpriteText>(line, "_message").Text);
+
+		Type(Overlay()._chatTextField, "hi Bob");
+		Tap(Button(Overlay(), "ChatSendButton"));
+		Assert.True(RunUntil(() => Overlay()._chatScrollList.Count == 2));
+		ChatMessageData answer = Bob<GetChatReply>(new GetChatMessage()).messagess.Single();
+		Assert.Equal("hi Bob", answer.message);
+		Assert.Equal(ann, answer.senderId);
+
+		Bob<ChatReply>(new ChatMessage { chatMessage = new ChatMessageData { receiverId = ann, message = "again" } });
+		Assert.True(RunUntil(() => Overlay()._chatScrollList.Count == 3));
+		Assert.Equal(0, Unread("Bob"));
+		Tap(Button(Overlay(), "FriendsBackButton"));
+		Assert.Equal("FRIEND LIST", Overlay().OverlayTitle.Text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Bob's profile from his row, Ann's own from the overlay's button.
+	[Fact]
+	public void OpenAFriendsProfile()
+	{
+		Start();
+		MakeFriends();
+		Assert.Equal(Color.white, Button(Row("Bob"), "ProfileButton").Color);
+		Tap(Button(Row("Bob"), "ProfileButton"));
+		Assert.True(RunUntil(() => ProfileCard.Visible));
+		Assert.Equal("Bob", Get<SpriteText>(ProfileCard.Instance, "_username").Text);
+		Assert.Equal("Level 1", Get<SpriteText>(ProfileCard.Instance, "_level").Text);
+		Assert.Equal("1500", Get<SpriteText>(ProfileCard.Instance, "_rating").Text);
+		Tap(Button(Overlay(), "ProfileCloseButton"));
+		Assert.False(ProfileCard.Visible);
+
+		Tap(Button(Overlay(), "ProfileSelfButton"));
+		Assert.True(RunUntil(() => ProfileCard.Visible));
+		Assert.Equal("Ann", Get<SpriteText>(ProfileCard.Instance, "_username").Text);
 		Assert.Empty(Host.Exceptions);
 	}
 }
