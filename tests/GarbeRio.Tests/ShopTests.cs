@@ -1,0 +1,565 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+// The shop (issue 8): its pages, boosters, single cards, starter decks, playsets and the vendor,
+// through the shop's scripts as the ShopScreen scene holds them, against the server stand-in.
+public class ShopTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioShopTests-" + Guid.NewGuid().ToString("N"));
+	const string Email = "shopper@example.org";
+
+	public void Dispose()
+	{
+		// The shop polls the server: its objects go before the server does.
+		Host.Reset();
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// The program started (the cards loaded), as the tests pick their cards from the card base.
+	void Boot()
+	{
+		ConnectionManager.ResetSession();
+		MessageCreator.autoReloginCount = 0;
+		Player.Boot(server.URL, dataFolder);
+	}
+
+	// Logged in with that influence and these cards too, then from the main menu into the shop (its main page).
+	void OpenShop(int influence, params int[] cards)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		server.GiveInfluence(Email, influence);
+		foreach (int card in cards) server.GiveCard(Email, card, 1);
+
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		ConnectionManager.SessionId = login.newSessionId;
+		// The pool as the login fetches it.
+		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new List<DeckData>());
+
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "ShopScreen") BuildShop(); };
+		StateMachine.ChangeState(STATES.MainMenu);
+		Host.RunFrames(2);
+		Assert.True(Player.Press("buttonMainMenuShop"));
+		Assert.True(RunUntil(() => Shop.Instance != null && Rows().Count == 8 && Shop.Instance.InfluenceCounter.GetInfluence() == influence));
+	}
+
+	// ---- the ShopScreen scene ----
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	// Each control, sprite, text or object field of the script gets a child of that name.
+	static void Fill(MonoBehaviour script)
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.GetValue(script) is UnityEngine.Object o && o != null) continue;
+			if (f.FieldType == typeof(GameObject)) f.SetValue(script, Child(script.gameObject, f.Name));
+			else if (f.FieldType == typeof(Transform)) f.SetValue(script, Child(script.gameObject, f.Name).transform);
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && new[] { typeof(SpriteText), typeof(PackedSprite), typeof(UIButton), typeof(UITextField), typeof(SimpleSprite) }.Contains(f.FieldType))
+				f.SetValue(script, typeof(GameObject).GetMethods().First(m => m.Name == "AddComponent" && m.IsGenericMethod).MakeGenericMethod(f.FieldType).Invoke(Child(script.gameObject, f.Name), null));
+		}
+	}
+
+	static GameObject ListItem(string path, params string[] buttons)
+	{
+		return Host.AddPrefab(path, root => {
+			foreach (string text in new[] { "Title", "Subtitle", "RightSide" }) Child<SpriteText>(root, text);
+			Child<PackedSprite>(root, "Glow");
+			Child<PackedSprite>(root, "Image");
+			Child(root, "FadeOverlay");
+			foreach (string button in new[] { "Button" }.Concat(buttons)) Child<UIButton>(root, button);
+			root.AddComponent<ShopListItem>();
+		});
+	}
+
+	static void BuildShop()
+	{
+		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+
+		Host.AddPrefab("Support/Loader", root => {
+			root.SetActive(false);
+			MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "_loadingAnimation");
+			animation.itemAmount = 0;
+			LoaderIcon loader = root.AddComponent<LoaderIcon>();
+			Fill(loader);
+			typeof(LoaderIcon).GetField("_loadingAnimation", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, animation);
+			root.SetActive(true);
+		});
+		Host.AddPrefab("CardStuff/ZoomedCardBoosterPrefab", root => {
+			Child<UIButton>(root, "TouchHandler");
+			Fill(root.AddComponent<IfZoomedCardBooster>());
+		});
+
+		GameObject listHolder = new GameObject("ScrollList");
+		GameObject list = Child(listHolder, "List");
+		list.AddComponent<UIScrollList>();
+		ShopScrollList scrollList = list.AddComponent<ShopScrollList>();
+		scrollList.shopListItemPrefabNormal = scrollList.shopListItemPrefabLight = ListItem("Shop/ListItem");
+		scrollList.shopBoosterListItemPrefabNormal = scrollList.shopBoosterListItemPrefabLight = ListItem("Shop/BoosterListItem", "ButtonBuyBooster");
+		scrollList.shopStarterDeckListItemPrefabNormal = scrollList.shopStarterDeckListItemPrefabLight = ListItem("Shop/StarterDeckListItem", "ButtonShowDeck", "ButtonBuyDeck");
+
+		GameObject go = new GameObject("Shop");
+		go.SetActive(false);
+		Shop shop = go.AddComponent<Shop>();
+		shop.scrollList = scrollList;
+
+		GameObject counter = Child(go, "InfluenceCounter");
+		shop.InfluenceCounter = counter.AddComponent<ShopInfluenceCounter>();
+		shop.InfluenceCounter.shop = shop;
+		shop.InfluenceCounter.pollWaitTime = 5f;
+		shop.InfluenceCounter.NumberBg = Child(counter, "NumberBg").transform;
+		GameObject number = Child(counter, "Number");
+		number.AddComponent<SpriteText>();
+		number.AddComponent<NumberDisplay>();
+
+		GameObject booster = Child(go, "BoosterView");
+		foreach (string part in new[] { "BoosterPile", "BottomBlocker", "BoosterPack" }) Child(booster, part);
+		UIButton listButton = Child<UIButton>(Child(booster, "BoosterViewListButton"), "Button");
+		listButton.scriptWithMethodToInvoke = shop;
+		listButton.methodToInvoke = "ShowBoosterList";
+		shop.boosterView = booster.AddComponent<ShopBoosterView>();
+
+		GameObject vouchers = Child(go, "VoucherScreen");
+		shop.voucherScreen = vouchers.AddComponent<ShopVoucherScreen>();
+		Fill(shop.voucherScreen);
+		ShopVoucherScreen v = shop.voucherScreen;
+		v.tfVoucher.transform.parent = v.redeemButton.transform.parent = v.giftCodeGameObject.transform;
+		v.tfReferrer.transform.parent = v.setReferrerButton.transform.parent = v.referrerGameObject.transform;
+		v.stMyReferralCode.transform.parent = v.textItems.transform;
+		v.redeemButton.scriptWithMethodToInvoke = v.setReferrerButton.scriptWithMethodToInvoke = v;
+		v.redeemButton.methodToInvoke = "RedeemVoucher";
+		v.setReferrerButton.methodToInvoke = "SetReferrer";
+
+		UIButton back = Child<UIButton>(go, "BackButton");
+		back.scriptWithMethodToInvoke = ui;
+		back.methodToInvoke = "buttonPressedBack";
+		shop.backButton = back.gameObject;
+
+		foreach (var (name, type, method) in new[] { ("BuyButton", ShopBuyButtonState.Type.BUY, "Buy"), ("SellButton", ShopBuyButtonState.Type.SELL, "Sell"), ("ConvertButton", ShopBuyButtonState.Type.CONVERT, "ConvertToElite") })
+		{
+			UIButton button = Child<UIButton>(go, name);
+			button.scriptWithMethodToInvoke = shop;
+			button.methodToInvoke = method;
+			Child<PackedSprite>(button.gameObject, "Image");
+			ShopBuyButtonState state = button.gameObject.AddComponent<ShopBuyButtonState>();
+			state.shop = shop;
+			state.type = type;
+		}
+		foreach (var (name, content) in new[] { ("Price", ShopPriceCountLabel.Content.PRICE), ("Count", ShopPriceCountLabel.Content.COUNT) })
+		{
+			GameObject label = Child(go, name);
+			label.AddComponent<SpriteText>();
+			label.AddComponent<ShopPriceCountLabel>().content = content;
+		}
+		go.SetActive(true);
+		new GameObject("IABSamsungManager").AddComponent<IABSamsungManager>();
+	}
+
+	// ---- helpers ----
+
+	static bool RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	static List<ShopListItem> Rows()
+	{
+		return Shop.Instance.GetScrollList().ItemsInUse;
+	}
+
+	static List<string> Titles()
+	{
+		return Rows().Select(r => r.Title).ToList();
+	}
+
+	static void TapRow(string title, string button = "Button")
+	{
+		ShopListItem row = Rows().First(r => r.Title == title);
+		Assert.True(row.transform.FindChild(button).GetComponent<UIButton>().Tap());
+	}
+
+	// A page of the main page, once its products are listed.
+	static void OpenPage(string title, Shop.SUB_STATE page)
+	{
+		TapRow(title);
+		Assert.Equal(page, Shop.Instance.SubState);
+		RunUntil(() => Rows().Count > 0);
+	}
+
+	static void Tap(string button)
+	{
+		Assert.True(GameObject.Find(button).GetComponent<UIButton>().Tap(), button);
+	}
+
+	static void Back()
+	{
+		Tap("BackButton");
+		Host.RunFrames(2);
+	}
+
+	static string PopupMessage()
+	{
+		SimplePopup popup = UnityEngine.Object.FindObjectOfType<SimplePopup>();
+		return popup == null ? null : popup.Message.Text;
+	}
+
+	static int Influence()
+	{
+		return Shop.Instance.InfluenceCounter.GetInfluence();
+	}
+
+	static int PoolCount(int cardClass)
+	{
+		int count;
+		CardStorage.Instance.GetCardPool().TryGetValue(cardClass, out count);
+		return count;
+	}
+
+	static Card CardOf(Func<Card, bool> which)
+	{
+		return CardManager.CardTable.Values.Where(c => !c.IsElite).OrderBy(c => c.CardClass).First(which);
+	}
+
+	// ---- jobs ----
+
+	[Fact]
+	public void Job1_BrowseTheShopsPages()
+	{
+		Boot();
+		Card owned = CardOf(c => !(c is Hero));
+		OpenShop(1000, owned.CardClass);
+		Assert.Equal(new[] { "Influence", "Boosters", "Starter decks", "Card shop", "Hero shop", "Playsets", "My collection", "Vouchers" }, Titles());
+
+		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
+		Assert.Equal(server.Boosters.Select(b => b.name), Titles());
+		Back();
+		Assert.Equal(Shop.SUB_STATE.MAIN, Shop.Instance.SubState);
+
+		OpenPage("Starter decks", Shop.SUB_STATE.STARTER_DECKS);
+		Assert.Equal(new[] { "Mystics starter deck", "Covenant starter deck", "Ubermen starter deck", "Alchemists starter deck" }, Titles());
+		TapRow("Mystics starter deck", "ButtonShowDeck");
+		Assert.Equal(Shop.SUB_STATE.DECK_VIEW, Shop.Instance.SubState);
+		Assert.True(Rows()[0].Card is Hero);
+		Assert.All(Rows(), r => Assert.Equal(GameConstants.Faction.MYSTICS, r.Card.Faction));
+		Back();
+		Assert.Equal(Shop.SUB_STATE.STARTER_DECKS, Shop.Instance.SubState);
+		Back();
+
+		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
+		Assert.DoesNotContain(Rows(), r => r.Card is Hero);
+		Assert.Equal(server.CardCountOf(Email, owned.CardClass), Rows().First(r => r.Card.CardClass == owned.CardClass).GoldCount);
+		Back();
+		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
+		Assert.All(Rows(), r => Assert.IsType<Hero>(r.Card));
+		Back();
+		OpenPage("Playsets", Shop.SUB_STATE.PLAYSETS);
+		Assert.Contains("PRIMAL", Titles());
+		Back();
+
+		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
+		Assert.Equal(server.PoolOf(Email).Keys.Select(c => CardManager.GetReferenceCard(c).Faction.ToString()).Distinct().OrderBy(f => f), Titles().OrderBy(f => f));
+		TapRow(owned.Faction.ToString());
+		Assert.Equal(Shop.SUB_STATE.FACTION_SHOP, Shop.Instance.SubState);
+		Assert.Contains(owned.Name, Titles());
+		Assert.All(Rows(), r => Assert.Equal(owned.Faction, r.Card.Faction));
+		Back();
+		Assert.Equal(Shop.SUB_STATE.MY_COLLECTION, Shop.Instance.SubState);
+		Back();
+
+		TapRow("Vouchers");
+		Assert.Equal(Shop.SUB_STATE.VOUCHERS, Shop.Instance.SubState);
+		Assert.True(Shop.Instance.voucherScreen.gameObject.activeSelf);
+		Back();
+		Assert.False(Shop.Instance.voucherScreen.gameObject.activeSelf);
+		Back();
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job2_BuyABoosterAndOpenItWithEnoughInfluenceOnly()
+	{
+		Boot();
+		OpenShop(200);
+		int cards = CardStorage.Instance.GetCardPool().Values.Sum();
+		OpenPage("Boosters", Shop.SUB_STATE.BOOSTER);
+		BoosterProduct product = server.Boosters[0];
+		TapRow(product.name);
+		Assert.Equal(product.price, Shop.Instance.ActiveProductPrice);
+		Tap("BuyButton");
+
+		Assert.True(RunUntil(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER_OPEN));
+		Assert.Equal(200 - product.price, Influence());
+		Assert.Equal(200 - product.price, server.InfluenceOf(Email));
+		Assert.Equal(cards + product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.All(CardStorage.Instance.GetCardPool(), c => Assert.Equal(server.CardCountOf(Email, c.Key), c.Value));
+
+		// The opened cards as a list, then back to the boosters.
+		Assert.True(RunUntil(() => !UIManager.instance.blockInput));
+		Assert.True(GameObject.Find("BoosterViewListButton").GetComponentInChildren<UIButton>().Tap());
+		Assert.Equal(Shop.SUB_STATE.BOOSTER_LIST, Shop.Instance.SubState);
+		Assert.Equal(product.rare + product.uncommon + product.common, Rows().Count);
+		Back();
+		Assert.True(RunUntil(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER && Rows().Count > 0));
+
+		// 50 influence left: the server refuses, nothing changes.
+		TapRow(product.name);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		Assert.Equal(GameServer.NotEnoughInfluenceError, PopupMessage());
+		Assert.Equal(Shop.SUB_STATE.BOOSTER, Shop.Instance.SubState);
+		Assert.Equal(200 - product.price, Influence());
+		Assert.Equal(cards + product.rare + product.uncommon + product.common, CardStorage.Instance.GetCardPool().Values.Sum());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job3_BuyASingleCardAStarterDeckAndAPlayset()
+	{
+		Boot();
+		OpenShop(5000);
+		Card card = CardOf(c => !(c is Hero) && c.Rarity == 0);
+		int had = PoolCount(card.CardClass);
+		OpenPage("Card shop", Shop.SUB_STATE.CARD_SHOP);
+		TapRow(card.Name);
+		Assert.Equal(server.CardPrices[0], Shop.Instance.ActiveProductPrice);
+		Assert.Equal(had, Shop.Instance.ActiveProductCount);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => Shop.Instance.ActiveProductCount == had + 1));
+		Assert.Equal(had + 1, PoolCount(card.CardClass));
+		Assert.Equal(had + 1, server.CardCountOf(Email, card.CardClass));
+		int influence = 5000 - server.CardPrices[0];
+		Assert.Equal(influence, Influence());
+		Back();
+
+		Hero hero = (Hero)CardOf(c => c is Hero && c.Faction == GameConstants.Faction.ALCHEMISTS);
+		had = PoolCount(hero.CardClass);
+		OpenPage("Starter decks", Shop.SUB_STATE.STARTER_DECKS);
+		TapRow("Alchemists starter deck", "ButtonBuyDeck");
+		Assert.Equal(Shop.SUB_STATE.STARTER_DECKS, Shop.Instance.SubState);
+		Tap("BuyButton");
+		influence -= server.DeckPrice;
+		Assert.True(RunUntil(() => Influence() == influence));
+		Assert.Equal(had + 1, PoolCount(hero.CardClass));
+		Assert.Equal(had + 1, server.CardCountOf(Email, hero.CardClass));
+		Back();
+
+		Card primal = CardOf(c => !(c is Hero) && c.Faction == GameConstants.Faction.PRIMAL);
+		had = server.CardCountOf(Email, primal.CardClass);
+		OpenPage("Playsets", Shop.SUB_STATE.PLAYSETS);
+		TapRow("PRIMAL");
+		Tap("BuyButton");
+		influence -= server.PlaysetPrice;
+		Assert.True(RunUntil(() => Influence() == influence));
+		Assert.Equal(had + server.PlaysetCopies, server.CardCountOf(Email, primal.CardClass));
+		Assert.Equal(influence, server.InfluenceOf(Email));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job4_SellACardToTheVendorAndConvertOneToElite()
+	{
+		Boot();
+		Card card = CardOf(c => !(c is Hero) && c.Rarity == 1);
+		int elite = CardManager.NormalToElite[card.CardClass];
+		OpenShop(1000, card.CardClass, card.CardClass);
+		int had = PoolCount(card.CardClass), elites = PoolCount(elite);
+		OpenPage("My collection", Shop.SUB_STATE.MY_COLLECTION);
+		TapRow(card.Faction.ToString());
+		TapRow(card.Name);
+		Assert.True(RunUntil(() => Shop.Instance.ActiveProductPrice == server.Vendor.GetPrice(1, false)));
+		Assert.False(Shop.Instance.CanBuy);
+
+		Tap("SellButton");
+		Assert.True(RunUntil(() => Influence() == 1000 + server.Vendor.GetPrice(1, false)));
+		Assert.Equal(had - 1, server.CardCountOf(Email, card.CardClass));
+		Assert.True(RunUntil(() => PoolCount(card.CardClass) == had - 1));
+
+		Tap("ConvertButton");
+		Assert.True(RunUntil(() => PoolCount(elite) == elites + 1));
+		Assert.Equal(had - 2, PoolCount(card.CardClass));
+		Assert.Equal(had - 2, server.CardCountOf(Email, card.CardClass));
+		Assert.Equal(1000 + server.Vendor.GetPrice(1, false) - server.ElitePrices[1], server.InfluenceOf(Email));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static void Type(string field, string text)
+	{
+		int at = 0;
+		GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
+	}
+
+	// The popup's message, then the popup closed.
+	static string ClosePopup()
+	{
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		string message = PopupMessage();
+		// A popup takes input after 0.8 s.
+		Host.RunFrames(45);
+		Assert.True(Player.Press("ButtonYes") || Player.Press("ButtonBG"));
+		Assert.True(RunUntil(() => PopupMessage() == null));
+		return message;
+	}
+
+	[Fact]
+	public void Job5_RedeemAVoucherAGiftCodeAndAReferralCodeAnUnknownCodeIsRefused()
+	{
+		Boot();
+		Card gift = CardOf(c => !(c is Hero) && c.CardClass != server.ReferralRewardCard);
+		server.Vouchers["WELCOME"] = new GameServer.Voucher { Influence = 250, Description = "250 influence for you" };
+		server.Vouchers["GIFT-2024"] = new GameServer.Voucher { Card = gift.CardClass, Description = "A card for you" };
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "friend@example.org", password = MessageCreator.HashString("pw") }));
+		OpenShop(100);
+		int gifts = PoolCount(gift.CardClass), rewards = PoolCount(server.ReferralRewardCard);
+		TapRow("Vouchers");
+
+		Type("tfVoucher", "welcome");
+		Tap("redeemButton");
+		Assert.Equal("CODE ACCEPTED\n250 influence for you", ClosePopup());
+		Assert.True(RunUntil(() => Influence() == 350));
+		Assert.Equal(350, server.InfluenceOf(Email));
+		ClosePopup();
+
+		Type("tfVoucher", "gift-2024");
+		Tap("redeemButton");
+		Assert.Equal("CODE ACCEPTED\nA card for you", ClosePopup());
+		Assert.Equal(gifts + 1, server.CardCountOf(Email, gift.CardClass));
+
+		Type("tfVoucher", "nope");
+		Tap("redeemButton");
+		Assert.Equal(GameServer.UnknownCodeError, ClosePopup());
+		Type("tfVoucher", "welcome");
+		Tap("redeemButton");
+		Assert.Equal(GameServer.CodeUsedError, ClosePopup());
+
+		// The Gamesload code dialog sends its code the new way.
+		server.Vouchers["GL7XK2P"] = new GameServer.Voucher { Influence = 50, Description = "Gamesload bonus" };
+		GameObject dialog = new GameObject("GamesloadCodeDialog");
+		dialog.SetActive(false);
+		GamesloadCodeDialog gamesload = dialog.AddComponent<GamesloadCodeDialog>();
+		Fill(gamesload);
+		gamesload.okButton.spriteText = Child<SpriteText>(gamesload.okButton.gameObject, "Text");
+		dialog.SetActive(true);
+		Type("codeField", "gl7xk2p");
+		gamesload.OkPressed();
+		Assert.Equal("Gamesload bonus", ClosePopup());
+		Assert.True(RunUntil(() => dialog == null));
+		Assert.False(SaveManager.GetAskGamesloadCode());
+
+		Type("tfReferrer", GameServer.ReferralCodeOf(1));
+		Tap("setReferrerButton");
+		ClosePopup();
+		Assert.True(MainSupport.referrerSet);
+		Assert.Equal(rewards + 1, PoolCount(server.ReferralRewardCard));
+		Assert.Equal(rewards + 1, server.CardCountOf(Email, server.ReferralRewardCard));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static List<string> Tickets()
+	{
+		return SaveManager.GetUnfinishedSamsungPurchases().Select(t => t.paymentId).ToList();
+	}
+
+	// The store plug-in reports a purchase by name, as it does.
+	static void StoreReports(string purchase)
+	{
+		GameObject.Find("IABSamsungManager").GetComponent<IABSamsungManager>().SendMessage("purchaseSucceeded", purchase, SendMessageOptions.RequireReceiver);
+	}
+
+	[Fact]
+	public void Job6_RealMoneyInfluenceIsRefusedUnlessPaidAndATicketIsKeptOnANetworkError()
+	{
+		Boot();
+		OpenShop(100);
+
+		StoreReports("PAY1,https://verify.invalid/1");
+		Assert.Equal("RECEIPT_INVALID", ClosePopup());
+		Assert.Empty(Tickets());
+		Assert.Equal(100, server.InfluenceOf(Email));
+		Assert.Equal(100, Influence());
+
+		server.PayReceipt("PAY2", 500);
+		StoreReports("PAY2,https://verify.invalid/2");
+		Assert.StartsWith("INFLUENCE RECEIVED", ClosePopup());
+		Assert.Equal(600, Influence());
+		Assert.Empty(Tickets());
+
+		ConnectionManager.ServerURL = "http://127.0.0.1:1/";
+		StoreReports("PAY3,https://verify.invalid/3");
+		Assert.StartsWith("Lost network connection.", ClosePopup());
+		Assert.Equal(new[] { "PAY3" }, Tickets());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The main menu's Kickstarter button: the reward comes once.
+	[Fact]
+	public void Job7_TheKickstarterRewardComesOnce()
+	{
+		Boot();
+		OpenShop(100);
+		int had = PoolCount(server.KickstarterRewardCard);
+		Back();
+		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
+		Assert.True(Player.Press("buttonMainMenuKickstarter"));
+		Assert.True(RunUntil(() => server.CardCountOf(Email, server.KickstarterRewardCard) == had + 1));
+		Assert.True(Player.Press("buttonMainMenuKickstarter"));
+		Host.RunFrames(20);
+		Assert.Equal(had + 1, server.CardCountOf(Email, server.KickstarterRewardCard));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// ---- rules the jobs rest on ----
+
+	// An owned hero the player can't afford again hides the buy button; a hero not owned keeps it,
+	// its price in red, and the server refuses it.
+	[Fact]
+	public void BuyButtonAndPriceFollowTheInfluenceAndTheHeroesOwned()
+	{
+		Boot();
+		Hero owned = (Hero)CardOf(c => c is Hero);
+		OpenShop(100, owned.CardClass);
+		Hero other = (Hero)CardOf(c => c is Hero && PoolCount(c.CardClass) == 0);
+		OpenPage("Hero shop", Shop.SUB_STATE.HERO_SHOP);
+
+		TapRow(owned.Name);
+		Assert.True(Shop.Instance.IsActiveProductPurchasedHero());
+		Assert.False(GameObject.Find("BuyButton").GetComponent<UIButton>().Tap());
+
+		TapRow(other.Name);
+		Assert.False(Shop.Instance.IsActiveProductPurchasedHero());
+		Assert.StartsWith("[#dc3a29]" + server.HeroPrice, GameObject.Find("Price").GetComponent<SpriteText>().Text);
+		Tap("BuyButton");
+		Assert.True(RunUntil(() => PopupMessage() != null));
+		Assert.Equal(GameServer.NotEnoughInfluenceError, PopupMessage());
+		Assert.Equal(0, PoolCount(other.CardClass));
+		Assert.Equal(100, Influence());
+		Assert.Empty(Host.Exceptions);
+	}
+}
