@@ -120,6 +120,7 @@ public class FriendsListItem : MonoBehaviour
 		
 		friendInfo = info;
 		_newFriendIndicator.Show(0);
+		NewMessages = 0;
 			
 		playerNameText.GetComponent<FontLoader>().SetString(info.username);
 		

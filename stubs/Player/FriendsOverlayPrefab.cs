@@ -81,6 +81,7 @@ public static class FriendsOverlayPrefab
 
 		GameObject pending = Child<Transform>(root, "Pending").gameObject;
 		Set(item, "pendingContainer", pending);
+		pending.SetActive(false);
 		Button(pending, "AcceptButton", item, "PendingAccept");
 		Button(pending, "DeclineButton", item, "PendingDecline");
 	}

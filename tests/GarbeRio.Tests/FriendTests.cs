@@ -303,4 +303,30 @@ public class FriendTests : IDisposable
 		Assert.Equal("Ann", Get<SpriteText>(ProfileCard.Instance, "_username").Text);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// The list is sorted (requests to Ann, then friends online first, then by name; Ann's own
+	// requests last) and its rows are reused by place: an unread count stays with its friend.
+	[Fact]
+	public void RowsFollowTheOrderAndKeepTheirFriendsUnreadCount()
+	{
+		Start();
+		MakeFriends();
+		Bob<ChatReply>(new ChatMessage { chatMessage = new ChatMessageData { receiverId = MainSupport.userId, message = "hello" } });
+		Assert.True(RunUntil(() => Unread("Bob") == 1));
+		Register("Carl", "carl@example.org");
+		Type(Overlay()._addFriendTextField, "Carl");
+		Tap(Button(Overlay(), "AddFriendButton"));
+		int dave = Register("Dave", "dave@example.org");
+		As<AddFriendReply>(dave, new AddFriendMessage { friendNameOrEmail = "Ann" });
+
+		Assert.True(RunUntil(() => Row("Dave") != null && Row("Carl") != null));
+		string[] order = Enumerable.Range(0, Overlay()._friendsScrollList.Count).Select(i => Overlay()._friendsScrollList.GetItem(i).gameObject.GetComponent<FriendsListItem>().playerName).ToArray();
+		Assert.Equal(new[] { "Dave", "Bob", "Carl" }, order);
+		Assert.False(Button(Row("Carl"), "ChatButton").controlIsEnabled);
+		Assert.False(Get<GameObject>(Row("Carl"), "pendingContainer").activeSelf);
+		Assert.Equal(1, Unread("Bob"));
+		Assert.Equal(0, Unread("Dave"));
+		Assert.Equal(2, Overlay().NotificationIndicator.Notifications);
+		Assert.Empty(Host.Exceptions);
+	}
 }
