@@ -102,6 +102,7 @@ public class FriendsOverlay : MonoBehaviour
     private void HandleGameCode(int code)
     {
         Debug.Log("GameCode: " + code);
+        UpdateLoaderFeedback(Translations.GetString(3121, code));
     }
 
     public void ReleaseFriendMatchHandler()
@@ -521,6 +522,11 @@ public class FriendsOverlay : MonoBehaviour
                 // Only the first pending challenge is shown; any others wait for a later friend
                 // update.
                 ShowChallengePopup(true, matches[0]);
+            }
+            else if (ChallengePopup.Visible)
+            {
+                // The challenge was called off.
+                HideChallengePopup();
             }
 
             _onlineCountText.Text = _friends.FindAll(x => x.online).Count.ToString();

@@ -849,6 +849,21 @@ public static class MessageReplyHandler
 		EditorDebugLog("Player removed from quickmatch queue");
 	}
 
+	/// <summary>
+	/// The opponent is found and the match starts; a friend's declined challenge ends the wait.
+	/// </summary>
+	private static void _StartGameMessage(ConnectionRequest request)
+	{
+		StartGameMessage startGameMessage = (StartGameMessage) request.ReplyMessage;
+
+		if (startGameMessage.cancelled)
+		{
+			request.CallDelegateResult(Translations.GetString(3122));
+			return;
+		}
+		StateMachine.Trigger(SM_EVENTS.StartOnlineGame);
+	}
+
 
 
 	/// <summary>

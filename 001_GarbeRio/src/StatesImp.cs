@@ -614,12 +614,14 @@ public class FriendMatch : State
 	{
 		joining = false;
 		friendlyMatchStarted = true;
+		DeckSelection.Show(null, Translations.GetString(1148));
 	}
 
 	protected override void Trigger_JoinGame()
 	{
 		joining = true;
 		friendlyMatchStarted = true;
+		DeckSelection.Show(null, Translations.GetString(1148));
 	}
 
 	

@@ -28,7 +28,6 @@ public partial class GameServer
     public class FriendGame
     {
         public FriendMatchData Data;
-        public bool Cancelled;
     }
 
     public readonly List<Friendship> Friendships = new List<Friendship>();
@@ -176,5 +175,69 @@ public partial class GameServer
                 leaderboardRank = RankOf(who),
             }
         };
+    }
+
+    // A new game of this sender replaces its earlier one; a challenge goes to an accepted friend.
+    Message Answer(CreateFriendGameMessage msg, Account account)
+    {
+        FriendMatchData data = msg.data;
+        data.senderId = account.UserId;
+        if (data.receiverId != -1)
+        {
+            Friendship f = FriendshipOf(account.UserId, data.receiverId);
+            if (f == null || f.Status != FriendRequestStatus.Accepted) return Refuse<CreateFriendGameReply>(NotFriendsError);
+        }
+        FriendGames.RemoveAll(g => g.Data.senderId == account.UserId);
+        do data.gameCode = gameCodes.Next(10000, 100000); while (FriendGames.Any(g => g.Data.gameCode == data.gameCode));
+        FriendGames.Add(new FriendGame { Data = data });
+        return new CreateFriendGameReply { data = data };
+    }
+
+    // The game of that code, if this account may join it: anyone for a code game, the challenged
+    // friend for a challenge.
+    FriendGame JoinableGame(int gameCode, Account account)
+    {
+        return FriendGames.FirstOrDefault(g => g.Data.gameCode == gameCode && g.Data.senderId != account.UserId
+            && (g.Data.receiverId == -1 || g.Data.receiverId == account.UserId));
+    }
+
+    // Without a deck (0) the code is only checked; with the deck chosen the match starts.
+    Message Answer(JoinFriendGameMessage msg, Account account)
+    {
+        FriendGame game = JoinableGame(msg.gameCode, account);
+        if (game == null) return Refuse<JoinFriendGameReply>(NoFriendGameError);
+        if (msg.deckID == 0) return new JoinFriendGameReply();
+        FriendGames.Remove(game);
+        game.Data.receiverId = account.UserId;
+        game.Data.receiverDeckId = msg.deckID;
+        StartFriendMatch(game.Data);
+        return new JoinFriendGameReply();
+    }
+
+    // The sender cancels its game; the challenged friend (friendId: the sender) declines it. The
+    // sender waiting on its poll hears that it is off.
+    Message Answer(CancelFriendGameMessage msg, Account account)
+    {
+        FriendGame game = FriendGames.FirstOrDefault(g => g.Data.senderId == account.UserId)
+            ?? FriendGames.FirstOrDefault(g => g.Data.senderId == msg.friendId && g.Data.receiverId == account.UserId);
+        if (game == null) return Refuse<CancelFriendGameReply>(NoFriendGameError);
+        FriendGames.Remove(game);
+        if (game.Data.senderId != account.UserId) FriendGameCancelled(game.Data);
+        return new CancelFriendGameReply();
+    }
+
+    // The friend matches started, as the server paired them.
+    public readonly List<FriendMatchData> StartedFriendMatches = new List<FriendMatchData>();
+
+    // The joining player is answered; the sender waiting on its poll hears that the match starts.
+    void StartFriendMatch(FriendMatchData data)
+    {
+        StartedFriendMatches.Add(data);
+        Push(AccountOf(data.senderId), new StartGameMessage());
+    }
+
+    void FriendGameCancelled(FriendMatchData data)
+    {
+        Push(AccountOf(data.senderId), new StartGameMessage { cancelled = true });
     }
 }

@@ -47,6 +47,8 @@ public class FriendTests : IDisposable
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
 		Host.AddPrefab("Support/Loader", BuildLoader);
+		Host.AddPrefab("DeckSelectionView", BuildDeckSelection);
+		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
 		string error = "none";
 		MessageCreator._LogIn(e => error = e, "ann@example.org", "pw");
 		Assert.True(RunUntil(() => error != "none"));
@@ -79,9 +81,44 @@ public class FriendTests : IDisposable
 		return go.AddComponent<T>();
 	}
 
-	// The main menu's objects as its scene holds them.
+	// The deck choice: its list, header and back button, a row a deck.
+	static void BuildDeckSelection(GameObject root)
+	{
+		DeckScrollList decks = Child<DeckScrollList>(root, "DeckScrollList");
+		MenuHeader header = Child<MenuHeader>(decks.gameObject, "Header");
+		header.Title = Child<SpriteText>(header.gameObject, "Title");
+		header.Subtitle = Child<SpriteText>(header.gameObject, "Subtitle");
+		Set(decks, "_header", header);
+		Set(decks, "_backButton", Child<UIButton>(decks.gameObject, "Back"));
+		decks.scrollList = Child<UIScrollList>(decks.gameObject, "List");
+		decks.listItemPrefabNormal = decks.listItemPrefabLight = Host.AddPrefab("Test/DeckListItem", item =>
+		{
+			DeckListItem row = item.AddComponent<DeckListItem>();
+			row.symbolPrefab = Host.AddPrefab("Test/Symbol", symbol => symbol.AddComponent<PackedSprite>());
+			row.deckName = Child<SpriteText>(item, "Name");
+			row.deckCards = Child<SpriteText>(item, "Cards");
+			row.deckMatches = Child<SpriteText>(item, "Matches");
+			Child<UIButton>(item, "Button");
+		});
+	}
+
+	// The main menu's and the friend match screen's objects as their scenes hold them.
 	static void BuildScene(string scene)
 	{
+		if (scene == "FriendMatch")
+		{
+			GameObject screen = new GameObject("FriendMatchMenu");
+			screen.SetActive(false);
+			FriendMatchMenu friendMatch = screen.AddComponent<FriendMatchMenu>();
+			friendMatch.codeField = Child<UITextField>(screen, "CodeField");
+			foreach (string method in new[] { "CreateGame", "JoinGame" })
+			{
+				UIButton b = Child<UIButton>(screen, method + "Button");
+				b.scriptWithMethodToInvoke = friendMatch;
+				b.methodToInvoke = method;
+			}
+			screen.SetActive(true);
+		}
 		if (scene != "MainMenu") return;
 		GameObject go = new GameObject("MainMenuManager");
 		go.SetActive(false);
@@ -106,6 +143,7 @@ public class FriendTests : IDisposable
 	// The loader prefab: what LoaderIcon's fields name.
 	static void BuildLoader(GameObject root)
 	{
+		root.tag = "Loader";
 		MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
 		animation.itemAmount = 0;
 		LoaderIcon loader = root.AddComponent<LoaderIcon>();
@@ -327,6 +365,99 @@ public class FriendTests : IDisposable
 		Assert.Equal(1, Unread("Bob"));
 		Assert.Equal(0, Unread("Dave"));
 		Assert.Equal(2, Overlay().NotificationIndicator.Notifications);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// ---- friend matches ----
+
+	// Ann has a deck of 30 cards, which her program has loaded (as the deck manager does).
+	void Decks()
+	{
+		var cards = server.CollectionOf("Ann").Pool.Where(c => c.Key != 62 && c.Key != 13 && c.Key != 50 && c.Key != 47).SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30)
+			.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList();
+		Assert.Null(As<SaveDeckReply>(ConnectionManager.SessionId, new SaveDeckMessage { deck = new DeckData(-1, 0, 62, cards, DateTime.UtcNow) }).error);
+		bool loaded = false;
+		MessageCreator._GetDecksAndCardPool((error, pool, decks) => { CardStorage.Instance.InitializeCards(pool, decks); loaded = true; });
+		Assert.True(RunUntil(() => loaded));
+	}
+
+	static void ChooseDeck()
+	{
+		Assert.True(RunUntil(() => DeckSelection.Visible && UnityEngine.Object.FindObjectOfType<DeckListItem>() != null));
+		Tap(UnityEngine.Object.FindObjectOfType<DeckListItem>().GetComponentInChildren<UIButton>());
+	}
+
+	static string Loader()
+	{
+		LoaderIcon loader = UnityEngine.Object.FindObjectsOfType<LoaderIcon>().LastOrDefault();
+		return loader == null ? null : Get<SpriteText>(loader, "_feedbackLabel").Text;
+	}
+
+	void ToFriendMatchScreen()
+	{
+		StateMachine.ChangeState(STATES.PlayMenu);
+		Host.RunFrames(5);
+		Assert.True(Player.Press("buttonMainMenuFriendMatch"));
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<FriendMatchMenu>() != null));
+		Host.RunFrames(2);
+	}
+
+	// Ann creates a game, the code shows; Bob joins with it and his deck, and Ann's match starts.
+	// A wrong code is refused.
+	[Fact]
+	public void FriendMatchByCode()
+	{
+		Start();
+		Decks();
+		ToFriendMatchScreen();
+		FriendMatchMenu menu = UnityEngine.Object.FindObjectOfType<FriendMatchMenu>();
+		Type(menu.codeField, "99x9");
+		Assert.Equal("999", menu.codeField.Text);
+		Tap(Button(menu, "JoinGameButton"));
+		Assert.True(RunUntil(() => Loader() == "Unable to join your friend's game."));
+		Assert.Equal(STATES.FriendMatch, StateMachine.currentState);
+
+		Tap(Button(menu, "CreateGameButton"));
+		ChooseDeck();
+		Assert.True(RunUntil(() => server.FriendGames.Count == 1 && Loader() != null && Loader().Contains(server.FriendGames[0].Data.gameCode.ToString())));
+		int code = server.FriendGames[0].Data.gameCode;
+		Assert.Equal(-1, server.FriendGames[0].Data.receiverId);
+
+		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code }).error);
+		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code, deckID = 1 }).error);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame));
+		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
+		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().senderId);
+		Host.RunFrames(20);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Bob challenges Ann: her popup names him; she declines, and Bob's wait ends. Ann challenges
+	// Bob from his row and cancels: the game is gone for both.
+	[Fact]
+	public void AChallengeDeclinedOrCancelledEndsForBoth()
+	{
+		Start();
+		MakeFriends();
+		Decks();
+		FriendMatchData bobs = Bob<CreateFriendGameReply>(new CreateFriendGameMessage { data = new FriendMatchData { receiverId = MainSupport.userId, senderLevel = 3 } }).data;
+		Assert.True(RunUntil(() => ChallengePopup.Visible));
+		Assert.Equal("Bob challenges you to a match!", Get<SpriteText>(Overlay().ChallengePopup, "_challengeText").Text);
+		Assert.Equal("Level 3", Get<SpriteText>(Overlay().ChallengePopup, "_levelText").Text);
+		Tap(Button(Overlay(), "ChallengeDeclineButton"));
+		Assert.False(ChallengePopup.Visible);
+		Assert.True(RunUntil(() => server.FriendGames.Count == 0));
+		Assert.True(Bob<StartGameMessage>(new PollMessage()).cancelled);
+
+		Tap(Button(Row("Bob"), "ChallengeButton"));
+		ChooseDeck();
+		Assert.True(RunUntil(() => server.FriendGames.Count == 1));
+		Assert.Equal(bobs.senderId, server.FriendGames[0].Data.receiverId);
+		Assert.Single(Bob<GetFriendsReply>(new GetFriendsMessage()).friendMatches);
+		Assert.True(RunUntil(() => Loader() != null && Loader().StartsWith("Waiting for your friend")));
+		UnityEngine.Object.FindObjectsOfType<LoaderIcon>().Last().TriggerCancel();
+		Assert.True(RunUntil(() => server.FriendGames.Count == 0));
+		Assert.Empty(Bob<GetFriendsReply>(new GetFriendsMessage()).friendMatches);
 		Assert.Empty(Host.Exceptions);
 	}
 }
