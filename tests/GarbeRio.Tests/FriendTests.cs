@@ -432,18 +432,47 @@ public class FriendTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Bob challenges Ann: her popup names him; she declines, and Bob's wait ends. Ann challenges
-	// Bob from his row and cancels: the game is gone for both.
+	FriendMatchData BobChallengesAnn()
+	{
+		FriendMatchData data = Bob<CreateFriendGameReply>(new CreateFriendGameMessage { data = new FriendMatchData { receiverId = MainSupport.userId, senderLevel = 3 } }).data;
+		Assert.True(RunUntil(() => ChallengePopup.Visible));
+		return data;
+	}
+
+	// Bob challenges Ann from his list: her popup names him, she accepts, chooses her deck and the
+	// match starts for both.
+	[Fact]
+	public void AcceptAFriendsChallenge()
+	{
+		Start();
+		MakeFriends();
+		Decks();
+		BobChallengesAnn();
+		Assert.Equal("Bob challenges you to a match!", Get<SpriteText>(Overlay().ChallengePopup, "_challengeText").Text);
+		Assert.Equal("Level 3", Get<SpriteText>(Overlay().ChallengePopup, "_levelText").Text);
+		Tap(Button(Overlay(), "ChallengeAcceptButton"));
+		Assert.False(ChallengePopup.Visible);
+		ChooseDeck();
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame));
+		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
+		Assert.False(Bob<StartGameMessage>(new PollMessage()).cancelled);
+		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().receiverId);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A challenge called off leaves Ann's screen; one she declines ends Bob's wait; one Bob declines
+	// ends hers; one she calls off is gone for Bob.
 	[Fact]
 	public void AChallengeDeclinedOrCancelledEndsForBoth()
 	{
 		Start();
 		MakeFriends();
 		Decks();
-		FriendMatchData bobs = Bob<CreateFriendGameReply>(new CreateFriendGameMessage { data = new FriendMatchData { receiverId = MainSupport.userId, senderLevel = 3 } }).data;
-		Assert.True(RunUntil(() => ChallengePopup.Visible));
-		Assert.Equal("Bob challenges you to a match!", Get<SpriteText>(Overlay().ChallengePopup, "_challengeText").Text);
-		Assert.Equal("Level 3", Get<SpriteText>(Overlay().ChallengePopup, "_levelText").Text);
+		BobChallengesAnn();
+		Assert.Null(Bob<CancelFriendGameReply>(new CancelFriendGameMessage { friendId = -1 }).error);
+		Assert.True(RunUntil(() => !ChallengePopup.Visible));
+
+		BobChallengesAnn();
 		Tap(Button(Overlay(), "ChallengeDeclineButton"));
 		Assert.False(ChallengePopup.Visible);
 		Assert.True(RunUntil(() => server.FriendGames.Count == 0));
@@ -451,10 +480,15 @@ public class FriendTests : IDisposable
 
 		Tap(Button(Row("Bob"), "ChallengeButton"));
 		ChooseDeck();
-		Assert.True(RunUntil(() => server.FriendGames.Count == 1));
-		Assert.Equal(bobs.senderId, server.FriendGames[0].Data.receiverId);
-		Assert.Single(Bob<GetFriendsReply>(new GetFriendsMessage()).friendMatches);
-		Assert.True(RunUntil(() => Loader() != null && Loader().StartsWith("Waiting for your friend")));
+		Assert.True(RunUntil(() => server.FriendGames.Count == 1 && Loader() != null && Loader().StartsWith("Waiting for your friend")));
+		FriendMatchData anns = Bob<GetFriendsReply>(new GetFriendsMessage()).friendMatches.Single();
+		Assert.Null(Bob<CancelFriendGameReply>(new CancelFriendGameMessage { friendId = anns.senderId }).error);
+		Assert.True(RunUntil(() => Loader() == "Your friend declined the match."));
+
+		Host.RunFrames(150);
+		Tap(Button(Row("Bob"), "ChallengeButton"));
+		ChooseDeck();
+		Assert.True(RunUntil(() => server.FriendGames.Count == 1 && Loader() != null && Loader().StartsWith("Waiting for your friend")));
 		UnityEngine.Object.FindObjectsOfType<LoaderIcon>().Last().TriggerCancel();
 		Assert.True(RunUntil(() => server.FriendGames.Count == 0));
 		Assert.Empty(Bob<GetFriendsReply>(new GetFriendsMessage()).friendMatches);
