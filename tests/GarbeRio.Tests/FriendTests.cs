@@ -19,6 +19,7 @@ public class FriendTests : IDisposable
 
 	public void Dispose()
 	{
+		GarbeRio.GameEngine.Game.Release();
 		server.Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
@@ -37,6 +38,7 @@ public class FriendTests : IDisposable
 	{
 		ConnectionManager.ResetSession();
 		SinglePlayerGame.ResetState();
+		GarbeRio.GameEngine.Game.Release();
 		FriendMatch.Reset();
 		ChallengePopup.Visible = false;
 		typeof(ProfileCard).GetProperty("Visible").SetValue(null, false);
@@ -425,7 +427,7 @@ public class FriendTests : IDisposable
 
 		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code }).error);
 		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code, deckID = 1 }).error);
-		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame), StateMachine.currentState + "|" + Loader() + "|" + string.Join("\n", Host.Exceptions));
 		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
 		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().senderId);
 		Host.RunFrames(20);
@@ -453,7 +455,7 @@ public class FriendTests : IDisposable
 		Tap(Button(Overlay(), "ChallengeAcceptButton"));
 		Assert.False(ChallengePopup.Visible);
 		ChooseDeck();
-		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame), StateMachine.currentState + "|" + Loader() + "|" + string.Join("\n", Host.Exceptions));
 		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
 		Assert.False(Bob<StartGameMessage>(new PollMessage()).cancelled);
 		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().receiverId);
