@@ -82,6 +82,13 @@ public static class MessageReplyHandler
 			return;
 		}
 
+		// The reply to the last move sent carries both discard piles as the server holds them.
+		GameReplyMessage gameReply = reply as GameReplyMessage;
+		if (gameReply != null && gameReply.p1DiscardCards != null && request.Error == null && reply.sequence == MessageCreator.discardMessageSequence && PlayController.Instance is RemotePlayController)
+		{
+			((RemotePlayController) PlayController.Instance).ReceivedDiscardPileCardsFromServer(null, gameReply.p1DiscardCards, gameReply.p2DiscardCards);
+		}
+
 		string handlerName;
 		if (!replyHandlerNames.TryGetValue(reply.GetType().Name, out handlerName))
 		{
@@ -839,6 +846,31 @@ public static class MessageReplyHandler
 		del(request.Error);
 	}
 
+	/// <summary>
+	/// The server paired this client with an opponent: the match starts; a friend's declined
+	/// challenge ends the wait.
+	/// </summary>
+	private static void _StartGameMessage(ConnectionRequest request)
+	{
+		if (!((StartGameMessage) request.ReplyMessage).cancelled)
+		{
+			StateMachine.Trigger(SM_EVENTS.StartOnlineGame);
+		}
+		else
+		{
+			request.CallDelegateResult(Translations.GetString(3122));
+		}
+	}
+
+	/// <summary>
+	/// The server refused a move: client and server are out of step.
+	/// </summary>
+	private static void _IllegalActionReply(ConnectionRequest request)
+	{
+		desyncronized();
+		_ResultDelegate(request);
+	}
+
 	private static void _RemovedFromQuickMatchQueueMessage(ConnectionRequest request)
 	{
 		// The server removed this client from the queue because the same account queued elsewhere.
@@ -847,21 +879,6 @@ public static class MessageReplyHandler
 
 		request.CallDelegateResult(error);
 		EditorDebugLog("Player removed from quickmatch queue");
-	}
-
-	/// <summary>
-	/// The opponent is found and the match starts; a friend's declined challenge ends the wait.
-	/// </summary>
-	private static void _StartGameMessage(ConnectionRequest request)
-	{
-		StartGameMessage startGameMessage = (StartGameMessage) request.ReplyMessage;
-
-		if (startGameMessage.cancelled)
-		{
-			request.CallDelegateResult(Translations.GetString(3122));
-			return;
-		}
-		StateMachine.Trigger(SM_EVENTS.StartOnlineGame);
 	}
 
 

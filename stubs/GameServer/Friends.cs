@@ -182,6 +182,7 @@ public partial class GameServer
     {
         FriendMatchData data = msg.data;
         data.senderId = account.UserId;
+        if (DeckOf(account.UserId, data.senderDeckId) == null) return Refuse<CreateFriendGameReply>(NoSuchDeckError);
         if (data.receiverId != -1)
         {
             Friendship f = FriendshipOf(account.UserId, data.receiverId);
@@ -207,6 +208,7 @@ public partial class GameServer
         FriendGame game = JoinableGame(msg.gameCode, account);
         if (game == null) return Refuse<JoinFriendGameReply>(NoFriendGameError);
         if (msg.deckID == 0) return new JoinFriendGameReply();
+        if (DeckOf(account.UserId, msg.deckID) == null) return Refuse<JoinFriendGameReply>(NoSuchDeckError);
         FriendGames.Remove(game);
         game.Data.receiverId = account.UserId;
         game.Data.receiverDeckId = msg.deckID;
@@ -229,11 +231,30 @@ public partial class GameServer
     // The friend matches started, as the server paired them.
     public readonly List<FriendMatchData> StartedFriendMatches = new List<FriendMatchData>();
 
-    // The joining player is answered; the sender waiting on its poll hears that the match starts.
+    DeckData DeckOf(int userId, int deckId)
+    {
+        return CollectionOf(AccountOf(userId)).Decks.Values.FirstOrDefault(d => d.deckId == deckId);
+    }
+
+    // An online match as the quick match makes one (the sender is P1); the joining player is
+    // answered, the sender waiting on its poll hears that the match starts.
     void StartFriendMatch(FriendMatchData data)
     {
         StartedFriendMatches.Add(data);
-        Push(AccountOf(data.senderId), new StartGameMessage());
+        var match = new OnlineMatch { Seed = random.Next() };
+        match.Players[0] = AccountOf(data.senderId);
+        match.Decks[0] = DeckOf(data.senderId, data.senderDeckId);
+        match.Players[1] = AccountOf(data.receiverId);
+        match.Decks[1] = DeckOf(data.receiverId, data.receiverDeckId);
+        for (int side = 0; side < 2; side++)
+        {
+            int id = side == 0 ? 20000 : 40000;
+            foreach (CardCountData ccd in match.Decks[side].cards)
+                for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
+            match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
+        }
+        OnlineMatches.Add(match);
+        Push(match.Players[0], new StartGameMessage());
     }
 
     void FriendGameCancelled(FriendMatchData data)

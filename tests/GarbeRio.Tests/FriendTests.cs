@@ -19,6 +19,7 @@ public class FriendTests : IDisposable
 
 	public void Dispose()
 	{
+		ConnectionManager._StopPoll();
 		GarbeRio.GameEngine.Game.Release();
 		server.Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
@@ -39,6 +40,9 @@ public class FriendTests : IDisposable
 		ConnectionManager.ResetSession();
 		SinglePlayerGame.ResetState();
 		GarbeRio.GameEngine.Game.Release();
+		foreach (string field in new[] { "_deckSelectionView", "_deckScrollList", "_backButtonDelegate" })
+			typeof(DeckSelection).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(CardStorage).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		FriendMatch.Reset();
 		ChallengePopup.Visible = false;
 		typeof(ProfileCard).GetProperty("Visible").SetValue(null, false);
@@ -47,7 +51,9 @@ public class FriendTests : IDisposable
 
 		Player.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
+		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
+		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
+		server.BoardLayout = GarbeRio.GameEngine.NodeGrid.GetRandomLayout();
 		Host.AddPrefab("Support/Loader", BuildLoader);
 		Host.AddPrefab("DeckSelectionView", BuildDeckSelection);
 		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
@@ -372,12 +378,13 @@ public class FriendTests : IDisposable
 
 	// ---- friend matches ----
 
-	// Ann has a deck of 30 cards, which her program has loaded (as the deck manager does).
+	// Ann and Bob have a deck of 30 cards; Ann's program has loaded hers (as the deck manager does).
 	void Decks()
 	{
 		var cards = server.CollectionOf("Ann").Pool.Where(c => c.Key != 62 && c.Key != 13 && c.Key != 50 && c.Key != 47).SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30)
 			.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList();
 		Assert.Null(As<SaveDeckReply>(ConnectionManager.SessionId, new SaveDeckMessage { deck = new DeckData(-1, 0, 62, cards, DateTime.UtcNow) }).error);
+		Assert.Null(Bob<SaveDeckReply>(new SaveDeckMessage { deck = new DeckData(-1, 0, 62, cards, DateTime.UtcNow) }).error);
 		bool loaded = false;
 		MessageCreator._GetDecksAndCardPool((error, pool, decks) => { CardStorage.Instance.InitializeCards(pool, decks); loaded = true; });
 		Assert.True(RunUntil(() => loaded));
@@ -426,17 +433,19 @@ public class FriendTests : IDisposable
 		Assert.Equal(-1, server.FriendGames[0].Data.receiverId);
 
 		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code }).error);
-		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code, deckID = 1 }).error);
+		Assert.Null(Bob<JoinFriendGameReply>(new JoinFriendGameMessage { gameCode = code, deckID = server.CollectionOf("Bob").Decks[0].deckId }).error);
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame), StateMachine.currentState + "|" + Loader() + "|" + string.Join("\n", Host.Exceptions));
 		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
 		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().senderId);
+		Assert.Equal(new[] { "Ann", "Bob" }, server.OnlineMatches.Single().Players.Select(p => p.UserName));
+		Assert.True(RunUntil(() => GarbeRio.GameEngine.Game.Instance.TurnNumber > 0 && GarbeRio.GameEngine.Game.Instance.LocalPlayer.HandCards.cards.Count > 0));
 		Host.RunFrames(20);
 		Assert.Empty(Host.Exceptions);
 	}
 
 	FriendMatchData BobChallengesAnn()
 	{
-		FriendMatchData data = Bob<CreateFriendGameReply>(new CreateFriendGameMessage { data = new FriendMatchData { receiverId = MainSupport.userId, senderLevel = 3 } }).data;
+		FriendMatchData data = Bob<CreateFriendGameReply>(new CreateFriendGameMessage { data = new FriendMatchData { receiverId = MainSupport.userId, senderLevel = 3, senderDeckId = server.CollectionOf("Bob").Decks[0].deckId } }).data;
 		Assert.True(RunUntil(() => ChallengePopup.Visible));
 		return data;
 	}
@@ -459,6 +468,8 @@ public class FriendTests : IDisposable
 		Assert.Equal(GarbeRio.GameEngine.Game.GameType.FRIEND_MATCH, GarbeRio.GameEngine.Game.Instance.Type);
 		Assert.False(Bob<StartGameMessage>(new PollMessage()).cancelled);
 		Assert.Equal(MainSupport.userId, server.StartedFriendMatches.Single().receiverId);
+		Assert.Equal(new[] { "Bob", "Ann" }, server.OnlineMatches.Single().Players.Select(p => p.UserName));
+		Assert.True(RunUntil(() => GarbeRio.GameEngine.Game.Instance.LocalPlayer != null && GarbeRio.GameEngine.Game.Instance.LocalPlayer.PlayerID == GarbeRio.GameEngine.Player.PLAYER_ID.P2));
 		Assert.Empty(Host.Exceptions);
 	}
 
