@@ -1,6 +1,6 @@
 // Stand-in for the game's server: friends and friend requests between its accounts, chat, profiles,
-// the friend poll, and friend matches (a challenge to a friend, or a game code given to anyone).
-// An account is online while it has a session.
+// the friend poll, and friend matches (a challenge to a friend, or a game code given to anyone), which
+// start as the quick match's online match. An account is online while it has a session.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,8 +102,7 @@ public partial class GameServer
         Account other = Find(msg.friendNameOrEmail);
         if (other == null || other == account) return Refuse<AddFriendReply>(UnknownPlayerError);
         if (FriendshipOf(account.UserId, other.UserId) != null) return Refuse<AddFriendReply>(AlreadyFriendsError);
-        var f = new Friendship { SenderId = account.UserId, ReceiverId = other.UserId, Status = FriendRequestStatus.Pending };
-        Friendships.Add(f);
+        Friendships.Add(new Friendship { SenderId = account.UserId, ReceiverId = other.UserId, Status = FriendRequestStatus.Pending });
         return new AddFriendReply { friend = FriendsOf(account).First(i => i.receiverId == other.UserId) };
     }
 
