@@ -102,6 +102,7 @@ public class FriendsOverlay : MonoBehaviour
     private void HandleGameCode(int code)
     {
         Debug.Log("GameCode: " + code);
+        UpdateLoaderFeedback(Translations.GetString(3121, code));
     }
 
     public void ReleaseFriendMatchHandler()
@@ -522,6 +523,11 @@ public class FriendsOverlay : MonoBehaviour
                 // update.
                 ShowChallengePopup(true, matches[0]);
             }
+            else if (ChallengePopup.Visible)
+            {
+                // The challenge was called off.
+                HideChallengePopup();
+            }
 
             _onlineCountText.Text = _friends.FindAll(x => x.online).Count.ToString();
             // The bar spans the visible height plus any hidden overflow; a negative overflow
@@ -533,6 +539,7 @@ public class FriendsOverlay : MonoBehaviour
                 _friendsScrollBarEnabled = true;
             }
             UpdateIndicators();
+            UpdateNotifications();
         }
         else
         {

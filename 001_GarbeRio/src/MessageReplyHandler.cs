@@ -847,13 +847,18 @@ public static class MessageReplyHandler
 	}
 
 	/// <summary>
-	/// The server paired this client with an opponent: the match starts.
+	/// The server paired this client with an opponent: the match starts; a friend's declined
+	/// challenge ends the wait.
 	/// </summary>
 	private static void _StartGameMessage(ConnectionRequest request)
 	{
 		if (!((StartGameMessage) request.ReplyMessage).cancelled)
 		{
 			StateMachine.Trigger(SM_EVENTS.StartOnlineGame);
+		}
+		else
+		{
+			request.CallDelegateResult(Translations.GetString(3122));
 		}
 	}
 
