@@ -594,22 +594,46 @@ public class MainGameUIController : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The tutorial moves on by itself after delay seconds, unless it has moved on meanwhile.
+	/// </summary>
 	public void DelayedForward(float delay) {
-		throw new System.NotImplementedException();
+		StartCoroutine(DelayedForwardStart(delay, _game.TurnNumber, TutorialUIController.Instance.TurnPart));
 	}
 
+	private System.Collections.IEnumerator DelayedForwardStart(float delay, int turn, int turnPart) {
+		yield return new WaitForSeconds(delay);
+		if (TutorialManager.GameStarted && _game.TurnNumber == turn && TutorialUIController.Instance.TurnPart == turnPart) {
+			TutorialUIController.Instance.GoForward();
+		}
+	}
+
+	/// <summary>
+	/// After delay seconds a tap on the tutorial click disabler moves the tutorial on.
+	/// </summary>
 	public void DelayedAllowInput(float delay) {
-		throw new System.NotImplementedException();
+		StartCoroutine(DelayedAllowInputStart(delay));
+	}
+
+	private System.Collections.IEnumerator DelayedAllowInputStart(float delay) {
+		yield return new WaitForSeconds(delay);
+		TutorialUIController.Instance.DelayedAllowInput();
 	}
 
 	public void NextTutorialDelay() {
-		throw new System.NotImplementedException();
+		if (continueTutorial) {
+			continueTutorial = false;
+			TutorialUIController.Instance.SetTutorialUI();
+		}
 	}
 
 	/// <summary>
 	/// Invoked by name from the tutorial click disabler.
 	/// </summary>
 	public void NextTutorialTurnPart() {
-		throw new System.NotImplementedException();
+		if (AllowNextTutorial && TutorialUIController.WaitForUserInput) {
+			AllowNextTutorial = false;
+			TutorialUIController.Instance.SetTutorialUI();
+		}
 	}
 }

@@ -34,6 +34,7 @@ public static class SaveManager
 	private static string keyUseAdvancedAI			= "UseAdvancedAI";
 	private static string keyUnlockedOnlinePlay 	= "UnlockedOnlinePlay";
 	private static string keyVisitedKickstarter		= "VisitedKickstarter";
+	private static string keyTutorialsDone			= "TutorialsDone";
 
 	/* Option values */
 	private static bool useCryption					= true;
@@ -203,8 +204,8 @@ public static class SaveManager
 			return DebugOptions.FreshInstall;
 		}
 		
-		// If RememberMe wasn't stored, this is a fresh install
-		return (!PlayerPrefs.HasKey(keyLoginRememberMe));
+		// If RememberMe wasn't stored, this is a fresh install, unless its tutorial is over
+		return (!PlayerPrefs.HasKey(keyLoginRememberMe)) && !TutorialsDone.Contains((int)GarbeRio.GameEngine.TutorialManager.TutorialProgress.DONE);
 	}
 	
 	public static void CleanLoginInfo()
@@ -658,6 +659,22 @@ public static class SaveManager
 		}
 		set {
 			PlayerPrefs.SetInt(keyUnlockedOnlinePlay, value ? 1 : 0);
+		}
+	}
+	
+	/// <summary>
+	/// The tutorials completed on this device, as their TutorialProgress numbers.
+	/// </summary>
+	public static List<int> TutorialsDone {
+		get {
+			List<int> done = new List<int>();
+			foreach (string id in PlayerPrefs.GetString(keyTutorialsDone, "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
+				done.Add(int.Parse(id));
+			}
+			return done;
+		}
+		set {
+			PlayerPrefs.SetString(keyTutorialsDone, string.Join(",", value.ConvertAll(id => id.ToString()).ToArray()));
 		}
 	}
 	

@@ -657,12 +657,21 @@ public class Shop : MonoBehaviour
 
     public void DarkenZoomViewCard(bool darken)
     {
-        throw new System.NotImplementedException();
+        ZoomedCardView.Instance.DarkenShownCard(darken);
     }
 
+    /// <summary>
+    /// After delay seconds a tap on the tutorial click disabler moves the tutorial on.
+    /// </summary>
     public void DelayedAllowInput(float delay)
     {
-        throw new System.NotImplementedException();
+        StartCoroutine(DelayedAllowInputStart(delay));
+    }
+
+    private IEnumerator DelayedAllowInputStart(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        TutorialUIController.Instance.DelayedAllowInput();
     }
 
     /// <summary>
@@ -670,6 +679,9 @@ public class Shop : MonoBehaviour
     /// </summary>
     public void NextTutorialTurnPart()
     {
-        throw new System.NotImplementedException();
+        if (TutorialUIController.WaitForUserInput)
+        {
+            TutorialUIController.Instance.SetTutorialUI();
+        }
     }
 }

@@ -652,10 +652,17 @@ public class Tutorial : State
 		StateMachine.ChangeState(STATES.ShopScreen);
 	}
 
+	protected override void Trigger_TutorialGame()
+	{
+		TutorialUIController.Release();
+		TutorialManager.Instance.StartNextTutorial();
+	}
+
 	protected override void Trigger_TutorialExit()
 	{
 		KeyboardInput.allowInput = true;
-			StateMachine.ChangeState(STATES.MainMenu);
+		TutorialManager.Instance.TutorialSkipped();
+			StateMachine.ChangeState(TutorialManager.startedFromMenu ? STATES.MainMenu : STATES.LoginScreen);
 	}
 	
 	protected override void Trigger_LanguageMenu()

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using GarbeRio.GameEngine;
 
 /// <summary>
 /// Scene-wide helper that runs tutorial steps after a delay using coroutines on this object.
@@ -36,6 +37,67 @@ public class TutorialDelayHelper : MonoBehaviour {
     private void Awake()
     {
         _instance = this;
+    }
+
+    private bool started;
+    // The turn whose moves the opponent has begun, so BeginTurn runs once per opponent turn.
+    private int opponentTurn;
+
+    /// <summary>
+    /// Plays the tutorial match made before the scene loaded. It starts on the second frame, when
+    /// the scene's scripts have started, with the tutorial's first step. The opponent's turns are
+    /// played here: TutorialOpponent's scripted moves one by one (a move it shows text for moves the
+    /// tutorial on; the tutorial's steps end its turn), the AI's as GridTest plays them.
+    /// </summary>
+    private void Update()
+    {
+        Game game = Game.Instance;
+        if (!TutorialManager.GameStarted || game == null || game.IsGameOver())
+        {
+            return;
+        }
+        if (game.TurnNumber == 0)
+        {
+            if (started)
+            {
+                game.InitGame();
+                TutorialUIController.Instance.SetTutorialUI();
+            }
+            started = true;
+            return;
+        }
+
+        TutorialOpponent tutorialOpponent = game.PlayerWithTurn() as TutorialOpponent;
+        AIOpponent ai = game.PlayerWithTurn() as AIOpponent;
+        if (tutorialOpponent == null && ai == null)
+        {
+            return;
+        }
+        if (opponentTurn != game.TurnNumber)
+        {
+            opponentTurn = game.TurnNumber;
+            if (tutorialOpponent != null)
+            {
+                tutorialOpponent.BeginTurn();
+            }
+            else
+            {
+                ai.BeginTurn();
+            }
+        }
+        else if (tutorialOpponent != null && tutorialOpponent.IsMoveReady())
+        {
+            tutorialOpponent.MakeMove();
+            if (tutorialOpponent.showTutorialText)
+            {
+                tutorialOpponent.showTutorialText = false;
+                TutorialUIController.Instance.SetTutorialUI();
+            }
+        }
+        else if (ai != null && ai.IsAIMoveReady() && ai.MakeMove())
+        {
+            game.PlayController.EndTurn(ai.PlayerID);
+        }
     }
 
     #endregion

@@ -44,6 +44,17 @@ namespace GarbeRio.GameEngine
 
 		private List<TutorialProgress> _completedTutorials = new List<TutorialProgress>();
 
+		/// <summary>
+		/// The tutorials done on this device so far.
+		/// </summary>
+		private TutorialManager()
+		{
+			foreach (int id in SaveManager.TutorialsDone)
+			{
+				_completedTutorials.Add((TutorialProgress)id);
+			}
+		}
+
 		public TutorialProgress CurrentTutorial { get; set; }
 
 		public bool IsOneOfTheFirstThreeTutorials
@@ -62,14 +73,130 @@ namespace GarbeRio.GameEngine
 		}
 
 		/// <summary>
-		/// Marks the current tutorial as completed; CurrentTutorial itself stays as it is.
+		/// Marks the current tutorial as completed; CurrentTutorial itself stays as it is. It is kept
+		/// on this device, and the server is told when the player is logged in.
 		/// </summary>
 		public void TutorialCompleted()
 		{
 			if (!_completedTutorials.Contains(CurrentTutorial))
 			{
 				_completedTutorials.Add(CurrentTutorial);
+				SaveManager.TutorialsDone = _completedTutorials.ConvertAll(t => (int)t);
 			}
+			if (ConnectionManager.SessionId != -1)
+			{
+				MessageCreator._UserCompletedTutorial(delegate(string error) {}, (int)CurrentTutorial);
+			}
+		}
+
+		/// <summary>
+		/// The whole tutorial is over and is not offered again; the server is told when the player is
+		/// logged in.
+		/// </summary>
+		public void TutorialSkipped()
+		{
+			GameStarted = false;
+			CurrentTutorial = TutorialProgress.DONE;
+			if (!_completedTutorials.Contains(CurrentTutorial))
+			{
+				_completedTutorials.Add(CurrentTutorial);
+				SaveManager.TutorialsDone = _completedTutorials.ConvertAll(t => (int)t);
+			}
+			if (ConnectionManager.SessionId != -1)
+			{
+				MessageCreator._UserSkippedTutorial(delegate(string error) {});
+			}
+		}
+
+		/// <summary>
+		/// The tutorial matches in their order: the three rules tutorials, then the match against the
+		/// AI with a starter deck.
+		/// </summary>
+		private static readonly TutorialProgress[] _matches = { TutorialProgress.RULES_1, TutorialProgress.RULES_2, TutorialProgress.RULES_3, TutorialProgress.AI_STARTER };
+
+		/// <summary>
+		/// Starts the first tutorial match not done yet. With all of them done the tutorial is over:
+		/// the login screen follows, or the main menu for a player who came from the menu.
+		/// </summary>
+		public void StartNextTutorial()
+		{
+			Customization.tutorialGameStarted = false;
+			foreach (TutorialProgress tutorial in _matches)
+			{
+				if (!IsTutorialDone(tutorial))
+				{
+					CurrentTutorial = tutorial;
+					StartTutorialGame((TutorialScenario.TutorialScenarioType)System.Enum.Parse(typeof(TutorialScenario.TutorialScenarioType), tutorial.ToString()));
+					return;
+				}
+			}
+			GameStarted = false;
+			CurrentTutorial = TutorialProgress.DONE;
+			TutorialCompleted();
+			StateMachine.ChangeState(startedFromMenu ? STATES.MainMenu : STATES.LoginScreen);
+		}
+
+		/// <summary>
+		/// The cards each rules tutorial has the player draw, in the order its steps draw them.
+		/// </summary>
+		private static int[] ScriptedDraws(TutorialScenario.TutorialScenarioType scenario)
+		{
+			switch (scenario)
+			{
+				case TutorialScenario.TutorialScenarioType.RULES_1:
+					return new int[] { 70, 76 };
+				case TutorialScenario.TutorialScenarioType.RULES_2:
+					return new int[] { 17, 15, 10, 59 };
+				case TutorialScenario.TutorialScenarioType.RULES_3:
+					return new int[] { 28, 27 };
+				default:
+					return new int[0];
+			}
+		}
+
+		/// <summary>
+		/// The match is made before the match scene loads, as GridTest makes the AI's, on the
+		/// scenario's board. A rules tutorial is played with the first predefined deck under the cards
+		/// its steps draw, unshuffled, against TutorialOpponent with the same deck; the starter match
+		/// against the AI with the decks the players are given. TutorialDelayHelper plays it in the
+		/// scene.
+		/// </summary>
+		private void StartTutorialGame(TutorialScenario.TutorialScenarioType scenarioType)
+		{
+			Game.Release();
+			Game game = new Game(null, null, Game.GameType.TUTORIAL);
+			PlayController pc = new PlayController(game);
+			game.PlayController = pc;
+
+			Player player = new Player(Player.PLAYER_ID.P1, game, pc);
+			Player opponent = scenarioType == TutorialScenario.TutorialScenarioType.AI_STARTER
+				? (Player)new AIOpponent(Player.PLAYER_ID.P2, game, pc)
+				: new TutorialOpponent(Player.PLAYER_ID.P2, game, pc);
+			game.SetPlayerForID(player, Player.PLAYER_ID.P1);
+			game.SetPlayerForID(opponent, Player.PLAYER_ID.P2);
+			game.LocalPlayerID = Player.PLAYER_ID.P1;
+			if (opponent is TutorialOpponent)
+			{
+				int heroId;
+				List<Deck.CardInfo> cards = new List<Deck.CardInfo>();
+				foreach (int cardClass in ScriptedDraws(scenarioType))
+				{
+					cards.Add(new Deck.CardInfo(cardClass));
+				}
+				cards.AddRange(CardManager.GetDeck(1, out heroId));
+				player.SetHeroCardWithClass(heroId);
+				player.InitDeckWithoutShuffle(cards);
+				opponent.SetHeroCardWithClass(heroId);
+				opponent.InitDeckWithoutShuffle(cards);
+			}
+			game.InitGrid(TutorialScenario.GetLayout(scenarioType));
+
+			GameStarted = true;
+			Customization.tutorialGameStarted = true;
+			Customization.tutorialOne = scenarioType == TutorialScenario.TutorialScenarioType.RULES_1;
+			Customization.tutorialTwo = scenarioType == TutorialScenario.TutorialScenarioType.RULES_2;
+			Customization.tutorialThree = scenarioType == TutorialScenario.TutorialScenarioType.RULES_3;
+			StateMachine.ChangeState(STATES.MainGame);
 		}
 	}
 }

@@ -46,6 +46,14 @@ public class TutorialOpponent : Player {
         return finishTurn;
     }
 
+    /// <summary>
+    /// Whether the worker thread has prepared the next move for MakeMove.
+    /// </summary>
+    public bool IsMoveReady()
+    {
+        return tutorialMove != null;
+    }
+
     private void StartTutorialOpponentThread()
     {
         // A second thread would advance moveNumber twice and skip a scripted step, so overlapping
