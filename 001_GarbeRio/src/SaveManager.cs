@@ -675,6 +675,7 @@ public static class SaveManager
 		}
 		set {
 			PlayerPrefs.SetString(keyTutorialsDone, string.Join(",", value.ConvertAll(id => id.ToString()).ToArray()));
+			PlayerPrefs.Save();
 		}
 	}
 	

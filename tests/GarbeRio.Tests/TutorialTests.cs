@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
+
+// The tutorial (issue 11): the rules tutorials against TutorialOpponent, the tutorial's progress,
+// skipping it, and the shop tutorial's free booster and elite card.
+public class TutorialTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioTutorialTests-" + Guid.NewGuid().ToString("N"));
+	const string Email = "pupil@example.org";
+
+	public void Dispose()
+	{
+		Host.Reset();
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// A fresh install started; the MainGame scene holds the match UI and the tutorial's props.
+	void Boot()
+	{
+		Game.Release();
+		TutorialUIController.Release();
+		typeof(TutorialManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		TutorialManager.GameStarted = false;
+		TutorialManager.startedFromMenu = false;
+		ConnectionManager.ResetSession();
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		StateMachine.currentState = STATES.Null;
+		StateMachine.currentStateObject = null;
+		Player.Boot(server.URL, dataFolder);
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+	}
+
+	void LogIn()
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
+		ConnectionManager.SessionId = login.newSessionId;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static void BuildMainGame()
+	{
+		typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		MainGameUIController ui = MainGameUIController.Instance;
+
+		GameObject bird = new GameObject("TutorialBird");
+		bird.SetActive(false);
+		TutorialBird tutorialBird = bird.AddComponent<TutorialBird>();
+		tutorialBird.speechBaseGO = Child(bird, "SpeechBase");
+		tutorialBird.speechBaseGO.AddComponent<PackedSprite>();
+		tutorialBird.bubbleGO = Child(bird, "Bubble");
+		tutorialBird.bubbleGO.AddComponent<SimpleSprite>();
+		tutorialBird.bubbleTextGO = Child(bird, "BubbleText");
+		tutorialBird.bubbleTextGO.AddComponent<SpriteText>();
+		Child(bird, "Background darkener").AddComponent<SimpleSprite>();
+		bird.SetActive(true);
+		ui.TutorialBird = tutorialBird;
+
+		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
+		ui.TutorialArrowBig = new GameObject("TutorialArrowBig").AddComponent<TutorialArrowBig>();
+		GameObject blinking = new GameObject("BlinkingText");
+		Child(blinking, "Text").AddComponent<SpriteText>();
+		ui.BlinkingText = blinking.AddComponent<BlinkingText>();
+		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
+		ui.TutorialClickDisabler = new GameObject("TutorialClickDisabler");
+		ui.TutorialClickDisabler.AddComponent<UIButton3D>();
+		foreach (string cover in new[] { "FactionCover", "HeroCover", "ResCover", "DomCover", "DeckCover", "DPCover" })
+		{
+			Child(ui.playerBar, "playerBar-" + cover).AddComponent<PackedSprite>();
+			Child(ui.opponentBar, "enemyBar-" + cover).AddComponent<PackedSprite>();
+		}
+		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
+		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
+	}
+
+	static bool RunUntil(Func<bool> done, int seconds = 20)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done() && DateTime.Now < end)
+		{
+			Host.Tick();
+			System.Threading.Thread.Sleep(5);
+		}
+		return done();
+	}
+
+	[Fact]
+	public void Job1_AFreshInstallStartsTheFirstRulesTutorialAgainstTheScriptedOpponent()
+	{
+		Boot();
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		// The tutorial screen's play button.
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
+		Game game = Game.Instance;
+		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
+		Assert.IsType<TutorialOpponent>(game.OpposingPlayer);
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(Customization.tutorialOne);
+		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job3_SkippingTheTutorialTellsTheServerAndTheLoginScreenFollowsFromThenOn()
+	{
+		Boot();
+		LogIn();
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		// The tutorial screen's skip button.
+		StateMachine.Trigger(SM_EVENTS.TutorialExit);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen && server.TutorialOf(Email).Skipped));
+
+		// The next start goes to the login screen.
+		ConnectionManager.ResetSession();
+		Player.Boot(server.URL, dataFolder);
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+}
