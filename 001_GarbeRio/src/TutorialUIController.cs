@@ -38,6 +38,7 @@ public class TutorialUIController {
 			_arrowBig = MainGameUIController.Instance.TutorialArrowBig;
 			_blinkingText = MainGameUIController.Instance.BlinkingText;
 			Game.Instance.TurnChangedEvent += new Action<Player.PLAYER_ID>(TurnChangedHandler);
+			Game.Instance.GameOverEvent += GameOverHandler;
 			PlayController.Instance.PlayerDeployedCreatureToNodeEvent += new Action<Player.PLAYER_ID, Node>(PlayerDeployedUnitHandler);
 			Customization.UnitMovedToNode += PlayerMovedUnitHandler;
 			Ability.TargetingRequiredEvent += TargetingHandler;
@@ -68,6 +69,7 @@ public class TutorialUIController {
 		if (TutorialManager.GameStarted) {
 			if (Game.Instance != null) {
 				Game.Instance.TurnChangedEvent -= new Action<Player.PLAYER_ID>(TurnChangedHandler);
+				Game.Instance.GameOverEvent -= GameOverHandler;
 			}
 			if (PlayController.Instance != null) {
 				PlayController.Instance.PlayerDeployedCreatureToNodeEvent -= new Action<Player.PLAYER_ID, Node>(PlayerDeployedUnitHandler);
@@ -1498,6 +1500,16 @@ public class TutorialUIController {
 	}
 
 	private void DragStoppedHandler() {
+	}
+
+	/// <summary>
+	/// The starter match against the AI is done when the player wins it; a lost one is played
+	/// again, as the result screen goes on to the tutorial.
+	/// </summary>
+	private void GameOverHandler(Player.PLAYER_ID winner, Game.VictoryType victoryType) {
+		if (TutorialManager.Instance.CurrentTutorial == TutorialManager.TutorialProgress.AI_STARTER && winner == Game.Instance.LocalPlayerID) {
+			TutorialManager.Instance.TutorialCompleted();
+		}
 	}
 	
 	private void SelectedCardChangedHandler(IfCard ifCard) {

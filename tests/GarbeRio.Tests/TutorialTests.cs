@@ -25,7 +25,7 @@ public class TutorialTests : IDisposable
 	}
 
 	// A fresh install started; the MainGame scene holds the match UI and the tutorial's props.
-	void Boot()
+	void Boot(params TutorialManager.TutorialProgress[] done)
 	{
 		Game.Release();
 		TutorialUIController.Release();
@@ -38,6 +38,7 @@ public class TutorialTests : IDisposable
 		StateMachine.currentState = STATES.Null;
 		StateMachine.currentStateObject = null;
 		Player.Boot(server.URL, dataFolder);
+		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 		Assert.True(Player.Press("buttonPressedForward"));
@@ -119,6 +120,39 @@ public class TutorialTests : IDisposable
 		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
 		Assert.True(Customization.tutorialOne);
 		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job2_TheStarterMatchWonAfterTheRulesTutorialsEndsTheTutorialForGood()
+	{
+		// The rules tutorials were done on this device before.
+		Boot(TutorialManager.TutorialProgress.RULES_1, TutorialManager.TutorialProgress.RULES_2, TutorialManager.TutorialProgress.RULES_3);
+		LogIn();
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance.TurnNumber == 1));
+		Game game = Game.Instance;
+		Assert.Equal(TutorialManager.TutorialProgress.AI_STARTER, TutorialManager.Instance.CurrentTutorial);
+		Assert.IsType<AIOpponent>(game.OpposingPlayer);
+		Assert.False(Customization.tutorialOne || Customization.tutorialTwo || Customization.tutorialThree);
+
+		// The AI leaves: won, the starter match is done; the result screen goes on to the tutorial.
+		game.PlayController.Forfeit(PID.P2);
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.RESULT && !UIManager.instance.blockInput));
+		Assert.True(GameObject.Find("BackToMenuButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial" && server.TutorialOf(Email).Done.Contains((int)TutorialManager.TutorialProgress.AI_STARTER)));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.AI_STARTER));
+
+		// Nothing is left: the login screen, and so on every later start.
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen));
+		Assert.False(TutorialManager.GameStarted);
+		ConnectionManager.ResetSession();
+		Player.Boot(server.URL, dataFolder);
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
 		Assert.Empty(Host.Exceptions);
 	}
 
