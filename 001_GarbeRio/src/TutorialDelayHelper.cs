@@ -51,6 +51,16 @@ public class TutorialDelayHelper : MonoBehaviour {
     /// </summary>
     private void Update()
     {
+        // The shop tutorials start when the shop is entered from the tutorial.
+        if (StateMachine.currentState == STATES.ShopScreen)
+        {
+            if (!started && Shop.Instance != null && StateMachine.PreviousState == STATES.Tutorial)
+            {
+                started = true;
+                TutorialUIController.Instance.SetTutorialUI();
+            }
+            return;
+        }
         Game game = Game.Instance;
         if (!TutorialManager.GameStarted || game == null || game.IsGameOver())
         {

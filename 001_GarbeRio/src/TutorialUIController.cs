@@ -1069,6 +1069,7 @@ public class TutorialUIController {
 	private void TutorialShopBooster() {
 		switch(TurnPart) {
 		case 1:
+			MessageCreator._ChooseBooster(BoosterChosen);
 			break;
 		case 2:
 			ReleaseHandlers();
@@ -1078,6 +1079,15 @@ public class TutorialUIController {
 		}
 	}
 	
+	/// <summary>
+	/// The free booster's cards are in the pool now; a tap then ends the booster tutorial.
+	/// </summary>
+	private void BoosterChosen(string error) {
+		MainSupport.boosterChosen = error == null;
+		Shop.Instance.UpdateCardsFromServer();
+		ActivateClickDisabler(0.5f, -48.0f);
+	}
+
 	private void TutorialShopMyCollection() {
 		switch(TurnPart) {
 		case 1:
@@ -2120,6 +2130,7 @@ public class TutorialUIController {
 		// set before that step runs.
 		if (freeEliteCard == null) {
 			freeEliteCard = card;
+			MessageCreator._ChooseTutorialElite(delegate(string error) { Shop.Instance.UpdateCardsFromServer(); }, card.CardClass);
 		}
 	}
 }

@@ -40,7 +40,7 @@ public class TutorialTests : IDisposable
 		Player.Boot(server.URL, dataFolder);
 		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); if (scene == "ShopScreen") BuildShop(); };
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
 	}
@@ -64,6 +64,24 @@ public class TutorialTests : IDisposable
 		typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		MainGameUIController ui = MainGameUIController.Instance;
 
+		ui.TutorialBird = Bird();
+
+		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
+		ui.TutorialArrowBig = new GameObject("TutorialArrowBig").AddComponent<TutorialArrowBig>();
+		ui.BlinkingText = Blinking();
+		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
+		ui.TutorialClickDisabler = ClickDisabler();
+		foreach (string cover in new[] { "FactionCover", "HeroCover", "ResCover", "DomCover", "DeckCover", "DPCover" })
+		{
+			Child(ui.playerBar, "playerBar-" + cover).AddComponent<PackedSprite>();
+			Child(ui.opponentBar, "enemyBar-" + cover).AddComponent<PackedSprite>();
+		}
+		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
+		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
+	}
+
+	static TutorialBird Bird()
+	{
 		GameObject bird = new GameObject("TutorialBird");
 		bird.SetActive(false);
 		TutorialBird tutorialBird = bird.AddComponent<TutorialBird>();
@@ -75,22 +93,32 @@ public class TutorialTests : IDisposable
 		tutorialBird.bubbleTextGO.AddComponent<SpriteText>();
 		Child(bird, "Background darkener").AddComponent<SimpleSprite>();
 		bird.SetActive(true);
-		ui.TutorialBird = tutorialBird;
+		return tutorialBird;
+	}
 
-		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
-		ui.TutorialArrowBig = new GameObject("TutorialArrowBig").AddComponent<TutorialArrowBig>();
+	static BlinkingText Blinking()
+	{
 		GameObject blinking = new GameObject("BlinkingText");
 		Child(blinking, "Text").AddComponent<SpriteText>();
-		ui.BlinkingText = blinking.AddComponent<BlinkingText>();
-		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
-		ui.TutorialClickDisabler = new GameObject("TutorialClickDisabler");
-		ui.TutorialClickDisabler.AddComponent<UIButton3D>();
-		foreach (string cover in new[] { "FactionCover", "HeroCover", "ResCover", "DomCover", "DeckCover", "DPCover" })
-		{
-			Child(ui.playerBar, "playerBar-" + cover).AddComponent<PackedSprite>();
-			Child(ui.opponentBar, "enemyBar-" + cover).AddComponent<PackedSprite>();
-		}
-		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
+		return blinking.AddComponent<BlinkingText>();
+	}
+
+	static GameObject ClickDisabler()
+	{
+		GameObject disabler = new GameObject("TutorialClickDisabler");
+		disabler.AddComponent<UIButton3D>();
+		return disabler;
+	}
+
+	// The ShopScreen scene with the shop tutorial's props.
+	static void BuildShop()
+	{
+		typeof(ShopTests).GetMethod("BuildShop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
+		shop.TutorialBird = Bird();
+		shop.BlinkingText = Blinking();
+		shop.TutorialClickDisabler = ClickDisabler();
+		shop.TutorialBGDarkener = new GameObject("TutorialBGDarkener");
 		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
 	}
 
@@ -173,6 +201,37 @@ public class TutorialTests : IDisposable
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
 		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job4_TheShopTutorialGivesTheFreeBoosterAndTheTutorialEliteCard()
+	{
+		Boot();
+		LogIn();
+		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new System.Collections.Generic.List<DeckData>());
+		int before = server.PoolOf(Email).Values.Sum();
+		// Chosen in the help menu's tutorial list, then the tutorial screen leads to the shop.
+		TutorialManager.startedFromMenu = true;
+		TutorialManager.Instance.CurrentTutorial = TutorialManager.TutorialProgress.SHOP_BOOSTER;
+		StateMachine.Trigger(SM_EVENTS.ShopScreen);
+
+		// The free booster joins the pool, once.
+		Assert.True(RunUntil(() => server.TutorialOf(Email).BoosterChosen && CardStorage.Instance.GetCardPool().Values.Sum() == before + 10));
+		Assert.Equal(before + 10, server.PoolOf(Email).Values.Sum());
+		Assert.True(MainSupport.boosterChosen);
+
+		// The elite card the player picks joins it too.
+		Card elite = CardManager.GetCopyOfCard(CardManager.NormalToElite.First(e => !(CardManager.GetReferenceCard(e.Key) is Hero)).Value);
+		TutorialUIController.Instance.SetFreeEliteCard(elite);
+		Assert.True(RunUntil(() => CardStorage.Instance.GetCardPool().ContainsKey(elite.CardClass)));
+		Assert.Equal(elite.CardClass, server.TutorialOf(Email).FreeElite);
+
+		// A tap goes on: the booster tutorial is done and the tutorial screen follows.
+		Host.RunFrames(40);
+		Assert.True(Shop.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.SHOP_BOOSTER));
 		Assert.Empty(Host.Exceptions);
 	}
 }
