@@ -652,6 +652,14 @@ public class Tutorial : State
 		StateMachine.ChangeState(STATES.ShopScreen);
 	}
 
+	/// <summary>
+	/// A tutorial match that was played is over here.
+	/// </summary>
+	protected override void Trigger_OnEnter()
+	{
+		TutorialManager.GameStarted = Customization.tutorialGameStarted = false;
+	}
+
 	protected override void Trigger_TutorialGame()
 	{
 		TutorialUIController.Release();

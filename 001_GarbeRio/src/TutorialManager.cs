@@ -120,7 +120,6 @@ namespace GarbeRio.GameEngine
 		/// </summary>
 		public void StartNextTutorial()
 		{
-			Customization.tutorialGameStarted = false;
 			foreach (TutorialProgress tutorial in _matches)
 			{
 				if (!IsTutorialDone(tutorial))
@@ -130,7 +129,6 @@ namespace GarbeRio.GameEngine
 					return;
 				}
 			}
-			GameStarted = false;
 			CurrentTutorial = TutorialProgress.DONE;
 			TutorialCompleted();
 			StateMachine.ChangeState(startedFromMenu ? STATES.MainMenu : STATES.LoginScreen);

@@ -19,6 +19,13 @@ public class TutorialTests : IDisposable
 
 	public void Dispose()
 	{
+		// The other tests play no tutorial.
+		TutorialUIController.Release();
+		TutorialManager.GameStarted = false;
+		TutorialManager.startedFromMenu = false;
+		typeof(TutorialManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Customization.tutorialGameStarted = Customization.tutorialOne = Customization.tutorialTwo = Customization.tutorialThree = false;
+		MainSupport.boosterChosen = false;
 		Host.Reset();
 		server.Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
