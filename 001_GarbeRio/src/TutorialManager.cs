@@ -154,10 +154,10 @@ namespace GarbeRio.GameEngine
 
 		/// <summary>
 		/// The match is made before the match scene loads, as GridTest makes the AI's, on the
-		/// scenario's board. A rules tutorial is played with the first predefined deck under the cards
-		/// its steps draw, unshuffled, against TutorialOpponent with the same deck; the starter match
-		/// against the AI with the decks the players are given. TutorialDelayHelper plays it in the
-		/// scene.
+		/// scenario's board. A rules tutorial is played with the last predefined deck (its Dominion
+		/// hero lowers every card's loyalty cost) under the cards its steps draw, unshuffled, against
+		/// TutorialOpponent with the same deck; the starter match against the AI with the decks the
+		/// players are given. TutorialDelayHelper plays it in the scene.
 		/// </summary>
 		private void StartTutorialGame(TutorialScenario.TutorialScenarioType scenarioType)
 		{
@@ -175,13 +175,14 @@ namespace GarbeRio.GameEngine
 			game.LocalPlayerID = Player.PLAYER_ID.P1;
 			if (opponent is TutorialOpponent)
 			{
+				// Each card is put on top of the deck, so the first draw goes in last.
 				int heroId;
-				List<Deck.CardInfo> cards = new List<Deck.CardInfo>();
-				foreach (int cardClass in ScriptedDraws(scenarioType))
+				List<Deck.CardInfo> cards = CardManager.GetDeck(99999, out heroId);
+				int[] draws = ScriptedDraws(scenarioType);
+				for (int i = draws.Length - 1; i >= 0; i--)
 				{
-					cards.Add(new Deck.CardInfo(cardClass));
+					cards.Add(new Deck.CardInfo(draws[i]));
 				}
-				cards.AddRange(CardManager.GetDeck(1, out heroId));
 				player.SetHeroCardWithClass(heroId);
 				player.InitDeckWithoutShuffle(cards);
 				opponent.SetHeroCardWithClass(heroId);

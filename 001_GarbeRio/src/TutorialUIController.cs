@@ -114,7 +114,7 @@ public class TutorialUIController {
 	}
 
 	// ----- SHOW RESOURCES -----
-	public static event Action ShowResourcesEvent;
+	public static event Action ShowResourcesEvent = delegate {};
 	
 	
 	//---------------------------------Highlighter methods start
@@ -402,7 +402,7 @@ public class TutorialUIController {
 		case 5:
 			switch (TurnPart) {
 			case 1:
-				// This event is raised without a null check, so it needs a subscriber by now.
+				// This event is raised without a null check; it starts with an empty delegate.
 				ShowResourcesEvent();
 				RemoveCover(COVERS.RESOURCE, true);
 				TutorialDelayHelper.Instance.DelayedEvent(TutorialParticles.PARTICLE.CARD_RESOURCE, (TutorialCallback)TriggerShowTutorialParticles, 0.5f);			
@@ -1513,11 +1513,17 @@ public class TutorialUIController {
 	}
 
 	/// <summary>
-	/// The starter match against the AI is done when the player wins it; a lost one is played
-	/// again, as the result screen goes on to the tutorial.
+	/// A rules tutorial won goes on to its victory steps. The starter match against the AI is done
+	/// when the player wins it; a lost one is played again, as the result screen goes on to the
+	/// tutorial.
 	/// </summary>
 	private void GameOverHandler(Player.PLAYER_ID winner, Game.VictoryType victoryType) {
-		if (TutorialManager.Instance.CurrentTutorial == TutorialManager.TutorialProgress.AI_STARTER && winner == Game.Instance.LocalPlayerID) {
+		if (winner != Game.Instance.LocalPlayerID) {
+			return;
+		}
+		if (TutorialManager.Instance.IsOneOfTheFirstThreeTutorials) {
+			Instance.SetTutorialUI();
+		} else if (TutorialManager.Instance.CurrentTutorial == TutorialManager.TutorialProgress.AI_STARTER) {
 			TutorialManager.Instance.TutorialCompleted();
 		}
 	}

@@ -74,7 +74,17 @@ public class TutorialTests : IDisposable
 		ui.TutorialBird = Bird();
 
 		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
-		ui.TutorialArrowBig = new GameObject("TutorialArrowBig").AddComponent<TutorialArrowBig>();
+		GameObject arrowBig = new GameObject("TutorialArrowBig");
+		arrowBig.SetActive(false);
+		ui.TutorialArrowBig = arrowBig.AddComponent<TutorialArrowBig>();
+		Child(arrowBig, "Shaft").AddComponent<SimpleSprite>();
+		Child(arrowBig, "Head").AddComponent<PackedSprite>();
+		Child(arrowBig, "Effect");
+		foreach (string part in new[] { "Shaft", "Head", "Effect" })
+			typeof(TutorialArrowBig).GetField(part.ToLower(), BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig, arrowBig.transform.FindChild(part));
+		typeof(TutorialArrowBig).GetField("_arrows", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig,
+			Enumerable.Range(0, 4).Select(i => { GameObject a = Child(arrowBig, "Arrow" + i); a.AddComponent<PackedSprite>(); return a.transform; }).ToList());
+		arrowBig.SetActive(true);
 		ui.BlinkingText = Blinking();
 		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
 		ui.TutorialClickDisabler = ClickDisabler();
@@ -154,7 +164,15 @@ public class TutorialTests : IDisposable
 		Assert.IsType<TutorialOpponent>(game.OpposingPlayer);
 		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
 		Assert.True(Customization.tutorialOne);
+		// Its first step: the bird greets the player.
 		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
+		Assert.Contains(Translations.GetString(1461).ToUpper(), MainGameUIController.Instance.TutorialBird.bubbleTextGO.GetComponent<SpriteText>().Text);
+
+		// The turn ended at once: TutorialOpponent plays its scripted deploy and move, and each
+		// move it shows text for moves the tutorial on through its steps of that turn.
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => Host.Exceptions.Count > 0 || game.TurnNumber == 2 && TutorialUIController.Instance.TurnPart >= 2 && game.Grid.GetCreaturesForPlayer(PID.P2).Count == 1 && !(game.Grid.GetCreaturesForPlayer(PID.P2)[0].HostNode is Stronghold)));
+		Assert.Equal(70, game.Grid.GetCreaturesForPlayer(PID.P2)[0].CardClass);
 		Assert.Empty(Host.Exceptions);
 	}
 
