@@ -78,11 +78,7 @@ namespace GarbeRio.GameEngine
 		/// </summary>
 		public void TutorialCompleted()
 		{
-			if (!_completedTutorials.Contains(CurrentTutorial))
-			{
-				_completedTutorials.Add(CurrentTutorial);
-				SaveManager.TutorialsDone = _completedTutorials.ConvertAll(t => (int)t);
-			}
+			MarkCurrentTutorialDone();
 			if (ConnectionManager.SessionId != -1)
 			{
 				MessageCreator._UserCompletedTutorial(delegate(string error) {}, (int)CurrentTutorial);
@@ -90,21 +86,25 @@ namespace GarbeRio.GameEngine
 		}
 
 		/// <summary>
-		/// The whole tutorial is over and is not offered again; the server is told when the player is
-		/// logged in.
+		/// The whole tutorial is over (DONE) and is not offered again; the server is told when the
+		/// player is logged in.
 		/// </summary>
 		public void TutorialSkipped()
 		{
-			GameStarted = false;
 			CurrentTutorial = TutorialProgress.DONE;
+			MarkCurrentTutorialDone();
+			if (ConnectionManager.SessionId != -1)
+			{
+				MessageCreator._UserSkippedTutorial(delegate(string error) {});
+			}
+		}
+
+		private void MarkCurrentTutorialDone()
+		{
 			if (!_completedTutorials.Contains(CurrentTutorial))
 			{
 				_completedTutorials.Add(CurrentTutorial);
 				SaveManager.TutorialsDone = _completedTutorials.ConvertAll(t => (int)t);
-			}
-			if (ConnectionManager.SessionId != -1)
-			{
-				MessageCreator._UserSkippedTutorial(delegate(string error) {});
 			}
 		}
 
