@@ -654,10 +654,25 @@ public class Tutorial : State
 		StateMachine.ChangeState(STATES.ShopScreen);
 	}
 
+	/// <summary>
+	/// A tutorial match that was played is over here.
+	/// </summary>
+	protected override void Trigger_OnEnter()
+	{
+		TutorialManager.GameStarted = Customization.tutorialGameStarted = false;
+	}
+
+	protected override void Trigger_TutorialGame()
+	{
+		TutorialUIController.Release();
+		TutorialManager.Instance.StartNextTutorial();
+	}
+
 	protected override void Trigger_TutorialExit()
 	{
 		KeyboardInput.allowInput = true;
-			StateMachine.ChangeState(STATES.MainMenu);
+		TutorialManager.Instance.TutorialSkipped();
+			StateMachine.ChangeState(TutorialManager.startedFromMenu ? STATES.MainMenu : STATES.LoginScreen);
 	}
 	
 	protected override void Trigger_LanguageMenu()

@@ -38,6 +38,7 @@ public class TutorialUIController {
 			_arrowBig = MainGameUIController.Instance.TutorialArrowBig;
 			_blinkingText = MainGameUIController.Instance.BlinkingText;
 			Game.Instance.TurnChangedEvent += new Action<Player.PLAYER_ID>(TurnChangedHandler);
+			Game.Instance.GameOverEvent += GameOverHandler;
 			PlayController.Instance.PlayerDeployedCreatureToNodeEvent += new Action<Player.PLAYER_ID, Node>(PlayerDeployedUnitHandler);
 			Customization.UnitMovedToNode += PlayerMovedUnitHandler;
 			Ability.TargetingRequiredEvent += TargetingHandler;
@@ -68,6 +69,7 @@ public class TutorialUIController {
 		if (TutorialManager.GameStarted) {
 			if (Game.Instance != null) {
 				Game.Instance.TurnChangedEvent -= new Action<Player.PLAYER_ID>(TurnChangedHandler);
+				Game.Instance.GameOverEvent -= GameOverHandler;
 			}
 			if (PlayController.Instance != null) {
 				PlayController.Instance.PlayerDeployedCreatureToNodeEvent -= new Action<Player.PLAYER_ID, Node>(PlayerDeployedUnitHandler);
@@ -112,7 +114,7 @@ public class TutorialUIController {
 	}
 
 	// ----- SHOW RESOURCES -----
-	public static event Action ShowResourcesEvent;
+	public static event Action ShowResourcesEvent = delegate {};
 	
 	
 	//---------------------------------Highlighter methods start
@@ -400,7 +402,7 @@ public class TutorialUIController {
 		case 5:
 			switch (TurnPart) {
 			case 1:
-				// This event is raised without a null check, so it needs a subscriber by now.
+				// This event is raised without a null check; it starts with an empty delegate.
 				ShowResourcesEvent();
 				RemoveCover(COVERS.RESOURCE, true);
 				TutorialDelayHelper.Instance.DelayedEvent(TutorialParticles.PARTICLE.CARD_RESOURCE, (TutorialCallback)TriggerShowTutorialParticles, 0.5f);			
@@ -1067,6 +1069,7 @@ public class TutorialUIController {
 	private void TutorialShopBooster() {
 		switch(TurnPart) {
 		case 1:
+			MessageCreator._ChooseBooster(BoosterChosen);
 			break;
 		case 2:
 			ReleaseHandlers();
@@ -1076,6 +1079,15 @@ public class TutorialUIController {
 		}
 	}
 	
+	/// <summary>
+	/// The free booster's cards are in the pool now; a tap then ends the booster tutorial.
+	/// </summary>
+	private void BoosterChosen(string error) {
+		MainSupport.boosterChosen = error == null;
+		Shop.Instance.UpdateCardsFromServer();
+		ActivateClickDisabler(0.5f, -48.0f);
+	}
+
 	private void TutorialShopMyCollection() {
 		switch(TurnPart) {
 		case 1:
@@ -1498,6 +1510,22 @@ public class TutorialUIController {
 	}
 
 	private void DragStoppedHandler() {
+	}
+
+	/// <summary>
+	/// A rules tutorial won goes on to its victory steps. The starter match against the AI is done
+	/// when the player wins it; a lost one is played again, as the result screen goes on to the
+	/// tutorial.
+	/// </summary>
+	private void GameOverHandler(Player.PLAYER_ID winner, Game.VictoryType victoryType) {
+		if (winner != Game.Instance.LocalPlayerID) {
+			return;
+		}
+		if (TutorialManager.Instance.IsOneOfTheFirstThreeTutorials) {
+			Instance.SetTutorialUI();
+		} else if (TutorialManager.Instance.CurrentTutorial == TutorialManager.TutorialProgress.AI_STARTER) {
+			TutorialManager.Instance.TutorialCompleted();
+		}
 	}
 	
 	private void SelectedCardChangedHandler(IfCard ifCard) {
@@ -2108,6 +2136,7 @@ public class TutorialUIController {
 		// set before that step runs.
 		if (freeEliteCard == null) {
 			freeEliteCard = card;
+			MessageCreator._ChooseTutorialElite(delegate(string error) { Shop.Instance.UpdateCardsFromServer(); }, card.CardClass);
 		}
 	}
 }

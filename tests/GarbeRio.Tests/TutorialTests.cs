@@ -1,0 +1,262 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
+
+// The tutorial (issue 11): the rules tutorials against TutorialOpponent, the tutorial's progress,
+// skipping it, and the shop tutorial's free booster and elite card.
+public class TutorialTests : IDisposable
+{
+	GameServer server = GameServer.Start(0);
+	string dataFolder = Path.Combine(Path.GetTempPath(), "GarbeRioTutorialTests-" + Guid.NewGuid().ToString("N"));
+	const string Email = "pupil@example.org";
+
+	public void Dispose()
+	{
+		// The other tests play no tutorial.
+		TutorialUIController.Release();
+		TutorialManager.GameStarted = false;
+		TutorialManager.startedFromMenu = false;
+		typeof(TutorialManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Customization.tutorialGameStarted = Customization.tutorialOne = Customization.tutorialTwo = Customization.tutorialThree = false;
+		MainSupport.boosterChosen = false;
+		Host.Reset();
+		server.Stop();
+		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// A fresh install started; the MainGame scene holds the match UI and the tutorial's props.
+	void Boot(params TutorialManager.TutorialProgress[] done)
+	{
+		Game.Release();
+		TutorialUIController.Release();
+		typeof(TutorialManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		TutorialManager.GameStarted = false;
+		TutorialManager.startedFromMenu = false;
+		ConnectionManager.ResetSession();
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		StateMachine.currentState = STATES.Null;
+		StateMachine.currentStateObject = null;
+		Player.Boot(server.URL, dataFolder);
+		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
+		Action<string> everyScene = Host.SceneBuilder;
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); if (scene == "ShopScreen") BuildShop(); };
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+	}
+
+	void LogIn()
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
+		ConnectionManager.SessionId = login.newSessionId;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static void BuildMainGame()
+	{
+		typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		MainGameUIController ui = MainGameUIController.Instance;
+
+		ui.TutorialBird = Bird();
+
+		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
+		GameObject arrowBig = new GameObject("TutorialArrowBig");
+		arrowBig.SetActive(false);
+		ui.TutorialArrowBig = arrowBig.AddComponent<TutorialArrowBig>();
+		Child(arrowBig, "Shaft").AddComponent<SimpleSprite>();
+		Child(arrowBig, "Head").AddComponent<PackedSprite>();
+		Child(arrowBig, "Effect");
+		foreach (string part in new[] { "Shaft", "Head", "Effect" })
+			typeof(TutorialArrowBig).GetField(part.ToLower(), BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig, arrowBig.transform.FindChild(part));
+		typeof(TutorialArrowBig).GetField("_arrows", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig,
+			Enumerable.Range(0, 4).Select(i => { GameObject a = Child(arrowBig, "Arrow" + i); a.AddComponent<PackedSprite>(); return a.transform; }).ToList());
+		arrowBig.SetActive(true);
+		ui.BlinkingText = Blinking();
+		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
+		ui.TutorialClickDisabler = ClickDisabler();
+		foreach (string cover in new[] { "FactionCover", "HeroCover", "ResCover", "DomCover", "DeckCover", "DPCover" })
+		{
+			Child(ui.playerBar, "playerBar-" + cover).AddComponent<PackedSprite>();
+			Child(ui.opponentBar, "enemyBar-" + cover).AddComponent<PackedSprite>();
+		}
+		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
+		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
+	}
+
+	static TutorialBird Bird()
+	{
+		GameObject bird = new GameObject("TutorialBird");
+		bird.SetActive(false);
+		TutorialBird tutorialBird = bird.AddComponent<TutorialBird>();
+		tutorialBird.speechBaseGO = Child(bird, "SpeechBase");
+		tutorialBird.speechBaseGO.AddComponent<PackedSprite>();
+		tutorialBird.bubbleGO = Child(bird, "Bubble");
+		tutorialBird.bubbleGO.AddComponent<SimpleSprite>();
+		tutorialBird.bubbleTextGO = Child(bird, "BubbleText");
+		tutorialBird.bubbleTextGO.AddComponent<SpriteText>();
+		Child(bird, "Background darkener").AddComponent<SimpleSprite>();
+		bird.SetActive(true);
+		return tutorialBird;
+	}
+
+	static BlinkingText Blinking()
+	{
+		GameObject blinking = new GameObject("BlinkingText");
+		Child(blinking, "Text").AddComponent<SpriteText>();
+		return blinking.AddComponent<BlinkingText>();
+	}
+
+	static GameObject ClickDisabler()
+	{
+		GameObject disabler = new GameObject("TutorialClickDisabler");
+		disabler.AddComponent<UIButton3D>();
+		return disabler;
+	}
+
+	// The ShopScreen scene with the shop tutorial's props.
+	static void BuildShop()
+	{
+		typeof(ShopTests).GetMethod("BuildShop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
+		shop.TutorialBird = Bird();
+		shop.BlinkingText = Blinking();
+		shop.TutorialClickDisabler = ClickDisabler();
+		shop.TutorialBGDarkener = new GameObject("TutorialBGDarkener");
+		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
+	}
+
+	static bool RunUntil(Func<bool> done, int seconds = 20)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done() && DateTime.Now < end)
+		{
+			Host.Tick();
+			System.Threading.Thread.Sleep(5);
+		}
+		return done();
+	}
+
+	[Fact]
+	public void Job1_AFreshInstallStartsTheFirstRulesTutorialAgainstTheScriptedOpponent()
+	{
+		Boot();
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		// The tutorial screen's play button.
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
+		Game game = Game.Instance;
+		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
+		Assert.IsType<TutorialOpponent>(game.OpposingPlayer);
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(Customization.tutorialOne);
+		// Its first step: the bird greets the player.
+		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
+		Assert.Contains(Translations.GetString(1461).ToUpper(), MainGameUIController.Instance.TutorialBird.bubbleTextGO.GetComponent<SpriteText>().Text);
+
+		// The turn ended at once: TutorialOpponent plays its scripted deploy and move, and each
+		// move it shows text for moves the tutorial on through its steps of that turn.
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => Host.Exceptions.Count > 0 || game.TurnNumber == 2 && TutorialUIController.Instance.TurnPart >= 2 && game.Grid.GetCreaturesForPlayer(PID.P2).Count == 1 && !(game.Grid.GetCreaturesForPlayer(PID.P2)[0].HostNode is Stronghold)));
+		Assert.Equal(70, game.Grid.GetCreaturesForPlayer(PID.P2)[0].CardClass);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job2_TheStarterMatchWonAfterTheRulesTutorialsEndsTheTutorialForGood()
+	{
+		// The rules tutorials were done on this device before.
+		Boot(TutorialManager.TutorialProgress.RULES_1, TutorialManager.TutorialProgress.RULES_2, TutorialManager.TutorialProgress.RULES_3);
+		LogIn();
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance.TurnNumber == 1));
+		Game game = Game.Instance;
+		Assert.Equal(TutorialManager.TutorialProgress.AI_STARTER, TutorialManager.Instance.CurrentTutorial);
+		Assert.IsType<AIOpponent>(game.OpposingPlayer);
+		Assert.False(Customization.tutorialOne || Customization.tutorialTwo || Customization.tutorialThree);
+
+		// The AI leaves: won, the starter match is done; the result screen goes on to the tutorial.
+		game.PlayController.Forfeit(PID.P2);
+		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.RESULT && !UIManager.instance.blockInput));
+		Assert.True(GameObject.Find("BackToMenuButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial" && server.TutorialOf(Email).Done.Contains((int)TutorialManager.TutorialProgress.AI_STARTER)));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.AI_STARTER));
+
+		// Nothing is left: the login screen, and so on every later start.
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen));
+		Assert.False(TutorialManager.GameStarted);
+		ConnectionManager.ResetSession();
+		Player.Boot(server.URL, dataFolder);
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job3_SkippingTheTutorialTellsTheServerAndTheLoginScreenFollowsFromThenOn()
+	{
+		Boot();
+		LogIn();
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		// The tutorial screen's skip button.
+		StateMachine.Trigger(SM_EVENTS.TutorialExit);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen && server.TutorialOf(Email).Skipped));
+
+		// The next start goes to the login screen.
+		ConnectionManager.ResetSession();
+		Player.Boot(server.URL, dataFolder);
+		Assert.True(Player.Press("buttonPressedForward"));
+		Host.RunFrames(50);
+		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void Job4_TheShopTutorialGivesTheFreeBoosterAndTheTutorialEliteCard()
+	{
+		Boot();
+		LogIn();
+		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new System.Collections.Generic.List<DeckData>());
+		int before = server.PoolOf(Email).Values.Sum();
+		// Chosen in the help menu's tutorial list, then the tutorial screen leads to the shop.
+		TutorialManager.startedFromMenu = true;
+		TutorialManager.Instance.CurrentTutorial = TutorialManager.TutorialProgress.SHOP_BOOSTER;
+		StateMachine.Trigger(SM_EVENTS.ShopScreen);
+
+		// The free booster joins the pool, once.
+		Assert.True(RunUntil(() => server.TutorialOf(Email).BoosterChosen && CardStorage.Instance.GetCardPool().Values.Sum() == before + 10));
+		Assert.Equal(before + 10, server.PoolOf(Email).Values.Sum());
+		Assert.True(MainSupport.boosterChosen);
+
+		// The elite card the player picks joins it too.
+		Card elite = CardManager.GetCopyOfCard(CardManager.NormalToElite.First(e => !(CardManager.GetReferenceCard(e.Key) is Hero)).Value);
+		TutorialUIController.Instance.SetFreeEliteCard(elite);
+		Assert.True(RunUntil(() => CardStorage.Instance.GetCardPool().ContainsKey(elite.CardClass)));
+		Assert.Equal(elite.CardClass, server.TutorialOf(Email).FreeElite);
+
+		// A tap goes on: the booster tutorial is done and the tutorial screen follows.
+		Host.RunFrames(40);
+		Assert.True(Shop.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.SHOP_BOOSTER));
+		Assert.Empty(Host.Exceptions);
+	}
+}
