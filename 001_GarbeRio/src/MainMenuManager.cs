@@ -109,7 +109,7 @@ public class MainMenuManager : MonoBehaviour
 
             // The email reminder needs a password set, an account name that fails the email format
             // check, no popup yet this run, and the saved reminder still on.
-            if(SaveManager.GetPasswordSet() && !Validation._EmailFormat(MainSupport.AccountName) && !MainSupport.emailPopupShown && SaveManager.GetEmailReminder())
+            if(SaveManager.GetPasswordSet() && !Validation._EmailFormat(MainSupport.AccountName ?? string.Empty) && !MainSupport.emailPopupShown && SaveManager.GetEmailReminder())
             {
                 SimplePopup popup = SimplePopup._PopupSmall();
 

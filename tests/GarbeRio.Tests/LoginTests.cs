@@ -334,6 +334,8 @@ public class LoginTests : IDisposable {
                 Assert.Equal("Annie/ann@example.org", infoName);
 
                 LogIn("Annie", "pw3");
+                Host.RunFrames(2);
+                Assert.Empty(Host.Exceptions);
         }
 
         [Fact]
