@@ -240,20 +240,8 @@ public partial class GameServer
     void StartFriendMatch(FriendMatchData data)
     {
         StartedFriendMatches.Add(data);
-        var match = new OnlineMatch { Seed = random.Next() };
-        match.Players[0] = AccountOf(data.senderId);
-        match.Decks[0] = DeckOf(data.senderId, data.senderDeckId);
-        match.Players[1] = AccountOf(data.receiverId);
-        match.Decks[1] = DeckOf(data.receiverId, data.receiverDeckId);
-        for (int side = 0; side < 2; side++)
-        {
-            int id = side == 0 ? 20000 : 40000;
-            foreach (CardCountData ccd in match.Decks[side].cards)
-                for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
-            match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
-        }
-        OnlineMatches.Add(match);
-        Push(match.Players[0], new StartGameMessage());
+        StartOnlineMatch(AccountOf(data.senderId), DeckOf(data.senderId, data.senderDeckId), AccountOf(data.receiverId), DeckOf(data.receiverId, data.receiverDeckId));
+        Push(AccountOf(data.senderId), new StartGameMessage());
     }
 
     void FriendGameCancelled(FriendMatchData data)

@@ -104,13 +104,13 @@ public partial class GameServer
         {
             var waiting = quickMatchQueue[0];
             quickMatchQueue.RemoveAt(0);
-            StartOnlineMatch(waiting.Key, waiting.Value, account, deck);
+            foreach (Account player in StartOnlineMatch(waiting.Key, waiting.Value, account, deck).Players) Push(player, new StartGameMessage());
         }
         return new WaitForQuickMatchReply { maxWaitTime = QuickMatchWaitTime };
     }
 
-    // A match of these two accounts with these decks (the first plays first): each gets
-    // StartGameMessage through its poll. Friend matches start here too.
+    // A match of these two accounts with these decks (the first plays first), each side's pile
+    // dealt; the callers tell the players. Friend matches start here too.
     OnlineMatch StartOnlineMatch(Account p1, DeckData deck1, Account p2, DeckData deck2)
     {
         var match = new OnlineMatch { Seed = random.Next() };
@@ -125,7 +125,6 @@ public partial class GameServer
             foreach (CardCountData ccd in match.Decks[side].cards)
                 for (int i = 0; i < ccd.count; i++) match.Piles[side].Add(new CardData(id++, ccd.cardClass));
             match.Piles[side] = match.Piles[side].OrderBy(c => random.Next()).ToList();
-            Push(match.Players[side], new StartGameMessage());
         }
         OnlineMatches.Add(match);
         return match;
