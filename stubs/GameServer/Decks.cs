@@ -13,14 +13,15 @@ public partial class GameServer
     public const string NoSuchDeckError = "No such deck";
     public const string DefaultDeckChosenError = "Default deck already chosen";
 
-    // The starter decks by hero: card class, count pairs (hero 65's: 30 of the cards that decks 50 and 47
-    // hold).
+    // The starter decks by hero: card class, count pairs, 30 cards each as a deck needs (the predefined
+    // decks with a second copy of their first single cards; hero 65's: 30 of the cards that decks 50 and
+    // 47 hold).
     static readonly Dictionary<int, int[]> StarterDecks = new Dictionary<int, int[]>
     {
-        { 62, new[] { 11,2, 15,2, 16,2, 32,2, 33,1, 34,3, 35,1, 36,2, 37,1, 46,1, 48,1, 51,2, 55,1, 58,2, 59,1, 63,1 } },
-        { 13, new[] { 7,2, 9,1, 11,2, 12,2, 15,2, 16,2, 31,2, 32,1, 34,2, 36,1, 46,2, 51,1, 55,1, 58,1, 59,1, 63,1 } },
-        { 50, new[] { 19,3, 20,1, 22,1, 25,2, 26,1, 27,1, 38,1, 39,2, 40,2, 42,3, 43,1, 45,1, 49,2, 53,2, 57,1, 60,1, 61,1 } },
-        { 47, new[] { 19,2, 22,2, 25,1, 26,1, 27,1, 38,1, 39,3, 40,1, 41,2, 42,1, 43,1, 44,2, 45,1, 49,1, 52,2, 53,1, 57,1, 60,1, 61,2 } },
+        { 62, new[] { 11,2, 15,2, 16,2, 32,2, 33,2, 34,3, 35,2, 36,2, 37,2, 46,2, 48,2, 51,2, 55,1, 58,2, 59,1, 63,1 } },
+        { 13, new[] { 7,2, 9,2, 11,2, 12,2, 15,2, 16,2, 31,2, 32,2, 34,2, 36,2, 46,2, 51,2, 55,2, 58,2, 59,1, 63,1 } },
+        { 50, new[] { 19,3, 20,2, 22,2, 25,2, 26,2, 27,2, 38,1, 39,2, 40,2, 42,3, 43,1, 45,1, 49,2, 53,2, 57,1, 60,1, 61,1 } },
+        { 47, new[] { 19,2, 22,2, 25,2, 26,2, 27,2, 38,1, 39,3, 40,1, 41,2, 42,1, 43,1, 44,2, 45,1, 49,1, 52,2, 53,1, 57,1, 60,1, 61,2 } },
         { 65, new[] { 19,2, 20,2, 22,2, 26,2, 38,2, 39,2, 40,2, 41,1, 42,2, 43,2, 44,2, 45,1, 49,2, 52,2, 57,1, 60,2, 61,1 } },
     };
 

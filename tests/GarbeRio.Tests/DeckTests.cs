@@ -349,9 +349,9 @@ public class DeckTests : IDisposable {
 		EditorDeckEdit deck = DeckEditor.Instance.deckEdit;
 		EditorCardPoolEdit pool = DeckEditor.Instance.cardPoolEdit;
 
-		// Hero and 25 cards, sorted (hero first), eight a page.
+		// Hero and 30 cards, sorted (hero first), eight a page.
 		List<Card> all = Items(deck).Select(i => i.GetComponent<IfCard>().Card).ToList();
-		Assert.Equal(26, all.Count);
+		Assert.Equal(31, all.Count);
 		Assert.Equal(62, all[0].CardClass);
 		List<Card> sorted = new List<Card>(all);
 		sorted.Sort(DeckEditor.CardSorter);
@@ -369,7 +369,7 @@ public class DeckTests : IDisposable {
 		Tap(item);
 		Tap(item);
 		Assert.Equal(inDeck - 1, DeckCounts().ContainsKey(removed) ? DeckCounts()[removed] : 0);
-		Assert.Equal(25, Items(deck).Count);
+		Assert.Equal(30, Items(deck).Count);
 		Host.RunFrames(1);
 
 		// Move by drag down onto the pool.
@@ -377,7 +377,7 @@ public class DeckTests : IDisposable {
 		int moved = item.GetComponent<IfCard>().Card.CardClass;
 		int poolCount = pool.GetCardCount(moved);
 		Assert.True(DragTo(item, 42));
-		Assert.Equal(24, Items(deck).Count);
+		Assert.Equal(29, Items(deck).Count);
 		Assert.Equal(poolCount + 1, pool.GetCardCount(moved));
 
 		// The pool showed the page the card went back to; it pages too.
@@ -405,7 +405,7 @@ public class DeckTests : IDisposable {
 		Assert.True(Player.Press("buttonDeckManagerExitAndSave"));
 		Assert.True(RunUntil(() => DeckEditor.Instance.SubState == DeckEditor.SUB_STATE.MAIN));
 		DeckData saved = ServerDeckIn(0);
-		Assert.Equal(23, saved.cards.Sum(c => c.count));
+		Assert.Equal(28, saved.cards.Sum(c => c.count));
 		Assert.Equal(inDeck - 1 - (moved == removed ? 1 : 0), Count(saved, removed));
 		Assert.Empty(Host.Exceptions);
 	}
@@ -442,12 +442,13 @@ public class DeckTests : IDisposable {
 		Tap(GameObject.Find("Symbol1"));
 		Tap(PoolItem(62));
 
-		// Card 33: one copy in the pool. Once it is in the deck, neither a tap nor a drag adds it.
+		// Card 33: two copies in the pool. Once both are in the deck, neither a tap nor a drag adds it.
 		Tap(ShowPoolItem(33));
+		Tap(PoolItem(33));
 		Assert.Equal("0", RingCount(PoolItem(33)));
 		Tap(PoolItem(33));
 		Assert.True(DragTo(PoolItem(33), 58));
-		Assert.Equal(1, DeckCounts()[33]);
+		Assert.Equal(2, DeckCounts()[33]);
 
 		// Card 11: four copies, but a deck holds three at most.
 		for (int i = 0; i < 4; i++)
@@ -466,19 +467,11 @@ public class DeckTests : IDisposable {
 	}
 
 	[Fact]
-	public void AShortDeckIsRefusedAndADeckChangedOfflineIsUploadedBeforeTheMatch() {
+	public void ADeckChangedOfflineIsUploadedBeforeTheMatch() {
 		Boot();
 		LogIn();
 		ServerDeck(62);
 		OpenDeckManager();
-		string error = null;
-		int serverCardsAtStart = -1;
-		var handler = new MatchHandler(e => error = e, s => { });
-		handler.Started = () => serverCardsAtStart = ServerDeckIn(0).cards.Sum(c => c.count);
-
-		// The starter deck holds 25 cards; a deck needs 30.
-		handler.SelectDeck(0);
-		Assert.Equal(Translations.GetString(Messages.YouNeedCardsToBuildDeck), error);
 
 		// Five cards more, saved on this device only (the server's copy is older), then the
 		// program starts again.
@@ -491,16 +484,17 @@ public class DeckTests : IDisposable {
 		Boot();
 		LogIn();
 		OpenDeckManager();
-		Assert.Equal(25, ServerDeckIn(0).cards.Sum(c => c.count));
+		Assert.Equal(30, ServerDeckIn(0).cards.Sum(c => c.count));
 		Assert.True(CardStorage.Instance.IsDeckModified(0));
 
-		error = null;
-		handler = new MatchHandler(e => error = e, s => { });
+		string error = null;
+		int serverCardsAtStart = -1;
+		var handler = new MatchHandler(e => error = e, s => { });
 		handler.Started = () => serverCardsAtStart = ServerDeckIn(0).cards.Sum(c => c.count);
 		handler.SelectDeck(0);
 		Assert.True(RunUntil(() => serverCardsAtStart != -1 || error != null));
 		Assert.Null(error);
-		Assert.Equal(30, serverCardsAtStart);
+		Assert.Equal(35, serverCardsAtStart);
 		Assert.False(CardStorage.Instance.IsDeckModified(0));
 		Assert.Empty(Host.Exceptions);
 	}

@@ -378,13 +378,11 @@ public class FriendTests : IDisposable
 
 	// ---- friend matches ----
 
-	// Ann and Bob have a deck of 30 cards; Ann's program has loaded hers (as the deck manager does).
+	// Ann and Bob have chosen their starter deck; Ann's program has loaded hers (as the deck manager does).
 	void Decks()
 	{
-		var cards = server.CollectionOf("Ann").Pool.Where(c => c.Key != 62 && c.Key != 13 && c.Key != 50 && c.Key != 47).SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30)
-			.GroupBy(c => c).Select(g => new CardCountData(g.Key, g.Count())).ToList();
-		Assert.Null(As<SaveDeckReply>(ConnectionManager.SessionId, new SaveDeckMessage { deck = new DeckData(-1, 0, 62, cards, DateTime.UtcNow) }).error);
-		Assert.Null(Bob<SaveDeckReply>(new SaveDeckMessage { deck = new DeckData(-1, 0, 62, cards, DateTime.UtcNow) }).error);
+		Assert.Null(As<ChooseDefaultDeckReply>(ConnectionManager.SessionId, new ChooseDefaultDeckMessage { heroId = 62 }).error);
+		Assert.Null(Bob<ChooseDefaultDeckReply>(new ChooseDefaultDeckMessage { heroId = 62 }).error);
 		bool loaded = false;
 		MessageCreator._GetDecksAndCardPool((error, pool, decks) => { CardStorage.Instance.InitializeCards(pool, decks); loaded = true; });
 		Assert.True(RunUntil(() => loaded));
