@@ -51,13 +51,15 @@ public static class CardToPrefab {
 	/// <summary>
 	/// mini: the board's small card, else the hand's. inMatch: the card takes part in the match
 	/// (IfMainGameCard or IfMiniCard, with its button). zoomed: the zoomed picture. button: a
-	/// UIButton on a card outside the match.
+	/// UIButton on a card outside the match. The copy is named as Unity names a prefab's copy
+	/// ("Card12(Clone)", "miniCard12(Clone)"): the tutorial finds the views by these names.
 	/// </summary>
 	public static GameObject getPrefabFor(Card card, bool mini, bool inMatch, bool zoomed, bool button) {
 		if (zoomed) {
 			return GetZoomedCard(card);
 		}
 		GameObject go = Load(mini ? "Cards/Mini/" : "Cards/", card);
+		go.name = (mini ? "miniCard" : "Card") + card.CardClass + "(Clone)";
 		if (inMatch) {
 			go.SetActive(false);
 			go.AddComponent<UIButton>();
