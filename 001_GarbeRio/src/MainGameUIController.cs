@@ -510,7 +510,8 @@ public class MainGameUIController : MonoBehaviour {
 			_game.TurnChangedEvent += HandleTurnChanged;
 			_game.GameOverEvent += HandleGameOver;
 			_game.PlayController.FightStartingEvent += HandleFightStarting;
-			_game.PlayController.FightOverEvent += HandleFightOver;
+			Customization.FightEvent += HandleFightOver;
+			_game.LocalPlayer.DrewCardFromDeckEvent += HandleDrewCard;
 			_handlersRegistered = true;
 		}
 	}
@@ -526,7 +527,8 @@ public class MainGameUIController : MonoBehaviour {
 			_game.TurnChangedEvent -= HandleTurnChanged;
 			_game.GameOverEvent -= HandleGameOver;
 			_game.PlayController.FightStartingEvent -= HandleFightStarting;
-			_game.PlayController.FightOverEvent -= HandleFightOver;
+			Customization.FightEvent -= HandleFightOver;
+			_game.LocalPlayer.DrewCardFromDeckEvent -= HandleDrewCard;
 			_handlersRegistered = false;
 		}
 	}
@@ -546,8 +548,19 @@ public class MainGameUIController : MonoBehaviour {
 		OngoingFight = true;
 	}
 
-	private void HandleFightOver() {
+	/// <summary>
+	/// A fight is over when the engine has resolved it (FightOverEvent comes only when the
+	/// attacker moves on).
+	/// </summary>
+	private void HandleFightOver(Creature attacker, Customization.FightEventHelper attackerDamage, Creature defender, Customization.FightEventHelper defenderDamage) {
 		OngoingFight = false;
+	}
+
+	/// <summary>
+	/// A drawn card has its view at once: the tutorial looks it up right after the draw.
+	/// </summary>
+	private void HandleDrewCard(Player.PLAYER_ID player, Card card) {
+		SyncViews();
 	}
 
 	/// <summary>
