@@ -150,8 +150,30 @@ public class TutorialTests : IDisposable
 		return done();
 	}
 
+	// A card's view, by the name the tutorial's steps look it up with.
+	static UIButton View(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		return go == null ? null : go.GetComponent<UIButton>();
+	}
+
+	// The card the tutorial points at is tapped, then the node it goes to.
+	static void Play(string view, Node node)
+	{
+		Assert.True(RunUntil(() => View(view) != null), view);
+		Host.RunFrames(2);
+		Assert.True(View(view).Tap());
+		Host.RunFrames(16);
+		Assert.True(MainGameUIController.Instance.grid.IfNodes.First(n => n.node == node).GetComponent<UIButton3D>().Tap());
+	}
+
+	static bool AtStep(Game game, int turn, int part)
+	{
+		return Host.Exceptions.Count > 0 || game.TurnNumber == turn && TutorialUIController.Instance.TurnPart == part;
+	}
+
 	[Fact]
-	public void Job1_AFreshInstallStartsTheFirstRulesTutorialAgainstTheScriptedOpponent()
+	public void Job1_AFreshInstallPlaysTheFirstRulesTutorialAgainstTheScriptedOpponentThenTheNextOpens()
 	{
 		Boot();
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
@@ -167,12 +189,47 @@ public class TutorialTests : IDisposable
 		// Its first step: the bird greets the player.
 		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
 		Assert.Contains(Translations.GetString(1461).ToUpper(), MainGameUIController.Instance.TutorialBird.bubbleTextGO.GetComponent<SpriteText>().Text);
+		// The column of the board: the enemy stronghold, the middle node, the own stronghold.
+		Node enemyStronghold = game.Grid.GetNode(2, 1), middle = game.Grid.GetNode(2, 2), stronghold = game.Grid.GetNode(2, 3);
 
-		// The turn ended at once: TutorialOpponent plays its scripted deploy and move, and each
-		// move it shows text for moves the tutorial on through its steps of that turn.
+		// Turn 1: the card the tutorial draws is deployed, then moved to the middle.
+		Play("Card70(Clone)", stronghold);
+		Assert.True(RunUntil(() => AtStep(game, 1, 3)));
+		Play("miniCard70(Clone)", middle);
+		Assert.True(RunUntil(() => AtStep(game, 1, 5)));
 		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
-		Assert.True(RunUntil(() => Host.Exceptions.Count > 0 || game.TurnNumber == 2 && TutorialUIController.Instance.TurnPart >= 2 && game.Grid.GetCreaturesForPlayer(PID.P2).Count == 1 && !(game.Grid.GetCreaturesForPlayer(PID.P2)[0].HostNode is Stronghold)));
-		Assert.Equal(70, game.Grid.GetCreaturesForPlayer(PID.P2)[0].CardClass);
+
+		// Turn 2: TutorialOpponent deploys the same card and attacks; both die, and the board goes on.
+		Assert.True(RunUntil(() => AtStep(game, 3, 1)));
+		Assert.Empty(game.Grid.GetAllCreatures());
+		Assert.Equal(70, game.LocalPlayer.Graveyard.cards.Single().CardClass);
+		Assert.False(MainGameUIController.Instance.OngoingFight);
+
+		// Turn 3: the next drawn card goes the same way.
+		Play("Card76(Clone)", stronghold);
+		Assert.True(RunUntil(() => AtStep(game, 3, 2)));
+		Play("miniCard76(Clone)", middle);
+		Assert.True(RunUntil(() => AtStep(game, 3, 3)));
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+
+		// Turn 4: the opponent's attacker dies against it; turn 5: it takes the enemy stronghold.
+		Assert.True(RunUntil(() => AtStep(game, 5, 4), 30));
+		Assert.Equal(PID.P1, middle.Card.Owner);
+		Assert.Empty(game.Grid.GetCreaturesForPlayer(PID.P2));
+		Play("miniCard76(Clone)", enemyStronghold);
+		Assert.True(game.IsGameOver());
+		Assert.True(RunUntil(() => AtStep(game, 5, 5)));
+
+		// A tap goes on: RULES_1 is done, the tutorial screen follows and its play button opens RULES_2.
+		Host.RunFrames(40);
+		Assert.True(MainGameUIController.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.RULES_1));
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance != game && Game.Instance.TurnNumber == 1));
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_2, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(Customization.tutorialTwo);
+		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
 		Assert.Empty(Host.Exceptions);
 	}
 
