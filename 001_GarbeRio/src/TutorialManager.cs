@@ -135,10 +135,17 @@ namespace GarbeRio.GameEngine
 		}
 
 		/// <summary>
-		/// The cards each rules tutorial has the player draw, in the order its steps draw them.
+		/// The cards each rules tutorial has the player draw, in the order its steps draw them. The
+		/// opponent draws the same, but in RULES_2, where TutorialOpponentMoves plays the card it
+		/// drew last (the hand lists it first) as a spell on turn 6, one that destroys the player's
+		/// creatures, and deploys a creature on turn 8.
 		/// </summary>
-		private static int[] ScriptedDraws(TutorialScenario.TutorialScenarioType scenario)
+		private static int[] ScriptedDraws(TutorialScenario.TutorialScenarioType scenario, bool opponent)
 		{
+			if (opponent && scenario == TutorialScenario.TutorialScenarioType.RULES_2)
+			{
+				return new int[] { 17, 17, 18, 17 };
+			}
 			switch (scenario)
 			{
 				case TutorialScenario.TutorialScenarioType.RULES_1:
@@ -177,16 +184,17 @@ namespace GarbeRio.GameEngine
 			{
 				// Each card is put on top of the deck, so the first draw goes in last.
 				int heroId;
-				List<Deck.CardInfo> cards = CardManager.GetDeck(99999, out heroId);
-				int[] draws = ScriptedDraws(scenarioType);
-				for (int i = draws.Length - 1; i >= 0; i--)
+				foreach (Player side in new Player[] { player, opponent })
 				{
-					cards.Add(new Deck.CardInfo(draws[i]));
+					List<Deck.CardInfo> cards = CardManager.GetDeck(99999, out heroId);
+					int[] draws = ScriptedDraws(scenarioType, side == opponent);
+					for (int i = draws.Length - 1; i >= 0; i--)
+					{
+						cards.Add(new Deck.CardInfo(draws[i]));
+					}
+					side.SetHeroCardWithClass(heroId);
+					side.InitDeckWithoutShuffle(cards);
 				}
-				player.SetHeroCardWithClass(heroId);
-				player.InitDeckWithoutShuffle(cards);
-				opponent.SetHeroCardWithClass(heroId);
-				opponent.InitDeckWithoutShuffle(cards);
 			}
 			game.InitGrid(TutorialScenario.GetLayout(scenarioType));
 
