@@ -95,6 +95,7 @@ public class TutorialTests : IDisposable
 		}
 		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
 		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
+		Host.AddPrefab("Support/TutorialParticles", root => Child(root, "Particles").AddComponent<ParticleSystem>());
 	}
 
 	static TutorialBird Bird()
@@ -172,23 +173,28 @@ public class TutorialTests : IDisposable
 		return Host.Exceptions.Count > 0 || game.TurnNumber == turn && TutorialUIController.Instance.TurnPart == part;
 	}
 
-	[Fact]
-	public void Job1_AFreshInstallPlaysTheFirstRulesTutorialAgainstTheScriptedOpponentThenTheNextOpens()
+	static void Step(Game game, int turn, int part, int seconds = 20)
 	{
-		Boot();
-		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+		Assert.True(RunUntil(() => AtStep(game, turn, part), seconds));
+	}
 
-		// The tutorial screen's play button.
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
-		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
-		Game game = Game.Instance;
-		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
-		Assert.IsType<TutorialOpponent>(game.OpposingPlayer);
-		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
-		Assert.True(Customization.tutorialOne);
-		// Its first step: the bird greets the player.
-		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
-		Assert.Contains(Translations.GetString(1461).ToUpper(), MainGameUIController.Instance.TutorialBird.bubbleTextGO.GetComponent<SpriteText>().Text);
+	// A button or card view the tutorial points at, by its name.
+	static void Tap(string name)
+	{
+		Assert.True(RunUntil(() => GameObject.Find(name) != null), name);
+		Host.RunFrames(2);
+		Assert.True(GameObject.Find(name).GetComponent<UIButton>().Tap());
+		Host.RunFrames(5);
+	}
+
+	static void TapNode(Node node)
+	{
+		Assert.True(MainGameUIController.Instance.grid.IfNodes.First(n => n.node == node).GetComponent<UIButton3D>().Tap());
+	}
+
+	// RULES_1 played from its first step to its victory step.
+	static void PlayRules1(Game game)
+	{
 		// The column of the board: the enemy stronghold, the middle node, the own stronghold.
 		Node enemyStronghold = game.Grid.GetNode(2, 1), middle = game.Grid.GetNode(2, 2), stronghold = game.Grid.GetNode(2, 3);
 
@@ -219,14 +225,149 @@ public class TutorialTests : IDisposable
 		Play("miniCard76(Clone)", enemyStronghold);
 		Assert.True(game.IsGameOver());
 		Assert.True(RunUntil(() => AtStep(game, 5, 5)));
+	}
 
-		// A tap goes on: RULES_1 is done, the tutorial screen follows and its play button opens RULES_2.
+	// RULES_2 on its board: the own stronghold, the resource location left of the column, the
+	// deployment location above it, and the column up to the enemy stronghold.
+	static void PlayRules2(Game game)
+	{
+		Node stronghold = game.Grid.GetNode(2, 4), resource = game.Grid.GetNode(1, 3), deployment = game.Grid.GetNode(1, 2);
+		Node[] column = Enumerable.Range(0, 4).Select(y => game.Grid.GetNode(2, y)).ToArray();
+
+		// Turns 1 and 3: the drawn creature goes forward, then onto the resource location.
+		Play("Card17(Clone)", stronghold);
+		Step(game, 1, 3);
+		Play("miniCard17(Clone)", column[3]);
+		Step(game, 1, 4);
+		Tap("EndTurnButton");
+		Step(game, 3, 1);
+		Play("miniCard17(Clone)", resource);
+		Step(game, 3, 2);
+		Tap("EndTurnButton");
+
+		// Turn 5: the next creature's ability weakens the enemy in the middle; the first takes the
+		// deployment location.
+		Step(game, 5, 1);
+		Play("Card15(Clone)", stronghold);
+		Step(game, 5, 2);
+		Play("miniCard15(Clone)", column[3]);
+		Step(game, 5, 4);
+		Tap("miniCard15(Clone)");
+		Tap("AbilityButton");
+		Step(game, 5, 5);
+		TapNode(column[2]);
+		Step(game, 5, 6);
+		Assert.Equal(1, ((CreatureStats)((Creature)column[2].Card).GetActiveStats()).strength);
+		Play("miniCard17(Clone)", deployment);
+		Step(game, 5, 7);
+		Tap("EndTurnButton");
+
+		// Turn 6: the opponent's spell destroys both; turn 7: the new creature, deployed on the
+		// deployment location, beats the weakened enemy.
+		Step(game, 7, 1);
+		Assert.Empty(game.Grid.GetCreaturesForPlayer(PID.P1));
+		Play("Card10(Clone)", deployment);
+		Step(game, 7, 2);
+		Play("miniCard10(Clone)", column[2]);
+		Step(game, 7, 3);
+		Assert.Empty(game.Grid.GetCreaturesForPlayer(PID.P2));
+		Tap("EndTurnButton");
+
+		// Turn 9: a spell on it, then it beats the creature the opponent brought; turn 11: it takes
+		// the enemy stronghold.
+		Step(game, 9, 1);
+		Tap("Card59(Clone)");
+		Tap("AbilityButton");
+		Step(game, 9, 2);
+		TapNode(column[2]);
+		Step(game, 9, 3);
+		Play("miniCard10(Clone)", column[1]);
+		Step(game, 9, 4);
+		Assert.Equal(PID.P1, column[1].Card.Owner);
+		Tap("EndTurnButton");
+		Step(game, 11, 2);
+		Play("miniCard10(Clone)", column[0]);
+		Assert.True(game.IsGameOver());
+		Step(game, 11, 3);
+	}
+
+	// RULES_3 on a single column from the own stronghold (y 4) to the enemy's (y 0).
+	static void PlayRules3(Game game)
+	{
+		Node[] column = Enumerable.Range(0, 5).Select(y => game.Grid.GetNode(2, y)).ToArray();
+
+		// Turn 1: two cards drawn; the one the hero's loyalty pays for goes forward, the other is
+		// deployed behind it; turn 3 both go forward.
+		Step(game, 1, 3);
+		Play("Card28(Clone)", column[4]);
+		Step(game, 1, 4);
+		Play("miniCard28(Clone)", column[3]);
+		Step(game, 1, 5);
+		Play("Card27(Clone)", column[4]);
+		Step(game, 1, 6);
+		Tap("EndTurnButton");
+		Step(game, 3, 1);
+		Play("miniCard28(Clone)", column[2]);
+		Step(game, 3, 2);
+		Play("miniCard27(Clone)", column[3]);
+		Step(game, 3, 3);
+		Tap("EndTurnButton");
+
+		// Turn 5: the hero's ability destroys the enemy the opponent brought; both go forward; turn
+		// 7: the enemy stronghold is taken.
+		Step(game, 5, 1);
+		Tap("HeroButton");
+		Step(game, 5, 2);
+		Tap("AbilityButton");
+		Step(game, 5, 3);
+		TapNode(column[1]);
+		Step(game, 5, 5);
+		Assert.Empty(game.Grid.GetCreaturesForPlayer(PID.P2));
+		Play("miniCard28(Clone)", column[1]);
+		Step(game, 5, 6);
+		Play("miniCard27(Clone)", column[2]);
+		Step(game, 5, 7);
+		Tap("EndTurnButton");
+		Step(game, 7, 1);
+		Play("miniCard28(Clone)", column[0]);
+		Assert.True(game.IsGameOver());
+		Step(game, 7, 2);
+	}
+
+	// A tap after the victory: the tutorial is done and the tutorial screen follows; its play
+	// button opens the next tutorial match.
+	static Game NextTutorial(Game game, TutorialManager.TutorialProgress done)
+	{
 		Host.RunFrames(40);
 		Assert.True(MainGameUIController.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
-		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.RULES_1));
+		Assert.True(TutorialManager.Instance.IsTutorialDone(done));
 		StateMachine.Trigger(SM_EVENTS.TutorialGame);
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance != game && Game.Instance.TurnNumber == 1));
+		return Game.Instance;
+	}
+
+	[Fact]
+	public void Job1_AFreshInstallPlaysTheFirstRulesTutorialAgainstTheScriptedOpponentThenTheNextOpens()
+	{
+		Boot();
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		// The tutorial screen's play button.
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
+		Game game = Game.Instance;
+		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
+		Assert.IsType<TutorialOpponent>(game.OpposingPlayer);
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_1, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(Customization.tutorialOne);
+		// Its first step: the bird greets the player.
+		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
+		Assert.Contains(Translations.GetString(1461).ToUpper(), MainGameUIController.Instance.TutorialBird.bubbleTextGO.GetComponent<SpriteText>().Text);
+		PlayRules1(game);
+
+		// A tap goes on: RULES_1 is done, the tutorial screen follows and its play button opens RULES_2.
+		NextTutorial(game, TutorialManager.TutorialProgress.RULES_1);
 		Assert.Equal(TutorialManager.TutorialProgress.RULES_2, TutorialManager.Instance.CurrentTutorial);
 		Assert.True(Customization.tutorialTwo);
 		Assert.Equal(1, TutorialUIController.Instance.TurnPart);
@@ -234,14 +375,21 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job2_TheStarterMatchWonAfterTheRulesTutorialsEndsTheTutorialForGood()
+	public void Job2_TheThreeRulesTutorialsThenTheStarterMatchWonEndTheTutorialForGood()
 	{
-		// The rules tutorials were done on this device before.
-		Boot(TutorialManager.TutorialProgress.RULES_1, TutorialManager.TutorialProgress.RULES_2, TutorialManager.TutorialProgress.RULES_3);
+		Boot();
 		LogIn();
 		StateMachine.Trigger(SM_EVENTS.TutorialGame);
-		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance.TurnNumber == 1));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
 		Game game = Game.Instance;
+		PlayRules1(game);
+		game = NextTutorial(game, TutorialManager.TutorialProgress.RULES_1);
+		Assert.True(Customization.tutorialTwo);
+		PlayRules2(game);
+		game = NextTutorial(game, TutorialManager.TutorialProgress.RULES_2);
+		Assert.True(Customization.tutorialThree);
+		PlayRules3(game);
+		game = NextTutorial(game, TutorialManager.TutorialProgress.RULES_3);
 		Assert.Equal(TutorialManager.TutorialProgress.AI_STARTER, TutorialManager.Instance.CurrentTutorial);
 		Assert.IsType<AIOpponent>(game.OpposingPlayer);
 		Assert.False(Customization.tutorialOne || Customization.tutorialTwo || Customization.tutorialThree);
@@ -252,7 +400,12 @@ public class TutorialTests : IDisposable
 		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.RESULT && !UIManager.instance.blockInput));
 		Assert.True(GameObject.Find("BackToMenuButton").GetComponent<UIButton>().Tap());
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial" && server.TutorialOf(Email).Done.Contains((int)TutorialManager.TutorialProgress.AI_STARTER)));
-		Assert.True(TutorialManager.Instance.IsTutorialDone(TutorialManager.TutorialProgress.AI_STARTER));
+		// All four are done, on the device and on the server.
+		foreach (TutorialManager.TutorialProgress done in new[] { TutorialManager.TutorialProgress.RULES_1, TutorialManager.TutorialProgress.RULES_2, TutorialManager.TutorialProgress.RULES_3, TutorialManager.TutorialProgress.AI_STARTER })
+		{
+			Assert.True(TutorialManager.Instance.IsTutorialDone(done));
+			Assert.Contains((int)done, server.TutorialOf(Email).Done);
+		}
 
 		// Nothing is left: the login screen, and so on every later start.
 		StateMachine.Trigger(SM_EVENTS.TutorialGame);
