@@ -7,6 +7,7 @@ using GarbeRio.GameEngine;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static TestSupport;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
 
 public class EngineTests
@@ -17,28 +18,7 @@ public class EngineTests
 	// A fresh start of the player: no game, a state machine that has not run, the campaign flags off.
 	static void Boot(string server = "http://127.0.0.1:9/")
 	{
-		Game.Release();
-		ConnectionManager.ResetSession();
-		XPManager.CleanXPManager();
-		SinglePlayerGame.ResetState();
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		StateMachine.currentState = STATES.Null;
-		StateMachine.currentStateObject = null;
-		Player.Boot(server, Path.Combine(Path.GetTempPath(), "EngineTests-" + Guid.NewGuid()));
-	}
-
-	// Frames run until the condition holds (the AI thinks on its own thread).
-	static void RunUntil(Func<bool> done, int seconds = 60)
-	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (!done())
-		{
-			Assert.True(DateTime.Now < end, "timed out");
-			Host.Tick();
-			Assert.Empty(Host.Exceptions);
-			System.Threading.Thread.Sleep(5);
-		}
+		TestSupport.Boot(server, Path.Combine(Path.GetTempPath(), "EngineTests-" + Guid.NewGuid()));
 	}
 
 	// What P1's simple play did in a match.
@@ -84,7 +64,7 @@ public class EngineTests
 	static Game StartPractice()
 	{
 		Assert.True(Player.Press("buttonMainMenuPractice"));
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
 		return Game.Instance;
 	}
 
@@ -98,7 +78,7 @@ public class EngineTests
 		{
 			Assert.True(game.TurnNumber < 120, "no end");
 			if (game.PlayerIDWithTurn == PID.P1) PlayP1Turn(game, play);
-			RunUntil(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 60);
+			WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 60);
 		}
 		return play;
 	}
@@ -168,7 +148,7 @@ public class EngineTests
 		p1.ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(dominated, PID.P1)), null);
 		Assert.False(dominated.IsGameOver());
 		dominated.PlayController.EndTurn(PID.P1);
-		RunUntil(() => dominated.IsGameOver() || dominated.PlayerIDWithTurn == PID.P1);
+		WaitFor(() => dominated.IsGameOver() || dominated.PlayerIDWithTurn == PID.P1);
 		Assert.Equal(PID.P1, winner);
 		Assert.Equal(Game.VictoryType.Domination, how);
 	}
@@ -183,7 +163,7 @@ public class EngineTests
 		game.SetPlayerForID(new AIOpponent(PID.P1, game, game.PlayController), PID.P1);
 		PID? winner = null;
 		game.GameOverEvent += (w, v) => winner = w;
-		RunUntil(() => game.IsGameOver(), 300);
+		WaitFor(() => game.IsGameOver(), 300);
 		Assert.NotNull(winner);
 		Assert.True(game.TurnNumber > 2);
 	}
@@ -200,7 +180,7 @@ public class EngineTests
 		p1.SetHeroCardWithClass(62);
 		List<Deck.CardInfo> deck = Enumerable.Repeat(16, 23).Concat(new[] { 33, 35, 34, 15, 36, 37, 11 }).Select(c => new Deck.CardInfo(c)).ToList();
 		p1.InitDeckWithoutShuffle(deck);
-		RunUntil(() => game.TurnNumber > 0, 10);
+		WaitFor(() => game.TurnNumber > 0, 10);
 		PlayController pc = game.PlayController;
 		Creature c33 = (Creature)p1.HandCards.cards.First(c => c.CardClass == 33);
 		Card c35 = p1.HandCards.cards.First(c => c.CardClass == 35);
@@ -218,7 +198,7 @@ public class EngineTests
 		Assert.False(pc.ActivateAbility(PID.P1, p1.HeroCard));
 
 		pc.EndTurn(PID.P1);
-		RunUntil(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1);
+		WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1);
 		// The hero's ability is ready again in P1's next turn.
 		Assert.True(pc.ActivateAbility(PID.P1, p1.HeroCard));
 		Creature c34 = (Creature)p1.HandCards.cards.First(c => c.CardClass == 34);
@@ -241,16 +221,8 @@ public class EngineTests
 		Assert.Equal(Customization.FIGHT_RESULT.TIE, Customization.CheckFightResult(weak2, weak, out a, out d, true));
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
 	// The campaign lobby as its scene holds it (the SinglePlayerManager with the campaign's heroes under
-	// "Heroes", each named with its card class last), and the prefabs the lobby, XPManager and the deck
-	// choice load.
+	// "Heroes", each named with its card class last), and the lobby's tab prefabs.
 	static void BuildCampaign()
 	{
 		foreach (string path in new[] { "SP/EnemyTabNormal", "SP/EnemyTabLight" })
@@ -262,43 +234,6 @@ public class EngineTests
 				root.AddComponent<UIButton>();
 				root.AddComponent<EnemyTab>();
 			});
-		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
-		Host.AddPrefab("Support/Loader", root =>
-		{
-			LoaderIcon loader = root.AddComponent<LoaderIcon>();
-			MenuBackgroundAnimation animation = Child(root, "Animation").AddComponent<MenuBackgroundAnimation>();
-			animation.itemAmount = 0;
-			foreach (var field in new (string, object)[] { ("_loadingAnimation", animation), ("_cancelButton", Child(root, "Cancel").AddComponent<UIButton>()),
-				("_cancelButtonIcon", Child(root, "CancelIcon")), ("_feedbackLabel", Child(root, "Feedback").AddComponent<SpriteText>()), ("_menuBackground", Child(root, "Background")) })
-				typeof(LoaderIcon).GetField(field.Item1, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, field.Item2);
-		});
-		GameObject symbol = Host.AddPrefab("DeckSymbol", root => root.AddComponent<PackedSprite>());
-		Func<string, GameObject> listItem = path => Host.AddPrefab(path, root =>
-		{
-			root.SetActive(false);
-			DeckListItem item = root.AddComponent<DeckListItem>();
-			item.symbolPrefab = symbol;
-			item.deckName = Child(root, "Name").AddComponent<SpriteText>();
-			item.deckCards = Child(root, "Cards").AddComponent<SpriteText>();
-			item.deckMatches = Child(root, "Matches").AddComponent<SpriteText>();
-			Child(root, "Button").AddComponent<UIButton>();
-			root.SetActive(true);
-		});
-		GameObject itemNormal = listItem("DeckListItemNormal"), itemLight = listItem("DeckListItemLight");
-		Host.AddPrefab("DeckSelectionView", root =>
-		{
-			GameObject list = Child(root, "DeckScrollList");
-			MenuHeader header = Child(list, "Header").AddComponent<MenuHeader>();
-			header.Title = Child(header.gameObject, "Title").AddComponent<SpriteText>();
-			UIButton back = Child(list, "BackButton").AddComponent<UIButton>();
-			UIScrollList scroll = Child(list, "ScrollList").AddComponent<UIScrollList>();
-			DeckScrollList deckList = list.AddComponent<DeckScrollList>();
-			typeof(DeckScrollList).GetField("_header", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, header);
-			typeof(DeckScrollList).GetField("_backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, back);
-			deckList.scrollList = scroll;
-			deckList.listItemPrefabNormal = itemNormal;
-			deckList.listItemPrefabLight = itemLight;
-		});
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene =>
 		{
@@ -322,7 +257,7 @@ public class EngineTests
 	static void BackToLobby()
 	{
 		StateMachine.Trigger(SM_EVENTS.OfflineGame);
-		RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+		WaitFor(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
 		Assert.False(SinglePlayerGame.gameStarted);
 		Assert.Null(SinglePlayerGame.Instance.gameWon);
 	}
@@ -348,7 +283,7 @@ public class EngineTests
 		UIButton deck = DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Single(b => b.data is int);
 		Assert.Equal(0, deck.data);
 		Assert.True(deck.Tap());
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 30);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 30);
 		Assert.Equal(191, Game.Instance.PlayerWithID(PID.P1).HeroCard.CardClass);
 		return Game.Instance;
 	}
@@ -365,14 +300,14 @@ public class EngineTests
 			// Logged in: a campaign played with a session earns XP.
 			server.Reply(GenericServer.MessageSerializer.serialize(new GenericServer.RegisterMessage { email = "sp@example.org", password = MessageCreator.HashString("pw") }));
 			MessageCreator._LogIn(error => Assert.Null(error), "sp@example.org", "pw");
-			RunUntil(() => ConnectionManager.SessionId != -1, 10);
+			WaitFor(() => ConnectionManager.SessionId != -1, 10);
 
 			// The play menu's single player button opens the lobby; at level 1 it offers two opponents of
 			// level 1 and one of level 2 or 3, each with one star and a hero of its own.
 			StateMachine.ChangeState(STATES.PlayMenu);
-			RunUntil(() => Application.loadedLevelName == "PlayMenu", 10);
+			WaitFor(() => Application.loadedLevelName == "PlayMenu", 10);
 			Assert.True(Player.Press("buttonMainMenuOffline"));
-			RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+			WaitFor(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
 			EnemyTab[] tabs = Tabs();
 			Assert.Equal(3, tabs.Length);
 			Assert.Equal(new[] { 1, 1 }, tabs.Take(2).Select(t => t.scenario.level));
@@ -402,7 +337,7 @@ public class EngineTests
 			game = PlayAgainst(Tabs()[0]);
 			game.PlayerWithID(PID.P1).ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(game, PID.P1)), null);
 			game.PlayController.EndTurn(PID.P1);
-			RunUntil(() => game.IsGameOver(), 30);
+			WaitFor(() => game.IsGameOver(), 30);
 			Assert.True(SinglePlayerGame.Instance.gameWon);
 			Assert.Equal(650, XPManager.Instance.XPGained);
 			BackToLobby();
@@ -427,9 +362,9 @@ public class EngineTests
 		typeof(SinglePlayerManager).GetField("offlineModePopupShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		SaveManager.SetSPexperience(SPConfig.XPRequirement(19));
 		StateMachine.ChangeState(STATES.PlayMenu);
-		RunUntil(() => Application.loadedLevelName == "PlayMenu", 10);
+		WaitFor(() => Application.loadedLevelName == "PlayMenu", 10);
 		Assert.True(Player.Press("buttonMainMenuOffline"));
-		RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
+		WaitFor(() => Application.loadedLevelName == "SinglePlayerLobby" && Tabs().Length > 0, 10);
 		EnemyTab[] tabs = Tabs();
 		Assert.Equal(new[] { 19, 20, 20 }, tabs.Take(3).Select(t => t.scenario.level));
 		Assert.All(tabs, t => Assert.Equal(4, t.scenario.starRating));
@@ -441,7 +376,7 @@ public class EngineTests
 		Assert.Equal(9, ai.HandCards.cards.Concat(aiDeck.cards).Count(c => CardManager.IsElite(c.CardClass)));
 		game.PlayerWithID(PID.P1).ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(game, PID.P1)), null);
 		game.PlayController.EndTurn(PID.P1);
-		RunUntil(() => game.IsGameOver(), 30);
+		WaitFor(() => game.IsGameOver(), 30);
 		Assert.True(SinglePlayerGame.Instance.gameWon);
 		Assert.Null(XPManager.Instance.XPGained);
 		Assert.Equal(SPConfig.XPRequirement(19), SaveManager.GetSPexperience());

@@ -1,0 +1,108 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
+using GenericServer;
+using UnityEngine;
+using Xunit;
+
+// What the test classes share: the player started afresh, an account on the stand-in server, frames
+// run until something holds, and the children and fields of the objects a test builds.
+public static class TestSupport
+{
+	// The player started as a new process would be: no game, match, deck choice, card storage,
+	// managers or session left from the test before.
+	public static void Boot(string server, string dataFolder)
+	{
+		Game.Release();
+		SinglePlayerGame.ResetState();
+		ConnectionManager.ResetSession();
+		XPManager.CleanXPManager();
+		FriendMatch.Reset();
+		foreach (string field in new[] { "_deckSelectionView", "_deckScrollList", "_backButtonDelegate" })
+			SetStatic(typeof(DeckSelection), field, null);
+		SetStatic(typeof(CardStorage), "_instance", null);
+		SetStatic(typeof(QuestManager), "_instance", null);
+		SetStatic(typeof(SaveManager), "loggedOut", false);
+		ChallengePopup.Visible = false;
+		typeof(ProfileCard).GetProperty("Visible").SetValue(null, false);
+		Player.Boot(server, dataFolder);
+	}
+
+	// An account registered and logged in on the server, under a name if given; its session.
+	public static int Register(GameServer server, string email, string name = null)
+	{
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString("pw") }));
+		int session = ((LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = email, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }))).newSessionId;
+		if (name != null)
+			server.Reply(MessageSerializer.serialize(new SetUserNameMessage { sessionId = session, newUserName = name }));
+		return session;
+	}
+
+	// The account logged in by the program (the login message it sends).
+	public static void LogIn(string email)
+	{
+		string error = "none";
+		MessageCreator._LogIn(e => error = e, email, "pw");
+		Assert.True(RunUntil(() => error != "none"));
+		Assert.Null(error);
+	}
+
+	// Frames run (requests are on the wire) until the condition holds or the time is up.
+	public static bool RunUntil(Func<bool> done, int seconds = 10)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			Host.Tick();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	// Frames run until the condition holds (the AI thinks on its own thread), none throwing.
+	public static void WaitFor(Func<bool> done, int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.Now < end, "timed out");
+			Host.Tick();
+			Assert.Empty(Host.Exceptions);
+			Thread.Sleep(5);
+		}
+	}
+
+	public static void Tap(UIButton button)
+	{
+		Assert.True(button.Tap(), button.name);
+	}
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	public static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	public static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	public static void SetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+	}
+}
