@@ -9,6 +9,7 @@ using GarbeRio.GameEngine;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
 
 // Deck selection before a match, the quick match and the online match it starts. The client keeps its
@@ -66,81 +67,16 @@ public class OnlineMatchTests : IDisposable
 		}
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	static void RunUntil(Func<bool> done, int seconds = 30)
-	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (!done())
-		{
-			Assert.True(DateTime.Now < end, "timed out");
-			Host.Tick();
-			System.Threading.Thread.Sleep(2);
-		}
-	}
-
-	// The player started, its session on the server, the deck selection's prefabs and the match scene
-	// as MatchUITests builds it.
+	// The player started, its session on the server and the match scene as MatchUITests builds it.
 	void Boot(string email)
 	{
-		Game.Release();
-		SinglePlayerGame.ResetState();
-		FriendMatch.Reset();
-		foreach (string field in new[] { "_deckSelectionView", "_deckScrollList", "_backButtonDelegate" })
-			typeof(DeckSelection).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(CardStorage).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Player.Boot(server.URL, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "OnlineMatchTests-" + Guid.NewGuid()));
+		TestSupport.Boot(server.URL, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "OnlineMatchTests-" + Guid.NewGuid()));
 		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
 		server.BoardLayout = NodeGrid.GetRandomLayout();
 
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString("pw") }));
-		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = email, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
-		ConnectionManager.SessionId = login.newSessionId;
-
-		Host.AddPrefab("Support/Loader", root =>
-		{
-			LoaderIcon loader = root.AddComponent<LoaderIcon>();
-			MenuBackgroundAnimation animation = Child(root, "Animation").AddComponent<MenuBackgroundAnimation>();
-			animation.itemAmount = 0;
-			foreach (var field in new (string, object)[] { ("_loadingAnimation", animation), ("_cancelButton", Child(root, "Cancel").AddComponent<UIButton>()),
-				("_cancelButtonIcon", Child(root, "CancelIcon")), ("_feedbackLabel", Child(root, "Feedback").AddComponent<SpriteText>()), ("_menuBackground", Child(root, "Background")) })
-				typeof(LoaderIcon).GetField(field.Item1, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, field.Item2);
-		});
-		GameObject symbol = Host.AddPrefab("DeckSymbol", root => root.AddComponent<PackedSprite>());
-		Func<string, GameObject> listItem = path => Host.AddPrefab(path, root =>
-		{
-			root.SetActive(false);
-			DeckListItem item = root.AddComponent<DeckListItem>();
-			item.symbolPrefab = symbol;
-			item.deckName = Child(root, "Name").AddComponent<SpriteText>();
-			item.deckCards = Child(root, "Cards").AddComponent<SpriteText>();
-			item.deckMatches = Child(root, "Matches").AddComponent<SpriteText>();
-			Child(root, "Button").AddComponent<UIButton>();
-			root.SetActive(true);
-		});
-		GameObject itemNormal = listItem("DeckListItemNormal"), itemLight = listItem("DeckListItemLight");
-		Host.AddPrefab("DeckSelectionView", root =>
-		{
-			GameObject list = Child(root, "DeckScrollList");
-			MenuHeader header = Child(list, "Header").AddComponent<MenuHeader>();
-			header.Title = Child(header.gameObject, "Title").AddComponent<SpriteText>();
-			UIButton back = Child(list, "BackButton").AddComponent<UIButton>();
-			DeckScrollList deckList = list.AddComponent<DeckScrollList>();
-			typeof(DeckScrollList).GetField("_header", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, header);
-			typeof(DeckScrollList).GetField("_backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(deckList, back);
-			deckList.scrollList = Child(list, "ScrollList").AddComponent<UIScrollList>();
-			deckList.listItemPrefabNormal = itemNormal;
-			deckList.listItemPrefabLight = itemLight;
-		});
+		ConnectionManager.SessionId = Register(server, email);
 	}
 
 	// A deck of 30 cards of the account's pool for hero 62, saved on the device (slot 0) and not yet on
@@ -157,7 +93,7 @@ public class OnlineMatchTests : IDisposable
 	static UIButton QuickChallengeDeck(int slot)
 	{
 		StateMachine.ChangeState(STATES.PlayMenu);
-		RunUntil(() => Application.loadedLevelName == "PlayMenu");
+		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu", 30));
 		StateMachine.Trigger(SM_EVENTS.QuickChallenge);
 		Host.Tick();
 		Assert.True(DeckSelection.Visible);
@@ -195,7 +131,7 @@ public class OnlineMatchTests : IDisposable
 		// The deck the server doesn't hold yet: it is uploaded before the match is looked for with it.
 		Assert.Empty(server.CollectionOf("ann@example.org").Decks);
 		Assert.True(QuickChallengeDeckRow(0).Tap());
-		RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
 		Assert.Equal(30, server.CollectionOf("ann@example.org").Decks[0].cards.Sum(c => c.count));
 		Assert.False(CardStorage.Instance.IsDeckModified(0));
 		var opponent = new Opponent(server, "bob@example.org", 13);
@@ -217,11 +153,11 @@ public class OnlineMatchTests : IDisposable
 		Boot("ann@example.org");
 		LocalDeck();
 		Assert.True(QuickChallengeDeck(0).Tap());
-		RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
 
 		// The loader's cancel: the server takes the client off its queue.
 		Assert.True(Loader().transform.FindChild("Cancel").GetComponent<UIButton>().Tap());
-		RunUntil(() => ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
 		var opponent = new Opponent(server, "bob@example.org", 13);
 		opponent.Send(new WaitForQuickMatchMessage { deckId = opponent.Deck.deckId, clientVersion = VersionNumber.VERSION_NUMBER });
 		Assert.IsType<PollReply>(opponent.Send(new PollMessage()));
@@ -235,16 +171,16 @@ public class OnlineMatchTests : IDisposable
 		Boot("ann@example.org");
 		LocalDeck();
 		Assert.True(QuickChallengeDeck(0).Tap());
-		RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
 		var opponent = new Opponent(server, "bob@example.org", 13);
 		opponent.Send(new WaitForQuickMatchMessage { deckId = opponent.Deck.deckId, clientVersion = VersionNumber.VERSION_NUMBER });
 		Assert.IsType<StartGameMessage>(opponent.Poll());
 		Assert.Equal(2, ((InitPlayerReply)opponent.Send(new InitPlayerMessage())).myPlayerId);
 
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0
-			&& Game.Instance.LocalPlayer.HandCards.cards.Count == 7 && MainGameUIController.Instance != null);
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0
+			&& Game.Instance.LocalPlayer.HandCards.cards.Count == 7 && MainGameUIController.Instance != null, 30));
 		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
-		RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput);
+		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 30));
 		Host.RunFrames(20);
 		Game game = Game.Instance;
 		Assert.Equal(PID.P1, game.LocalPlayerID);
@@ -296,7 +232,7 @@ public class OnlineMatchTests : IDisposable
 		var deploy = Deployable(game, PID.P1, game.LocalPlayer.HandCards.cards);
 		DeployByHand(deploy.Item1, deploy.Item2);
 		Assert.Same(deploy.Item2, deploy.Item1.HostNode);
-		RunUntil(() => ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
 		DeployCreatureMessage deployed = Assert.IsType<DeployCreatureMessage>(opponent.Poll());
 		Assert.Equal(deploy.Item1.CardID, deployed.card.id);
 		Assert.Equal(game.Grid.GetIndexFromReference(deploy.Item2), new KeyValuePair<int, int>(deployed.coordinate.x, deployed.coordinate.y));
@@ -312,10 +248,10 @@ public class OnlineMatchTests : IDisposable
 		var at = game.Grid.GetIndexFromReference(theirs.Item2);
 		Assert.IsType<DeployCreatureReply>(opponent.Send(new DeployCreatureMessage { card = new CardData(theirs.Item1.CardID, theirs.Item1.CardClass), coordinate = new CoordinateData(at.Key, at.Value) }));
 		Assert.IsType<EndTurnReply>(opponent.Send(new EndTurnMessage()));
-		RunUntil(() => game.PlayerIDWithTurn == PID.P1 && game.TurnNumber == 3);
+		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1 && game.TurnNumber == 3, 30));
 		Assert.Equal(theirs.Item1.CardID, theirs.Item2.Card.CardID);
 		Assert.Equal(PID.P2, theirs.Item2.Card.Owner);
-		RunUntil(() => ConnectionManager.isEmptyBuffer());
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
 		Assert.Equal(7, game.LocalPlayer.HandCards.cards.Count);
 
 		// The client ends its turn; the opponent leaves in its own: the client wins.
@@ -325,7 +261,7 @@ public class OnlineMatchTests : IDisposable
 		PID? winner = null;
 		game.GameOverEvent += (w, v) => winner = w;
 		Assert.IsType<ForfeitReply>(opponent.Send(new ForfeitMessage()));
-		RunUntil(() => game.IsGameOver());
+		Assert.True(RunUntil(() => game.IsGameOver(), 30));
 		Assert.Equal((PID?)PID.P1, winner);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -345,7 +281,7 @@ public class OnlineMatchTests : IDisposable
 			Host.RunFrames(3);
 			var deploy = Deployable(game, PID.P1, new[] { stray });
 			DeployByHand(stray, deploy.Item2);
-			RunUntil(() => desyncs > 0);
+			Assert.True(RunUntil(() => desyncs > 0, 30));
 			Assert.Contains(Host.Exceptions, e => e is InvalidOperationException && e.Message.StartsWith("Client and server desynchronized"));
 		}
 		finally { MessageReplyHandler.DesyncronizedEvent -= desync; }
