@@ -7,6 +7,7 @@ using GarbeRio.Extraordinaries.Server;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // Friends, chat and profiles with two players. The client's statics (state machine, session, the
 // overlay's singleton) hold one player a process, so the program plays Ann and Bob's side is driven
@@ -27,40 +28,17 @@ public class FriendTests : IDisposable
 
 	// ---- the start: accounts, Ann logged in by the program and on the main menu, Bob by the server ----
 
-	int Register(string name, string email)
-	{
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = email, password = MessageCreator.HashString("pw") }));
-		int session = ((LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = email, password = MessageCreator.HashString("pw") }))).newSessionId;
-		server.Reply(MessageSerializer.serialize(new SetUserNameMessage { sessionId = session, newUserName = name }));
-		return session;
-	}
-
 	void Start()
 	{
-		ConnectionManager.ResetSession();
-		SinglePlayerGame.ResetState();
-		GarbeRio.GameEngine.Game.Release();
-		foreach (string field in new[] { "_deckSelectionView", "_deckScrollList", "_backButtonDelegate" })
-			typeof(DeckSelection).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(CardStorage).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		FriendMatch.Reset();
-		ChallengePopup.Visible = false;
-		typeof(ProfileCard).GetProperty("Visible").SetValue(null, false);
-		Register("Ann", "ann@example.org");
-		bob = Register("Bob", "bob@example.org");
+		Register(server, "ann@example.org", "Ann");
+		bob = Register(server, "bob@example.org", "Bob");
 
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
 		server.BoardLayout = GarbeRio.GameEngine.NodeGrid.GetRandomLayout();
-		Host.AddPrefab("Support/Loader", BuildLoader);
-		Host.AddPrefab("DeckSelectionView", BuildDeckSelection);
-		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
-		string error = "none";
-		MessageCreator._LogIn(e => error = e, "ann@example.org", "pw");
-		Assert.True(RunUntil(() => error != "none"));
-		Assert.Null(error);
+		LogIn("ann@example.org");
 		SinglePlayerGame.Init();
 		StateMachine.ChangeState(STATES.MainMenu);
 		Assert.True(RunUntil(() => Overlay() != null && Overlay().OverlayTitle.Text == "FRIEND LIST"));
@@ -70,44 +48,6 @@ public class FriendTests : IDisposable
 	static FriendsListHelper Overlay()
 	{
 		return UnityEngine.Object.FindObjectOfType<FriendsListHelper>();
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	// The deck choice: its list, header and back button, a row a deck.
-	static void BuildDeckSelection(GameObject root)
-	{
-		DeckScrollList decks = Child<DeckScrollList>(root, "DeckScrollList");
-		MenuHeader header = Child<MenuHeader>(decks.gameObject, "Header");
-		header.Title = Child<SpriteText>(header.gameObject, "Title");
-		header.Subtitle = Child<SpriteText>(header.gameObject, "Subtitle");
-		Set(decks, "_header", header);
-		Set(decks, "_backButton", Child<UIButton>(decks.gameObject, "Back"));
-		decks.scrollList = Child<UIScrollList>(decks.gameObject, "List");
-		decks.listItemPrefabNormal = decks.listItemPrefabLight = Host.AddPrefab("Test/DeckListItem", item =>
-		{
-			DeckListItem row = item.AddComponent<DeckListItem>();
-			row.symbolPrefab = Host.AddPrefab("Test/Symbol", symbol => symbol.AddComponent<PackedSprite>());
-			row.deckName = Child<SpriteText>(item, "Name");
-			row.deckCards = Child<SpriteText>(item, "Cards");
-			row.deckMatches = Child<SpriteText>(item, "Matches");
-			Child<UIButton>(item, "Button");
-		});
 	}
 
 	// The main menu's and the friend match screen's objects as their scenes hold them.
@@ -127,51 +67,7 @@ public class FriendTests : IDisposable
 			}
 			screen.SetActive(true);
 		}
-		if (scene != "MainMenu") return;
-		GameObject go = new GameObject("MainMenuManager");
-		go.SetActive(false);
-		MainMenuManager menu = go.AddComponent<MainMenuManager>();
-		foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
-		{
-			UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
-			Child<SpriteText>(b.gameObject, "Label");
-			Set(menu, "_" + f + "Button", b);
-		}
-		NewsView news = Child<NewsView>(go, "NewsView");
-		MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
-		background.itemAmount = 0;
-		Set(news, "_backgroundAnimation", background);
-		Set(menu, "_newsView", news);
-		GameObject main = new GameObject("Main");
-		main.transform.parent = go.transform;
-		Child<UIButton>(main, "ExitGameButton");
-		go.SetActive(true);
-	}
-
-	// The loader prefab: what LoaderIcon's fields name.
-	static void BuildLoader(GameObject root)
-	{
-		root.tag = "Loader";
-		MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
-		animation.itemAmount = 0;
-		LoaderIcon loader = root.AddComponent<LoaderIcon>();
-		Set(loader, "_loadingAnimation", animation);
-		Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
-		Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
-		Set(loader, "_cancelButtonIcon", new GameObject("CancelIcon"));
-		Set(loader, "_menuBackground", new GameObject("MenuBackground"));
-	}
-
-	// Runs frames (the friend poll goes every 2 s of game time) while requests are on the wire.
-	static bool RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
+		if (scene == "MainMenu") BuildMainMenu();
 	}
 
 	// A frame passes before the finger taps.
@@ -283,7 +179,7 @@ public class FriendTests : IDisposable
 		Assert.Equal(FriendRequestStatus.Accepted, Bob<GetFriendsReply>(new GetFriendsMessage()).friends.Single().status);
 		Assert.Equal(0, Overlay().NotificationIndicator.Notifications);
 
-		int carl = Register("Carl", "carl@example.org");
+		int carl = Register(server, "carl@example.org", "Carl");
 		As<AddFriendReply>(carl, new AddFriendMessage { friendNameOrEmail = "Ann" });
 		Assert.True(RunUntil(() => Status("Carl") == "Pending"));
 		Tap(Button(Row("Carl"), "DeclineButton"));
@@ -359,10 +255,10 @@ public class FriendTests : IDisposable
 		MakeFriends();
 		Bob<ChatReply>(new ChatMessage { chatMessage = new ChatMessageData { receiverId = MainSupport.userId, message = "hello" } });
 		Assert.True(RunUntil(() => Unread("Bob") == 1));
-		Register("Carl", "carl@example.org");
+		Register(server, "carl@example.org", "Carl");
 		Type(Overlay()._addFriendTextField, "Carl");
 		Tap(Button(Overlay(), "AddFriendButton"));
-		int dave = Register("Dave", "dave@example.org");
+		int dave = Register(server, "dave@example.org", "Dave");
 		As<AddFriendReply>(dave, new AddFriendMessage { friendNameOrEmail = "Ann" });
 
 		Assert.True(RunUntil(() => Row("Dave") != null && Row("Carl") != null));

@@ -79,6 +79,51 @@ public static class TestSupport
 		Assert.True(button.Tap(), button.name);
 	}
 
+	// The login screen's objects as its scene holds them.
+	public static void BuildLoginMenu()
+	{
+		GameObject go = new GameObject("LoginMenu");
+		go.SetActive(false);
+		LoginMenu menu = go.AddComponent<LoginMenu>();
+		go.AddComponent<LoginHandler>();
+		Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
+		Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
+		Button(go, "LoginButton", "buttonLoginLogin");
+		Button(go, "FacebookButton", "buttonLoginFacebook");
+		Button(go, "PlayOfflineButton", "buttonLoginPlayOffline");
+		go.SetActive(true);
+	}
+
+	// The main menu's objects as its scene holds them.
+	public static void BuildMainMenu()
+	{
+		GameObject go = new GameObject("MainMenuManager");
+		go.SetActive(false);
+		MainMenuManager menu = go.AddComponent<MainMenuManager>();
+		foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
+		{
+			UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
+			Child<SpriteText>(b.gameObject, "Label");
+			Set(menu, "_" + f + "Button", b);
+		}
+		NewsView news = Child<NewsView>(go, "NewsView");
+		MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
+		background.itemAmount = 0;
+		Set(news, "_backgroundAnimation", background);
+		Set(menu, "_newsView", news);
+		Child<UIButton>(Child(go, "Main"), "ExitGameButton");
+		go.SetActive(true);
+	}
+
+	// A button that calls that GlobalUIController handler.
+	public static UIButton Button(GameObject parent, string name, string handler)
+	{
+		UIButton b = Child<UIButton>(parent, name);
+		b.scriptWithMethodToInvoke = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
+		b.methodToInvoke = handler;
+		return b;
+	}
+
 	public static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
@@ -91,9 +136,15 @@ public static class TestSupport
 		return Child(parent, name).AddComponent<T>();
 	}
 
+	// A field of the object's class or of a class it derives from.
 	public static void Set(object target, string field, object value)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(target, value); return; }
+		}
+		throw new MissingFieldException(field);
 	}
 
 	public static T Get<T>(object target, string field)
