@@ -9,6 +9,7 @@ using GarbeRio.GameEngine;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
 
 public class QuestTests : IDisposable
@@ -22,35 +23,10 @@ public class QuestTests : IDisposable
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	static void SetStatic(Type type, string field, object value)
-	{
-		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	// A fresh start of the player, the managers gone, and the prefabs these screens load.
 	void Boot()
 	{
-		Game.Release();
-		SinglePlayerGame.ResetState();
-		ConnectionManager.ResetSession();
-		SetStatic(typeof(SaveManager), "loggedOut", false);
-		SetStatic(typeof(StateMachine), "_instance", null);
-		SetStatic(typeof(StateMachine), "changingState", false);
-		SetStatic(typeof(QuestManager), "_instance", null);
-		SetStatic(typeof(XPManager), "_instance", null);
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		Prefabs();
 		// The friends overlay (issue 9) holds the background blocker that the quest popup turns on.
 		GameObject overlay = new GameObject("_FriendsOverlay");
@@ -65,18 +41,6 @@ public class QuestTests : IDisposable
 
 	static void Prefabs()
 	{
-		Host.AddPrefab("Support/Loader", root =>
-		{
-			root.tag = "Loader";
-			LoaderIcon loader = root.AddComponent<LoaderIcon>();
-			MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
-			animation.itemAmount = 0;
-			Set(loader, "_loadingAnimation", animation);
-			Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
-			Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
-			Set(loader, "_cancelButtonIcon", Child<Transform>(root, "CancelIcon").gameObject);
-			Set(loader, "_menuBackground", Child<Transform>(root, "Background").gameObject);
-		});
 		Host.AddPrefab("QuestCompletePopup", root =>
 		{
 			QuestCompletePopup popup = root.AddComponent<QuestCompletePopup>();
@@ -88,47 +52,12 @@ public class QuestTests : IDisposable
 			Set(popup, "_influenceRewardIcon", Child<PackedSprite>(container, "Influence"));
 			Set(popup, "_randomCardRewardIcon", Child<PackedSprite>(container, "RandomCard"));
 		});
-		GameObject levelUp = Host.AddPrefab("LevelUpView", root =>
-		{
-			LevelUpView view = root.AddComponent<LevelUpView>();
-			Set(view, "_levelText", Child<SpriteText>(root, "Level"));
-			Set(view, "_cardNames", Enumerable.Range(1, 3).Select(i => Child<SpriteText>(root, "Card" + i)).ToArray());
-			Set(view, "_redrawButtons", Enumerable.Range(1, 3).Select(i => Child<UIButton>(root, "Redraw" + i)).ToArray());
-			Set(view, "_unlockButtons", Enumerable.Range(1, 3).Select(i => Child<UIButton>(root, "Unlock" + i)).ToArray());
-			Set(view, "_acceptButton", Child<UIButton>(root, "AcceptRewards"));
-		});
-		GameObject zoomed = Host.AddPrefab("ZoomedCardView", root =>
-		{
-			Child<Transform>(root, "Card Picture");
-			Child<SimpleSprite>(root, "Background darkener");
-			root.AddComponent<ZoomedCardView>().fadeItems = new GameObject[0];
-		});
-		Host.AddPrefab("Support/_XPManager", root =>
-		{
-			XPManager xp = root.AddComponent<XPManager>();
-			xp.levelUpViewPrefab = levelUp;
-			xp.zoomedCardViewPrefab = zoomed;
-		});
-	}
-
-	static bool RunUntil(Func<bool> done, int seconds = 10)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
 	}
 
 	void LogIn()
 	{
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = "ann@example.org", password = MessageCreator.HashString("pw1") }));
-		string result = "none";
-		MessageCreator._LogIn(e => result = e, "ann@example.org", "pw1");
-		Assert.True(RunUntil(() => result != "none"));
-		Assert.Null(result);
+		Register(server, "ann@example.org");
+		TestSupport.LogIn("ann@example.org");
 	}
 
 	static void Tap(string button)
