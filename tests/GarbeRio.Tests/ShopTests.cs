@@ -9,6 +9,7 @@ using GarbeRio.GameEngine;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // The shop (issue 8): its pages, boosters, single cards, starter decks, playsets and the vendor,
 // through the shop's scripts as the ShopScreen scene holds them, against the server stand-in.
@@ -29,20 +30,16 @@ public class ShopTests : IDisposable
 	// The program started (the cards loaded), as the tests pick their cards from the card base.
 	void Boot()
 	{
-		ConnectionManager.ResetSession();
 		MessageCreator.autoReloginCount = 0;
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 	}
 
 	// Logged in with that influence and these cards too, then from the main menu into the shop (its main page).
 	void OpenShop(int influence, params int[] cards)
 	{
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		ConnectionManager.SessionId = Register(server, Email);
 		server.GiveInfluence(Email, influence);
 		foreach (int card in cards) server.GiveCard(Email, card, 1);
-
-		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = Email, password = MessageCreator.HashString("pw") }));
-		ConnectionManager.SessionId = login.newSessionId;
 		// The pool as the login fetches it.
 		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new List<DeckData>());
 
@@ -55,18 +52,6 @@ public class ShopTests : IDisposable
 	}
 
 	// ---- the ShopScreen scene ----
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
 
 	// Each control, sprite, text or object field of the script gets a child of that name.
 	static void Fill(MonoBehaviour script)
@@ -97,15 +82,6 @@ public class ShopTests : IDisposable
 	{
 		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
 
-		Host.AddPrefab("Support/Loader", root => {
-			root.SetActive(false);
-			MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "_loadingAnimation");
-			animation.itemAmount = 0;
-			LoaderIcon loader = root.AddComponent<LoaderIcon>();
-			Fill(loader);
-			typeof(LoaderIcon).GetField("_loadingAnimation", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, animation);
-			root.SetActive(true);
-		});
 		Host.AddPrefab("CardStuff/ZoomedCardBoosterPrefab", root => {
 			Child<UIButton>(root, "TouchHandler");
 			Fill(root.AddComponent<IfZoomedCardBooster>());
@@ -177,17 +153,6 @@ public class ShopTests : IDisposable
 	}
 
 	// ---- helpers ----
-
-	static bool RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
-	}
 
 	static List<ShopListItem> Rows()
 	{
@@ -410,13 +375,6 @@ public class ShopTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	static void Type(string field, string text)
-	{
-		int at = 0;
-		GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
-	}
-
-	// The popup's message, then the popup closed.
 	static string ClosePopup()
 	{
 		Assert.True(RunUntil(() => PopupMessage() != null));

@@ -74,9 +74,11 @@ public static class TestSupport
 		}
 	}
 
-	public static void Tap(UIButton button)
+	// A tap on that GlobalUIController handler's button, and a second of frames after it.
+	public static void Tap(string handler)
 	{
-		Assert.True(button.Tap(), button.name);
+		Assert.True(Player.Press(handler), handler);
+		Host.RunFrames(50);
 	}
 
 	// The login screen's objects as its scene holds them.
@@ -113,6 +115,13 @@ public static class TestSupport
 		Set(menu, "_newsView", news);
 		Child<UIButton>(Child(go, "Main"), "ExitGameButton");
 		go.SetActive(true);
+	}
+
+	// Text typed into the text field of that name.
+	public static void Type(string field, string text)
+	{
+		int at = 0;
+		GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
 	}
 
 	// A button that calls that GlobalUIController handler.
