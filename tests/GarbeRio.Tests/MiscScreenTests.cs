@@ -11,6 +11,7 @@ using GarbeRio.Extraordinaries.Server;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // News, leaderboards, links, options, help, analytics and ads, the debug screens (issue 12).
 public class MiscScreenTests : IDisposable
@@ -36,18 +37,14 @@ public class MiscScreenTests : IDisposable
 	// holding their objects and the prefabs they load.
 	void Boot(Action<string> scenes = null)
 	{
-		ConnectionManager.ResetSession();
-		SinglePlayerGame.ResetState();
 		SinglePlayerGame.offlineGame = true;
 		FlurryAndroid.Events.Clear();
 		extraScene = scenes;
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
 		Host.AddPrefab("News/NewsItem", BuildNewsItem);
 		Host.AddPrefab("Help/ListItem", BuildHelpItem);
-		Host.AddPrefab("Support/Loader", BuildLoader);
-		Host.AddPrefab("Support/_XPManager", r => r.AddComponent<XPManager>());
 		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
 
@@ -65,33 +62,13 @@ public class MiscScreenTests : IDisposable
 	void LogIn(string account, STATES screen)
 	{
 		Boot();
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = account, password = MessageCreator.HashString("pw") }));
-		string error = "none";
-		MessageCreator._LogIn(e => error = e, account, "pw");
-		Assert.True(RunUntil(() => error != "none"));
-		Assert.Null(error);
+		Register(server, account);
+		TestSupport.LogIn(account);
 		// What LoginHandler does next: the session decides offline play.
 		SinglePlayerGame.ResetState();
 		SinglePlayerGame.Init();
 		StateMachine.ChangeState(screen);
 		Host.RunFrames(50);
-	}
-
-	static void Tap(string handler)
-	{
-		Assert.True(Player.Press(handler), handler);
-		Host.RunFrames(50);
-	}
-
-	static bool RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
 	}
 
 	// What the program says on its log (standard error) while it does that.
@@ -103,31 +80,6 @@ public class MiscScreenTests : IDisposable
 		try { action(); }
 		finally { Console.SetError(old); }
 		return log.ToString();
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	static UIButton Button(GameObject parent, string name, string handler)
-	{
-		UIButton b = Child<UIButton>(parent, name);
-		b.scriptWithMethodToInvoke = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		b.methodToInvoke = handler;
-		return b;
 	}
 
 	static ScrollBar NewScrollBar(GameObject parent)
@@ -194,19 +146,6 @@ public class MiscScreenTests : IDisposable
 			BuildPlayMenu();
 		if (scene == "HelpMenu")
 			BuildHelpMenu();
-	}
-
-	// The loader prefab: what LoaderIcon's fields name.
-	static void BuildLoader(GameObject root)
-	{
-		MenuBackgroundAnimation animation = Child<MenuBackgroundAnimation>(root, "Animation");
-		animation.itemAmount = 0;
-		LoaderIcon loader = root.AddComponent<LoaderIcon>();
-		Set(loader, "_loadingAnimation", animation);
-		Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
-		Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
-		Set(loader, "_cancelButtonIcon", new GameObject("CancelIcon"));
-		Set(loader, "_menuBackground", new GameObject("MenuBackground"));
 	}
 
 	// A row of the help list: title, subtitle, checkmark and the button.
