@@ -9,6 +9,7 @@ using GarbeRio.GameEngine;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 public class DeckTests : IDisposable {
 
@@ -23,24 +24,6 @@ public class DeckTests : IDisposable {
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	static void Set(object target, string field, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(field);
-	}
-
-	static GameObject Child(GameObject parent, string name) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component {
-		return Child(parent, name).AddComponent<T>();
-	}
-
 	static GameObject Tagged(string name, string tag) {
 		GameObject go = new GameObject(name);
 		go.tag = tag;
@@ -50,15 +33,10 @@ public class DeckTests : IDisposable {
 	// ---- the program started and logged in, then on to the deck manager ----
 
 	void Boot() {
-		typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		typeof(CardStorage).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		typeof(FriendsOverlay).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		ConnectionManager.ResetSession();
+		SetStatic(typeof(FriendsOverlay), "_instance", null);
 		MessageCreator.autoReloginCount = 0;
-		SinglePlayerGame.ResetState();
 		DeckEditor.Release();
-		GarbeRio.GameEngine.Game.Release();
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
 	}
@@ -92,15 +70,6 @@ public class DeckTests : IDisposable {
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer()));
 	}
 
-	static bool RunUntil(Func<bool> done) {
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done() && DateTime.UtcNow < end) {
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
-	}
-
 	// ---- the screens' objects as their scenes hold them ----
 
 	static GameObject Prefab(string path, Action<GameObject> build) {
@@ -109,18 +78,7 @@ public class DeckTests : IDisposable {
 
 	static void BuildScene(string scene) {
 		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		if (scene == "LoginScreen") {
-			GameObject go = new GameObject("LoginMenu");
-			go.SetActive(false);
-			LoginMenu menu = go.AddComponent<LoginMenu>();
-			go.AddComponent<LoginHandler>();
-			Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
-			Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
-			UIButton login = Child<UIButton>(go, "LoginButton");
-			login.scriptWithMethodToInvoke = ui;
-			login.methodToInvoke = "buttonLoginLogin";
-			go.SetActive(true);
-		}
+		if (scene == "LoginScreen") BuildLoginMenu();
 		if (scene == "DeckManagement") {
 			ui.gameObject.tag = "GlobalUIController";
 			BuildDeckManagement();
@@ -128,16 +86,6 @@ public class DeckTests : IDisposable {
 	}
 
 	static void BuildDeckManagement() {
-		Prefab("Support/Loader", root => {
-			LoaderIcon loader = root.AddComponent<LoaderIcon>();
-			MenuBackgroundAnimation anim = Child<MenuBackgroundAnimation>(root, "Animation");
-			anim.itemAmount = 0;
-			Set(loader, "_loadingAnimation", anim);
-			Set(loader, "_cancelButton", Child<UIButton>(root, "Cancel"));
-			Set(loader, "_cancelButtonIcon", Child(root, "CancelIcon"));
-			Set(loader, "_feedbackLabel", Child<SpriteText>(root, "Feedback"));
-			Set(loader, "_menuBackground", Child(root, "Background"));
-		});
 		GameObject loyalty = Prefab("Test/Loyalty", root => root.AddComponent<PackedSprite>());
 		GameObject cardButton = Prefab("Test/CardButton", root => {
 			root.AddComponent<UIButton>();
@@ -155,17 +103,6 @@ public class DeckTests : IDisposable {
 		});
 		GameObject ring = Prefab("Test/DeckEditorCardRing", root => {
 			Child<DeckEditorCardCount>(root, "Count").countText = Child<SpriteText>(root.transform.GetChild(0).gameObject, "Text");
-		});
-		GameObject symbol = Prefab("Test/Symbol", root => root.AddComponent<PackedSprite>());
-		Func<string, GameObject> listItem = name => Prefab("Test/" + name, root => {
-			root.SetActive(false);
-			DeckListItem item = root.AddComponent<DeckListItem>();
-			item.symbolPrefab = symbol;
-			item.deckName = Child<SpriteText>(root, "Name");
-			item.deckCards = Child<SpriteText>(root, "Cards");
-			item.deckMatches = Child<SpriteText>(root, "Matches");
-			Child<UIButton>(root, "Button");
-			root.SetActive(true);
 		});
 
 		Tagged("Title", "LabelTitle").AddComponent<SpriteText>();
@@ -191,8 +128,8 @@ public class DeckTests : IDisposable {
 		list.SetActive(false);
 		DeckScrollList decks = list.AddComponent<DeckScrollList>();
 		decks.scrollList = Child<UIScrollList>(list, "List");
-		decks.listItemPrefabNormal = listItem("DeckListItemNormal");
-		decks.listItemPrefabLight = listItem("DeckListItemLight");
+		decks.listItemPrefabNormal = Resources.Load<GameObject>("DeckListItemNormal");
+		decks.listItemPrefabLight = Resources.Load<GameObject>("DeckListItemLight");
 		list.SetActive(true);
 
 		GameObject editor = new GameObject("DeckEditor");
