@@ -7,6 +7,7 @@ using GenericServer;
 using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
 using UI_MODE = MainGameUIController.UI_MODE;
 
@@ -15,14 +16,7 @@ public class MatchUITests
 	// A fresh start of the player whose MainGame scene holds the match UI.
 	static void Boot(string server)
 	{
-		Game.Release();
-		SinglePlayerGame.ResetState();
-		ConnectionManager.ResetSession();
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		StateMachine.currentState = STATES.Null;
-		StateMachine.currentStateObject = null;
-		Player.Boot(server, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
+		TestSupport.Boot(server, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 	}
@@ -30,10 +24,10 @@ public class MatchUITests
 	// Frames run until the match has started and its board is built.
 	static Game WaitForMatch()
 	{
-		RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0 && ui != null && ui.grid.IfNodes.Count > 0);
 		// The intro shows the heroes, then goes (input is locked meanwhile).
 		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
-		RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 10);
+		WaitFor(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 10);
 		// A card's first tap within 0.3 s of the start counts as a double tap (zoom).
 		Host.RunFrames(20);
 		return Game.Instance;
@@ -46,34 +40,7 @@ public class MatchUITests
 		return WaitForMatch();
 	}
 
-	// An account on the server, logged in (its session is the client's).
-	static void LogIn(GameServer server, string name)
-	{
-		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = name, password = MessageCreator.HashString("pw") }));
-		LoginReply login = (LoginReply)server.Reply(MessageSerializer.serialize(new LoginMessage { email = name, password = MessageCreator.HashString("pw"), clientVersion = VersionNumber.VERSION_NUMBER }));
-		ConnectionManager.SessionId = login.newSessionId;
-	}
-
 	static MainGameUIController ui { get { return MainGameUIController.Instance; } }
-
-	static void RunUntil(Func<bool> done, int seconds = 60)
-	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (!done())
-		{
-			Assert.True(DateTime.Now < end, "timed out");
-			Host.Tick();
-			Assert.Empty(Host.Exceptions);
-			System.Threading.Thread.Sleep(5);
-		}
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
 
 	static T Sprite<T>(GameObject parent, string name) where T : Component
 	{
@@ -126,7 +93,6 @@ public class MatchUITests
 	// The match's menus: intro, pause (with forfeit), timeout and the result screen.
 	static void BuildMenus()
 	{
-		Host.AddPrefab("Support/_XPManager", root => root.AddComponent<XPManager>());
 		new GameObject("Prefab Main Camera");
 		new GameObject("IpadBorders");
 		GameObject menus = new GameObject("MenuHandler");
@@ -295,7 +261,7 @@ public class MatchUITests
 		// End the turn; the AI plays its turn and gives it back.
 		Assert.True(Button("EndTurnButton").Tap());
 		Assert.Equal(PID.P2, game.PlayerIDWithTurn);
-		RunUntil(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
+		WaitFor(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
 		Assert.Equal(3, game.TurnNumber);
 	}
 
@@ -393,7 +359,7 @@ public class MatchUITests
 		try
 		{
 			Boot(server.URL);
-			LogIn(server, "ann@example.org");
+			ConnectionManager.SessionId = Register(server, "ann@example.org");
 			StateMachine.ChangeState(STATES.PlayMenu);
 			Host.RunFrames(2);
 			StateMachine.Trigger(SM_EVENTS.OnlineAIGame);
@@ -403,16 +369,16 @@ public class MatchUITests
 			Assert.Null(match.Winner);
 
 			ui.Forfeit();
-			RunUntil(() => match.Winner != null, 10);
+			WaitFor(() => match.Winner != null, 10);
 			Assert.Equal(WinnerInfo.Opponent, match.Winner);
-			RunUntil(() => ConnectionManager.isEmptyBuffer(), 10);
+			WaitFor(() => ConnectionManager.isEmptyBuffer(), 10);
 		}
 		finally { server.Stop(); }
 	}
 
 	static void RunUntilInputFree(MenuHandler menus, MenuHandler.GAMEMENU_STATES state)
 	{
-		RunUntil(() => menus.CurrentState == state && !UIManager.instance.blockInput, 10);
+		WaitFor(() => menus.CurrentState == state && !UIManager.instance.blockInput, 10);
 	}
 
 	[Fact]
@@ -440,7 +406,7 @@ public class MatchUITests
 		// Played offline: no XP is counted.
 		Assert.Equal("-", GameObject.Find("LocalPlayerStats").transform.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
 		Assert.True(Button("BackToMenuButton").Tap());
-		RunUntil(() => StateMachine.currentState == STATES.MainMenu, 10);
+		WaitFor(() => StateMachine.currentState == STATES.MainMenu, 10);
 	}
 
 	[Fact]
@@ -450,9 +416,9 @@ public class MatchUITests
 		try
 		{
 			Boot(server.URL);
-			LogIn(server, "bob@example.org");
+			ConnectionManager.SessionId = Register(server, "bob@example.org");
 			StateMachine.ChangeState(STATES.SinglePlayerLobby);
-			RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby", 10);
+			WaitFor(() => Application.loadedLevelName == "SinglePlayerLobby", 10);
 			// The opponent the lobby offers and the player picks (as in EngineTests).
 			SinglePlayerGame.Instance.chosenEnemy = new EnemyScenario(EnemyScenario.ScenarioType.Territory, (Hero)CardManager.GetCopyOfCard(50), 20, SinglePlayerGame.GetStarRatingForLevel(20), 0);
 			SinglePlayerGame.gameStarted = true;
@@ -470,7 +436,7 @@ public class MatchUITests
 
 			// Back to the campaign's lobby.
 			Assert.True(Button("BackToMenuButton").Tap());
-			RunUntil(() => StateMachine.currentState == STATES.SinglePlayerLobby && ConnectionManager.isEmptyBuffer(), 10);
+			WaitFor(() => StateMachine.currentState == STATES.SinglePlayerLobby && ConnectionManager.isEmptyBuffer(), 10);
 		}
 		finally { server.Stop(); }
 	}
