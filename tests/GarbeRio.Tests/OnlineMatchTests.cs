@@ -93,7 +93,7 @@ public class OnlineMatchTests : IDisposable
 	static UIButton QuickChallengeDeck(int slot)
 	{
 		StateMachine.ChangeState(STATES.PlayMenu);
-		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu", 30));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu", 30, 2));
 		StateMachine.Trigger(SM_EVENTS.QuickChallenge);
 		Host.Tick();
 		Assert.True(DeckSelection.Visible);
@@ -131,7 +131,7 @@ public class OnlineMatchTests : IDisposable
 		// The deck the server doesn't hold yet: it is uploaded before the match is looked for with it.
 		Assert.Empty(server.CollectionOf("ann@example.org").Decks);
 		Assert.True(QuickChallengeDeckRow(0).Tap());
-		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30, 2));
 		Assert.Equal(30, server.CollectionOf("ann@example.org").Decks[0].cards.Sum(c => c.count));
 		Assert.False(CardStorage.Instance.IsDeckModified(0));
 		var opponent = new Opponent(server, "bob@example.org", 13);
@@ -153,11 +153,11 @@ public class OnlineMatchTests : IDisposable
 		Boot("ann@example.org");
 		LocalDeck();
 		Assert.True(QuickChallengeDeck(0).Tap());
-		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30, 2));
 
 		// The loader's cancel: the server takes the client off its queue.
 		Assert.True(Loader().transform.FindChild("Cancel").GetComponent<UIButton>().Tap());
-		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		var opponent = new Opponent(server, "bob@example.org", 13);
 		opponent.Send(new WaitForQuickMatchMessage { deckId = opponent.Deck.deckId, clientVersion = VersionNumber.VERSION_NUMBER });
 		Assert.IsType<PollReply>(opponent.Send(new PollMessage()));
@@ -171,16 +171,16 @@ public class OnlineMatchTests : IDisposable
 		Boot("ann@example.org");
 		LocalDeck();
 		Assert.True(QuickChallengeDeck(0).Tap());
-		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30, 2));
 		var opponent = new Opponent(server, "bob@example.org", 13);
 		opponent.Send(new WaitForQuickMatchMessage { deckId = opponent.Deck.deckId, clientVersion = VersionNumber.VERSION_NUMBER });
 		Assert.IsType<StartGameMessage>(opponent.Poll());
 		Assert.Equal(2, ((InitPlayerReply)opponent.Send(new InitPlayerMessage())).myPlayerId);
 
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance != null && Game.Instance.TurnNumber > 0
-			&& Game.Instance.LocalPlayer.HandCards.cards.Count == 7 && MainGameUIController.Instance != null, 30));
+			&& Game.Instance.LocalPlayer.HandCards.cards.Count == 7 && MainGameUIController.Instance != null, 30, 2));
 		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
-		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 30));
+		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 30, 2));
 		Host.RunFrames(20);
 		Game game = Game.Instance;
 		Assert.Equal(PID.P1, game.LocalPlayerID);
@@ -232,7 +232,7 @@ public class OnlineMatchTests : IDisposable
 		var deploy = Deployable(game, PID.P1, game.LocalPlayer.HandCards.cards);
 		DeployByHand(deploy.Item1, deploy.Item2);
 		Assert.Same(deploy.Item2, deploy.Item1.HostNode);
-		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		DeployCreatureMessage deployed = Assert.IsType<DeployCreatureMessage>(opponent.Poll());
 		Assert.Equal(deploy.Item1.CardID, deployed.card.id);
 		Assert.Equal(game.Grid.GetIndexFromReference(deploy.Item2), new KeyValuePair<int, int>(deployed.coordinate.x, deployed.coordinate.y));
@@ -248,10 +248,10 @@ public class OnlineMatchTests : IDisposable
 		var at = game.Grid.GetIndexFromReference(theirs.Item2);
 		Assert.IsType<DeployCreatureReply>(opponent.Send(new DeployCreatureMessage { card = new CardData(theirs.Item1.CardID, theirs.Item1.CardClass), coordinate = new CoordinateData(at.Key, at.Value) }));
 		Assert.IsType<EndTurnReply>(opponent.Send(new EndTurnMessage()));
-		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1 && game.TurnNumber == 3, 30));
+		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1 && game.TurnNumber == 3, 30, 2));
 		Assert.Equal(theirs.Item1.CardID, theirs.Item2.Card.CardID);
 		Assert.Equal(PID.P2, theirs.Item2.Card.Owner);
-		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30));
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		Assert.Equal(7, game.LocalPlayer.HandCards.cards.Count);
 
 		// The client ends its turn; the opponent leaves in its own: the client wins.
@@ -261,7 +261,7 @@ public class OnlineMatchTests : IDisposable
 		PID? winner = null;
 		game.GameOverEvent += (w, v) => winner = w;
 		Assert.IsType<ForfeitReply>(opponent.Send(new ForfeitMessage()));
-		Assert.True(RunUntil(() => game.IsGameOver(), 30));
+		Assert.True(RunUntil(() => game.IsGameOver(), 30, 2));
 		Assert.Equal((PID?)PID.P1, winner);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -281,7 +281,7 @@ public class OnlineMatchTests : IDisposable
 			Host.RunFrames(3);
 			var deploy = Deployable(game, PID.P1, new[] { stray });
 			DeployByHand(stray, deploy.Item2);
-			Assert.True(RunUntil(() => desyncs > 0, 30));
+			Assert.True(RunUntil(() => desyncs > 0, 30, 2));
 			Assert.Contains(Host.Exceptions, e => e is InvalidOperationException && e.Message.StartsWith("Client and server desynchronized"));
 		}
 		finally { MessageReplyHandler.DesyncronizedEvent -= desync; }

@@ -49,14 +49,15 @@ public static class TestSupport
 		Assert.Null(error);
 	}
 
-	// Frames run (requests are on the wire) until the condition holds or the time is up.
-	public static bool RunUntil(Func<bool> done, int seconds = 10)
+	// Frames run (requests are on the wire) until the condition holds or the time is up; a pause of
+	// that many milliseconds after each frame.
+	public static bool RunUntil(Func<bool> done, int seconds = 10, int pause = 1)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
 		while (!done() && DateTime.UtcNow < end)
 		{
 			Host.Tick();
-			Thread.Sleep(1);
+			Thread.Sleep(pause);
 		}
 		return done();
 	}
