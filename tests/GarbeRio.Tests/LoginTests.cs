@@ -6,6 +6,7 @@ using System.Threading;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 public class LoginTests : IDisposable {
 
@@ -19,14 +20,11 @@ public class LoginTests : IDisposable {
 
         // The player started as it starts (scene 0, Splash), then on to that screen.
         void Start(STATES screen) {
-                typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-                ConnectionManager.ResetSession();
                 MessageCreator.autoReloginCount = 0;
-                SinglePlayerGame.ResetState();
                 FacebookSignIn.UserId = null;
                 FacebookSignIn.Email = null;
 
-                Player.Boot(server.URL, dataFolder);
+                TestSupport.Boot(server.URL, dataFolder);
                 Action<string> everyScene = Host.SceneBuilder;
                 Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
                 if (screen == STATES.Splash) StateMachine.Trigger(SM_EVENTS.Default);
@@ -34,40 +32,9 @@ public class LoginTests : IDisposable {
                 Host.RunFrames(2);
         }
 
-        static void Set(object target, string field, object value) {
-                target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component {
-                GameObject go = new GameObject(name);
-                go.transform.parent = parent.transform;
-                return go.AddComponent<T>();
-        }
-
-        static GlobalUIController ui;
-
-        static UIButton Button(GameObject parent, string name, string handler) {
-                UIButton b = Child<UIButton>(parent, name);
-                b.scriptWithMethodToInvoke = ui;
-                b.methodToInvoke = handler;
-                return b;
-        }
-
         // The screens' objects as their scenes hold them.
         static void BuildScene(string scene) {
-                ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-                if (scene == "LoginScreen") {
-                        GameObject go = new GameObject("LoginMenu");
-                        go.SetActive(false);
-                        LoginMenu menu = go.AddComponent<LoginMenu>();
-                        go.AddComponent<LoginHandler>();
-                        Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
-                        Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
-                        Button(go, "LoginButton", "buttonLoginLogin");
-                        Button(go, "FacebookButton", "buttonLoginFacebook");
-                        Button(go, "PlayOfflineButton", "buttonLoginPlayOffline");
-                        go.SetActive(true);
-                }
+                if (scene == "LoginScreen") BuildLoginMenu();
                 if (scene == "RegisterScreen") {
                         GameObject go = new GameObject("RegisterMenu");
                         go.SetActive(false);
@@ -82,40 +49,7 @@ public class LoginTests : IDisposable {
                         Set(menu, "_cancelButton", Button(go, "CancelButton", "buttonRegisterCancel"));
                         go.SetActive(true);
                 }
-                if (scene == "MainMenu") {
-                        GameObject go = new GameObject("MainMenuManager");
-                        go.SetActive(false);
-                        MainMenuManager menu = go.AddComponent<MainMenuManager>();
-                        foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" }) {
-                                UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
-                                Child<SpriteText>(b.gameObject, "Label");
-                                Set(menu, "_" + f + "Button", b);
-                        }
-                        NewsView news = Child<NewsView>(go, "NewsView");
-                        MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
-                        background.itemAmount = 0;
-                        Set(news, "_backgroundAnimation", background);
-                        Set(menu, "_newsView", news);
-                        GameObject main = new GameObject("Main");
-                        main.transform.parent = go.transform;
-                        Child<UIButton>(main, "ExitGameButton");
-                        go.SetActive(true);
-                }
-        }
-
-        // Runs frames while the request is on the wire.
-        static bool RunUntil(Func<bool> done) {
-                DateTime end = DateTime.UtcNow.AddSeconds(10);
-                while (!done() && DateTime.UtcNow < end) {
-                        Host.Tick();
-                        Thread.Sleep(1);
-                }
-                return done();
-        }
-
-        static void Type(string field, string text) {
-                int at = 0;
-                GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
+                if (scene == "MainMenu") BuildMainMenu();
         }
 
         static void Tap(string button) {
