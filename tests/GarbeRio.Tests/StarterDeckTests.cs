@@ -9,6 +9,7 @@ using GarbeRio.GameEngine;
 using GenericServer;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 public class StarterDeckTests : IDisposable {
 
@@ -22,50 +23,12 @@ public class StarterDeckTests : IDisposable {
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	// The login screen as its scene holds it.
-	static void BuildScene(string scene) {
-		if (scene != "LoginScreen") return;
-		GameObject go = new GameObject("LoginMenu");
-		go.SetActive(false);
-		LoginMenu menu = go.AddComponent<LoginMenu>();
-		go.AddComponent<LoginHandler>();
-		Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
-		Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
-		UIButton login = Child<UIButton>(go, "LoginButton");
-		login.scriptWithMethodToInvoke = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		login.methodToInvoke = "buttonLoginLogin";
-		go.SetActive(true);
-	}
-
-	static bool RunUntil(Func<bool> done) {
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done() && DateTime.UtcNow < end) {
-			Host.Tick();
-			Thread.Sleep(1);
-		}
-		return done();
-	}
-
 	// The program started, the account logged in through the login screen.
 	void LogIn() {
-		typeof(SaveManager).GetField("loggedOut", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		typeof(CardStorage).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		ConnectionManager.ResetSession();
 		MessageCreator.autoReloginCount = 0;
-		SinglePlayerGame.ResetState();
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "LoginScreen") BuildLoginMenu(); };
 		StateMachine.ChangeState(STATES.LoginScreen);
 		Host.RunFrames(2);
 		int at = 0;
