@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using GarbeRio.GameEngine;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // The start (issue 3): scene 0, the loading screen, the menus through GlobalUIController, the language.
 public class StartTests
@@ -23,12 +24,6 @@ public class StartTests
 	static string NewDataFolder()
 	{
 		return Path.Combine(Path.GetTempPath(), "GarbeRioStart-" + Guid.NewGuid().ToString("N"));
-	}
-
-	static void Tap(string handler)
-	{
-		Assert.True(Player.Press(handler), handler);
-		Host.RunFrames(50);
 	}
 
 	static void Go(string handler, STATES expected)
@@ -166,11 +161,6 @@ public class StartTests
 		Set(handler, "_sceneTitle", title.AddComponent<FontLoader>());
 		Set(handler, "_sceneSubTitle", subtitle.AddComponent<SpriteText>());
 		Set(handler, "_buttonLocationHelper", helper.transform);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	[Fact]
