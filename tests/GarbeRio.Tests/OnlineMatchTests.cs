@@ -125,7 +125,8 @@ public class OnlineMatchTests : IDisposable
 		Assert.Equal(new object[] { 0, 1 }, DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Where(b => b.data is int).Select(b => b.data).ToArray());
 		Assert.True(shortDeck.Tap());
 		Assert.Equal(Translations.GetString(Messages.YouNeedCardsToBuildDeck), LoaderText());
-		Host.RunFrames(5);
+		// The player reads the error until the loader goes, then picks another deck.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LoaderIcon>() == null));
 		Assert.True(ConnectionManager.isEmptyBuffer());
 
 		// The deck the server doesn't hold yet: it is uploaded before the match is looked for with it.

@@ -458,8 +458,11 @@ public class TutorialTests : IDisposable
 
 		// The elite card the player picks joins it too.
 		Card elite = CardManager.GetCopyOfCard(CardManager.NormalToElite.First(e => !(CardManager.GetReferenceCard(e.Key) is Hero)).Value);
+		int had;
+		CardStorage.Instance.GetCardPool().TryGetValue(elite.CardClass, out had);
 		TutorialUIController.Instance.SetFreeEliteCard(elite);
-		Assert.True(RunUntil(() => CardStorage.Instance.GetCardPool().ContainsKey(elite.CardClass)));
+		// The booster may have brought a copy already: one more is the server's answer.
+		Assert.True(RunUntil(() => CardStorage.Instance.GetCardPool().TryGetValue(elite.CardClass, out int now) && now > had));
 		Assert.Equal(elite.CardClass, server.TutorialOf(Email).FreeElite);
 
 		// A tap goes on: the booster tutorial is done and the tutorial screen follows.
