@@ -478,11 +478,24 @@ public class ShopTests : IDisposable
 
 	// The main menu's Kickstarter button: the reward comes once.
 	[Fact]
-	public void Job7_TheKickstarterRewardComesOnce()
+	public void Job7_TheKickstarterRewardComesOnceAndTheWebStoreLinkOpensItsAddress()
 	{
 		Boot();
 		OpenShop(100);
 		int had = PoolCount(server.KickstarterRewardCard);
+		// Influence for real money is bought in the web store, at the address the server gives.
+		OpenPage("Influence", Shop.SUB_STATE.INFLUENCE);
+		TextWriter err = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try
+		{
+			TapRow(Rows()[0].Title);
+			RunUntil(() => log.ToString().Contains("OpenURL: "));
+		}
+		finally { Console.SetError(err); }
+		Assert.Contains("OpenURL: " + server.WebStoreURL, log.ToString());
+		Back();
 		Back();
 		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
 		Assert.True(Player.Press("buttonMainMenuKickstarter"));
