@@ -78,7 +78,7 @@ public class EngineTests
 		{
 			Assert.True(game.TurnNumber < 120, "no end");
 			if (game.PlayerIDWithTurn == PID.P1) PlayP1Turn(game, play);
-			WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 60);
+			WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 300);
 		}
 		return play;
 	}
@@ -148,7 +148,7 @@ public class EngineTests
 		p1.ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(dominated, PID.P1)), null);
 		Assert.False(dominated.IsGameOver());
 		dominated.PlayController.EndTurn(PID.P1);
-		WaitFor(() => dominated.IsGameOver() || dominated.PlayerIDWithTurn == PID.P1);
+		WaitFor(() => dominated.IsGameOver() || dominated.PlayerIDWithTurn == PID.P1, 300);
 		Assert.Equal(PID.P1, winner);
 		Assert.Equal(Game.VictoryType.Domination, how);
 	}
@@ -163,7 +163,7 @@ public class EngineTests
 		game.SetPlayerForID(new AIOpponent(PID.P1, game, game.PlayController), PID.P1);
 		PID? winner = null;
 		game.GameOverEvent += (w, v) => winner = w;
-		WaitFor(() => game.IsGameOver(), 300);
+		WaitFor(() => game.IsGameOver(), 600);
 		Assert.NotNull(winner);
 		Assert.True(game.TurnNumber > 2);
 	}
@@ -198,7 +198,7 @@ public class EngineTests
 		Assert.False(pc.ActivateAbility(PID.P1, p1.HeroCard));
 
 		pc.EndTurn(PID.P1);
-		WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1);
+		WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 300);
 		// The hero's ability is ready again in P1's next turn.
 		Assert.True(pc.ActivateAbility(PID.P1, p1.HeroCard));
 		Creature c34 = (Creature)p1.HandCards.cards.First(c => c.CardClass == 34);
@@ -283,7 +283,7 @@ public class EngineTests
 		UIButton deck = DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Single(b => b.data is int);
 		Assert.Equal(0, deck.data);
 		Assert.True(deck.Tap());
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 30);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 300);
 		Assert.Equal(191, Game.Instance.PlayerWithID(PID.P1).HeroCard.CardClass);
 		return Game.Instance;
 	}

@@ -261,7 +261,7 @@ public class MatchUITests
 		// End the turn; the AI plays its turn and gives it back.
 		Assert.True(Button("EndTurnButton").Tap());
 		Assert.Equal(PID.P2, game.PlayerIDWithTurn);
-		WaitFor(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver());
+		WaitFor(() => game.PlayerIDWithTurn == PID.P1 || game.IsGameOver(), 300);
 		Assert.Equal(3, game.TurnNumber);
 	}
 

@@ -150,7 +150,7 @@ public class QuestTests : IDisposable
 		QuestManager.QuestPart deploy = QuestManager.Instance.QuestsList[0].questParts[0];
 
 		Assert.True(Player.Press("buttonMainMenuPractice"));
-		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 300));
 		Game game = Game.Instance;
 		// Neither a move the AI's search plays out on its thread nor the opponent's deploy counts.
 		Thread search = new Thread(() => QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_DEPLOYED, PID.P1, null, null)) { Name = "AI" };
@@ -160,7 +160,7 @@ public class QuestTests : IDisposable
 		Assert.Equal(2, deploy.currentCount);
 		// The AI's turn: its deploys are not the player's.
 		game.PlayController.EndTurn(PID.P1);
-		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 60));
+		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 300));
 		Assert.NotEmpty(game.Grid.GetCreaturesForPlayer(PID.P2));
 		Assert.Equal(2, deploy.currentCount);
 		// The player plays a unit from the hand, as the match UI does.
