@@ -2,8 +2,8 @@
 // the list rows it names: the objects that FriendsListHelper, FriendsListItem, ChatListItem,
 // ChallengePopup and ProfileCard name, each button calling the method the prefab's button names.
 // No art: the sprites are blank.
-using System.Reflection;
 using UnityEngine;
+using static Player;
 
 public static class FriendsOverlayPrefab
 {
@@ -132,10 +132,5 @@ public static class FriendsOverlayPrefab
 		Set(bar, "_background", Child<SimpleSprite>(bar.gameObject, "Background"));
 		Set(bar, "_bar", Child<SimpleSprite>(bar.gameObject, "Bar"));
 		return bar;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 }

@@ -411,7 +411,12 @@ public class TutorialTests : IDisposable
 		StateMachine.Trigger(SM_EVENTS.TutorialGame);
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen));
 		Assert.False(TutorialManager.GameStarted);
-		ConnectionManager.ResetSession();
+		NextStartGoesToTheLoginScreen();
+	}
+
+	// A new start of the program: past the splash, the login screen.
+	void NextStartGoesToTheLoginScreen()
+	{
 		Player.Boot(server.URL, dataFolder);
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
@@ -431,12 +436,7 @@ public class TutorialTests : IDisposable
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen && server.TutorialOf(Email).Skipped));
 
 		// The next start goes to the login screen.
-		ConnectionManager.ResetSession();
-		Player.Boot(server.URL, dataFolder);
-		Assert.True(Player.Press("buttonPressedForward"));
-		Host.RunFrames(50);
-		Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
-		Assert.Empty(Host.Exceptions);
+		NextStartGoesToTheLoginScreen();
 	}
 
 	[Fact]
