@@ -3,7 +3,7 @@
 // ChallengePopup and ProfileCard name, each button calling the method the prefab's button names.
 // No art: the sprites are blank.
 using UnityEngine;
-using static Player;
+using static Scene;
 
 public static class FriendsOverlayPrefab
 {
@@ -96,21 +96,6 @@ public static class FriendsOverlayPrefab
 		Set(item, "_time", Child<SpriteText>(root, "Time"));
 	}
 
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-	}
-
-	static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
-	{
-		UIButton button = Child<UIButton>(parent, name);
-		button.scriptWithMethodToInvoke = script;
-		button.methodToInvoke = method;
-		return button;
-	}
-
 	// A row's button, tinted through its icon.
 	static UIButton IconButton(GameObject parent, string name)
 	{
@@ -124,13 +109,5 @@ public static class FriendsOverlayPrefab
 		NotificationIndicator indicator = Child<NotificationIndicator>(parent, name);
 		Set(indicator, "_amount", Child<SpriteText>(indicator.gameObject, "Amount"));
 		return indicator;
-	}
-
-	static ScrollBar ScrollBar(GameObject parent, string name)
-	{
-		ScrollBar bar = Child<ScrollBar>(parent, name);
-		Set(bar, "_background", Child<SimpleSprite>(bar.gameObject, "Background"));
-		Set(bar, "_bar", Child<SimpleSprite>(bar.gameObject, "Bar"));
-		return bar;
 	}
 }

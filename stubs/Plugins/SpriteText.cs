@@ -64,6 +64,11 @@ public class SpriteText : MonoBehaviour
         hidden = tf;
     }
 
+    public bool IsHidden()
+    {
+        return hidden;
+    }
+
     public void SetAlignment(Alignment_Type a)
     {
         alignment = a;
