@@ -46,10 +46,9 @@ public class DeckTests : IDisposable {
 		server.CollectionOf(Email).DefaultDeckChosen = true;
 		StateMachine.ChangeState(STATES.LoginScreen);
 		Host.RunFrames(2);
-		int at = 0;
-		GameObject.Find("AccountName").GetComponent<UITextField>().SetInputText(Email, ref at);
-		GameObject.Find("Password").GetComponent<UITextField>().SetInputText("pw", ref at);
-		GameObject.Find("LoginButton").GetComponent<UIButton>().Tap();
+		Player.Type("AccountName", Email);
+		Player.Type("Password", "pw");
+		Assert.True(Player.Press("LoginButton"));
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu"));
 	}
 
@@ -78,7 +77,6 @@ public class DeckTests : IDisposable {
 
 	static void BuildScene(string scene) {
 		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		if (scene == "LoginScreen") BuildLoginMenu();
 		if (scene == "DeckManagement") {
 			ui.gameObject.tag = "GlobalUIController";
 			BuildDeckManagement();

@@ -32,23 +32,8 @@ public class LoginTests : IDisposable {
                 Host.RunFrames(2);
         }
 
-        // The screens' objects as their scenes hold them.
+        // The main menu's objects as its scene holds them.
         static void BuildScene(string scene) {
-                if (scene == "LoginScreen") BuildLoginMenu();
-                if (scene == "RegisterScreen") {
-                        GameObject go = new GameObject("RegisterMenu");
-                        go.SetActive(false);
-                        RegisterMenu menu = go.AddComponent<RegisterMenu>();
-                        go.AddComponent<LoginHandler>();
-                        foreach (var f in new[] { "AccountName", "Password", "PasswordVerify", "Email" })
-                                Set(menu, "_textField" + f, Child<UITextField>(go, f));
-                        foreach (var f in new[] { "Username", "Email", "Password", "PasswordVerify" })
-                                Set(menu, "_label" + f, Child<SpriteText>(go, f + "Label"));
-                        Set(menu, "_registerButton", Button(go, "RegisterButton", "buttonRegisterRegister"));
-                        Set(menu, "_facebookLoginButton", Button(go, "FacebookButton", "buttonRegisterFacebook"));
-                        Set(menu, "_cancelButton", Button(go, "CancelButton", "buttonRegisterCancel"));
-                        go.SetActive(true);
-                }
                 if (scene == "MainMenu") BuildMainMenu();
         }
 
@@ -68,8 +53,8 @@ public class LoginTests : IDisposable {
 
         void LogIn(string account, string password) {
                 Start(STATES.LoginScreen);
-                Type("AccountName", account);
-                Type("Password", password);
+                Player.Type("AccountName", account);
+                Player.Type("Password", password);
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
         }
@@ -83,8 +68,8 @@ public class LoginTests : IDisposable {
                 Assert.Empty(Host.Exceptions);
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
 
-                Type("AccountName", "ann@example.org");
-                Type("Password", "pw1");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
 
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
@@ -96,10 +81,10 @@ public class LoginTests : IDisposable {
         [Fact]
         public void RegisterAnAccountAndReachTheMainMenu() {
                 Start(STATES.RegisterScreen);
-                Type("AccountName", "Bob");
-                Type("Email", "bob@example.org");
-                Type("Password", "pw2");
-                Type("PasswordVerify", "pw2");
+                Player.Type("AccountName", "Bob");
+                Player.Type("Email", "bob@example.org");
+                Player.Type("Password", "pw2");
+                Player.Type("PasswordVerify", "pw2");
                 Assert.True(GameObject.Find("RegisterButton").GetComponent<UIButton>().controlIsEnabled);
                 Tap("RegisterButton");
 
@@ -118,8 +103,8 @@ public class LoginTests : IDisposable {
         public void WrongPasswordAndEmptyFieldAreRefusedWithTheServersMessage() {
                 Account("ann@example.org", "pw1");
                 Start(STATES.LoginScreen);
-                Type("AccountName", "ann@example.org");
-                Type("Password", "nope");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "nope");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
                 Assert.Equal(GameServer.WrongLoginError, PopupMessage());
@@ -127,7 +112,7 @@ public class LoginTests : IDisposable {
                 Assert.Equal(-1, ConnectionManager.SessionId);
 
                 Start(STATES.LoginScreen);
-                Type("Password", "pw1");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
                 Assert.Equal(GameServer.WrongLoginError, PopupMessage());
@@ -140,8 +125,8 @@ public class LoginTests : IDisposable {
                 Account("ann@example.org", "pw1");
                 server.MinClientVersion = "99.0.0";
                 Start(STATES.LoginScreen);
-                Type("AccountName", "ann@example.org");
-                Type("Password", "pw1");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
                 Assert.Equal("Client not up-to-date", PopupMessage());
@@ -149,8 +134,8 @@ public class LoginTests : IDisposable {
                 server.MinClientVersion = VersionNumber.VERSION_NUMBER;
                 server.Ban("ann@example.org", new DateTime(2031, 3, 7));
                 Start(STATES.LoginScreen);
-                Type("AccountName", "ann@example.org");
-                Type("Password", "pw1");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
                 Assert.Equal("Account is banned!2031-3-7", PopupMessage());
@@ -229,8 +214,8 @@ public class LoginTests : IDisposable {
         public void UnreachableServerEndsInConnectionFailedAfterTheRetries() {
                 Start(STATES.LoginScreen);
                 server.Stop();
-                Type("AccountName", "ann@example.org");
-                Type("Password", "pw1");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => PopupMessage() != null));
                 Assert.Equal(ConnectionManager.ConnectionFailedError, PopupMessage());
@@ -247,8 +232,8 @@ public class LoginTests : IDisposable {
                 Assert.False(ConnectionManager.isEmptyBuffer());
                 Assert.Equal(0, userId);
 
-                Type("AccountName", "ann@example.org");
-                Type("Password", "pw1");
+                Player.Type("AccountName", "ann@example.org");
+                Player.Type("Password", "pw1");
                 Tap("LoginButton");
                 Assert.True(RunUntil(() => userId != 0 && ConnectionManager.isEmptyBuffer()));
                 Assert.Equal(1, userId);

@@ -398,22 +398,22 @@ public class ShopTests : IDisposable
 		int gifts = PoolCount(gift.CardClass), rewards = PoolCount(server.ReferralRewardCard);
 		TapRow("Vouchers");
 
-		Type("tfVoucher", "welcome");
+		Player.Type("tfVoucher", "welcome");
 		Tap("redeemButton");
 		Assert.Equal("CODE ACCEPTED\n250 influence for you", ClosePopup());
 		Assert.True(RunUntil(() => Influence() == 350));
 		Assert.Equal(350, server.InfluenceOf(Email));
 		ClosePopup();
 
-		Type("tfVoucher", "gift-2024");
+		Player.Type("tfVoucher", "gift-2024");
 		Tap("redeemButton");
 		Assert.Equal("CODE ACCEPTED\nA card for you", ClosePopup());
 		Assert.Equal(gifts + 1, server.CardCountOf(Email, gift.CardClass));
 
-		Type("tfVoucher", "nope");
+		Player.Type("tfVoucher", "nope");
 		Tap("redeemButton");
 		Assert.Equal(GameServer.UnknownCodeError, ClosePopup());
-		Type("tfVoucher", "welcome");
+		Player.Type("tfVoucher", "welcome");
 		Tap("redeemButton");
 		Assert.Equal(GameServer.CodeUsedError, ClosePopup());
 
@@ -425,13 +425,13 @@ public class ShopTests : IDisposable
 		Fill(gamesload);
 		gamesload.okButton.spriteText = Child<SpriteText>(gamesload.okButton.gameObject, "Text");
 		dialog.SetActive(true);
-		Type("codeField", "gl7xk2p");
+		Player.Type("codeField", "gl7xk2p");
 		gamesload.OkPressed();
 		Assert.Equal("Gamesload bonus", ClosePopup());
 		Assert.True(RunUntil(() => dialog == null));
 		Assert.False(SaveManager.GetAskGamesloadCode());
 
-		Type("tfReferrer", GameServer.ReferralCodeOf(1));
+		Player.Type("tfReferrer", GameServer.ReferralCodeOf(1));
 		Tap("setReferrerButton");
 		ClosePopup();
 		Assert.True(MainSupport.referrerSet);

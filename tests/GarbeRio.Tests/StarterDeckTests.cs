@@ -27,14 +27,11 @@ public class StarterDeckTests : IDisposable {
 	void LogIn() {
 		MessageCreator.autoReloginCount = 0;
 		TestSupport.Boot(server.URL, dataFolder);
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "LoginScreen") BuildLoginMenu(); };
 		StateMachine.ChangeState(STATES.LoginScreen);
 		Host.RunFrames(2);
-		int at = 0;
-		GameObject.Find("AccountName").GetComponent<UITextField>().SetInputText(Email, ref at);
-		GameObject.Find("Password").GetComponent<UITextField>().SetInputText("pw", ref at);
-		GameObject.Find("LoginButton").GetComponent<UIButton>().Tap();
+		Player.Type("AccountName", Email);
+		Player.Type("Password", "pw");
+		Assert.True(Player.Press("LoginButton"));
 	}
 
 	static DefaultDeckSelection Selection() {

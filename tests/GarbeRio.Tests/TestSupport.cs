@@ -82,21 +82,6 @@ public static class TestSupport
 		Host.RunFrames(50);
 	}
 
-	// The login screen's objects as its scene holds them.
-	public static void BuildLoginMenu()
-	{
-		GameObject go = new GameObject("LoginMenu");
-		go.SetActive(false);
-		LoginMenu menu = go.AddComponent<LoginMenu>();
-		go.AddComponent<LoginHandler>();
-		Set(menu, "_textFieldAccountName", Child<UITextField>(go, "AccountName"));
-		Set(menu, "_textFieldPassword", Child<UITextField>(go, "Password"));
-		Button(go, "LoginButton", "buttonLoginLogin");
-		Button(go, "FacebookButton", "buttonLoginFacebook");
-		Button(go, "PlayOfflineButton", "buttonLoginPlayOffline");
-		go.SetActive(true);
-	}
-
 	// The main menu's objects as its scene holds them.
 	public static void BuildMainMenu()
 	{
@@ -116,13 +101,6 @@ public static class TestSupport
 		Set(menu, "_newsView", news);
 		Child<UIButton>(Child(go, "Main"), "ExitGameButton");
 		go.SetActive(true);
-	}
-
-	// Text typed into the text field of that name.
-	public static void Type(string field, string text)
-	{
-		int at = 0;
-		GameObject.Find(field).GetComponent<UITextField>().SetInputText(text, ref at);
 	}
 
 	// A button that calls that GlobalUIController handler.
