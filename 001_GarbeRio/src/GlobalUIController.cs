@@ -230,6 +230,22 @@ public class GlobalUIController : MonoBehaviour
 		StateMachine.Trigger(SM_EVENTS.HelpMenu);
 	}
 	
+	void buttonTutorialStart()
+	{
+		Debug.Log("buttonTutorialStart");
+
+		playSoundEffect();
+		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+	}
+	
+	void buttonTutorialSkip()
+	{
+		Debug.Log("buttonTutorialSkip");
+
+		playSoundEffect();
+		StateMachine.Trigger(SM_EVENTS.TutorialExit);
+	}
+	
 	void buttonMainMenuOptions()
 	{
 		Debug.Log("buttonMainMenuOptions");

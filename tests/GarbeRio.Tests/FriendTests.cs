@@ -67,7 +67,6 @@ public class FriendTests : IDisposable
 			}
 			screen.SetActive(true);
 		}
-		if (scene == "MainMenu") BuildMainMenu();
 	}
 
 	// A frame passes before the finger taps.

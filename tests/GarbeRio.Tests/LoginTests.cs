@@ -25,16 +25,9 @@ public class LoginTests : IDisposable {
                 FacebookSignIn.Email = null;
 
                 TestSupport.Boot(server.URL, dataFolder);
-                Action<string> everyScene = Host.SceneBuilder;
-                Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
                 if (screen == STATES.Splash) StateMachine.Trigger(SM_EVENTS.Default);
                 else StateMachine.ChangeState(screen);
                 Host.RunFrames(2);
-        }
-
-        // The main menu's objects as its scene holds them.
-        static void BuildScene(string scene) {
-                if (scene == "MainMenu") BuildMainMenu();
         }
 
         static void Tap(string button) {
@@ -240,17 +233,19 @@ public class LoginTests : IDisposable {
         }
 
         [Fact]
-        public void SetUserNameAndPasswordThenGetUserInformation() {
+        public void AccountManagementChangesTheNameAndThePassword() {
                 Account("ann@example.org", "pw1");
                 LogIn("ann@example.org", "pw1");
-                string nameError = "none", passwordError = "none", infoName = null;
-                MessageCreator._SetUserName(e => nameError = e, "Annie", null);
-                MessageCreator._SetPassword(e => passwordError = e, null, null, "pw3", null);
-                MessageCreator._GetUserInformation((e, id, email, username, rating, dev, wins, losses, influence, xp, code, rewards) => infoName = username + "/" + email);
-                Assert.True(RunUntil(() => infoName != null));
-                Assert.Null(nameError);
-                Assert.Null(passwordError);
-                Assert.Equal("Annie/ann@example.org", infoName);
+                Host.RunFrames(2);
+                Assert.True(Player.Press("AccountManagementButton"));
+                Host.RunFrames(2);
+                Assert.Equal(STATES.AccountManagement, StateMachine.currentState);
+                Player.Type("AccountName", "Annie");
+                Player.Type("Password", "pw3");
+                Player.Type("PasswordVerify", "pw3");
+                Tap("RegisterButton");
+                // Remembered under the new name; the next login takes the new password.
+                Assert.True(RunUntil(() => SaveManager.GetLoginAccountName() == "Annie"));
 
                 LogIn("Annie", "pw3");
                 Host.RunFrames(2);
@@ -286,9 +281,9 @@ public class LoginTests : IDisposable {
 
                 Assert.Equal(STATES.MainMenu, StateMachine.currentState);
                 Assert.Equal(-1, ConnectionManager.SessionId);
-                Assert.False(GameObject.Find("shopButton").GetComponent<UIButton>().controlIsEnabled);
-                Assert.False(GameObject.Find("deckManagerButton").GetComponent<UIButton>().controlIsEnabled);
-                Assert.True(GameObject.Find("playButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.False(GameObject.Find("ShopButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.False(GameObject.Find("DeckManagerButton").GetComponent<UIButton>().controlIsEnabled);
+                Assert.True(GameObject.Find("PlayButton").GetComponent<UIButton>().controlIsEnabled);
                 // No request leaves while offline.
                 int userId = 0;
                 MessageCreator._GetUserID((e, id) => userId = id);

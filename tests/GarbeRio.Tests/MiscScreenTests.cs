@@ -43,9 +43,7 @@ public class MiscScreenTests : IDisposable
 		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
-		Host.AddPrefab("News/NewsItem", BuildNewsItem);
 		Host.AddPrefab("Help/ListItem", BuildHelpItem);
-		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
 
 	// An earlier start stored remember-me: past Splash to the login, then offline to the main menu.
@@ -82,64 +80,8 @@ public class MiscScreenTests : IDisposable
 		return log.ToString();
 	}
 
-	static ScrollBar NewScrollBar(GameObject parent)
-	{
-		ScrollBar bar = Child<ScrollBar>(parent, "ScrollBar");
-		Set(bar, "_background", Child<SimpleSprite>(bar.gameObject, "Background"));
-		Set(bar, "_bar", Child<SimpleSprite>(bar.gameObject, "Bar"));
-		return bar;
-	}
-
-	// The news item prefab: what NewsItem's fields name.
-	static void BuildNewsItem(GameObject root)
-	{
-		NewsItem item = root.AddComponent<NewsItem>();
-		Set(item, "_image", Child<SimpleSprite>(root, "Image"));
-		foreach (string f in new[] { "title", "date", "content", "url" })
-			Set(item, "_" + f, Child<SpriteText>(root, f));
-		UIButton link = Child<UIButton>(root, "LinkButton");
-		link.gameObject.AddComponent<BoxCollider>();
-		link.scriptWithMethodToInvoke = item;
-		link.methodToInvoke = "GoToLink";
-		Set(item, "_linkButton", link);
-	}
-
 	static void BuildScene(string scene)
 	{
-		if (scene == "MainMenu")
-		{
-			GameObject go = new GameObject("MainMenuManager");
-			go.SetActive(false);
-			MainMenuManager menu = go.AddComponent<MainMenuManager>();
-			foreach (var f in new[] { "play", "options", "deckManager", "shop", "login", "register", "kickstarter" })
-			{
-				UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
-				Child<SpriteText>(b.gameObject, "Label");
-				Set(menu, "_" + f + "Button", b);
-			}
-			GameObject main = new GameObject("Main");
-			main.transform.parent = go.transform;
-			Child<UIButton>(main, "ExitGameButton");
-
-			NewsView view = Child<NewsView>(go, "NewsView");
-			MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(view.gameObject, "Background");
-			background.itemAmount = 3;
-			Set(view, "_backgroundAnimation", background);
-			Set(view, "_scrollBar", NewScrollBar(view.gameObject));
-			Set(view, "_scrollList", Child<UIScrollList>(view.gameObject, "NewsList"));
-			Set(view, "_newsItemPrefab", Resources.Load("News/NewsItem"));
-			Set(menu, "_newsView", view);
-
-			NewsManager news = Child<NewsManager>(go, "NewsManager");
-			Set(news, "_newsView", view);
-			Set(news, "_newsStatus", Child<SpriteText>(news.gameObject, "NewsStatus"));
-			// The news button shows the view, the view's refresh button downloads again.
-			UIButton showNews = Wire(Child<UIButton>(go, "ShowNews"), news, "ShowNews");
-			Child<SpriteText>(showNews.gameObject, "Label");
-			Set(menu, "_newsButton", showNews);
-			Wire(Child<UIButton>(view.gameObject, "RefreshNews"), news, "DownloadNews");
-			go.SetActive(true);
-		}
 		if (scene == "LinksMenu")
 			BuildLinksMenu();
 		if (scene == "PlayMenu")
@@ -205,13 +147,6 @@ public class MiscScreenTests : IDisposable
 		Set(menu, "_onlineMatchIcon", new GameObject("OnlineMatchIcon"));
 		Set(menu, "_lockIcon", Child<PackedSprite>(go, "LockIcon").gameObject);
 		go.SetActive(true);
-	}
-
-	static UIButton Wire(UIButton b, MonoBehaviour script, string method)
-	{
-		b.scriptWithMethodToInvoke = script;
-		b.methodToInvoke = method;
-		return b;
 	}
 
 	// A web site on loopback (a free port): path -> answer; a path it lacks answers 404.
@@ -293,14 +228,14 @@ public class MiscScreenTests : IDisposable
 
 		// The news button brings the view in; the link opens its address.
 		Assert.Empty(Host.Exceptions);
-		Assert.True(GameObject.Find("ShowNews").GetComponent<UIButton>().Tap());
+		Assert.True(Player.Press("NewsButton"));
 		Host.RunFrames(2);
 		Assert.True(UnityEngine.Object.FindObjectOfType<MainMenuManager>().NewsView.Visible);
 		Assert.Contains("OpenURL: http://127.0.0.1/cup", Said(() => first.GetComponentInChildren<UIButton>().Tap()));
 
 		// The feed fails: the items stay, the status tells.
 		lock (web.Pages) web.Pages.Remove("/news.xml");
-		GameObject.Find("RefreshNews").GetComponent<UIButton>().Tap();
+		Assert.True(Player.Press("RefreshNewsButton"));
 		Assert.True(RunUntil(() => GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text.StartsWith("Could not load the news")));
 		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles());
 		Assert.Empty(Host.Exceptions);

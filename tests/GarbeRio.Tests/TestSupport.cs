@@ -82,27 +82,6 @@ public static class TestSupport
 		Host.RunFrames(50);
 	}
 
-	// The main menu's objects as its scene holds them.
-	public static void BuildMainMenu()
-	{
-		GameObject go = new GameObject("MainMenuManager");
-		go.SetActive(false);
-		MainMenuManager menu = go.AddComponent<MainMenuManager>();
-		foreach (var f in new[] { "play", "options", "deckManager", "news", "shop", "login", "register", "kickstarter" })
-		{
-			UIButton b = Child<UIButton>(go, f == "register" ? "RegisterButton" : f + "Button");
-			Child<SpriteText>(b.gameObject, "Label");
-			Set(menu, "_" + f + "Button", b);
-		}
-		NewsView news = Child<NewsView>(go, "NewsView");
-		MenuBackgroundAnimation background = Child<MenuBackgroundAnimation>(news.gameObject, "Background");
-		background.itemAmount = 0;
-		Set(news, "_backgroundAnimation", background);
-		Set(menu, "_newsView", news);
-		Child<UIButton>(Child(go, "Main"), "ExitGameButton");
-		go.SetActive(true);
-	}
-
 	// A button that calls that GlobalUIController handler.
 	public static UIButton Button(GameObject parent, string name, string handler)
 	{

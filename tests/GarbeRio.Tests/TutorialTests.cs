@@ -342,7 +342,7 @@ public class TutorialTests : IDisposable
 		Assert.True(MainGameUIController.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
 		Assert.True(TutorialManager.Instance.IsTutorialDone(done));
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance != game && Game.Instance.TurnNumber == 1));
 		return Game.Instance;
 	}
@@ -354,7 +354,7 @@ public class TutorialTests : IDisposable
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 
 		// The tutorial screen's play button.
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
 		Game game = Game.Instance;
 		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
@@ -379,7 +379,7 @@ public class TutorialTests : IDisposable
 	{
 		Boot();
 		LogIn();
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
 		Game game = Game.Instance;
 		PlayRules1(game);
@@ -408,7 +408,7 @@ public class TutorialTests : IDisposable
 		}
 
 		// Nothing is left: the login screen, and so on every later start.
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen));
 		Assert.False(TutorialManager.GameStarted);
 		NextStartGoesToTheLoginScreen();
@@ -432,7 +432,7 @@ public class TutorialTests : IDisposable
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 
 		// The tutorial screen's skip button.
-		StateMachine.Trigger(SM_EVENTS.TutorialExit);
+		Tap("SkipTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen && server.TutorialOf(Email).Skipped));
 
 		// The next start goes to the login screen.
