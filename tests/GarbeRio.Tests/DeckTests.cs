@@ -49,7 +49,8 @@ public class DeckTests : IDisposable {
 		Player.Type("AccountName", Email);
 		Player.Type("Password", "pw");
 		Assert.True(Player.Press("LoginButton"));
-		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu"));
+		// The main menu starts the friends overlay once the player's information is in.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<FriendsListHelper>() != null));
 	}
 
 	// The account's server deck in that slot, made as the server makes decks (its starter deck).
