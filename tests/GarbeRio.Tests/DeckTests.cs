@@ -24,12 +24,6 @@ public class DeckTests : IDisposable {
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	static GameObject Tagged(string name, string tag) {
-		GameObject go = new GameObject(name);
-		go.tag = tag;
-		return go;
-	}
-
 	// ---- the program started and logged in, then on to the deck manager ----
 
 	void Boot() {
@@ -37,8 +31,6 @@ public class DeckTests : IDisposable {
 		MessageCreator.autoReloginCount = 0;
 		DeckEditor.Release();
 		TestSupport.Boot(server.URL, dataFolder);
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
 	}
 
 	void LogIn() {
@@ -50,6 +42,8 @@ public class DeckTests : IDisposable {
 		Player.Type("Password", "pw");
 		Assert.True(Player.Press("LoginButton"));
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu"));
+		// The friends overlay, as the main menu starts it.
+		FriendsOverlay.Instance.Init(Resources.Load("FriendsOverlay") as GameObject);
 	}
 
 	// The account's server deck in that slot, made as the server makes decks (its starter deck).
@@ -67,101 +61,6 @@ public class DeckTests : IDisposable {
 		// The login filled the pool already: the deck manager's own request is answered too.
 		Host.RunFrames(2);
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer()));
-	}
-
-	// ---- the screens' objects as their scenes hold them ----
-
-	static GameObject Prefab(string path, Action<GameObject> build) {
-		return Host.AddPrefab(path, build);
-	}
-
-	static void BuildScene(string scene) {
-		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		if (scene == "DeckManagement") {
-			ui.gameObject.tag = "GlobalUIController";
-			BuildDeckManagement();
-		}
-	}
-
-	static void BuildDeckManagement() {
-		GameObject loyalty = Prefab("Test/Loyalty", root => root.AddComponent<PackedSprite>());
-		GameObject cardButton = Prefab("Test/CardButton", root => {
-			root.AddComponent<UIButton>();
-			root.AddComponent<IfCard>();
-			GameObject stats = Child(root, "Stats");
-			GameObject strength = Child(stats, "Strength");
-			strength.AddComponent<PackedSprite>();
-			Child<SpriteText>(strength, "Number");
-			Child<PackedSprite>(stats, "Resource");
-			Child<PackedSprite>(stats, "Faction");
-			CardStatIndicatorCommon indicator = stats.AddComponent<CardStatIndicatorCommon>();
-			indicator.loyaltyPrefab = loyalty;
-			indicator.loyaltyHolder = stats.transform;
-			Child<IfDisabledHandCard>(root, "Disabled");
-		});
-		GameObject ring = Prefab("Test/DeckEditorCardRing", root => {
-			Child<DeckEditorCardCount>(root, "Count").countText = Child<SpriteText>(root.transform.GetChild(0).gameObject, "Text");
-		});
-
-		Tagged("Title", "LabelTitle").AddComponent<SpriteText>();
-		Tagged("Subtitle", "LabelSubtitle").AddComponent<SpriteText>();
-		Tagged("MenuBackground", "MenuBackground").AddComponent<MenuBackground>().BackgroundTiles = new PackedSprite[0];
-		Child<MenuBackgroundAnimation>(Tagged("MenuBackgroundAnimation", "MenuBackgroundAnimation"), "Animation").itemAmount = 0;
-		Tagged("IpadBorders", "IpadBorders");
-		Tagged("MenuHeader", "MenuHeader");
-
-		// The friends overlay is another screen's; only its icon is moved here.
-		GameObject friends = new GameObject("FriendsOverlay");
-		friends.SetActive(false);
-		FriendsOverlay overlay = friends.AddComponent<FriendsOverlay>();
-		Set(overlay, "_background", friends.AddComponent<PackedSprite>());
-		typeof(FriendsOverlay).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, overlay);
-
-		GameObject creator = Tagged("NewDeckCreator", "NewDeckCreator");
-		for (int i = 0; i < 6; i++)
-			Child<UIButton>(creator, "Symbol" + i);
-		creator.AddComponent<NewDeckCreator>();
-
-		GameObject list = Tagged("DeckScrollList", "DeckScrollList");
-		list.SetActive(false);
-		DeckScrollList decks = list.AddComponent<DeckScrollList>();
-		decks.scrollList = Child<UIScrollList>(list, "List");
-		decks.listItemPrefabNormal = Resources.Load<GameObject>("DeckListItemNormal");
-		decks.listItemPrefabLight = Resources.Load<GameObject>("DeckListItemLight");
-		list.SetActive(true);
-
-		GameObject editor = new GameObject("DeckEditor");
-		editor.SetActive(false);
-		foreach (string name in new[] { "MenuExit", "MenuTrash", "PopupBg", "DeckEditorBackButton", "DeckEditorTrashButton" })
-			Child(editor, name);
-		GameObject dark = Child(editor, "DarkBackgroundButton");
-		dark.AddComponent<UIButton>();
-		dark.AddComponent<BgButton>();
-
-		GameObject deckList = Child(editor, "DeckEdit");
-		deckList.transform.position = new Vector3(-15, 58, 0);
-		EditorDeckEdit deckEdit = deckList.AddComponent<EditorDeckEdit>();
-		deckEdit.labelDeckCardCount = Child<SpriteText>(deckList, "Count");
-		deckEdit.cardButtonPrefab = cardButton;
-		deckEdit.listArea = new Vector2(60, 8);
-		GameObject poolList = Child(editor, "CardPoolEdit");
-		poolList.transform.position = new Vector3(-15, 42, 0);
-		EditorCardPoolEdit pool = poolList.AddComponent<EditorCardPoolEdit>();
-		pool.cardButtonPrefab = cardButton;
-		pool.cardRingPrefab = ring;
-		pool.listArea = new Vector2(60, 12);
-
-		GameObject zoom = Child(editor, "ZoomedCardView");
-		zoom.SetActive(false);
-		Child(zoom, "Card Picture");
-		Child<SimpleSprite>(zoom, "Background darkener");
-		DeckEditor de = editor.AddComponent<DeckEditor>();
-		de.zoomedCardView = zoom.AddComponent<ZoomedCardView>();
-		de.deckEdit = deckEdit;
-		de.cardPoolEdit = pool;
-		de.loyaltyIconLeft = Child<PackedSprite>(editor, "LoyaltyLeft").gameObject;
-		de.loyaltyIconRight = Child<PackedSprite>(editor, "LoyaltyRight").gameObject;
-		editor.SetActive(true);
 	}
 
 	// ---- what the screen shows ----

@@ -50,23 +50,9 @@ public class FriendTests : IDisposable
 		return UnityEngine.Object.FindObjectOfType<FriendsListHelper>();
 	}
 
-	// The main menu's and the friend match screen's objects as their scenes hold them.
+	// The main menu's objects as its scene holds them.
 	static void BuildScene(string scene)
 	{
-		if (scene == "FriendMatch")
-		{
-			GameObject screen = new GameObject("FriendMatchMenu");
-			screen.SetActive(false);
-			FriendMatchMenu friendMatch = screen.AddComponent<FriendMatchMenu>();
-			friendMatch.codeField = Child<UITextField>(screen, "CodeField");
-			foreach (string method in new[] { "CreateGame", "JoinGame" })
-			{
-				UIButton b = Child<UIButton>(screen, method + "Button");
-				b.scriptWithMethodToInvoke = friendMatch;
-				b.methodToInvoke = method;
-			}
-			screen.SetActive(true);
-		}
 		if (scene == "MainMenu") BuildMainMenu();
 	}
 

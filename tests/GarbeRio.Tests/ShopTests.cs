@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
@@ -43,113 +42,10 @@ public class ShopTests : IDisposable
 		// The pool as the login fetches it.
 		CardStorage.Instance.InitializeCards(server.PoolOf(Email).Select(e => new CardCountData(e.Key, e.Value)).ToList(), new List<DeckData>());
 
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "ShopScreen") BuildShop(); };
 		StateMachine.ChangeState(STATES.MainMenu);
 		Host.RunFrames(2);
 		Assert.True(Player.Press("buttonMainMenuShop"));
 		Assert.True(RunUntil(() => Shop.Instance != null && Rows().Count == 8 && Shop.Instance.InfluenceCounter.GetInfluence() == influence));
-	}
-
-	// ---- the ShopScreen scene ----
-
-	// Each control, sprite, text or object field of the script gets a child of that name.
-	static void Fill(MonoBehaviour script)
-	{
-		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (f.GetValue(script) is UnityEngine.Object o && o != null) continue;
-			if (f.FieldType == typeof(GameObject)) f.SetValue(script, Child(script.gameObject, f.Name));
-			else if (f.FieldType == typeof(Transform)) f.SetValue(script, Child(script.gameObject, f.Name).transform);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && new[] { typeof(SpriteText), typeof(PackedSprite), typeof(UIButton), typeof(UITextField), typeof(SimpleSprite) }.Contains(f.FieldType))
-				f.SetValue(script, typeof(GameObject).GetMethods().First(m => m.Name == "AddComponent" && m.IsGenericMethod).MakeGenericMethod(f.FieldType).Invoke(Child(script.gameObject, f.Name), null));
-		}
-	}
-
-	static GameObject ListItem(string path, params string[] buttons)
-	{
-		return Host.AddPrefab(path, root => {
-			foreach (string text in new[] { "Title", "Subtitle", "RightSide" }) Child<SpriteText>(root, text);
-			Child<PackedSprite>(root, "Glow");
-			Child<PackedSprite>(root, "Image");
-			Child(root, "FadeOverlay");
-			foreach (string button in new[] { "Button" }.Concat(buttons)) Child<UIButton>(root, button);
-			root.AddComponent<ShopListItem>();
-		});
-	}
-
-	static void BuildShop()
-	{
-		GlobalUIController ui = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-
-		Host.AddPrefab("CardStuff/ZoomedCardBoosterPrefab", root => {
-			Child<UIButton>(root, "TouchHandler");
-			Fill(root.AddComponent<IfZoomedCardBooster>());
-		});
-
-		GameObject listHolder = new GameObject("ScrollList");
-		GameObject list = Child(listHolder, "List");
-		list.AddComponent<UIScrollList>();
-		ShopScrollList scrollList = list.AddComponent<ShopScrollList>();
-		scrollList.shopListItemPrefabNormal = scrollList.shopListItemPrefabLight = ListItem("Shop/ListItem");
-		scrollList.shopBoosterListItemPrefabNormal = scrollList.shopBoosterListItemPrefabLight = ListItem("Shop/BoosterListItem", "ButtonBuyBooster");
-		scrollList.shopStarterDeckListItemPrefabNormal = scrollList.shopStarterDeckListItemPrefabLight = ListItem("Shop/StarterDeckListItem", "ButtonShowDeck", "ButtonBuyDeck");
-
-		GameObject go = new GameObject("Shop");
-		go.SetActive(false);
-		Shop shop = go.AddComponent<Shop>();
-		shop.scrollList = scrollList;
-
-		GameObject counter = Child(go, "InfluenceCounter");
-		shop.InfluenceCounter = counter.AddComponent<ShopInfluenceCounter>();
-		shop.InfluenceCounter.shop = shop;
-		shop.InfluenceCounter.pollWaitTime = 5f;
-		shop.InfluenceCounter.NumberBg = Child(counter, "NumberBg").transform;
-		GameObject number = Child(counter, "Number");
-		number.AddComponent<SpriteText>();
-		number.AddComponent<NumberDisplay>();
-
-		GameObject booster = Child(go, "BoosterView");
-		foreach (string part in new[] { "BoosterPile", "BottomBlocker", "BoosterPack" }) Child(booster, part);
-		UIButton listButton = Child<UIButton>(Child(booster, "BoosterViewListButton"), "Button");
-		listButton.scriptWithMethodToInvoke = shop;
-		listButton.methodToInvoke = "ShowBoosterList";
-		shop.boosterView = booster.AddComponent<ShopBoosterView>();
-
-		GameObject vouchers = Child(go, "VoucherScreen");
-		shop.voucherScreen = vouchers.AddComponent<ShopVoucherScreen>();
-		Fill(shop.voucherScreen);
-		ShopVoucherScreen v = shop.voucherScreen;
-		v.tfVoucher.transform.parent = v.redeemButton.transform.parent = v.giftCodeGameObject.transform;
-		v.tfReferrer.transform.parent = v.setReferrerButton.transform.parent = v.referrerGameObject.transform;
-		v.stMyReferralCode.transform.parent = v.textItems.transform;
-		v.redeemButton.scriptWithMethodToInvoke = v.setReferrerButton.scriptWithMethodToInvoke = v;
-		v.redeemButton.methodToInvoke = "RedeemVoucher";
-		v.setReferrerButton.methodToInvoke = "SetReferrer";
-
-		UIButton back = Child<UIButton>(go, "BackButton");
-		back.scriptWithMethodToInvoke = ui;
-		back.methodToInvoke = "buttonPressedBack";
-		shop.backButton = back.gameObject;
-
-		foreach (var (name, type, method) in new[] { ("BuyButton", ShopBuyButtonState.Type.BUY, "Buy"), ("SellButton", ShopBuyButtonState.Type.SELL, "Sell"), ("ConvertButton", ShopBuyButtonState.Type.CONVERT, "ConvertToElite") })
-		{
-			UIButton button = Child<UIButton>(go, name);
-			button.scriptWithMethodToInvoke = shop;
-			button.methodToInvoke = method;
-			Child<PackedSprite>(button.gameObject, "Image");
-			ShopBuyButtonState state = button.gameObject.AddComponent<ShopBuyButtonState>();
-			state.shop = shop;
-			state.type = type;
-		}
-		foreach (var (name, content) in new[] { ("Price", ShopPriceCountLabel.Content.PRICE), ("Count", ShopPriceCountLabel.Content.COUNT) })
-		{
-			GameObject label = Child(go, name);
-			label.AddComponent<SpriteText>();
-			label.AddComponent<ShopPriceCountLabel>().content = content;
-		}
-		go.SetActive(true);
-		new GameObject("IABSamsungManager").AddComponent<IABSamsungManager>();
 	}
 
 	// ---- helpers ----
@@ -419,16 +315,10 @@ public class ShopTests : IDisposable
 
 		// The Gamesload code dialog sends its code the new way.
 		server.Vouchers["GL7XK2P"] = new GameServer.Voucher { Influence = 50, Description = "Gamesload bonus" };
-		GameObject dialog = new GameObject("GamesloadCodeDialog");
-		dialog.SetActive(false);
-		GamesloadCodeDialog gamesload = dialog.AddComponent<GamesloadCodeDialog>();
-		Fill(gamesload);
-		gamesload.okButton.spriteText = Child<SpriteText>(gamesload.okButton.gameObject, "Text");
-		dialog.SetActive(true);
 		Player.Type("codeField", "gl7xk2p");
-		gamesload.OkPressed();
+		Tap("okButton");
 		Assert.Equal("Gamesload bonus", ClosePopup());
-		Assert.True(RunUntil(() => dialog == null));
+		Assert.True(RunUntil(() => GameObject.Find("GamesloadCodeDialog") == null));
 		Assert.False(SaveManager.GetAskGamesloadCode());
 
 		Player.Type("tfReferrer", GameServer.ReferralCodeOf(1));

@@ -47,7 +47,7 @@ public class TutorialTests : IDisposable
 		Player.Boot(server.URL, dataFolder);
 		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); if (scene == "ShopScreen") BuildShop(); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
 	}
@@ -126,18 +126,6 @@ public class TutorialTests : IDisposable
 		GameObject disabler = new GameObject("TutorialClickDisabler");
 		disabler.AddComponent<UIButton3D>();
 		return disabler;
-	}
-
-	// The ShopScreen scene with the shop tutorial's props.
-	static void BuildShop()
-	{
-		typeof(ShopTests).GetMethod("BuildShop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
-		shop.TutorialBird = Bird();
-		shop.BlinkingText = Blinking();
-		shop.TutorialClickDisabler = ClickDisabler();
-		shop.TutorialBGDarkener = new GameObject("TutorialBGDarkener");
-		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
 	}
 
 	static bool RunUntil(Func<bool> done, int seconds = 20)
