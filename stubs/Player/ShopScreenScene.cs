@@ -119,11 +119,11 @@ public static partial class Scene
 		});
 	}
 
-	// Each control, sprite, text or object field of the script that is not set gets a child of the
-	// field's name.
+	// Each public control, sprite, text or object field of the script that is not set gets a child of
+	// the field's name.
 	static void Fill(MonoBehaviour script)
 	{
-		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			if (f.GetValue(script) is Object o && o != null)
 				continue;
