@@ -104,6 +104,7 @@ public class MainMenuManager : MonoBehaviour
             {
                 MainSupport.userId = userId;
                 MainSupport.playerNick = username;
+                MainSupport.referralCode = referralCode;
                 FriendsOverlay.Instance.Init(Resources.Load("FriendsOverlay") as GameObject);
             });
 
