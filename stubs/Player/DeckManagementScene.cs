@@ -48,7 +48,6 @@ public static partial class Scene
 		decks.listItemPrefabNormal = Resources.Load<GameObject>("DeckListItemNormal");
 		decks.listItemPrefabLight = Resources.Load<GameObject>("DeckListItemLight");
 		Button(list, "CreateDeckButton", "buttonDeckManagerCreateDeck");
-		Button(list, "ShopButton", "buttonDeckManagerShop");
 		Button(list, "ExitButton", "buttonDeckManagerExit");
 		list.SetActive(true);
 
@@ -63,6 +62,7 @@ public static partial class Scene
 		Button(trash, "DeleteDeckButton", "buttonDeckManagerDeleteDeck");
 		Button(editor, "DeckEditorBackButton", "buttonDeckManagerExitMenu");
 		Button(editor, "DeckEditorTrashButton", "buttonDeckManagerTrashMenu");
+		Button(editor, "ShopButton", "buttonDeckManagerShop");
 		Button(editor, "DarkBackgroundButton", "buttonDeckManagerHideConfirmMenus").gameObject.AddComponent<BgButton>();
 		foreach (string handler in new[] { "CardpoolScrollLeft", "CardpoolScrollRight", "DeckScrollLeft", "DeckScrollRight", "ChangeFactionFilter", "ChangeCardTypeFilter", "Sort", "Stats" })
 			Button(editor, handler + "Button", "buttonDeckManager" + handler);
