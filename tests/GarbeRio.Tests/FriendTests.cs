@@ -36,7 +36,7 @@ public class FriendTests : IDisposable
 		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
 		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
 		server.BoardLayout = GarbeRio.GameEngine.NodeGrid.GetRandomLayout();
 		LogIn("ann@example.org");
 		SinglePlayerGame.Init();
@@ -48,25 +48,6 @@ public class FriendTests : IDisposable
 	static FriendsListHelper Overlay()
 	{
 		return UnityEngine.Object.FindObjectOfType<FriendsListHelper>();
-	}
-
-	// The main menu's and the friend match screen's objects as their scenes hold them.
-	static void BuildScene(string scene)
-	{
-		if (scene == "FriendMatch")
-		{
-			GameObject screen = new GameObject("FriendMatchMenu");
-			screen.SetActive(false);
-			FriendMatchMenu friendMatch = screen.AddComponent<FriendMatchMenu>();
-			friendMatch.codeField = Child<UITextField>(screen, "CodeField");
-			foreach (string method in new[] { "CreateGame", "JoinGame" })
-			{
-				UIButton b = Child<UIButton>(screen, method + "Button");
-				b.scriptWithMethodToInvoke = friendMatch;
-				b.methodToInvoke = method;
-			}
-			screen.SetActive(true);
-		}
 	}
 
 	// A frame passes before the finger taps.
