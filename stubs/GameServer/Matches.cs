@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using GarbeRio.Extraordinaries.Server;
 using GenericServer;
 
@@ -44,7 +45,8 @@ public partial class GameServer
     }
 
     // How long a client waits for an opponent before its AI match (seconds), and the board the
-    // server's matches are played on (a layout string as the client's NodeGrid reads it).
+    // server's matches are played on (a layout string as the client's NodeGrid reads it; unset, each
+    // match is played on one of the maps of cards.xml, picked by its seed).
     public int QuickMatchWaitTime = 30;
     public string BoardLayout;
 
@@ -137,12 +139,18 @@ public partial class GameServer
         return new CancelWaitForQuickMatchReply();
     }
 
+    string MapOf(OnlineMatch match)
+    {
+        string[] maps = XDocument.Load(CardsFile).Root.Elements("maps").Select(m => (string)m.Element("Definition")).ToArray();
+        return maps[Math.Abs(match.Seed) % maps.Length];
+    }
+
     // The playerData are by side (P1 first).
     Message Answer(InitPlayerMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
         if (match == null) return Refuse<InitPlayerReply>(NoMatchError);
-        var reply = new InitPlayerReply { myPlayerId = match.SideOf(account) + 1, randomSeed = match.Seed, boardLayout = BoardLayout };
+        var reply = new InitPlayerReply { myPlayerId = match.SideOf(account) + 1, randomSeed = match.Seed, boardLayout = BoardLayout ?? MapOf(match) };
         reply.playerData = new InitPlayerData[2];
         for (int side = 0; side < 2; side++)
         {
