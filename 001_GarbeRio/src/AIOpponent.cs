@@ -61,7 +61,12 @@ public class AIOpponent : Player
 	private void StartAIthread()
 	{
         // Only one search may run at a time. The thread writes to availableMoves, readyMoves and
-        // the static score and clock fields.
+        // the static score and clock fields. A search that has set its move ready is only
+        // returning, and is waited for.
+        if (AIThread != null && AImoveReady)
+        {
+            AIThread.Join();
+        }
         if (AIThread != null && AIThread.IsAlive)
         {
             throw new Exception("AI thread is already running!");
