@@ -60,12 +60,22 @@ public class EngineTests
 			pc.EndTurn(PID.P1);
 	}
 
-	// Taps the main menu's practice button and waits for the match to start.
+	// Taps the main menu's practice button and waits for the match to start. Before it starts, P1
+	// gets predefined deck 3 and the AI deck 4, unshuffled, and the game a seed: the match takes the
+	// same course each time.
 	static Game StartPractice()
 	{
 		Assert.True(Player.Press("buttonMainMenuPractice"));
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
-		return Game.Instance;
+		Game game = Game.Instance;
+		game.RandomSeed = 1;
+		foreach (PID pid in new[] { PID.P1, PID.P2 })
+		{
+			int hero;
+			game.PlayerWithID(pid).InitDeckWithoutShuffle(CardManager.GetDeck(pid == PID.P1 ? 3 : 4, out hero));
+			game.PlayerWithID(pid).SetHeroCardWithClass(hero);
+		}
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && game.TurnNumber > 0, 10);
+		return game;
 	}
 
 	static Play PlayOut(Game game)
@@ -78,9 +88,24 @@ public class EngineTests
 		{
 			Assert.True(game.TurnNumber < 120, "no end");
 			if (game.PlayerIDWithTurn == PID.P1) PlayP1Turn(game, play);
-			WaitFor(() => game.IsGameOver() || game.PlayerIDWithTurn == PID.P1, 300);
+			PlayAITurn(game);
 		}
 		return play;
+	}
+
+	// The AI's turn, a frame a search: each frame runs once the AI's last search (on its own thread)
+	// has ended, so none races it. A turn of more than 200 searches does not end.
+	static void PlayAITurn(Game game)
+	{
+		AIOpponent ai = (AIOpponent)game.PlayerWithID(PID.P2);
+		for (int searches = 0; !game.IsGameOver() && game.PlayerIDWithTurn == PID.P2; searches++)
+		{
+			Assert.True(searches < 200, "the AI's turn does not end");
+			if (ai.AIThread != null)
+				ai.AIThread.Join();
+			Host.Tick();
+			Assert.Empty(Host.Exceptions);
+		}
 	}
 
 	static int Domination(Game game, PID pid) { return (int)(game.PlayerWithID(pid).GetPlayerStats() as PlayerStats).domination; }
@@ -124,8 +149,8 @@ public class EngineTests
 			Play play = PlayOut(game);
 			Assert.True(play.deployed > 0 && play.moved > 0 && play.fights > 0 && play.drawn > 0, "deploy, move, fight, draw");
 			Assert.True(spells > 0 && abilities > 0, "a spell and an ability");
-			// Random decks: the AI may reach the domination limit before P1 conquers.
-			Assert.True(play.victory == Game.VictoryType.Conquer || play.victory == Game.VictoryType.Domination, "won: " + play.victory);
+			// On each of the three boards, the AI conquers P1's stronghold first.
+			Assert.Equal(Game.VictoryType.Conquer, play.victory);
 		}
 		finally
 		{
@@ -148,7 +173,7 @@ public class EngineTests
 		p1.ApplyPlayerEffect(Customization.CreateResourceChange(0, 59 - Domination(dominated, PID.P1)), null);
 		Assert.False(dominated.IsGameOver());
 		dominated.PlayController.EndTurn(PID.P1);
-		WaitFor(() => dominated.IsGameOver() || dominated.PlayerIDWithTurn == PID.P1, 300);
+		PlayAITurn(dominated);
 		Assert.Equal(PID.P1, winner);
 		Assert.Equal(Game.VictoryType.Domination, how);
 	}
