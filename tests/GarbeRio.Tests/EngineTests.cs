@@ -221,32 +221,6 @@ public class EngineTests
 		Assert.Equal(Customization.FIGHT_RESULT.TIE, Customization.CheckFightResult(weak2, weak, out a, out d, true));
 	}
 
-	// The campaign lobby as its scene holds it (the SinglePlayerManager with the campaign's heroes under
-	// "Heroes", each named with its card class last), and the lobby's tab prefabs.
-	static void BuildCampaign()
-	{
-		foreach (string path in new[] { "SP/EnemyTabNormal", "SP/EnemyTabLight" })
-			Host.AddPrefab(path, root =>
-			{
-				foreach (string label in new[] { "ScenarioLabel", "HeroNameLabel", "HeroLevelLabel" })
-					Child(root, label).AddComponent<SpriteText>();
-				Child(root, "EnemyFace");
-				root.AddComponent<UIButton>();
-				root.AddComponent<EnemyTab>();
-			});
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene =>
-		{
-			everyScene(scene);
-			if (scene != "SinglePlayerLobby") return;
-			GameObject manager = new GameObject("SinglePlayerManager");
-			GameObject heroes = Child(manager, "Heroes");
-			foreach (int hero in new[] { 62, 13, 50, 47, 191, 192 })
-				Child(heroes, "SP-Enemy-Hero-" + hero);
-			manager.AddComponent<SinglePlayerManager>();
-		};
-	}
-
 	// The lobby's opponent tabs in their order.
 	static EnemyTab[] Tabs()
 	{
@@ -295,7 +269,6 @@ public class EngineTests
 		try
 		{
 			Boot(server.URL);
-			BuildCampaign();
 			SaveDeck(191);
 			// Logged in: a campaign played with a session earns XP.
 			server.Reply(GenericServer.MessageSerializer.serialize(new GenericServer.RegisterMessage { email = "sp@example.org", password = MessageCreator.HashString("pw") }));
@@ -357,7 +330,6 @@ public class EngineTests
 	public void OfflineCampaignAtItsSavedLevelGivesNoXP()
 	{
 		Boot();
-		BuildCampaign();
 		SaveDeck(191);
 		typeof(SinglePlayerManager).GetField("offlineModePopupShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		SaveManager.SetSPexperience(SPConfig.XPRequirement(19));

@@ -44,8 +44,6 @@ public class MiscScreenTests : IDisposable
 		Action<string> everyScene = Host.SceneBuilder;
 		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
 		Host.AddPrefab("News/NewsItem", BuildNewsItem);
-		Host.AddPrefab("Help/ListItem", BuildHelpItem);
-		Host.AddPrefab("Support/BackgroundAnimationRectangle", r => { r.AddComponent<PackedSprite>(); r.AddComponent<BackgroundRectangle>(); });
 	}
 
 	// An earlier start stored remember-me: past Splash to the login, then offline to the main menu.
@@ -140,71 +138,6 @@ public class MiscScreenTests : IDisposable
 			Wire(Child<UIButton>(view.gameObject, "RefreshNews"), news, "DownloadNews");
 			go.SetActive(true);
 		}
-		if (scene == "LinksMenu")
-			BuildLinksMenu();
-		if (scene == "PlayMenu")
-			BuildPlayMenu();
-		if (scene == "HelpMenu")
-			BuildHelpMenu();
-	}
-
-	// A row of the help list: title, subtitle, checkmark and the button.
-	static void BuildHelpItem(GameObject root)
-	{
-		HelpListItem item = root.AddComponent<HelpListItem>();
-		item.itemTitle = Child<SpriteText>(root, "LabelTitle");
-		item.itemSubTitle = Child<SpriteText>(root, "LabelSubTitle");
-		item.symbol = new GameObject("Symbol");
-		item.symbol.transform.parent = root.transform;
-		Child<UIButton>(root, "Button");
-	}
-
-	static void BuildHelpMenu()
-	{
-		GameObject go = new GameObject("HelpMenu");
-		go.SetActive(false);
-		HelpScrollList help = go.AddComponent<HelpScrollList>();
-		GameObject images = new GameObject("TutorialImages");
-		images.transform.parent = go.transform;
-		help.tutorialImages = HelpScrollList.howToPlayTopics.Select((t, i) => { GameObject img = new GameObject("Image" + i); img.transform.parent = images.transform; return img; }).ToArray();
-		help.scrollList = Child<UIScrollList>(go, "HelpList");
-		help.listItemPrefabNormal = help.listItemPrefabLight = (GameObject)Resources.Load("Help/ListItem");
-		help.popupItems = new GameObject("PopupItems");
-		help.popupItems.transform.parent = go.transform;
-		help.prevButton = Child<UIButton>(help.popupItems, "Prev");
-		help.nextButton = Child<UIButton>(help.popupItems, "Next");
-		help.pageNumber = Child<SpriteText>(help.popupItems, "PageNumber");
-		go.SetActive(true);
-	}
-
-	static void BuildLinksMenu()
-	{
-		GameObject go = new GameObject("LinksMenu");
-		go.SetActive(false);
-		go.AddComponent<LinksMenuManager>();
-		GameObject main = new GameObject("Main");
-		main.transform.parent = go.transform;
-		foreach (string b in new[] { "Website", "Forum", "Facebook", "GooglePlus", "Twitter", "GameCircle" })
-			Child<SpriteText>(Button(main, b + "Button", "buttonLinks" + b).gameObject, "Label");
-		go.SetActive(true);
-	}
-
-	static void BuildPlayMenu()
-	{
-		GameObject go = new GameObject("PlayMenu");
-		go.SetActive(false);
-		PlayMenu menu = go.AddComponent<PlayMenu>();
-		Set(menu, "_onlineMatch", Button(go, "OnlineMatch", "buttonMainMenuOnline"));
-		Set(menu, "_singlePlayer", Button(go, "SinglePlayer", "buttonMainMenuOffline"));
-		Set(menu, "_howToPlay", Button(go, "HowToPlay", "buttonMainMenuHelpMenu"));
-		Set(menu, "_replays", Child<UIButton>(go, "Replays"));
-		Set(menu, "_leaderboards", Button(go, "Leaderboards", "buttonMainMenuLeaderboards"));
-		Set(menu, "_questLog", Button(go, "QuestLog", "buttonMainMenuQuests"));
-		Set(menu, "_onlineMatchSubtitleLeft", Child<SpriteText>(go, "RankLabel"));
-		Set(menu, "_onlineMatchSubtitleRight", Child<SpriteText>(go, "RatingLabel"));
-		Set(menu, "_onlineMatchIcon", new GameObject("OnlineMatchIcon"));
-		Set(menu, "_lockIcon", Child<PackedSprite>(go, "LockIcon").gameObject);
-		go.SetActive(true);
 	}
 
 	static UIButton Wire(UIButton b, MonoBehaviour script, string method)

@@ -23,35 +23,9 @@ public class QuestTests : IDisposable
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	// A fresh start of the player, the managers gone, and the prefabs these screens load.
 	void Boot()
 	{
 		TestSupport.Boot(server.URL, dataFolder);
-		Prefabs();
-		// The friends overlay (issue 9) holds the background blocker that the quest popup turns on.
-		GameObject overlay = new GameObject("_FriendsOverlay");
-		overlay.SetActive(false);
-		FriendsListHelper helper = overlay.AddComponent<FriendsListHelper>();
-		helper.BackgroundBlocker = Child<UIButton>(overlay, "BackgroundBlocker");
-		FriendsOverlay fo = overlay.AddComponent<FriendsOverlay>();
-		Set(fo, "_friendsListHelper", helper);
-		SetStatic(typeof(FriendsOverlay), "_instance", fo);
-		UnityEngine.Object.DontDestroyOnLoad(overlay);
-	}
-
-	static void Prefabs()
-	{
-		Host.AddPrefab("QuestCompletePopup", root =>
-		{
-			QuestCompletePopup popup = root.AddComponent<QuestCompletePopup>();
-			GameObject container = Child<Transform>(root, "Container").gameObject;
-			Set(popup, "container", container);
-			Set(popup, "_acceptButton", Child<UIButton>(container, "QuestAcceptButton"));
-			Set(popup, "_questNameText", Child<SpriteText>(container, "QuestName"));
-			Set(popup, "_rewardAmountText", Child<SpriteText>(container, "RewardAmount"));
-			Set(popup, "_influenceRewardIcon", Child<PackedSprite>(container, "Influence"));
-			Set(popup, "_randomCardRewardIcon", Child<PackedSprite>(container, "RandomCard"));
-		});
 	}
 
 	void LogIn()
@@ -63,26 +37,6 @@ public class QuestTests : IDisposable
 	static void Tap(string button)
 	{
 		Assert.True(UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.name == button).Tap(), button);
-	}
-
-	// A row of the quest list as the list's prefabs hold it.
-	static void BuildListItem(GameObject root)
-	{
-		root.AddComponent<UIListItemContainer>();
-		QuestListItem item = root.AddComponent<QuestListItem>();
-		Set(item, "_categoryNameText", Child<SpriteText>(root, "Name"));
-		Set(item, "_statusText", Child<SpriteText>(root, "Status"));
-		Set(item, "_rewardText", Child<SpriteText>(root, "Reward"));
-		UIButton button = Child<UIButton>(root, "Button");
-		button.scriptWithMethodToInvoke = item;
-		button.methodToInvoke = "ButtonPress";
-		Set(item, "_button", button);
-		Set(item, "_line", Child<PackedSprite>(root, "Line"));
-		NumberDisplay influence = Child<NumberDisplay>(root, "Influence");
-		influence.gameObject.AddComponent<SpriteText>();
-		Set(item, "_influence", influence);
-		Set(item, "_card", Child<PackedSprite>(root, "Card"));
-		Set(item, "_completeIcon", Child<PackedSprite>(root, "CompleteIcon"));
 	}
 
 	// ---- jobs ----
@@ -98,19 +52,6 @@ public class QuestTests : IDisposable
 		QuestData claimed = progress.Quests[3];
 		claimed.status = (int)QuestStatus.CLAIMED;
 		progress.Quests[3] = claimed;
-		GameObject category = Host.AddPrefab("QuestCategoryListItem", BuildListItem);
-		GameObject row = Host.AddPrefab("QuestListItem", BuildListItem);
-		Host.SceneBuilder += scene =>
-		{
-			if (scene != "QuestsMenu") return;
-			GameObject go = new GameObject("QuestsMenu");
-			go.SetActive(false);
-			QuestsMenu menu = go.AddComponent<QuestsMenu>();
-			Set(menu, "_questsScrollList", Child<UIScrollList>(go, "QuestsScrollList"));
-			Set(menu, "_questCategoryListItem", category);
-			Set(menu, "_questListItem", row);
-			go.SetActive(true);
-		};
 		StateMachine.ChangeState(STATES.PlayMenu);
 		Host.RunFrames(2);
 		Assert.True(Player.Press("buttonMainMenuQuests"));
@@ -144,6 +85,9 @@ public class QuestTests : IDisposable
 	{
 		Boot();
 		LogIn();
+		// The friends overlay, as the main menu starts it, holds the background blocker that the
+		// quest popup turns on.
+		FriendsOverlay.Instance.Init(Resources.Load<GameObject>("FriendsOverlay"));
 		server.ProgressOf("ann@example.org").Quests[0].parts[0].progression = 2;
 		QuestManager.Instance.Init();
 		Assert.True(RunUntil(() => QuestManager.Instance.QuestsList.Count == 4));
@@ -190,16 +134,13 @@ public class QuestTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// An XP bar as the menus hold it.
-	static GameObject XPBar()
+	// The campaign's lobby, which a campaign match returns to, and its XP bar.
+	static GameObject LobbyXPBar()
 	{
-		GameObject bar = new GameObject("XPBar");
-		bar.tag = "XPBarParent";
-		Child<UIProgressBar>(bar, "Bar");
-		Child<SpriteText>(bar, "CurrentXPText");
-		Child<SpriteText>(bar, "XPBarPlayerLevel");
-		bar.AddComponent<XPBarUpdateHelper>();
-		return bar;
+		StateMachine.ChangeState(STATES.SinglePlayerLobby);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby"));
+		Host.RunFrames(5);
+		return GameObject.FindGameObjectWithTag("XPBarParent");
 	}
 
 	// 3. A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, the server
@@ -210,12 +151,10 @@ public class QuestTests : IDisposable
 		Boot();
 		LogIn();
 		server.ExperienceMultiplier = 24;
-		StateMachine.ChangeState(STATES.PlayMenu);
-		Host.RunFrames(2);
 		SinglePlayerGame.ResetState();
 		XPManager xp = XPManager.Instance;
 		SinglePlayerGame.Instance.SetResult(false, false);
-		GameObject bar = XPBar();
+		GameObject bar = LobbyXPBar();
 
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelUpView>() != null));
 		Assert.Equal(1200, xp.Experience);
@@ -264,8 +203,7 @@ public class QuestTests : IDisposable
 		XPManager xp = XPManager.Instance;
 		Assert.Equal(1500, xp.Experience);
 		Assert.Equal(2, xp.currentLevel);
-		GameObject bar = XPBar();
-		Host.RunFrames(5);
+		GameObject bar = LobbyXPBar();
 		Assert.Equal("500 / 2000 XP", bar.transform.FindChild("CurrentXPText").GetComponent<SpriteText>().Text);
 		Assert.Equal(0.25f, bar.transform.FindChild("Bar").GetComponent<UIProgressBar>().Value, 3);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpView>());

@@ -115,8 +115,6 @@ public class StartTests
 		File.Copy(Path.Combine(Host.ResourcesFolder, "Translations", "en_US.txt"), Path.Combine(resources, "Translations", "en_US.txt"));
 		File.WriteAllText(Path.Combine(resources, "Translations", "de_DE.txt"), "1583=Ja\n");
 		Host.ResourcesFolder = resources;
-		Action<string> build = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { build(scene); if (scene == "LanguageMenu") BuildLanguageMenu(); };
 		int changed = 0;
 		Translations.LanguageChangedEvent += () => changed++;
 
@@ -137,30 +135,6 @@ public class StartTests
 		Host.ResourcesFolder = resources;
 		Assert.Equal(Languages.de_DE, Translations.CurrentLanguage);
 		Assert.Empty(Host.Exceptions);
-	}
-
-	// The language menu scene: its handler with title, subtitle and row helper, and the button prefab.
-	static void BuildLanguageMenu()
-	{
-		GameObject prefab = Host.AddPrefab("LanguageButton", root =>
-		{
-			// The button is on the root: the handler reads the language from the sender's name.
-			LanguageButton b = root.AddComponent<LanguageButton>();
-			GameObject flag = new GameObject("Flag"), text = new GameObject("Text");
-			flag.transform.parent = root.transform;
-			text.transform.parent = root.transform;
-			Set(b, "_flag", flag.AddComponent<PackedSprite>());
-			Set(b, "_button", root.AddComponent<UIButton>());
-			Set(b, "_text", text.AddComponent<SpriteText>());
-		});
-		GameObject menu = new GameObject("LanguageMenu");
-		GameObject title = new GameObject("Title"), subtitle = new GameObject("Subtitle"), helper = new GameObject("ButtonLocation");
-		title.AddComponent<SpriteText>();
-		LanguageMenuHandler handler = menu.AddComponent<LanguageMenuHandler>();
-		handler.buttonPrefab = prefab;
-		Set(handler, "_sceneTitle", title.AddComponent<FontLoader>());
-		Set(handler, "_sceneSubTitle", subtitle.AddComponent<SpriteText>());
-		Set(handler, "_buttonLocationHelper", helper.transform);
 	}
 
 	[Fact]
