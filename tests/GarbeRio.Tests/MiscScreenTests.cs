@@ -253,6 +253,9 @@ public class MiscScreenTests : IDisposable
 		Assert.Equal("Rating 1500", GameObject.Find("RatingLabel").GetComponent<SpriteText>().Text);
 		Assert.Equal(2, MainSupport.playerRank);
 		Assert.Equal(1500, MainSupport.playerRating);
+		// At level 1 the online match is locked: its button only explains.
+		Assert.True(Player.Press("OnlineMatch"));
+		Assert.Equal("Quick Challenge unlocks at level 3.", UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
 
 		Tap("buttonMainMenuLeaderboards");
 		Assert.Equal(STATES.Leaderboard, StateMachine.currentState);
