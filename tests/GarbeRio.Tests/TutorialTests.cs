@@ -47,7 +47,7 @@ public class TutorialTests : IDisposable
 		Player.Boot(server.URL, dataFolder);
 		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); if (scene == "ShopScreen") BuildShop(); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
 	}
@@ -126,18 +126,6 @@ public class TutorialTests : IDisposable
 		GameObject disabler = new GameObject("TutorialClickDisabler");
 		disabler.AddComponent<UIButton3D>();
 		return disabler;
-	}
-
-	// The ShopScreen scene with the shop tutorial's props.
-	static void BuildShop()
-	{
-		typeof(ShopTests).GetMethod("BuildShop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
-		shop.TutorialBird = Bird();
-		shop.BlinkingText = Blinking();
-		shop.TutorialClickDisabler = ClickDisabler();
-		shop.TutorialBGDarkener = new GameObject("TutorialBGDarkener");
-		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
 	}
 
 	static bool RunUntil(Func<bool> done, int seconds = 20)
@@ -342,7 +330,7 @@ public class TutorialTests : IDisposable
 		Assert.True(MainGameUIController.Instance.TutorialClickDisabler.GetComponent<UIButton3D>().Tap());
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Tutorial"));
 		Assert.True(TutorialManager.Instance.IsTutorialDone(done));
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && Game.Instance != game && Game.Instance.TurnNumber == 1));
 		return Game.Instance;
 	}
@@ -354,7 +342,7 @@ public class TutorialTests : IDisposable
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 
 		// The tutorial screen's play button.
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
 		Game game = Game.Instance;
 		Assert.Equal(Game.GameType.TUTORIAL, game.Type);
@@ -379,7 +367,7 @@ public class TutorialTests : IDisposable
 	{
 		Boot();
 		LogIn();
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
 		Game game = Game.Instance;
 		PlayRules1(game);
@@ -408,7 +396,7 @@ public class TutorialTests : IDisposable
 		}
 
 		// Nothing is left: the login screen, and so on every later start.
-		StateMachine.Trigger(SM_EVENTS.TutorialGame);
+		Tap("StartTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen));
 		Assert.False(TutorialManager.GameStarted);
 		NextStartGoesToTheLoginScreen();
@@ -432,7 +420,7 @@ public class TutorialTests : IDisposable
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 
 		// The tutorial screen's skip button.
-		StateMachine.Trigger(SM_EVENTS.TutorialExit);
+		Tap("SkipTutorialButton");
 		Assert.True(RunUntil(() => StateMachine.currentState == STATES.LoginScreen && server.TutorialOf(Email).Skipped));
 
 		// The next start goes to the login screen.
