@@ -42,8 +42,7 @@ public class MiscScreenTests : IDisposable
 		extraScene = scenes;
 		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (extraScene != null) extraScene(scene); };
-		Host.AddPrefab("Help/ListItem", BuildHelpItem);
+		Host.SceneBuilder = scene => { everyScene(scene); if (extraScene != null) extraScene(scene); };
 	}
 
 	// An earlier start stored remember-me: past Splash to the login, then offline to the main menu.
@@ -78,75 +77,6 @@ public class MiscScreenTests : IDisposable
 		try { action(); }
 		finally { Console.SetError(old); }
 		return log.ToString();
-	}
-
-	static void BuildScene(string scene)
-	{
-		if (scene == "LinksMenu")
-			BuildLinksMenu();
-		if (scene == "PlayMenu")
-			BuildPlayMenu();
-		if (scene == "HelpMenu")
-			BuildHelpMenu();
-	}
-
-	// A row of the help list: title, subtitle, checkmark and the button.
-	static void BuildHelpItem(GameObject root)
-	{
-		HelpListItem item = root.AddComponent<HelpListItem>();
-		item.itemTitle = Child<SpriteText>(root, "LabelTitle");
-		item.itemSubTitle = Child<SpriteText>(root, "LabelSubTitle");
-		item.symbol = new GameObject("Symbol");
-		item.symbol.transform.parent = root.transform;
-		Child<UIButton>(root, "Button");
-	}
-
-	static void BuildHelpMenu()
-	{
-		GameObject go = new GameObject("HelpMenu");
-		go.SetActive(false);
-		HelpScrollList help = go.AddComponent<HelpScrollList>();
-		GameObject images = new GameObject("TutorialImages");
-		images.transform.parent = go.transform;
-		help.tutorialImages = HelpScrollList.howToPlayTopics.Select((t, i) => { GameObject img = new GameObject("Image" + i); img.transform.parent = images.transform; return img; }).ToArray();
-		help.scrollList = Child<UIScrollList>(go, "HelpList");
-		help.listItemPrefabNormal = help.listItemPrefabLight = (GameObject)Resources.Load("Help/ListItem");
-		help.popupItems = new GameObject("PopupItems");
-		help.popupItems.transform.parent = go.transform;
-		help.prevButton = Child<UIButton>(help.popupItems, "Prev");
-		help.nextButton = Child<UIButton>(help.popupItems, "Next");
-		help.pageNumber = Child<SpriteText>(help.popupItems, "PageNumber");
-		go.SetActive(true);
-	}
-
-	static void BuildLinksMenu()
-	{
-		GameObject go = new GameObject("LinksMenu");
-		go.SetActive(false);
-		go.AddComponent<LinksMenuManager>();
-		GameObject main = new GameObject("Main");
-		main.transform.parent = go.transform;
-		foreach (string b in new[] { "Website", "Forum", "Facebook", "GooglePlus", "Twitter", "GameCircle" })
-			Child<SpriteText>(Button(main, b + "Button", "buttonLinks" + b).gameObject, "Label");
-		go.SetActive(true);
-	}
-
-	static void BuildPlayMenu()
-	{
-		GameObject go = new GameObject("PlayMenu");
-		go.SetActive(false);
-		PlayMenu menu = go.AddComponent<PlayMenu>();
-		Set(menu, "_onlineMatch", Button(go, "OnlineMatch", "buttonMainMenuOnline"));
-		Set(menu, "_singlePlayer", Button(go, "SinglePlayer", "buttonMainMenuOffline"));
-		Set(menu, "_howToPlay", Button(go, "HowToPlay", "buttonMainMenuHelpMenu"));
-		Set(menu, "_replays", Child<UIButton>(go, "Replays"));
-		Set(menu, "_leaderboards", Button(go, "Leaderboards", "buttonMainMenuLeaderboards"));
-		Set(menu, "_questLog", Button(go, "QuestLog", "buttonMainMenuQuests"));
-		Set(menu, "_onlineMatchSubtitleLeft", Child<SpriteText>(go, "RankLabel"));
-		Set(menu, "_onlineMatchSubtitleRight", Child<SpriteText>(go, "RatingLabel"));
-		Set(menu, "_onlineMatchIcon", new GameObject("OnlineMatchIcon"));
-		Set(menu, "_lockIcon", Child<PackedSprite>(go, "LockIcon").gameObject);
-		go.SetActive(true);
 	}
 
 	// A web site on loopback (a free port): path -> answer; a path it lacks answers 404.
@@ -255,6 +185,9 @@ public class MiscScreenTests : IDisposable
 		Assert.Equal("Rating 1500", GameObject.Find("RatingLabel").GetComponent<SpriteText>().Text);
 		Assert.Equal(2, MainSupport.playerRank);
 		Assert.Equal(1500, MainSupport.playerRating);
+		// At level 1 the online match is locked: its button only explains.
+		Assert.True(Player.Press("OnlineMatch"));
+		Assert.Equal("Quick Challenge unlocks at level 3.", UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
 
 		Tap("buttonMainMenuLeaderboards");
 		Assert.Equal(STATES.Leaderboard, StateMachine.currentState);
