@@ -1,5 +1,6 @@
 // Stands in for the MainMenu, Tutorial and AccountManagement scene files: the main menu
-// (MainMenuManager with its buttons, the news view and NewsManager with the news item prefab), the
+// (MainMenuManager with its buttons, the news view and NewsManager with the news item prefab, the XP
+// bar that a match other than the campaign's returns to), the
 // tutorial screen's start, skip and language buttons, and the account form (the register form, which
 // sets a logged-in player's name and password).
 using UnityEngine;
@@ -33,6 +34,7 @@ public static partial class Scene
 		// The news button brings the view in, the view's refresh button downloads again.
 		Set(menu, "_newsButton", Labelled(Button(main, "NewsButton", news, "ShowNews")));
 		Button(view.gameObject, "RefreshNewsButton", news, "DownloadNews");
+		XPBar();
 		go.SetActive(true);
 	}
 
