@@ -1,8 +1,8 @@
 // Stands in for the MainMenu, Tutorial and AccountManagement scene files: the main menu
 // (MainMenuManager with its buttons, the news view and NewsManager with the news item prefab, the XP
-// bar that a match other than the campaign's returns to), the
-// tutorial screen's start, skip and language buttons, and the account form (the register form, which
-// sets a logged-in player's name and password).
+// bar that a match other than the campaign's returns to), the tutorial screen's start, skip and
+// language buttons, and the account form (the register form, which sets a logged-in player's name
+// and password).
 using UnityEngine;
 
 public static partial class Scene
