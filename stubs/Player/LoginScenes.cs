@@ -17,6 +17,8 @@ public static partial class Scene
 		Button(go, "FacebookButton", "buttonLoginFacebook");
 		Button(go, "PlayOfflineButton", "buttonLoginPlayOffline");
 		Button(go, "PrivacyButton", "buttonLoginPrivacy");
+		// The way to the register form, whose use-existing button leads back here.
+		Button(go, "RegisterButton", "buttonMainMenuRegister");
 		go.SetActive(true);
 	}
 
