@@ -167,10 +167,10 @@ public partial class GameServer
         return new GetUserIDReply { userId = account.UserId };
     }
 
-    // Days since 1970-01-01.
+    // The account's age in days, as the main menu reads it.
     Message Answer(GetAccountCreatedMessage msg, Account account)
     {
-        return new GetAccountCreatedReply { accountCreated = (int)(account.Created - new DateTime(1970, 1, 1)).TotalDays };
+        return new GetAccountCreatedReply { accountCreated = (int)(DateTime.UtcNow - account.Created).TotalDays };
     }
 
     // The Facebook id of an account (the operators' view).
