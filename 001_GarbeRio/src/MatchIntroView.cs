@@ -60,6 +60,7 @@ public class MatchIntroView : MonoBehaviour
 		// already a friend.
 		UpdateButton(friendButton, Game.Instance.Type == Game.GameType.REMOTE);
 	
+		if (Game.Instance.Type != Game.GameType.REMOTE) { return; }
 		foreach (var friend in FriendsOverlay.Get_friends)
 		{
 			// opponentsName is stored lower-cased, so only the friend's name needs lowering for

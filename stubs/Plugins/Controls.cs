@@ -220,11 +220,13 @@ public class UIButton3D : MonoBehaviour
     public MonoBehaviour scriptWithMethodToInvoke;
     public string methodToInvoke = "";
 
-    // Stand-in only: a finger taps the button; false when it is inactive or UIManager input is blocked.
+    // Stand-in only: a finger taps the button (its press reaches UIManager's listeners too); false
+    // when it is inactive or UIManager input is blocked.
     public bool Tap()
     {
         if (this == null || !gameObject.activeInHierarchy || UIManager.instance.blockInput)
             return false;
+        UIManager.instance.Dispatch(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS, active = true });
         AutoSpriteControlBase.CallByName(scriptWithMethodToInvoke, methodToInvoke);
         return true;
     }

@@ -35,8 +35,7 @@ public class FriendTests : IDisposable
 
 		TestSupport.Boot(server.URL, dataFolder);
 		Action<string> everyScene = Host.SceneBuilder;
-		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
-		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
+		Host.SceneBuilder = scene => { everyScene(scene); BuildScene(scene); };
 		server.BoardLayout = GarbeRio.GameEngine.NodeGrid.GetRandomLayout();
 		LogIn("ann@example.org");
 		SinglePlayerGame.Init();

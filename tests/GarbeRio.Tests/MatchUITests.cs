@@ -13,12 +13,10 @@ using UI_MODE = MainGameUIController.UI_MODE;
 
 public class MatchUITests
 {
-	// A fresh start of the player whose MainGame scene holds the match UI.
+	// A fresh start of the player.
 	static void Boot(string server)
 	{
 		TestSupport.Boot(server, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MatchUITests-" + Guid.NewGuid()));
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); };
 	}
 
 	// Frames run until the match has started and its board is built.
@@ -41,167 +39,6 @@ public class MatchUITests
 	}
 
 	static MainGameUIController ui { get { return MainGameUIController.Instance; } }
-
-	static T Sprite<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<PackedSprite>();
-		return go.AddComponent<T>();
-	}
-
-	static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
-	{
-		UIButton b = Child(parent, name).AddComponent<UIButton>();
-		b.scriptWithMethodToInvoke = script;
-		b.methodToInvoke = method;
-		return b;
-	}
-
-	// A chain of children by path ("A/B/C"), made where missing.
-	static GameObject Path(GameObject root, string path)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform t = root.transform.FindChild(name);
-			root = t != null ? t.gameObject : Child(root, name);
-		}
-		return root;
-	}
-
-	static SpriteText Text(GameObject root, string path)
-	{
-		SpriteText text = Path(root, path).AddComponent<SpriteText>();
-		text.Text = "0";
-		return text;
-	}
-
-	static GameObject HeroInfo(string name)
-	{
-		return Host.AddPrefab("MainGame/" + name, root =>
-		{
-			Path(root, "Hero image");
-			foreach (string text in new[] { "Player name", "Player level" })
-			{
-				Text(root, text);
-				Path(root, text).AddComponent<FontLoader>();
-			}
-			root.AddComponent<ResultScreenHeroInfo>();
-		});
-	}
-
-	// The match's menus: intro, pause (with forfeit), timeout and the result screen.
-	static void BuildMenus()
-	{
-		new GameObject("Prefab Main Camera");
-		new GameObject("IpadBorders");
-		GameObject menus = new GameObject("MenuHandler");
-		menus.SetActive(false);
-		MenuHandler handler = menus.AddComponent<MenuHandler>();
-		handler.bigBackgroundAnimationGO = Path(menus, "BigBackground");
-		Path(menus, "BigBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
-		handler.smallBackgroundAnimationGO = Path(menus, "SmallBackground");
-		Path(menus, "SmallBackground/Rectangles").AddComponent<MenuBackgroundAnimation>().itemAmount = 0;
-
-		GameObject intro = Path(menus, "MatchIntroView");
-		Path(intro, "LocalHero");
-		Path(intro, "OpponentHero");
-		intro.AddComponent<UIButton>();
-		MatchIntroView introView = intro.AddComponent<MatchIntroView>();
-		introView.fadeTime = 0.2f;
-		introView.autoHideTime = 0.3f;
-		introView.matchIntroPlayerInfoPrefab = Host.AddPrefab("MainGame/MatchIntroPlayerInfo", root =>
-		{
-			Path(root, "Hero image");
-			foreach (string text in new[] { "Hero name", "Player name", "Player rating" })
-				Text(root, text);
-			root.AddComponent<MatchIntroPlayerInfo>();
-		});
-
-		Text(menus, "TimeOutView/TimeLeft");
-		Path(menus, "TimeOutView").AddComponent<TimeOutView>();
-		Button(Path(menus, "TimeOutView"), "StillPlayingButton", handler, "TimeOutPrevented");
-		Text(menus, "Menu Header/LabelTitle");
-		Text(menus, "Menu Header/LabelSubTitle");
-		Button(menus, "menuBackButton", handler, "Dismiss");
-		Button(menus, "menuForfeitButton", handler, "Forfeit");
-		Path(menus, "FadeElement");
-
-		handler.resultScreenPrefab = Host.AddPrefab("MainGame/ResultScreen", root =>
-		{
-			foreach (string side in new[] { "LocalPlayerStats", "OpponentStats" })
-			{
-				Text(root, side + "/Rank/Change");
-				Path(root, side + "/Rank/Change/Indicator up").AddComponent<PackedSprite>();
-				Path(root, side + "/Rank/Change/Indicator down").AddComponent<PackedSprite>();
-				Path(root, side + "/Rank/Change").AddComponent<IndicatorTextPlacement>();
-			}
-			Path(root, "LocalPlayerStats/LocalHero");
-			Text(root, "LocalPlayerStats/Rating/Change");
-			Text(root, "LocalPlayerStats/XP/Change");
-			Path(root, "OpponentStats/OpponentHero");
-			Text(root, "OpponentStats/Rating/Total");
-			Path(root, "OpponentStats/Played against");
-			Path(root, "ResultMenu/ShareButton");
-			Path(root, "ResultMenu/ShowReplayButton");
-			Path(root, "ClickDisabler").AddComponent<SimpleSprite>();
-			ResultScreen result = root.AddComponent<ResultScreen>();
-			result.resultScreenLocalHeroInfoPrefab = HeroInfo("ResultScreenLocalHeroInfo");
-			result.resultScreenOpponentHeroInfoPrefab = HeroInfo("ResultScreenOpponentHeroInfo");
-			Button(Path(root, "ResultMenu"), "BackToMenuButton", result, "Dismiss");
-		});
-		menus.SetActive(true);
-	}
-
-	// The MainGame scene's objects: the controller with its board, hand, and the match buttons.
-	static void BuildMainGame()
-	{
-		BuildMenus();
-		GameObject nodePrefab = Host.AddPrefab("MainGame/Node", root =>
-		{
-			IfNode ifNode = root.AddComponent<IfNode>();
-			UIButton3D tap = root.AddComponent<UIButton3D>();
-			tap.scriptWithMethodToInvoke = ifNode;
-			tap.methodToInvoke = "Click";
-			foreach (string name in new[] { "Base image", "Resource number", "Shadow" })
-				Sprite<Transform>(root, name);
-			Sprite<IfTargeting>(root, "Movement targeting");
-			Sprite<IfTargeting>(root, "Spell targeting");
-			Sprite<IfUnitChosen>(root, "Unit chosen");
-		});
-
-		GameObject go = new GameObject("MainGameUIController");
-		go.SetActive(false);
-		MainGameUIController controller = go.AddComponent<MainGameUIController>();
-		controller.grid = Child(go, "Grid").AddComponent<MainGameGrid>();
-		controller.handParent = Child(go, "Hand").transform;
-		controller.nodePrefab = nodePrefab;
-		controller.playerBar = Child(go, "PlayerBar");
-		controller.opponentBar = Child(go, "OpponentBar");
-		GameObject ability = Button(go, "AbilityButton", controller, "AbilityButtonPressed").gameObject;
-		Sprite<IfTargeting>(ability, "Ability targeting");
-		Child(ability, "Ability-Button Text").AddComponent<SpriteText>();
-		ability.AddComponent<IfAbilityButton>();
-		GameObject hero = Button(go, "HeroButton", controller, "HeroButtonPressed").gameObject;
-		Sprite<IfTargeting>(hero, "Hero targeting");
-		Text(hero, "Hero name");
-		Path(hero, "Hero name").AddComponent<FontLoader>();
-		hero.AddComponent<IfHeroButton>();
-		Button(go, "EndTurnButton", controller, "EndTurnPressed");
-		Button(go, "PauseButton", controller, "PausePressed");
-		go.AddComponent<MainGameBackgroundClick>();
-		go.SetActive(true);
-
-		GameObject zoom = new GameObject("ZoomedCardView");
-		zoom.SetActive(false);
-		Child(zoom, "Card Picture");
-		Child(zoom, "Background darkener").AddComponent<SimpleSprite>();
-		ZoomedCardView view = zoom.AddComponent<ZoomedCardView>();
-		view.fadeItems = new GameObject[0];
-		view.transitionTime = 0.2f;
-		Button(zoom, "DismissButton", view, "Dismiss");
-		zoom.SetActive(true);
-	}
 
 	static UIButton Tappable(Card card)
 	{
@@ -386,10 +223,6 @@ public class MatchUITests
 	{
 		Game game = StartPractice();
 		MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
-		// The pause menu lists the friends; the friends overlay (built by the menus) stands here hidden.
-		GameObject friends = new GameObject("FriendsOverlay");
-		friends.SetActive(false);
-		typeof(FriendsOverlay).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, friends.AddComponent<FriendsOverlay>());
 
 		// The pause menu, then its forfeit button: the AI wins.
 		Assert.True(Button("PauseButton").Tap());

@@ -67,13 +67,10 @@ public class OnlineMatchTests : IDisposable
 		}
 	}
 
-	// The player started, its session on the server and the match scene as MatchUITests builds it.
+	// The player started and its session on the server.
 	void Boot(string email)
 	{
 		TestSupport.Boot(server.URL, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "OnlineMatchTests-" + Guid.NewGuid()));
-		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
-		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
 		server.BoardLayout = NodeGrid.GetRandomLayout();
 
 		ConnectionManager.SessionId = Register(server, email);

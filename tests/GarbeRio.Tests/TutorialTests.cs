@@ -31,7 +31,7 @@ public class TutorialTests : IDisposable
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 
-	// A fresh install started; the MainGame scene holds the match UI and the tutorial's props.
+	// A fresh install started; the ShopScreen scene holds the shop tutorial's props.
 	void Boot(params TutorialManager.TutorialProgress[] done)
 	{
 		Game.Release();
@@ -47,7 +47,7 @@ public class TutorialTests : IDisposable
 		Player.Boot(server.URL, dataFolder);
 		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Action<string> everyScene = Host.SceneBuilder;
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") BuildMainGame(); if (scene == "ShopScreen") BuildShop(); };
+		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "ShopScreen") BuildShop(); };
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
 	}
@@ -64,38 +64,6 @@ public class TutorialTests : IDisposable
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
-	}
-
-	static void BuildMainGame()
-	{
-		typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		MainGameUIController ui = MainGameUIController.Instance;
-
-		ui.TutorialBird = Bird();
-
-		ui.TutorialArrow = new GameObject("TutorialArrow").AddComponent<TutorialArrow>();
-		GameObject arrowBig = new GameObject("TutorialArrowBig");
-		arrowBig.SetActive(false);
-		ui.TutorialArrowBig = arrowBig.AddComponent<TutorialArrowBig>();
-		Child(arrowBig, "Shaft").AddComponent<SimpleSprite>();
-		Child(arrowBig, "Head").AddComponent<PackedSprite>();
-		Child(arrowBig, "Effect");
-		foreach (string part in new[] { "Shaft", "Head", "Effect" })
-			typeof(TutorialArrowBig).GetField(part.ToLower(), BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig, arrowBig.transform.FindChild(part));
-		typeof(TutorialArrowBig).GetField("_arrows", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui.TutorialArrowBig,
-			Enumerable.Range(0, 4).Select(i => { GameObject a = Child(arrowBig, "Arrow" + i); a.AddComponent<PackedSprite>(); return a.transform; }).ToList());
-		arrowBig.SetActive(true);
-		ui.BlinkingText = Blinking();
-		ui.TutorialCardstats = new GameObject("TutorialCardStats").AddComponent<TutorialCardStats>();
-		ui.TutorialClickDisabler = ClickDisabler();
-		foreach (string cover in new[] { "FactionCover", "HeroCover", "ResCover", "DomCover", "DeckCover", "DPCover" })
-		{
-			Child(ui.playerBar, "playerBar-" + cover).AddComponent<PackedSprite>();
-			Child(ui.opponentBar, "enemyBar-" + cover).AddComponent<PackedSprite>();
-		}
-		Child(ui.playerBar, "playerBar-EndTurnCover").AddComponent<PackedSprite>();
-		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
-		Host.AddPrefab("Support/TutorialParticles", root => Child(root, "Particles").AddComponent<ParticleSystem>());
 	}
 
 	static TutorialBird Bird()
