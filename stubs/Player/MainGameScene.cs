@@ -2,11 +2,10 @@
 // node prefab), hand, player and opponent bars (their counters and the tutorial's covers), the
 // ability, hero, end-turn and pause buttons, the zoomed card view; MenuHandler with the intro, the
 // pause menu with forfeit, the time-out view and the result screen, and their prefabs "MainGame/...";
-// and the tutorial's props (bird, arrows, blinking text, card stats, click disabler, delay helper,
-// the Support/TutorialParticles prefab), the same in every match, out of sight until a tutorial uses
-// them.
+// and the tutorial's props (bird, arrows, blinking text, card stats, click disabler, delay helper),
+// the same in every match, out of sight until a tutorial uses them.
+using System;
 using System.Linq;
-using GarbeRio.GameEngine;
 using UnityEngine;
 
 public static partial class Scene
@@ -48,7 +47,7 @@ public static partial class Scene
 		controller.opponentBar = Child(go, "OpponentBar");
 		// Each bar's counters, then the covers the tutorial slides off them (the end turn's on the
 		// player's bar only).
-		foreach (IfStatCounter.STATS stat in new[] { IfStatCounter.STATS.RESOURCES, IfStatCounter.STATS.DOMINATION, IfStatCounter.STATS.DECK, IfStatCounter.STATS.GRAVEYARD, IfStatCounter.STATS.HAND })
+		foreach (IfStatCounter.STATS stat in Enum.GetValues(typeof(IfStatCounter.STATS)))
 		{
 			StatCounter(controller.playerBar, "playerBar-", IfStatCounter.SelectionType.LOCAL, stat);
 			StatCounter(controller.opponentBar, "enemyBar-", IfStatCounter.SelectionType.REMOTE, stat);
@@ -225,7 +224,6 @@ public static partial class Scene
 		stats.SetActive(true);
 		ui.TutorialClickDisabler = ClickDisablerProp();
 		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();
-		Host.AddPrefab("Support/TutorialParticles", root => Child<ParticleSystem>(root, "Particles"));
 	}
 
 	static TutorialBird TutorialBirdProp()
