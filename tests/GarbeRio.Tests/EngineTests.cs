@@ -61,10 +61,12 @@ public class EngineTests
 	}
 
 	// Taps the main menu's practice button and waits for the match to start.
+	// From the menu or the last match's result screen, once it takes taps; the match's intro gone.
 	static Game StartPractice()
 	{
+		WaitFor(() => !UIManager.instance.blockInput, 10);
 		Assert.True(Player.Press("buttonMainMenuPractice"));
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0, 10);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && !UIManager.instance.blockInput, 10);
 		return Game.Instance;
 	}
 
@@ -283,7 +285,7 @@ public class EngineTests
 		UIButton deck = DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Single(b => b.data is int);
 		Assert.Equal(0, deck.data);
 		Assert.True(deck.Tap());
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 300);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1 && !UIManager.instance.blockInput, 300);
 		Assert.Equal(191, Game.Instance.PlayerWithID(PID.P1).HeroCard.CardClass);
 		return Game.Instance;
 	}

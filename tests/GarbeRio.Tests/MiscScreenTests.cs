@@ -396,12 +396,13 @@ public class MiscScreenTests : IDisposable
 
 		// The player's hero ability in a practice match is reported, with the hero's name and the
 		// player's data.
-		EventReporter.SetPlayerData("PlayerLevel", 20);
 		Assert.True(Player.Press("buttonMainMenuPractice"));
 		GarbeRio.GameEngine.Game game = GarbeRio.GameEngine.Game.Instance;
 		GarbeRio.GameEngine.Player p1 = game.PlayerWithID(GarbeRio.GameEngine.Player.PLAYER_ID.P1);
 		p1.SetHeroCardWithClass(62);
 		Assert.True(RunUntil(() => game.TurnNumber > 0));
+		// The player's level, once the match's XP manager has read the saved one.
+		EventReporter.SetPlayerData("PlayerLevel", 20);
 		Assert.True(game.PlayController.ActivateAbility(GarbeRio.GameEngine.Player.PLAYER_ID.P1, p1.HeroCard));
 
 		KeyValuePair<string, Dictionary<string, string>> e = FlurryAndroid.Events.Last();

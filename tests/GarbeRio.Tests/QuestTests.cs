@@ -175,7 +175,7 @@ public class QuestTests : IDisposable
 
 		// Giving up ends the match: the deploy quest and the daily "play a match" are done.
 		game.PlayController.Forfeit(PID.P1);
-		Assert.True(RunUntil(() => GameObject.Find("QuestName") != null && GameObject.Find("QuestName").activeInHierarchy));
+		Assert.True(RunUntil(() => GameObject.Find("QuestName") != null && GameObject.Find("QuestName").activeInHierarchy && !UIManager.instance.blockInput));
 		Assert.Equal("Deploy 3 units", GameObject.Find("QuestName").GetComponent<SpriteText>().Text);
 		Assert.Equal("100", GameObject.Find("RewardAmount").GetComponent<SpriteText>().Text);
 		Tap("QuestAcceptButton");
