@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GarbeRio.Extraordinaries.Server;
 using GenericServer;

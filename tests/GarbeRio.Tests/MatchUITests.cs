@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GarbeRio.GameEngine;
 using GenericServer;
 using GarbeRio.Extraordinaries.Server;
