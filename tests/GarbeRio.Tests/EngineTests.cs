@@ -60,8 +60,8 @@ public class EngineTests
 			pc.EndTurn(PID.P1);
 	}
 
-	// Taps the main menu's practice button and waits for the match to start.
-	// From the menu or the last match's result screen, once it takes taps; the match's intro gone.
+	// Taps the practice button (once the last match's result screen takes taps) and waits for the
+	// match to start, its intro gone.
 	static Game StartPractice()
 	{
 		WaitFor(() => !UIManager.instance.blockInput, 10);
