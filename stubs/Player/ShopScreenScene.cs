@@ -72,18 +72,9 @@ public static partial class Scene
 			label.AddComponent<ShopPriceCountLabel>().content = content;
 		}
 
-		GameObject bird = Child(go, "TutorialBird");
-		bird.SetActive(false);
-		shop.TutorialBird = bird.AddComponent<TutorialBird>();
-		shop.TutorialBird.speechBaseGO = Child<PackedSprite>(bird, "SpeechBase").gameObject;
-		shop.TutorialBird.bubbleGO = Child<SimpleSprite>(bird, "Bubble").gameObject;
-		shop.TutorialBird.bubbleTextGO = Child<SpriteText>(bird, "BubbleText").gameObject;
-		Child<SimpleSprite>(bird, "Background darkener");
-		bird.SetActive(true);
-		GameObject blinking = Child(go, "BlinkingText");
-		Child<SpriteText>(blinking, "Text");
-		shop.BlinkingText = blinking.AddComponent<BlinkingText>();
-		shop.TutorialClickDisabler = Child<UIButton3D>(go, "TutorialClickDisabler").gameObject;
+		shop.TutorialBird = TutorialBirdProp();
+		shop.BlinkingText = BlinkingTextProp();
+		shop.TutorialClickDisabler = ClickDisablerProp();
 		shop.TutorialBGDarkener = Child(go, "TutorialBGDarkener");
 		go.SetActive(true);
 		new GameObject("TutorialDelayHelper").AddComponent<TutorialDelayHelper>();

@@ -60,11 +60,12 @@ public class EngineTests
 			pc.EndTurn(PID.P1);
 	}
 
-	// Taps the main menu's practice button and waits for the match to start. Before it starts, P1
-	// gets predefined deck 3 and the AI deck 4, unshuffled, and the game a seed: the match takes the
-	// same course each time.
+	// Taps the practice button (once the last match's result screen takes taps) and waits for the
+	// match to start, its intro gone. Before it starts, P1 gets predefined deck 3 and the AI deck 4,
+	// unshuffled, and the game a seed: the match takes the same course each time.
 	static Game StartPractice()
 	{
+		WaitFor(() => !UIManager.instance.blockInput, 10);
 		Assert.True(Player.Press("buttonMainMenuPractice"));
 		Game game = Game.Instance;
 		game.RandomSeed = 1;
@@ -74,7 +75,7 @@ public class EngineTests
 			game.PlayerWithID(pid).InitDeckWithoutShuffle(CardManager.GetDeck(pid == PID.P1 ? 3 : 4, out hero));
 			game.PlayerWithID(pid).SetHeroCardWithClass(hero);
 		}
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && game.TurnNumber > 0, 10);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && game.TurnNumber > 0 && !UIManager.instance.blockInput, 10);
 		return game;
 	}
 
@@ -282,7 +283,7 @@ public class EngineTests
 		UIButton deck = DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().Single(b => b.data is int);
 		Assert.Equal(0, deck.data);
 		Assert.True(deck.Tap());
-		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1, 300);
+		WaitFor(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber > 0 && Game.Instance.PlayerIDWithTurn == PID.P1 && !UIManager.instance.blockInput, 300);
 		Assert.Equal(191, Game.Instance.PlayerWithID(PID.P1).HeroCard.CardClass);
 		return Game.Instance;
 	}

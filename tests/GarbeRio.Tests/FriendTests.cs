@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GarbeRio.Extraordinaries.Server;
 using GenericServer;
@@ -34,9 +33,6 @@ public class FriendTests : IDisposable
 		bob = Register(server, "bob@example.org", "Bob");
 
 		TestSupport.Boot(server.URL, dataFolder);
-		Action<string> everyScene = Host.SceneBuilder;
-		MethodInfo buildMainGame = typeof(MatchUITests).GetMethod("BuildMainGame", BindingFlags.NonPublic | BindingFlags.Static);
-		Host.SceneBuilder = scene => { everyScene(scene); if (scene == "MainGame") buildMainGame.Invoke(null, null); };
 		server.BoardLayout = GarbeRio.GameEngine.NodeGrid.GetRandomLayout();
 		LogIn("ann@example.org");
 		SinglePlayerGame.Init();
