@@ -99,9 +99,11 @@ public class MainMenuManager : MonoBehaviour
 
             SetMenuItemState(_shopButton, true);
 
-            // The friends overlay starts once the player's own id and name are known.
+            // The friends overlay starts once the player's own id and name are known; with a session
+            // the experience is the server's.
             MessageCreator._GetUserInformation((error, userId, email, username, rating, deviation, wins, losses, influence, experience, referralCode, rewardCards) =>
             {
+                XPManager.Instance.SetExperienceFromSave(experience);
                 MainSupport.userId = userId;
                 MainSupport.playerNick = username;
                 MainSupport.referralCode = referralCode;

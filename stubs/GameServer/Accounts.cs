@@ -159,7 +159,7 @@ public partial class GameServer
 
     Message Answer(GetUserInformation msg, Account account)
     {
-        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = ReferralCodeOf(account.UserId), influence = account.Influence, rewardCards = new List<RewardCards>() };
+        return new GetUserInformationReply { idUser = account.UserId, email = account.Email, username = account.UserName, referralCode = ReferralCodeOf(account.UserId), influence = account.Influence, SPexperience = ProgressOf(account).Experience, rewardCards = new List<RewardCards>() };
     }
 
     Message Answer(GetUserIDMessage msg, Account account)

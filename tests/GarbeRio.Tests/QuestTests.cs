@@ -210,4 +210,19 @@ public class QuestTests : IDisposable
 		Assert.True(ConnectionManager.isEmptyBuffer());
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// 5. Logged in, the player's experience is the server's: the main menu takes it from the user
+	// information.
+	[Fact]
+	public void LoggedInTheExperienceComesFromTheServer()
+	{
+		Boot();
+		LogIn();
+		server.ProgressOf("ann@example.org").Experience = 5000;
+		SinglePlayerGame.offlineGame = false;
+		StateMachine.ChangeState(STATES.MainMenu);
+		Assert.True(RunUntil(() => XPManager.Instance.Experience == 5000));
+		Assert.Equal(SPConfig.GetLevelWithXP(5000), XPManager.Instance.currentLevel);
+		Assert.Empty(Host.Exceptions);
+	}
 }
