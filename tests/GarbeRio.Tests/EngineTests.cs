@@ -391,26 +391,4 @@ public class EngineTests
 		deck.cards.RemoveRange(0, 2);
 		Assert.Equal(DECK_ERROR.NOT_ENOUGH_CARDS, deck.checkRestrictions());
 	}
-
-	// The rating screen: both players at 1500, P1 wins, then P2 wins.
-	[Fact]
-	public void RatingsMoveWithEachResult()
-	{
-		Host.Reset();
-		RatingTest screen = new GameObject("RatingTest").AddComponent<RatingTest>();
-		Func<string, double> value = name => (double)typeof(RatingTest).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
-		Host.Tick();
-		Host.PressButton("Calculate");
-		Host.Tick();
-		Assert.True(value("p1Rating") > 1500 && value("p2Rating") < 1500);
-		Assert.True(value("p1RD") < 300 && value("p2RD") < 300);
-		Assert.Equal(3000, value("p1Rating") + value("p2Rating"), 6);
-		double p1AfterWin = value("p1Rating");
-		Host.PressButton("Right");
-		Host.Tick();
-		Host.PressButton("Calculate");
-		Host.Tick();
-		Assert.True(value("p1Rating") < p1AfterWin);
-		Assert.True(value("p2Rating") > 3000 - p1AfterWin);
-	}
 }

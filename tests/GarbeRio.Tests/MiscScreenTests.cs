@@ -352,31 +352,16 @@ public class MiscScreenTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The first scene's start-up objects: the resolution choice, which then turns on the scene's
-	// base and splashes, and the window's size keeper.
-	static void StartUp()
-	{
-		GameObject go = new GameObject("ResolutionSelect");
-		go.SetActive(false);
-		ResolutionSelect select = go.AddComponent<ResolutionSelect>();
-		select.commonSceneBase = new GameObject("CommonSceneBase");
-		select.splashes = new GameObject("Splashes");
-		select.commonSceneBase.SetActive(false);
-		select.splashes.SetActive(false);
-		go.SetActive(true);
-		new GameObject("ResolutionEnforcer").AddComponent<ResolutionEnforcer>();
-		Host.Tick();
-		Assert.True(select.splashes.activeSelf);
-		Assert.Null(GameObject.Find("ResolutionSelect"));
-	}
-
 	[Fact]
 	public void Job4_TheResolutionAndAnOptionAreChosenAndKeptForTheNextStart()
 	{
 		// A tall desktop screen; the first start reports itself.
 		Screen.SetResolution(1536, 2048, false);
 		Boot();
-		StartUp();
+		// The first scene's resolution choice has turned on its splashes and gone.
+		Host.Tick();
+		Assert.True(GameObject.Find("Splashes").activeSelf);
+		Assert.Null(GameObject.Find("ResolutionSelect"));
 		Assert.Equal("GAME_FIRST_LOADED", FlurryAndroid.Events.Single().Key);
 		Assert.True(Screen.fullScreen);
 		Assert.Equal(new[] { 1536, 2048 }, new[] { MainSupport.ChosenScreenWidth, MainSupport.ChosenScreenHeight });
@@ -401,7 +386,6 @@ public class MiscScreenTests : IDisposable
 
 		Screen.SetResolution(1536, 2048, false);
 		Boot();
-		StartUp();
 		Assert.Empty(FlurryAndroid.Events);
 		Assert.True(MainSupport.CameraPixelPerfect);
 		Tap("buttonPressedForward");
