@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // What the test classes share: the player started afresh, an account on the stand-in server, frames
-// run until something holds, and the children and fields of the objects a test builds.
+// run until something holds, and the private fields a test reads or sets.
 public static class TestSupport
 {
 	// The player started as a new process would be: no game, match, deck choice, card storage,
@@ -80,38 +80,6 @@ public static class TestSupport
 	{
 		Assert.True(Player.Press(handler), handler);
 		Host.RunFrames(50);
-	}
-
-	// A button that calls that GlobalUIController handler.
-	public static UIButton Button(GameObject parent, string name, string handler)
-	{
-		UIButton b = Child<UIButton>(parent, name);
-		b.scriptWithMethodToInvoke = UnityEngine.Object.FindObjectOfType<GlobalUIController>();
-		b.methodToInvoke = handler;
-		return b;
-	}
-
-	public static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	public static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	// A field of the object's class or of a class it derives from.
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(field);
 	}
 
 	public static T Get<T>(object target, string field)
