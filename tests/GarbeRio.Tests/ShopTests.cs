@@ -320,6 +320,8 @@ public class ShopTests : IDisposable
 		Assert.Equal("Gamesload bonus", ClosePopup());
 		Assert.True(RunUntil(() => GameObject.Find("GamesloadCodeDialog") == null));
 		Assert.False(SaveManager.GetAskGamesloadCode());
+		// The influence counter's next poll (every 5 s) tells of the bonus.
+		Assert.Equal("INFLUENCE RECEIVED\nYou received 50 influence.", ClosePopup());
 
 		Player.Type("tfReferrer", GameServer.ReferralCodeOf(1));
 		Tap("setReferrerButton");
