@@ -99,13 +99,14 @@ public class MainMenuManager : MonoBehaviour
 
             SetMenuItemState(_shopButton, true);
 
-            // The friends overlay starts once the player's own id and name are known; with a session
+            // The friends overlay starts once the player's own id and name (an account with no name goes by
+            // its e-mail) are known; with a session
             // the experience is the server's.
             MessageCreator._GetUserInformation((error, userId, email, username, rating, deviation, wins, losses, influence, experience, referralCode, rewardCards) =>
             {
                 XPManager.Instance.SetExperienceFromSave(experience);
                 MainSupport.userId = userId;
-                MainSupport.playerNick = username;
+                MainSupport.playerNick = username ?? email;
                 MainSupport.referralCode = referralCode;
                 FriendsOverlay.Instance.Init(Resources.Load("FriendsOverlay") as GameObject);
             });

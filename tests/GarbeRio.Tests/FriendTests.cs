@@ -27,9 +27,9 @@ public class FriendTests : IDisposable
 
 	// ---- the start: accounts, Ann logged in by the program and on the main menu, Bob by the server ----
 
-	void Start()
+	void Start(string annName = "Ann")
 	{
-		Register(server, "ann@example.org", "Ann");
+		Register(server, "ann@example.org", annName);
 		bob = Register(server, "bob@example.org", "Bob");
 
 		TestSupport.Boot(server.URL, dataFolder);
@@ -135,6 +135,17 @@ public class FriendTests : IDisposable
 		Host.RunFrames(10);
 		Assert.Equal(0, Overlay()._friendsScrollList.Count);
 		Assert.Empty(server.Friendships);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// An account registered under its e-mail alone (no name) asks a friend just as well.
+	[Fact]
+	public void AnAccountWithoutANameAddsAFriend()
+	{
+		Start(null);
+		Type(Overlay()._addFriendTextField, "Bob");
+		Tap(Button(Overlay(), "AddFriendButton"));
+		Assert.True(RunUntil(() => Status("Bob") == "Pending"));
 		Assert.Empty(Host.Exceptions);
 	}
 
