@@ -127,14 +127,15 @@ public class MainGameUIController : MonoBehaviour {
 
 	/// <summary>
 	/// The intro shows both heroes when the game starts (the scene's scripts have all started by
-	/// then); against the AI the opponent is named by its hero (the game holds no opponent's name).
+	/// then); an online opponent is named as the server named it, against the AI by its hero (the
+	/// game holds no opponent's name).
 	/// </summary>
 	private void HandleGameStarting() {
 		MatchIntroView intro = FindObjectOfType(typeof(MatchIntroView)) as MatchIntroView;
 		if (intro != null) {
 			bool sp = _game.Type == Game.GameType.LOCAL_AI;
 			intro.BringIn(HeroCard.CardClass, MainSupport.playerNick, MainSupport.playerRating,
-				_game.OpposingPlayer.HeroCard.CardClass, null, MainSupport.opponentLevel, sp);
+				_game.OpposingPlayer.HeroCard.CardClass, _game.OpposingPlayer is RemotePlayer ? MainSupport.opponentName : null, MainSupport.opponentLevel, sp);
 		}
 	}
 

@@ -66,8 +66,8 @@ public class StateMachine {
             RemotePlayController remote = new RemotePlayController(game);
             game.PlayController = remote;
 
-            // The server names the sides, heroes, seed and board; the match scene comes after, and
-            // the poll runs while the opponent plays.
+            // The server names the sides, heroes, players (name and level), seed and board; the match
+            // scene comes after, and the poll runs while the opponent plays.
             MessageCreator._InitPlayer(delegate(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int gridType, int randomSeed, string boardLayout) {
                 Player.PLAYER_ID opponentId = Game.OpponentOfPlayerID(playerId);
                 game.SetPlayerForID(new Player(playerId, game, remote), playerId);
@@ -75,6 +75,9 @@ public class StateMachine {
                 game.LocalPlayerID = playerId;
                 game.LocalPlayer.SetHeroCardWithClass(playerData[(int)playerId - 1].heroClass);
                 game.OpposingPlayer.SetHeroCardWithClass(playerData[(int)opponentId - 1].heroClass);
+                MainSupport.MyData = playerData[(int)playerId - 1];
+                MainSupport.opponentName = playerData[(int)opponentId - 1].name;
+                MainSupport.opponentLevel = playerData[(int)opponentId - 1].level;
                 game.RandomSeed = randomSeed;
                 game.InitGrid(boardLayout);
                 game.TurnChangedEvent += delegate(Player.PLAYER_ID player) {

@@ -145,7 +145,7 @@ public partial class GameServer
         return maps[Math.Abs(match.Seed) % maps.Length];
     }
 
-    // The playerData are by side (P1 first).
+    // The playerData are by side (P1 first), each player's level that of its experience.
     Message Answer(InitPlayerMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
@@ -155,7 +155,7 @@ public partial class GameServer
         for (int side = 0; side < 2; side++)
         {
             Account player = match.Players[side];
-            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Piles[side].Count, level = 1 };
+            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Piles[side].Count, level = LevelWithXP(ProgressOf(player).Experience) };
         }
         return reply;
     }

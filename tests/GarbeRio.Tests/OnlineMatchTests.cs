@@ -264,6 +264,19 @@ public class OnlineMatchTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The intro and the result screen show the opponent by the name and level the server tells.
+	[Fact]
+	public void TheOpponentIsShownByNameAndLevel()
+	{
+		Register(server, "bob@example.org");
+		server.ProgressOf("bob@example.org").Experience = 6500;
+		QuickMatch();
+		string[] texts = UnityEngine.Object.FindObjectsOfType<SpriteText>().Select(t => t.name + ": " + t.Text).ToArray();
+		Assert.Contains("Player name: BOB@EXAMPLE.ORG", texts);
+		Assert.Contains("Player rating: Rating 4", texts);
+		Assert.Contains("Player level: Level 4", texts);
+	}
+
 	[Fact]
 	public void AMoveTheServerCallsIllegalRaisesTheDesyncPath()
 	{
