@@ -100,10 +100,11 @@ public class MainMenuManager : MonoBehaviour
             SetMenuItemState(_shopButton, true);
 
             // The friends overlay starts once the player's own id and name are known; with a session
-            // the experience is the server's.
+            // the experience is the server's, unless a match's gain is still being added to it.
             MessageCreator._GetUserInformation((error, userId, email, username, rating, deviation, wins, losses, influence, experience, referralCode, rewardCards) =>
             {
-                XPManager.Instance.SetExperienceFromSave(experience);
+                if (!XPManager.Instance.waitingForRewardResults)
+                    XPManager.Instance.SetExperienceFromSave(experience);
                 MainSupport.userId = userId;
                 MainSupport.playerNick = username;
                 MainSupport.referralCode = referralCode;

@@ -277,6 +277,27 @@ public class OnlineMatchTests : IDisposable
 		Assert.Contains("Player level: Level 4", texts);
 	}
 
+	// Back in the menu after a won match, its XP is added to the player's and the server's experience
+	// (the menu's user information, which tells the server's, comes while the gain is being added).
+	[Fact]
+	public void AWonMatchsXPIsAddedBackInTheMenu()
+	{
+		var paired = QuickMatch();
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+		Host.RunFrames(5);
+		Assert.IsType<EndTurnMessage>(paired.Item2.Poll());
+		Assert.IsType<ForfeitReply>(paired.Item2.Send(new ForfeitMessage()));
+		Assert.True(RunUntil(() => paired.Item1.IsGameOver(), 30, 2));
+		// The test's session came with no login screen, which would have set the game online.
+		SinglePlayerGame.offlineGame = false;
+		UIButton back = GameObject.Find("BackToMenuButton").GetComponent<UIButton>();
+		Assert.True(RunUntil(() => back.Tap(), 30, 2));
+		int gain = SPConfig.XpFromWinning(1);
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Experience == gain, 30, 2));
+		Assert.Equal(gain, XPManager.Instance.Experience);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void AMoveTheServerCallsIllegalRaisesTheDesyncPath()
 	{
