@@ -74,6 +74,15 @@ public class StateMachine {
                 game.SetPlayerForID(new RemotePlayer(opponentId, game, remote, playerData[(int)opponentId - 1].deckSize), opponentId);
                 game.LocalPlayerID = playerId;
                 game.LocalPlayer.SetHeroCardWithClass(playerData[(int)playerId - 1].heroClass);
+                // The local deck is the deck chosen for the match, in an order of its own: the server
+                // deals its cards.
+                List<Deck.CardInfo> cards = new List<Deck.CardInfo>();
+                foreach (CardCountData card in CardStorage.Instance.GetDeck(SaveManager.GetLastChosenDeck()).cards) {
+                    for (int i = 0; i < card.count; i++) {
+                        cards.Add(new Deck.CardInfo(card.cardClass));
+                    }
+                }
+                game.LocalPlayer.InitDeck(cards);
                 game.OpposingPlayer.SetHeroCardWithClass(playerData[(int)opponentId - 1].heroClass);
                 MainSupport.MyData = playerData[(int)playerId - 1];
                 MainSupport.opponentName = playerData[(int)opponentId - 1].name;

@@ -145,7 +145,8 @@ public partial class GameServer
         return maps[Math.Abs(match.Seed) % maps.Length];
     }
 
-    // The playerData are by side (P1 first), each player's level that of its experience.
+    // The playerData are by side (P1 first): the deck's size at the start (a side may have drawn
+    // already) and the level of the player's experience.
     Message Answer(InitPlayerMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
@@ -155,7 +156,7 @@ public partial class GameServer
         for (int side = 0; side < 2; side++)
         {
             Account player = match.Players[side];
-            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Piles[side].Count, level = LevelWithXP(ProgressOf(player).Experience) };
+            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Decks[side].cards.Sum(c => c.count), level = LevelWithXP(ProgressOf(player).Experience) };
         }
         return reply;
     }

@@ -225,6 +225,8 @@ public class OnlineMatchTests : IDisposable
 		var paired = QuickMatch();
 		Game game = paired.Item1;
 		Opponent opponent = paired.Item2;
+		// The local deck is the chosen deck less the cards drawn.
+		Assert.Equal(23, game.LocalPlayer.DeckSize);
 
 		// The client's deploy and end of turn reach the opponent's poll.
 		var deploy = Deployable(game, PID.P1, game.LocalPlayer.HandCards.cards);
@@ -251,6 +253,7 @@ public class OnlineMatchTests : IDisposable
 		Assert.Equal(PID.P2, theirs.Item2.Card.Owner);
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		Assert.Equal(7, game.LocalPlayer.HandCards.cards.Count);
+		Assert.Equal(22, game.LocalPlayer.DeckSize);
 
 		// The client ends its turn; the opponent leaves in its own: the client wins.
 		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());

@@ -214,20 +214,16 @@ namespace GarbeRio.GameEngine
 				return true;
 			}
 
-			// No need to request our own cards since we don't know SPX secret deck order anyway
-			if( playerID != this.game.LocalPlayerID )
+			// The draw is simulated locally with abilityRelated forced to false. Our own cards are
+			// requested too since we don't know SPX secret deck order: the server's hand then
+			// replaces the cards drawn from our deck.
+			base.DrawCards( playerID, howMany, false, normalDraw );
+
+			// Ability-driven draws of our own skip the server refresh; the ability has already put
+			// the known card on top of the deck.
+			if( playerID == this.game.LocalPlayerID && !abilityRelated )
 			{
-				// The opponent's draw is simulated locally with abilityRelated forced to false.
-				base.DrawCards( playerID, howMany, false, normalDraw );
-			}
-			else
-			{
-				// Ability-driven draws of our own skip the server refresh; the ability has already
-				// put the known card on top of the deck.
-				if( !abilityRelated )
-				{
-					UpdateCards();
-				}
+				UpdateCards();
 			}
 
 			return true;
