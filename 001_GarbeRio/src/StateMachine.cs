@@ -66,15 +66,27 @@ public class StateMachine {
             RemotePlayController remote = new RemotePlayController(game);
             game.PlayController = remote;
 
-            // The server names the sides, heroes, seed and board; the match scene comes after, and
-            // the poll runs while the opponent plays.
+            // The server names the sides, heroes, players (name and level), seed and board; the match
+            // scene comes after, and the poll runs while the opponent plays.
             MessageCreator._InitPlayer(delegate(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int gridType, int randomSeed, string boardLayout) {
                 Player.PLAYER_ID opponentId = Game.OpponentOfPlayerID(playerId);
                 game.SetPlayerForID(new Player(playerId, game, remote), playerId);
                 game.SetPlayerForID(new RemotePlayer(opponentId, game, remote, playerData[(int)opponentId - 1].deckSize), opponentId);
                 game.LocalPlayerID = playerId;
                 game.LocalPlayer.SetHeroCardWithClass(playerData[(int)playerId - 1].heroClass);
+                // The local deck is the deck chosen for the match, in an order of its own: the server
+                // deals its cards.
+                List<Deck.CardInfo> cards = new List<Deck.CardInfo>();
+                foreach (CardCountData card in CardStorage.Instance.GetDeck(SaveManager.GetLastChosenDeck()).cards) {
+                    for (int i = 0; i < card.count; i++) {
+                        cards.Add(new Deck.CardInfo(card.cardClass));
+                    }
+                }
+                game.LocalPlayer.InitDeck(cards);
                 game.OpposingPlayer.SetHeroCardWithClass(playerData[(int)opponentId - 1].heroClass);
+                MainSupport.MyData = playerData[(int)playerId - 1];
+                MainSupport.opponentName = playerData[(int)opponentId - 1].name;
+                MainSupport.opponentLevel = playerData[(int)opponentId - 1].level;
                 game.RandomSeed = randomSeed;
                 game.InitGrid(boardLayout);
                 game.TurnChangedEvent += delegate(Player.PLAYER_ID player) {

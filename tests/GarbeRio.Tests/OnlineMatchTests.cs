@@ -225,6 +225,8 @@ public class OnlineMatchTests : IDisposable
 		var paired = QuickMatch();
 		Game game = paired.Item1;
 		Opponent opponent = paired.Item2;
+		// The local deck is the chosen deck less the cards drawn.
+		Assert.Equal(23, game.LocalPlayer.DeckSize);
 
 		// The client's deploy and end of turn reach the opponent's poll.
 		var deploy = Deployable(game, PID.P1, game.LocalPlayer.HandCards.cards);
@@ -251,6 +253,7 @@ public class OnlineMatchTests : IDisposable
 		Assert.Equal(PID.P2, theirs.Item2.Card.Owner);
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		Assert.Equal(7, game.LocalPlayer.HandCards.cards.Count);
+		Assert.Equal(22, game.LocalPlayer.DeckSize);
 
 		// The client ends its turn; the opponent leaves in its own: the client wins.
 		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
@@ -261,6 +264,40 @@ public class OnlineMatchTests : IDisposable
 		Assert.IsType<ForfeitReply>(opponent.Send(new ForfeitMessage()));
 		Assert.True(RunUntil(() => game.IsGameOver(), 30, 2));
 		Assert.Equal((PID?)PID.P1, winner);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The intro and the result screen show the opponent by the name and level the server tells.
+	[Fact]
+	public void TheOpponentIsShownByNameAndLevel()
+	{
+		Register(server, "bob@example.org");
+		server.ProgressOf("bob@example.org").Experience = 6500;
+		QuickMatch();
+		string[] texts = UnityEngine.Object.FindObjectsOfType<SpriteText>().Select(t => t.name + ": " + t.Text).ToArray();
+		Assert.Contains("Player name: BOB@EXAMPLE.ORG", texts);
+		Assert.Contains("Player rating: Rating 4", texts);
+		Assert.Contains("Player level: Level 4", texts);
+	}
+
+	// Back in the menu after a won match, its XP is added to the player's and the server's experience
+	// (the menu's user information, which tells the server's, comes while the gain is being added).
+	[Fact]
+	public void AWonMatchsXPIsAddedBackInTheMenu()
+	{
+		var paired = QuickMatch();
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+		Host.RunFrames(5);
+		Assert.IsType<EndTurnMessage>(paired.Item2.Poll());
+		Assert.IsType<ForfeitReply>(paired.Item2.Send(new ForfeitMessage()));
+		Assert.True(RunUntil(() => paired.Item1.IsGameOver(), 30, 2));
+		// The test's session came with no login screen, which would have set the game online.
+		SinglePlayerGame.offlineGame = false;
+		UIButton back = GameObject.Find("BackToMenuButton").GetComponent<UIButton>();
+		Assert.True(RunUntil(() => back.Tap(), 30, 2));
+		int gain = SPConfig.XpFromWinning(1);
+		Assert.True(RunUntil(() => server.ProgressOf("ann@example.org").Experience == gain, 30, 2));
+		Assert.Equal(gain, XPManager.Instance.Experience);
 		Assert.Empty(Host.Exceptions);
 	}
 
