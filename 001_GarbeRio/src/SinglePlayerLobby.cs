@@ -15,4 +15,9 @@ public class SinglePlayerLobby : State
 	{
 		DeckSelection.Show(null, Translations.GetString(1149));
 	}
+
+	protected override void Trigger_Back()
+	{
+		StateMachine.ChangeState(STATES.PlayMenu);
+	}
 }

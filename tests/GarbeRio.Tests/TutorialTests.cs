@@ -44,7 +44,7 @@ public class TutorialTests : IDisposable
 		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		StateMachine.currentState = STATES.Null;
 		StateMachine.currentStateObject = null;
-		Player.Boot(server.URL, dataFolder);
+		TestSupport.Boot(server.URL, dataFolder);
 		SaveManager.TutorialsDone = done.Select(t => (int)t).ToList();
 		Assert.True(Player.Press("buttonPressedForward"));
 		Host.RunFrames(50);
@@ -354,6 +354,48 @@ public class TutorialTests : IDisposable
 
 		// The next start goes to the login screen.
 		NextStartGoesToTheLoginScreen();
+	}
+
+	// The match, once it takes input, given up: the result screen's button goes on to that scene.
+	static void GiveUp(string scene)
+	{
+		MenuHandler menus = null;
+		Assert.True(RunUntil(() => (menus = UnityEngine.Object.FindObjectOfType<MenuHandler>()) != null && Game.Instance.TurnNumber > 0
+			&& menus.CurrentState == MenuHandler.GAMEMENU_STATES.NONE && !UIManager.instance.blockInput, 60));
+		Game.Instance.PlayController.Forfeit(Game.Instance.LocalPlayerID);
+		Assert.True(RunUntil(() => menus.CurrentState == MenuHandler.GAMEMENU_STATES.RESULT && !UIManager.instance.blockInput));
+		Assert.True(GameObject.Find("BackToMenuButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => Application.loadedLevelName == scene));
+	}
+
+	[Fact]
+	public void Job3_AfterTheFirstTutorialMatchAndALobbyMatchBackFromTheLobbyGoesToThePlayMenu()
+	{
+		// A fresh install plays the first tutorial match, skips to the login and logs in; the new
+		// account chooses its starter deck.
+		Boot();
+		server.Reply(MessageSerializer.serialize(new RegisterMessage { email = Email, password = MessageCreator.HashString("pw") }));
+		Tap("StartTutorialButton");
+		GiveUp("Tutorial");
+		Tap("SkipTutorialButton");
+		Player.Type("AccountName", Email);
+		Player.Type("Password", "pw");
+		Tap("LoginButton");
+		Tap("ChooseDeckButton");
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu"));
+
+		// A match against the lobby's first opponent, given up; the lobby's Back goes to the play menu,
+		// though the history still holds the tutorial's match (the Tutorial state keeps no state value).
+		Assert.True(Player.Press("buttonMainMenuPlay"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu"));
+		Assert.True(Player.Press("buttonMainMenuOffline"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "SinglePlayerLobby"));
+		Tap("EnemyTabNormal(Clone)");
+		Assert.True(DeckSelection.DeckSelectionView.GetComponentsInChildren<UIButton>().First(b => b.data is int).Tap());
+		GiveUp("SinglePlayerLobby");
+		Assert.True(Player.Press("buttonPressedBack"));
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.PlayMenu));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
