@@ -115,14 +115,22 @@ namespace GarbeRio.GameEngine
 		private static readonly TutorialProgress[] _matches = { TutorialProgress.RULES_1, TutorialProgress.RULES_2, TutorialProgress.RULES_3, TutorialProgress.AI_STARTER };
 
 		/// <summary>
-		/// Starts the first tutorial match not done yet. With all of them done the tutorial is over:
-		/// the login screen follows, or the main menu for a player who came from the menu.
+		/// Starts the first tutorial match not done yet; coming from the help menu, the tutorial its row
+		/// chose, a shop tutorial in the shop (the tutorial screen's ShopScreen). With all of them done
+		/// the tutorial is over: the login screen follows, or the main menu for a player who came from
+		/// the menu.
 		/// </summary>
 		public void StartNextTutorial()
 		{
+			bool chosen = StateMachine.PreviousState == STATES.HelpMenu;
+			if (chosen && System.Array.IndexOf(_matches, CurrentTutorial) < 0)
+			{
+				StateMachine.Trigger(SM_EVENTS.ShopScreen);
+				return;
+			}
 			foreach (TutorialProgress tutorial in _matches)
 			{
-				if (!IsTutorialDone(tutorial))
+				if (chosen ? tutorial == CurrentTutorial : !IsTutorialDone(tutorial))
 				{
 					CurrentTutorial = tutorial;
 					StartTutorialGame((TutorialScenario.TutorialScenarioType)System.Enum.Parse(typeof(TutorialScenario.TutorialScenarioType), tutorial.ToString()));

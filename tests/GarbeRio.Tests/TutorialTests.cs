@@ -292,6 +292,23 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
+	public void Job1_TheTutorialChosenInTheHelpMenuPlays()
+	{
+		// The first tutorial done; the tutorial screen's Back opens the help menu.
+		Boot(TutorialManager.TutorialProgress.RULES_1);
+		Assert.True(Player.Press("buttonPressedBack"));
+		Host.RunFrames(50);
+		// The row "Tutorial 3", then the tutorial screen's play button: RULES_3, not the next one not done.
+		Assert.True(GameObject.Find("HelpList").GetComponent<UIScrollList>().GetItem(2).gameObject.GetComponentInChildren<UIButton>().Tap());
+		Host.RunFrames(50);
+		Tap("StartTutorialButton");
+		Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainGame && Game.Instance.TurnNumber == 1));
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_3, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(Customization.tutorialThree);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void Job2_TheThreeRulesTutorialsThenTheStarterMatchWonEndTheTutorialForGood()
 	{
 		Boot();
