@@ -320,18 +320,16 @@ public class MainGameUIController : MonoBehaviour {
 
 	/// <summary>
 	/// Deploys the selected hand creature to the node, or moves the selected creature on the board
-	/// there (into a fight when an enemy holds it).
+	/// there (into a fight when an enemy holds it), through PlayController.PlayCard, which tells the quests.
 	/// </summary>
 	public bool PlayCreatureTo(Node node) {
 		Creature creature = _selectedCard as Creature;
 		if (creature == null) {
 			return false;
 		}
-		if (UIMode == UI_MODE.UNIT_DEPLOY) {
-			return PlayController.Instance.DeployCreature(_game.LocalPlayerID, creature, node);
-		}
-		if (UIMode == UI_MODE.CARD_INSPECT && creature.HostNode != null) {
-			return PlayController.Instance.MoveCreature(_game.LocalPlayerID, creature, node);
+		if (UIMode == UI_MODE.UNIT_DEPLOY || (UIMode == UI_MODE.CARD_INSPECT && creature.HostNode != null)) {
+			bool deployed;
+			return PlayController.Instance.PlayCard(_game.LocalPlayerID, creature, node, out deployed);
 		}
 		return false;
 	}

@@ -44,13 +44,13 @@ public class MatchUITests
 		return UnityEngine.Object.FindObjectsOfType(typeof(IfMainGameCard)).Cast<IfMainGameCard>().First(v => v.Card == card).GetComponent<UIButton>();
 	}
 
-	static void TapNode(Node node)
+	internal static void TapNode(Node node)
 	{
 		Assert.True(ui.grid.IfNodes.First(n => n.node == node).GetComponent<UIButton3D>().Tap());
 		Host.RunFrames(2);
 	}
 
-	static void TapCard(Card card)
+	internal static void TapCard(Card card)
 	{
 		Assert.True(Tappable(card).Tap());
 		// Two taps on a card within 0.3 s zoom it.
@@ -63,7 +63,7 @@ public class MatchUITests
 	}
 
 	// A hand creature that can be deployed now, and a node for it.
-	static Tuple<Creature, Node> Deployable(Game game)
+	internal static Tuple<Creature, Node> Deployable(Game game)
 	{
 		foreach (Creature c in game.LocalPlayer.HandCards.cards.OfType<Creature>())
 		{

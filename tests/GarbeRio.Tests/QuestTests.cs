@@ -107,14 +107,13 @@ public class QuestTests : IDisposable
 		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 300));
 		Assert.NotEmpty(game.Grid.GetCreaturesForPlayer(PID.P2));
 		Assert.Equal(2, deploy.currentCount);
-		// The player plays a unit from the hand, as the match UI does.
-		bool deployed = false;
-		foreach (Creature c in game.PlayerWithID(PID.P1).HandCards.cards.OfType<Creature>().ToList())
-		{
-			Node node = game.Grid.GetAllNodes().FirstOrDefault(n => Customization.CanDeployToNode(PID.P1, c, n));
-			if (node != null && game.PlayController.PlayCard(PID.P1, c, node, out deployed)) break;
-		}
-		Assert.True(deployed);
+		// The player plays a unit by taps, a hand card then a node (the card drawn this turn takes
+		// taps from its second frame).
+		Host.RunFrames(2);
+		var unit = MatchUITests.Deployable(game);
+		MatchUITests.TapCard(unit.Item1);
+		MatchUITests.TapNode(unit.Item2);
+		Assert.Same(unit.Item2, unit.Item1.HostNode);
 		Assert.True(deploy.isComplete);
 
 		// Giving up ends the match: the deploy quest and the daily "play a match" are done.
