@@ -55,11 +55,14 @@ public static partial class Scene
 
 	static void QuestsMenuScene()
 	{
-		QuestsMenu menu = new GameObject("QuestsMenu").AddComponent<QuestsMenu>();
+		GameObject go = new GameObject("QuestsMenu");
+		go.SetActive(false);
+		QuestsMenu menu = go.AddComponent<QuestsMenu>();
 		Set(menu, "_questsScrollList", Child<UIScrollList>(menu.gameObject, "QuestsScrollList"));
 		Set(menu, "_questCategoryListItem", Host.AddPrefab("QuestCategoryListItem", BuildQuestListItem));
 		Set(menu, "_questListItem", Host.AddPrefab("QuestListItem", BuildQuestListItem));
 		Button(menu.gameObject, "QuestsInfoButton", menu, "ButtonQuestsInfo");
+		go.SetActive(true);
 	}
 
 	// A row of the quest list, a kind's header or a quest.

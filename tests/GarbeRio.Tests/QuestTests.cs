@@ -71,6 +71,16 @@ public class QuestTests : IDisposable
 		((Component)list.GetItem(1)).transform.FindChild("Button").GetComponent<UIButton>().Tap();
 		Assert.Equal(new[] { "QUEST 0 / 2", "DEPLOY 3 UNITS 2 / 3", "WIN 1 MATCH 0 / 1", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown().Skip(1));
 		Assert.Empty(Host.Exceptions);
+
+		// Left and opened again, with the quests loaded now, it lists them again.
+		Assert.True(Player.Press("buttonPressedBack"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu"));
+		Assert.True(Player.Press("buttonMainMenuQuests"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "QuestsMenu"));
+		Host.RunFrames(2);
+		list = GameObject.Find("QuestsScrollList").GetComponent<UIScrollList>();
+		Assert.Equal(new[] { "NOT IMPLEMENTED 0 / 0", "QUEST 0 / 2", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown());
+		Assert.Empty(Host.Exceptions);
 	}
 
 	static string Text(QuestListItem item, string field)
