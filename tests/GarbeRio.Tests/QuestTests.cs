@@ -71,6 +71,16 @@ public class QuestTests : IDisposable
 		((Component)list.GetItem(1)).transform.FindChild("Button").GetComponent<UIButton>().Tap();
 		Assert.Equal(new[] { "QUEST 0 / 2", "DEPLOY 3 UNITS 2 / 3", "WIN 1 MATCH 0 / 1", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown().Skip(1));
 		Assert.Empty(Host.Exceptions);
+
+		// Left and opened again, with the quests loaded now, it lists them again.
+		Assert.True(Player.Press("buttonPressedBack"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "PlayMenu"));
+		Assert.True(Player.Press("buttonMainMenuQuests"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "QuestsMenu"));
+		Host.RunFrames(2);
+		list = GameObject.Find("QuestsScrollList").GetComponent<UIScrollList>();
+		Assert.Equal(new[] { "NOT IMPLEMENTED 0 / 0", "QUEST 0 / 2", "NOT IMPLEMENTED 0 / 0", "DAILY QUEST 1 / 2" }, shown());
+		Assert.Empty(Host.Exceptions);
 	}
 
 	static string Text(QuestListItem item, string field)
@@ -107,14 +117,13 @@ public class QuestTests : IDisposable
 		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1, 300));
 		Assert.NotEmpty(game.Grid.GetCreaturesForPlayer(PID.P2));
 		Assert.Equal(2, deploy.currentCount);
-		// The player plays a unit from the hand, as the match UI does.
-		bool deployed = false;
-		foreach (Creature c in game.PlayerWithID(PID.P1).HandCards.cards.OfType<Creature>().ToList())
-		{
-			Node node = game.Grid.GetAllNodes().FirstOrDefault(n => Customization.CanDeployToNode(PID.P1, c, n));
-			if (node != null && game.PlayController.PlayCard(PID.P1, c, node, out deployed)) break;
-		}
-		Assert.True(deployed);
+		// The player plays a unit by taps, a hand card then a node (the card drawn this turn takes
+		// taps from its second frame).
+		Host.RunFrames(2);
+		var unit = MatchUITests.Deployable(game);
+		MatchUITests.TapCard(unit.Item1);
+		MatchUITests.TapNode(unit.Item2);
+		Assert.Same(unit.Item2, unit.Item1.HostNode);
 		Assert.True(deploy.isComplete);
 
 		// Giving up ends the match: the deploy quest and the daily "play a match" are done.
