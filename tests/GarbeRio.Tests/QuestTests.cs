@@ -122,6 +122,9 @@ public class QuestTests : IDisposable
 		Host.RunFrames(2);
 		var unit = MatchUITests.Deployable(game);
 		MatchUITests.TapCard(unit.Item1);
+		// A tap on a node it can't go to deploys nothing and counts nothing.
+		MatchUITests.TapNode(game.Grid.GetAllNodes().First(n => !Customization.CanDeployToNode(PID.P1, unit.Item1, n)));
+		Assert.Equal(2, deploy.currentCount);
 		MatchUITests.TapNode(unit.Item2);
 		Assert.Same(unit.Item2, unit.Item1.HostNode);
 		Assert.True(deploy.isComplete);

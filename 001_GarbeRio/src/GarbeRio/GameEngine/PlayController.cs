@@ -105,17 +105,21 @@ namespace GarbeRio.GameEngine
 				Creature creature = card as Creature;
 				// A creature already on the board is moved; one without a host node is deployed,
 				// and deployed is set true before the attempt, so it reads true even when
-				// deployment fails.
+				// deployment fails. The quests hear of a move or deploy that took place.
 				if (creature.HostNode != null)
 				{
+					if (!MoveCreature(playerID, creature, toNode))
+						return false;
 					QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_MOVED, new object[] { playerID, card, toNode });
-					return MoveCreature(playerID, creature, toNode);
+					return true;
 				}
 				else
 				{
 					deployed = true;
+					if (!DeployCreature(playerID, creature, toNode))
+						return false;
 					QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_DEPLOYED, new object[] { playerID, card, toNode });
-					return DeployCreature(playerID, creature, toNode);
+					return true;
 				}
 			}
 			else if (card is Spell)
