@@ -482,8 +482,13 @@ public class MainGameUIController : MonoBehaviour {
 		ChangeUIMode(UI_MODE.ZOOMED_CARD_VIEW_NON_BATCHED);
 	}
 
+	/// <summary>
+	/// An ended match stays over (the zoom view goes back when the game ends).
+	/// </summary>
 	public void ReturnToPreviousMode() {
-		ChangeUIMode(_previousMode);
+		if (UIMode != UI_MODE.GAME_OVER) {
+			ChangeUIMode(_previousMode);
+		}
 	}
 
 	public void Forfeit() {

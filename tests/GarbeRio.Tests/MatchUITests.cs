@@ -185,6 +185,12 @@ public class MatchUITests
 		Assert.False(ZoomedCardView.Visible);
 		Assert.Null(ZoomedCardView.Instance.DisplayedCard);
 		Assert.Equal(selected, ui.UIMode);
+
+		// Zoomed again, then the match ends: the view goes and the match stays over.
+		Assert.True(Tappable(card).Tap());
+		Host.RunFrames(20);
+		ui.Forfeit();
+		Assert.Equal(UI_MODE.GAME_OVER, ui.UIMode);
 		Assert.Empty(Host.Exceptions);
 	}
 
