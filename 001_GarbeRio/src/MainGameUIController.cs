@@ -321,7 +321,8 @@ public class MainGameUIController : MonoBehaviour {
 
 	/// <summary>
 	/// Deploys the selected hand creature to the node, or moves the selected creature on the board
-	/// there (into a fight when an enemy holds it), through PlayController.PlayCard, which tells the quests.
+	/// there (into a fight when an enemy holds it), through PlayController.PlayCard, which tells the
+	/// quests.
 	/// </summary>
 	public bool PlayCreatureTo(Node node) {
 		Creature creature = _selectedCard as Creature;
