@@ -50,6 +50,7 @@ public class GridTest : MonoBehaviour
 	{
 		// The match before this one is over; only one game may exist at a time.
 		Game.Release();
+		MainSupport.opponentLevel = aiLevel;
 
 		Game game = new Game(null, null, Game.GameType.LOCAL_AI);
 		PlayController pc = new PlayController(game);

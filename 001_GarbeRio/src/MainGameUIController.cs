@@ -128,14 +128,15 @@ public class MainGameUIController : MonoBehaviour {
 	/// <summary>
 	/// The intro shows both heroes when the game starts (the scene's scripts have all started by
 	/// then); an online opponent is named as the server named it, against the AI by its hero (the
-	/// game holds no opponent's name).
+	/// game holds no opponent's name); a single-player match shows both levels, others both ratings.
 	/// </summary>
 	private void HandleGameStarting() {
 		MatchIntroView intro = FindObjectOfType(typeof(MatchIntroView)) as MatchIntroView;
 		if (intro != null) {
 			bool sp = _game.Type == Game.GameType.LOCAL_AI;
-			intro.BringIn(HeroCard.CardClass, MainSupport.playerNick, MainSupport.playerRating,
-				_game.OpposingPlayer.HeroCard.CardClass, _game.OpposingPlayer is RemotePlayer ? MainSupport.opponentName : null, MainSupport.opponentLevel, sp);
+			bool levels = SinglePlayerGame.gameStarted;
+			intro.BringIn(HeroCard.CardClass, MainSupport.playerNick, levels ? XPManager.Instance.currentLevel : MainSupport.playerRating,
+				_game.OpposingPlayer.HeroCard.CardClass, _game.OpposingPlayer is RemotePlayer ? MainSupport.opponentName : null, levels ? MainSupport.opponentLevel : MainSupport.opponentRating, sp);
 		}
 	}
 

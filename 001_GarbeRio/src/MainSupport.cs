@@ -17,6 +17,7 @@ public static class MainSupport
 	public static int playerRank;
 	public static int playerRating;
 	public static int opponentLevel;
+	public static int opponentRating;
 	public static string opponentName;
 	public static InitPlayerData MyData;
 

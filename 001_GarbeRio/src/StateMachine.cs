@@ -85,8 +85,10 @@ public class StateMachine {
                 game.LocalPlayer.InitDeck(cards);
                 game.OpposingPlayer.SetHeroCardWithClass(playerData[(int)opponentId - 1].heroClass);
                 MainSupport.MyData = playerData[(int)playerId - 1];
+                MainSupport.playerRating = MainSupport.MyData.rating;
                 MainSupport.opponentName = playerData[(int)opponentId - 1].name;
                 MainSupport.opponentLevel = playerData[(int)opponentId - 1].level;
+                MainSupport.opponentRating = playerData[(int)opponentId - 1].rating;
                 game.RandomSeed = randomSeed;
                 game.InitGrid(boardLayout);
                 game.TurnChangedEvent += delegate(Player.PLAYER_ID player) {

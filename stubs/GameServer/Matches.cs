@@ -65,6 +65,7 @@ public partial class GameServer
         public int Turn;
         public int Seed;
         public bool Over;
+        public int Winner;
 
         public int SideOf(Account account) { return Players[0] == account ? 0 : 1; }
     }
@@ -90,6 +91,16 @@ public partial class GameServer
     OnlineMatch MatchOf(Account account)
     {
         return OnlineMatches.FindLast(m => !m.Over && (m.Players[0] == account || m.Players[1] == account));
+    }
+
+    // An in-match request of an account whose last match is over gets that match's end, winner told
+    // from its side, as its poll would (the poll no longer does); with no match it is refused.
+    Message NoMatch<T>(Account account) where T : ReplyMessage, new()
+    {
+        OnlineMatch over = OnlineMatches.FindLast(m => m.Players.Contains(account));
+        if (over == null) return Refuse<T>(NoMatchError);
+        if (pushed.ContainsKey(account)) pushed[account] = new Queue<Message>(pushed[account].Where(m => !(m is NoGameMessage)));
+        return new NoGameMessage { winnerInfo = over.Winner == over.SideOf(account) ? WinnerInfo.Self : WinnerInfo.Opponent };
     }
 
     Message Answer(WaitForQuickMatchMessage msg, Account account)
@@ -146,7 +157,7 @@ public partial class GameServer
     }
 
     // The playerData are by side (P1 first): the deck's size at the start (a side may have drawn
-    // already) and the level of the player's experience.
+    // already), the level of the player's experience and its rating.
     Message Answer(InitPlayerMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
@@ -156,7 +167,7 @@ public partial class GameServer
         for (int side = 0; side < 2; side++)
         {
             Account player = match.Players[side];
-            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Decks[side].cards.Sum(c => c.count), level = LevelWithXP(ProgressOf(player).Experience) };
+            reply.playerData[side] = new InitPlayerData { name = player.UserName ?? player.Email, heroClass = match.Decks[side].heroId, deckSize = match.Decks[side].cards.Sum(c => c.count), level = LevelWithXP(ProgressOf(player).Experience), rating = (int)RatingOf(player) };
         }
         return reply;
     }
@@ -165,7 +176,7 @@ public partial class GameServer
     Message Answer(CurrentHandMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
-        if (match == null) return Refuse<CurrentHandReply>(NoMatchError);
+        if (match == null) return NoMatch<CurrentHandReply>(account);
         int side = match.SideOf(account);
         for (int i = match.Draws[side] == 0 ? 7 : 1; i > 0 && match.Piles[side].Count > 0 && match.Hands[side].Count < 8; i--)
         {
@@ -181,7 +192,7 @@ public partial class GameServer
     Message Relay(Account account, ToOpponentMessage msg, CardData fromHand, ReplyMessage reply)
     {
         OnlineMatch match = MatchOf(account);
-        if (match == null) return Refuse<IllegalActionReply>(NoMatchError);
+        if (match == null) return NoMatch<IllegalActionReply>(account);
         int side = match.SideOf(account);
         if (match.Turn != side) return Refuse<IllegalActionReply>(IllegalMoveError);
         if (fromHand != null)
@@ -206,8 +217,9 @@ public partial class GameServer
     Message Answer(ForfeitMessage msg, Account account)
     {
         OnlineMatch match = MatchOf(account);
-        if (match == null) return Refuse<ForfeitReply>(NoMatchError);
+        if (match == null) return NoMatch<ForfeitReply>(account);
         match.Over = true;
+        match.Winner = 1 - match.SideOf(account);
         Push(match.Players[1 - match.SideOf(account)], new NoGameMessage { winnerInfo = WinnerInfo.Self });
         return new ForfeitReply();
     }

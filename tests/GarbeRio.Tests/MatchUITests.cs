@@ -263,6 +263,8 @@ public class MatchUITests
 			GridTest.StartOfflineGame(false);
 			Game game = WaitForMatch();
 			MenuHandler menus = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+			// The intro shows the player's level and the AI's as the lobby offered it.
+			Assert.Equal(new[] { "Level 1", "Level 20" }, UnityEngine.Object.FindObjectsOfType<SpriteText>().Where(t => t.name == "Player rating").Select(t => t.Text).OrderBy(t => t).ToArray());
 
 			// The AI leaves: a win, with the scenario's XP and the new level.
 			game.PlayController.Forfeit(PID.P2);
@@ -271,6 +273,7 @@ public class MatchUITests
 			Transform local = GameObject.Find("LocalPlayerStats").transform;
 			Assert.Equal("+" + SinglePlayerGame.Instance.GetXPGainFromScenario(), local.FindChild("XP").FindChild("Change").GetComponent<SpriteText>().Text);
 			Assert.StartsWith(Translations.GetString(1377) + " ", local.FindChild("LocalHero").FindChild("ResultScreenLocalHeroInfo(Clone)").FindChild("Player level").GetComponent<SpriteText>().Text);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SpriteText>(), t => t.name == "Player level" && t.Text == "Level 20");
 
 			// Back to the campaign's lobby.
 			Assert.True(Button("BackToMenuButton").Tap());

@@ -267,16 +267,31 @@ public class OnlineMatchTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The intro and the result screen show the opponent by the name and level the server tells.
+	// The opponent leaves in the client's turn: the client's next move brings the match's end.
+	[Fact]
+	public void AnOpponentWhoLeavesInTheClientsTurnLosesAtItsNextMove()
+	{
+		var paired = QuickMatch();
+		PID? winner = null;
+		paired.Item1.GameOverEvent += (w, v) => winner = w;
+		Assert.IsType<ForfeitReply>(paired.Item2.Send(new ForfeitMessage()));
+		Assert.True(GameObject.Find("EndTurnButton").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => paired.Item1.IsGameOver(), 30, 2));
+		Assert.Equal((PID?)PID.P1, winner);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The intro shows the opponent by the name and rating the server tells, the result screen by its level.
 	[Fact]
 	public void TheOpponentIsShownByNameAndLevel()
 	{
 		Register(server, "bob@example.org");
 		server.ProgressOf("bob@example.org").Experience = 6500;
+		server.SetRating("bob@example.org", 1620);
 		QuickMatch();
 		string[] texts = UnityEngine.Object.FindObjectsOfType<SpriteText>().Select(t => t.name + ": " + t.Text).ToArray();
 		Assert.Contains("Player name: BOB@EXAMPLE.ORG", texts);
-		Assert.Contains("Player rating: Rating 4", texts);
+		Assert.Contains("Player rating: Rating 1620", texts);
 		Assert.Contains("Player level: Level 4", texts);
 	}
 
