@@ -517,12 +517,17 @@ public class XPManager : MonoBehaviour {
 	
 	/// <summary>
 	/// The cap check runs against the old currentLevel first; the level is then recomputed from the
-	/// raw saved XP.
+	/// raw saved XP. A bar already found shows it at once.
 	/// </summary>
 	public void SetExperienceFromSave(int experience)
 	{
 		UpdateCurrentExperience(experience);
 		currentLevel = SPConfig.GetLevelWithXP(experience);
 		EventReporter.SetPlayerData("PlayerLevel", currentLevel);
+		if (isActiveState)
+		{
+			UpdateXP(currentXP);
+			SetXBBarLevelText(currentLevel);
+		}
 	}
 }

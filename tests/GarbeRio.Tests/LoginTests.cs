@@ -57,6 +57,7 @@ public class LoginTests : IDisposable {
         [Fact]
         public void LogInWithEmailAndPasswordReachesTheMainMenu() {
                 Account("ann@example.org", "pw1");
+                server.ProgressOf("ann@example.org").Experience = 700;
                 Start(STATES.LoginScreen);
                 Assert.Empty(Host.Exceptions);
                 Assert.Equal(STATES.LoginScreen, StateMachine.currentState);
@@ -68,6 +69,8 @@ public class LoginTests : IDisposable {
                 Assert.True(RunUntil(() => StateMachine.currentState == STATES.MainMenu));
                 Assert.NotEqual(-1, ConnectionManager.SessionId);
                 Assert.True(MainSupport.canMakePayments);
+                // The XP bar shows the account's experience as the server tells it.
+                Assert.True(RunUntil(() => GameObject.Find("CurrentXPText") != null && GameObject.Find("CurrentXPText").GetComponent<SpriteText>().Text == "700 / 1000 XP"));
                 Assert.Empty(Host.Exceptions);
         }
 
