@@ -235,7 +235,7 @@ public class MiscScreenTests : IDisposable
 
 		Assert.Equal(7, GameObject.Find("HelpList").GetComponent<UIScrollList>().Count);
 		Assert.Equal("Tutorial 2", HelpRow(1).itemTitle.Text);
-		Assert.Equal(new[] { "The basics", "Resources", "Creatures", "Spells", "Heroes", "Domination", "Shop" },
+		Assert.Equal(new[] { "The basics", "Resources", "Loyalty", "Starter decks", "A match against the AI", "Boosters", "My Collection" },
 			Enumerable.Range(0, 7).Select(i => HelpRow(i).itemSubTitle.Text));
 
 		// Offline, the shop and AI topics are closed: a tap on one opens nothing.
