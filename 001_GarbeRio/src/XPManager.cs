@@ -475,6 +475,8 @@ public class XPManager : MonoBehaviour {
 			unshownRewards.AddRange(rewardCardsList);
 			currentLevel = rewardCardsList[rewardCardsList.Count-1].level;
 			
+			if (isActiveState)
+				UpdateXP(currentXP);
 			SetXBBarLevelText(currentLevel);
 			// During a match the rewards stay queued instead of being shown.
 			if (StateMachine.currentState != STATES.MainGame)

@@ -155,8 +155,8 @@ public class QuestTests : IDisposable
 		return GameObject.FindGameObjectWithTag("XPBarParent");
 	}
 
-	// 3. A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, the server
-	// stores it and opens level 2's reward, whose view redraws a card once and accepts the cards.
+	// 3. A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, within level 2, the
+	// server stores it and opens level 2's reward, whose view redraws a card once and accepts the cards.
 	[Fact]
 	public void XPAfterAMatchFillsTheBarAndANewLevelShowsItsRewardCards()
 	{
@@ -174,6 +174,8 @@ public class QuestTests : IDisposable
 		Assert.Equal(1200, server.ProgressOf("ann@example.org").Experience);
 		Assert.True(bar.transform.FindChild("Bar").GetComponent<UIProgressBar>().Value > 0);
 		Assert.Equal("Level 2", bar.transform.FindChild("XPBarPlayerLevel").GetComponent<SpriteText>().Text);
+		// The count is drawn within the new level.
+		Assert.Equal("200 / 2000 XP", bar.transform.FindChild("CurrentXPText").GetComponent<SpriteText>().Text);
 
 		Transform view = UnityEngine.Object.FindObjectOfType<LevelUpView>().transform;
 		Func<string, GameObject> part = name => view.FindChild(name).gameObject;
