@@ -220,7 +220,7 @@ public partial class GameServer
         if (match == null) return NoMatch<ForfeitReply>(account);
         match.Over = true;
         match.Winner = 1 - match.SideOf(account);
-        Push(match.Players[1 - match.SideOf(account)], new NoGameMessage { winnerInfo = WinnerInfo.Self });
+        Push(match.Players[match.Winner], new NoGameMessage { winnerInfo = WinnerInfo.Self });
         return new ForfeitReply();
     }
 }
