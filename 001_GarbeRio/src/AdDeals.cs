@@ -29,6 +29,14 @@ public class AdDeals : MonoBehaviour
 
     void Start()
     {
+        if (instance == null)
+        {
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+            Helper.ShowAd += ShowAdEventHandler;
+            initialized = true;
+            return;
+        }
         // Disabling before Destroy keeps Update-style callbacks from running in the remaining
         // frame.
         enabled = false; // To prevent starting in every scene.
