@@ -340,7 +340,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				doppelgangerEffect = null;
 			}
 		}
-		else if (cloneEffect != null || mimicEffect != null || rakshasaEffect != null || doppelgangerEffect != null) {
+		else if (cloneEffect != null || mimicEffect != null || rakshasaEffect != null || doppelgangerEffect != null || doppelgangerEffect2 != null) {
 			Destroy(cloneEffect);
 			cloneEffect = null;
 			Destroy(mimicEffect);
@@ -349,6 +349,8 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 			rakshasaEffect = null;
 			Destroy(doppelgangerEffect);
 			doppelgangerEffect = null;
+			Destroy(doppelgangerEffect2);
+			doppelgangerEffect2 = null;
 		}
 		//Ri Qiu-like effect (draws 3 cards when destroyed)
 		if (stats.drawCardsWhenDestroyed == 3) {
@@ -357,6 +359,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				clingEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				clingEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(clingEffect);
 			clingEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -366,6 +369,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				lunarEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				lunarEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(lunarEffect);
 			lunarEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -375,6 +379,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				oasisEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				oasisEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(oasisEffect);
 			oasisEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -385,6 +390,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				kingEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				kingEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(kingEffect);
 			kingEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -395,6 +401,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				embalmerEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				embalmerEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(embalmerEffect);
 			embalmerEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -405,6 +412,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				diyuEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				diyuEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(diyuEffect);
 			diyuEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -415,6 +423,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				bladesEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				bladesEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(bladesEffect);
 			bladesEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -425,6 +434,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 				cloudsEffect.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
 				cloudsEffect.transform.parent = transform;
 			}
+			DestroyChainEffectsExcept(cloudsEffect);
 			cloudsEffect.transform.localPosition = pos;
 			NextPosition(ref pos);
 		}
@@ -447,6 +457,17 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 			Destroy(lunarEffect);
 			lunarEffect = null;
 		}
+	}
+
+	private void DestroyChainEffectsExcept(GameObject keep) {
+		if (clingEffect != null && clingEffect != keep) { Destroy(clingEffect); clingEffect = null; }
+		if (lunarEffect != null && lunarEffect != keep) { Destroy(lunarEffect); lunarEffect = null; }
+		if (oasisEffect != null && oasisEffect != keep) { Destroy(oasisEffect); oasisEffect = null; }
+		if (kingEffect != null && kingEffect != keep) { Destroy(kingEffect); kingEffect = null; }
+		if (embalmerEffect != null && embalmerEffect != keep) { Destroy(embalmerEffect); embalmerEffect = null; }
+		if (diyuEffect != null && diyuEffect != keep) { Destroy(diyuEffect); diyuEffect = null; }
+		if (bladesEffect != null && bladesEffect != keep) { Destroy(bladesEffect); bladesEffect = null; }
+		if (cloudsEffect != null && cloudsEffect != keep) { Destroy(cloudsEffect); cloudsEffect = null; }
 	}
 
 	//helper function - rotates the next position by 36* / helps setting constant effects
