@@ -25,7 +25,7 @@ public class DeckScrollList : MonoBehaviour
 	private string title = string.Empty;
 
 	/// <summary>
-	/// Only READY_TO_START is ever tested below; this class never assigns the field.
+	/// Only READY_TO_START is ever tested or assigned below.
 	/// </summary>
 	private QUICKMATCH_STATE currentState = QUICKMATCH_STATE.NORMAL;
 	private bool playerSetOnQuickmatchQueue;
@@ -285,15 +285,19 @@ public class DeckScrollList : MonoBehaviour
 
 	private IEnumerator DelayRemoveLoader()
 	{
+		LoaderIcon oldLoader = loader;
 		// Holds the loader for a moment so its final feedback text can be read.
 		yield return new WaitForSeconds(1.5f);
 
-		if (loader != null && loader.gameObject != null)
+		if (oldLoader != null && oldLoader.gameObject != null)
 		{
-			Destroy(loader.gameObject);
+			Destroy(oldLoader.gameObject);
 		}
 
-		loader = null;
+		if (loader == oldLoader)
+		{
+			loader = null;
+		}
 	}
 
 	private IEnumerator DelayStateChange(SM_EVENTS trigger)
@@ -334,6 +338,7 @@ public class DeckScrollList : MonoBehaviour
 		MainSupport.playerRating = playerData.rating;
 		MainSupport.MyData = playerData;
 
+		currentState = QUICKMATCH_STATE.READY_TO_START;
 		StartCoroutine(DelayStateChange(SM_EVENTS.OnlineAIGame));
 	}
 }

@@ -144,10 +144,14 @@ public class DefaultDeckSelection : MonoBehaviour
 
 	private System.Collections.IEnumerator DelayRemoveLoader()
 	{
+		LoaderIcon oldLoader = loader;
 		// Leaves the error text on screen for two seconds before removing the loader.
 		yield return new WaitForSeconds(2.0f);
-		Destroy(loader.gameObject);
-		loader = null;
+		Destroy(oldLoader.gameObject);
+		if (loader == oldLoader)
+		{
+			loader = null;
+		}
 	}
 
 	private void ProceedToMainMenu()

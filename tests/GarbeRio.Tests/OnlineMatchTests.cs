@@ -150,10 +150,21 @@ public class OnlineMatchTests : IDisposable
 	{
 		Boot("ann@example.org");
 		LocalDeck();
-		Assert.True(QuickChallengeDeck(0).Tap());
+		UIButton deck = QuickChallengeDeck(0);
+		Assert.True(deck.Tap());
 		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30, 2));
 
 		// The loader's cancel: the server takes the client off its queue.
+		Assert.True(Loader().transform.FindChild("Cancel").GetComponent<UIButton>().Tap());
+		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
+
+		// The deck tapped again at once: the cancelled wait's loader goes, the new wait's stays.
+		LoaderIcon cancelled = Loader();
+		Assert.True(deck.Tap());
+		Assert.True(RunUntil(() => LoaderText() == Translations.GetString(Messages.LookingForAMatch) && ConnectionManager.isEmptyBuffer(), 30, 2));
+		Host.RunFrames(100);
+		Assert.True(cancelled == null);
+		Assert.Equal(Translations.GetString(Messages.LookingForAMatch), LoaderText());
 		Assert.True(Loader().transform.FindChild("Cancel").GetComponent<UIButton>().Tap());
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));
 		var opponent = new Opponent(server, "bob@example.org", 13);
