@@ -22,6 +22,7 @@ public class DeckSymbolBase : MonoBehaviour
 		// change symbolPosition before calling base Awake.
 		GameObject symbolObj = (GameObject)Instantiate(symbolPrefab, symbolPosition, Quaternion.identity);
 		symbolObj.transform.parent = gameObject.transform;
+		symbolObj.transform.localPosition = symbolPosition;
 		symbolSprite = symbolObj.GetComponent<PackedSprite>();
 	}
 
