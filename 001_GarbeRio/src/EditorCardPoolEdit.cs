@@ -122,10 +122,10 @@ public class EditorCardPoolEdit : EditorScrollList {
 	}
 
 	public void SetHeroSelection() {
-		// Clears the dictionary shared with the caller before replacing the reference with a new
-		// pool from storage.
-		cardCounts.Clear();
+		// Replaces the reference with a new pool from storage, leaving the caller's dictionary
+		// untouched, and folds its elites into their normal class.
 		cardCounts = cardStorage.GetCardPool();
+		eliteCounts = GetElitesFromCardPool(cardCounts);
 		ChangeCardTypeFilter(CardStorage.CardType.Hero);
 		MoveListToPage(0, true);
 	}
