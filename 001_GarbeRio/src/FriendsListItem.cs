@@ -178,6 +178,8 @@ public class FriendsListItem : MonoBehaviour
 			}
 			else
 			{
+				pendingContainer.SetActive(false);
+				_buttonsContainer.SetActive(true);
 				UpdateButton(_chatButton, false);
 	        	UpdateButton(_challengeButton, false);
 			}
