@@ -166,7 +166,7 @@ public class FriendsOverlay : MonoBehaviour
     {
         get
         {
-            if (_selectedItem == null && _selectedItem.playerId != 0)
+            if (!ReferenceEquals(_selectedItem, null) && _selectedItem == null && _selectedItem.playerId != 0)
             {
                 _selectedItem = GetFriendListItem(_selectedItem.playerId);
             }
