@@ -806,7 +806,6 @@ namespace GarbeRio.GameEngine
             if( target == TARGET.ANY_CREATURE
                 || target == TARGET.FRIENDLY_CREATURE
                 || target == TARGET.ENEMY_CREATURE
-                || target == TARGET.FRIENDLY_NODE
                 || target == TARGET.SINGLE_ADJACENT_FRIENDLY
                 || target == TARGET.SINGLE_ADJACENT_ENEMY
                 || target == TARGET.SINGLE_SACRIFICE_ADJACENT_NODE
@@ -819,6 +818,7 @@ namespace GarbeRio.GameEngine
             }
             else if(   target == TARGET.ENEMY_NODE
                     || target == TARGET.NEUTRAL_NODE
+                    || target == TARGET.FRIENDLY_NODE
                     || target == TARGET.ANY_NODE
                     || target == TARGET.ANY_ADJACENT_NODE  
                     || target == TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD
