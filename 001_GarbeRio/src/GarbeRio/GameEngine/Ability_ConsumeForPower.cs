@@ -32,8 +32,9 @@ namespace GarbeRio.GameEngine
 			//destroy target then apply strength to self
 			base.ActivateCreatureAbility( targetObjects );
 
-			// The second activation must not destroy the Dragon itself. This setting stays on the
-			// ability, so later activations will not destroy targets either.
+			// The second activation must not destroy the Dragon itself. The setting is restored
+			// afterwards, so later activations still destroy their targets.
+			var destroysTarget = cEffect.destroysTarget;
 			cEffect.destroysTarget = false;
 
 			(this.cEffect.effect as CreatureStats).strength = newStr;
@@ -41,6 +42,7 @@ namespace GarbeRio.GameEngine
 			l.Add( this.card as Creature );
 
 			base.ActivateCreatureAbility( l );
+			cEffect.destroysTarget = destroysTarget;
 
 			return true;
 		}
