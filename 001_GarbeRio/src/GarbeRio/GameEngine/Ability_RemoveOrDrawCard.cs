@@ -50,6 +50,7 @@ namespace GarbeRio.GameEngine
             pEffect.drawCards = 1;
 
             targetType = TARGET.OPPONENT;
+            card.Game.PlayerWithID(Game.OpponentOfPlayerID(card.Owner)).ApplyPlayerEffect(pEffect, card, false);
             
             
             
