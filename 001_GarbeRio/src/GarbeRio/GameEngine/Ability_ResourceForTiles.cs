@@ -40,6 +40,8 @@ namespace GarbeRio.GameEngine
             }
 
 
+            (pEffect.pEffect as PlayerStats).resources = 0;
+
             // loop through the player's tiles
             foreach (Node node in card.Game.Grid.GetAllNodes()) {
                 // Node search
