@@ -526,11 +526,11 @@ namespace GarbeRio.GameEngine
                     // ei ole null.
                     if (ignoreCards != null)
                     {
-                        // ignoreCards is compared with CardID of the reference cards in cardTable,
-                        // not with their CardClass.
+                        // ignoreCards is compared with CardClass of the reference cards in cardTable,
+                        // not with their CardID.
                         ignore = ignoreCards.Exists(delegate(Int32 cardID)
                         {
-                            return cardID == tempCard.CardID;
+                            return cardID == tempCard.CardClass;
                         });
                     }
                     if (!ignore)
