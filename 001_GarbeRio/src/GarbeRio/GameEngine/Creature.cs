@@ -91,6 +91,7 @@ namespace GarbeRio.GameEngine
 				origNodeEffects.Add(newEffect);
 			}
 			specialFeatureDescription = c.specialFeatureDescription;
+			specialFeatureDescriptionKey = c.specialFeatureDescriptionKey;
 		}
 		
 		public override void ClearAllAbilitiesAndEffects()
@@ -606,7 +607,8 @@ namespace GarbeRio.GameEngine
 			string ab = string.Empty;
 			ab = base.GetAbilityDescriptions();
 			
-			ab =  ab + Translations.GetString(specialFeatureDescriptionKey);
+			if(!string.IsNullOrEmpty(specialFeatureDescription))
+				ab =  ab + Translations.GetString(specialFeatureDescriptionKey);
 			
 			return ab;
 		}
