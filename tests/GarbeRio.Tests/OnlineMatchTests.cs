@@ -260,6 +260,8 @@ public class OnlineMatchTests : IDisposable
 		Assert.IsType<DeployCreatureReply>(opponent.Send(new DeployCreatureMessage { card = new CardData(theirs.Item1.CardID, theirs.Item1.CardClass), coordinate = new CoordinateData(at.Key, at.Value) }));
 		Assert.IsType<EndTurnReply>(opponent.Send(new EndTurnMessage()));
 		Assert.True(RunUntil(() => game.PlayerIDWithTurn == PID.P1 && game.TurnNumber == 3, 30, 2));
+		// The opponent's first turn drew its 7 cards and no more.
+		Assert.Equal(23, game.OpposingPlayer.DeckSize);
 		Assert.Equal(theirs.Item1.CardID, theirs.Item2.Card.CardID);
 		Assert.Equal(PID.P2, theirs.Item2.Card.Owner);
 		Assert.True(RunUntil(() => ConnectionManager.isEmptyBuffer(), 30, 2));

@@ -835,11 +835,11 @@ public class Customization
         }
 
 
-        // Outside the scripted tutorials, every turn after the first draws 1 card. Turns 1 and 2
+        // Outside the scripted tutorials, every turn after the second draws 1 card. Turns 1 and 2
         // draw 7 instead, and turn 2 also grants +1 resource.
         if (!tutorialGameStarted || (!tutorialOne && !tutorialTwo && !tutorialThree))
         {
-            if (turnNumber != 1)
+            if (turnNumber != 1 && turnNumber != 2)
             {
                 game.PlayController.DrawCards(player.PlayerID, 1, false, true);
             }
@@ -1426,6 +1426,7 @@ public class Customization
             {
                 Node node;
                 bool targetFound = false;
+                targetExists = false;
 
                 Node[,] clan = game.Grid.Nodes;
                 int height;
