@@ -33,7 +33,11 @@ public class Hero : Card
 	
 	public override object Clone ()
 	{
-		return new Hero(this);
+		Hero clone = new Hero(this);
+		clone.heroID = heroID;
+		clone.heroAbilityDescription = heroAbilityDescription;
+		clone.heroAbilityDescriptionKey = heroAbilityDescriptionKey;
+		return clone;
 	}  
 	
 	public string HeroAbilityDescription      
