@@ -65,12 +65,15 @@ namespace GarbeRio.GameEngine
 
         /// <summary>
         /// Copy constructor. It deep-copies the creature and node variables but shares the parent
-        /// card. creatureEffectID, onlyDeployedCreature and forceExhaustDeployedCreature are not
+        /// card. creatureEffectID, onlyDeployedCreature and forceExhaustDeployedCreature are
         /// copied, and the new instance starts with an empty affected-node list.
         /// </summary>
         public NodeEffect (NodeEffect c)
         {
             nodeEffectID = c.nodeEffectID;
+            creatureEffectID = c.creatureEffectID;
+            onlyDeployedCreature = c.onlyDeployedCreature;
+            forceExhaustDeployedCreature = c.forceExhaustDeployedCreature;
             area = c.area;
             if (c.creatureEffect != null)
             {
@@ -117,7 +120,8 @@ namespace GarbeRio.GameEngine
             {
                 case AREA.SINGLE_NODE:
                     affectedNodes.Add(node);
-                    break;
+                    node.AddEffect(this);
+                    return;
 
                 case AREA.ADJACENT:
                     affectedNodes = node.Grid.AdjacentNodesTo(node);
