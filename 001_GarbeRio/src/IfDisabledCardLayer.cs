@@ -116,7 +116,8 @@ public class IfDisabledCardLayer : MonoBehaviour {
 				} else {
 					highlight.SetVisible(false);
 				}
-			} else if (transform.parent.GetComponent<IfMiniCard>().Card.Owner == Game.Instance.LocalPlayerID
+			} else if (transform.parent.GetComponent<IfMiniCard>() != null
+			           && transform.parent.GetComponent<IfMiniCard>().Card.Owner == Game.Instance.LocalPlayerID
 			           && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.STANDARD
 			           && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
 				// Highlight follows usability, so usable cards glow on the local player's turn.
