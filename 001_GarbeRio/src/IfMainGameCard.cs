@@ -467,6 +467,23 @@ public class IfMainGameCard : IfCard
 	}
 	
 	
+	private void HideLoyaltyItemParticles(GameObject go)
+	{
+		Transform loyaltyHolder = go.transform.FindChild("LoyaltyHolder");
+		if (loyaltyHolder == null)
+			return;
+		
+		foreach(Transform child in loyaltyHolder)
+		{
+			Transform particleGO = child.FindChild("TutorialParticles(Clone)");
+			if (particleGO != null)
+			{
+				particleGO.GetComponentInChildren<ParticleSystem>().Stop();
+				Destroy(particleGO.gameObject);
+			}
+		}
+	}
+	
 	/// <summary>
 	/// FindChild returns the first child with the name, and every kind shares the same particle
 	/// name. Hiding CARD_RESOURCE or CARD_POWER therefore removes whichever effect sits on the
@@ -537,7 +554,7 @@ public class IfMainGameCard : IfCard
 		{
 			if(transform.FindChild("CardStatIndicatorHand(Clone)") != null)
 			{
-				Transform particleGO = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
+				Transform particleGO = transform.FindChild("TutorialParticles(Clone)");
 				
 				if (particleGO == null)
 					return;
@@ -584,6 +601,8 @@ public class IfMainGameCard : IfCard
 			else return;
 			
 			
+			HideLoyaltyItemParticles(statIndicatorGO);
+			
 			Transform particleGO = statIndicatorGO.transform.FindChild("TutorialParticles(Clone)");
 			
 			if (particleGO == null)
@@ -608,6 +627,8 @@ public class IfMainGameCard : IfCard
 		{
 			if(transform.FindChild("CardStatIndicatorHand(Clone)") != null)
 			{
+				HideLoyaltyItemParticles(transform.FindChild("CardStatIndicatorHand(Clone)").gameObject);
+				
 				Transform particleGO = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
 				
 				if (particleGO == null)
@@ -633,6 +654,8 @@ public class IfMainGameCard : IfCard
 		{
 			if(transform.FindChild("CardStatIndicatorHand(Clone)") != null)
 			{
+				HideLoyaltyItemParticles(transform.FindChild("CardStatIndicatorHand(Clone)").gameObject);
+				
 				Transform particleGO = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
 
                 if (particleGO == null)
