@@ -28,9 +28,6 @@ public class IfMiniCard : IfMainGameCard
 	public override void Start() 
 	{
         base.Start();
-        // Subscribed in Start and removed in OnDisable. Start runs only once, so a card that is
-        // disabled and then re-enabled stays unsubscribed.
-        MainGameUIController.UIModeChanged += UIModeChangedHandler;
         // Stored so cards placed after a drop can be returned to their resting depth.
         this.origZ = gameObject.transform.localPosition.z; 
 
@@ -49,6 +46,12 @@ public class IfMiniCard : IfMainGameCard
         // name, or FindChild returns null.
         flash = transform.FindChild("CardFlashPrefab(Clone)").GetComponentInChildren<PackedSprite>();
         flash.GetComponentInChildren<PackedSprite>().Hide(true);
+    }
+
+    // Subscribed in OnEnable and removed in OnDisable, so a re-enabled card subscribes again.
+    void OnEnable()
+    {
+        MainGameUIController.UIModeChanged += UIModeChangedHandler;
     }
 
     void OnDisable()
