@@ -33,6 +33,7 @@ public class IfStatCounter : MonoBehaviour
     private int changeTo = 0;
     private PackedSprite flash;
     private bool continuousFlashing = false; // If true, the flashing will continue after numbers stop changing.
+    private Player countPlayer; // Player whose card counts this counter follows, once subscribed.
 
     // IFs Variables
     public SelectionType playerType;
@@ -64,8 +65,21 @@ public class IfStatCounter : MonoBehaviour
         Customization.PlayerReceivedEffectEvent += HandlePlayerReceivedEffectEvent;
     }
 
+    private void OnEnable()
+    {
+        if (countPlayer != null) countPlayer.CardCountChanged += HandleCardCountChanged;
+    }
+
+    private void SubscribeCardCount()
+    {
+        if (countPlayer != null) countPlayer.CardCountChanged -= HandleCardCountChanged;
+        countPlayer = Game.Instance.PlayerWithID(fixedWhoseStat);
+        countPlayer.CardCountChanged += HandleCardCountChanged;
+    }
+
     private void OnDisable()
     {
+        if (countPlayer != null) countPlayer.CardCountChanged -= HandleCardCountChanged;
         Customization.PlayerReceivedEffectFromNodeEvent -= HandlePlayerEffectFromNode;
         Customization.PlayerReceivedEffectFromCreatureEvent -= HandlePlayerEffectFromCreature;
         Customization.PlayerReceivedEffectFromSpellEvent -= HandlePlayerEffectFromSpell;
@@ -127,16 +141,16 @@ public class IfStatCounter : MonoBehaviour
                 ChangeCount(Game.Instance.PlayerWithID(fixedWhoseStat).DeckSize);
                 // Deck, graveyard and hand follow card count changes instead of the effect events
                 // registered in Start.
-                Game.Instance.PlayerWithID(fixedWhoseStat).CardCountChanged += HandleCardCountChanged;
+                SubscribeCardCount();
                 break;
             case STATS.GRAVEYARD:
                 ChangeCount(Game.Instance.PlayerWithID(fixedWhoseStat).GraveyardSize);
-                Game.Instance.PlayerWithID(fixedWhoseStat).CardCountChanged += HandleCardCountChanged;
+                SubscribeCardCount();
                 break;
             case STATS.HAND:
                 // Hand size is set directly rather than counted up, so no flash or stepping.
                 number.SetNumber(Game.Instance.PlayerWithID(fixedWhoseStat).HandSize);    // No animation for the hand.
-                Game.Instance.PlayerWithID(fixedWhoseStat).CardCountChanged += HandleCardCountChanged;
+                SubscribeCardCount();
                 break;
         }
     }
@@ -168,9 +182,9 @@ public class IfStatCounter : MonoBehaviour
             // if it's our local player's stats that have changed, trigger resources gained quest
             if (fixedWhoseStat == Game.Instance.LocalPlayerID)
             {
-                // The quest gets the difference from the shown count, which may lag behind during
-                // an animation, so this is the change since the last value displayed.
-                QuestManager.Instance.Trigger(QuestManager.Triggers.RESOURCES_GAINED, amount - currentCount);
+                // The quest gets the difference from the latest target count, not the shown count,
+                // so this is the change since the last value received.
+                QuestManager.Instance.Trigger(QuestManager.Triggers.RESOURCES_GAINED, amount - changeTo);
             }
 
             ChangeCount(amount);
