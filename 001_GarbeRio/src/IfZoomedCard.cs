@@ -38,6 +38,8 @@ public class IfZoomedCard : IfZoomedObject
     private Color costColorNonElite = Color.white;
     private Color costColorElite = new Color(24.0f / 255.0f, 51.0f / 255.0f, 56.0f / 255.0f, 1);
     private PackedSprite[] loyaltyCosts = new PackedSprite[3];
+    private Vector3 heroFactionIconScale;
+    private Vector3 heroFactionIcon2Scale;
 
     /// <summary>
     /// Filling the array in Awake makes it ready before the Card setter, which may run before
@@ -48,6 +50,8 @@ public class IfZoomedCard : IfZoomedObject
         loyaltyCosts[0] = spriteLoyaltyCost1;
         loyaltyCosts[1] = spriteLoyaltyCost2;
         loyaltyCosts[2] = spriteLoyaltyCost3;
+        heroFactionIconScale = heroFactionIcon.transform.localScale;
+        heroFactionIcon2Scale = heroFactionIcon2.transform.localScale;
     }
 
     protected override void Start()
@@ -165,10 +169,9 @@ public class IfZoomedCard : IfZoomedObject
                 heroFactionIcon2.PauseAnim();
                 heroFactionIcon.Hide(false);
                 heroFactionIcon2.Hide(false);
-                // Scale is multiplied, not set, so assigning a second hero to the same view
-                // shrinks the icons again.
-                heroFactionIcon.transform.localScale *= .8f;
-                heroFactionIcon2.transform.localScale *= .8f;
+                // Scale is set from the original scale, so assigning another hero keeps it at 80%.
+                heroFactionIcon.transform.localScale = heroFactionIconScale * .8f;
+                heroFactionIcon2.transform.localScale = heroFactionIcon2Scale * .8f;
                 txtCost.Text = string.Empty;
 
                 
@@ -187,6 +190,8 @@ public class IfZoomedCard : IfZoomedObject
             else
             {
                 heroFactionIcon.transform.localPosition = heroFactionIconPosition;
+                heroFactionIcon.transform.localScale = heroFactionIconScale;
+                heroFactionIcon2.Hide(true);
                 heroFactionIcon.PlayAnim(0, GetFactionAnimationFrame(card.Faction));
                 heroFactionIcon.PauseAnim();
                 heroFactionIcon.Hide(false);
