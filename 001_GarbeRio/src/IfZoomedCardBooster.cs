@@ -11,7 +11,7 @@ public class IfZoomedCardBooster : IfZoomedCard {
     bool firstUpdate = true;
     float dragOffset; //used to determine where the new card position will be
 
-    private SwipeDirection direction;
+    private SwipeDirection direction = SwipeDirection.NONE;
 
     enum SwipeDirection { NONE = -1, LEFT, RIGHT, UP, DOWN }
 
@@ -147,17 +147,24 @@ public class IfZoomedCardBooster : IfZoomedCard {
             {
                 thOrigPos = touchHandler.transform.localPosition;
             }
-            sbv.MovePileImage();
             break;
 
         case EZDragDropEvent.Cancelled:
             direction = SwipeDirection.NONE;
             break;
 
-        // With no swipe detected the direction is NONE and the move amount is zero, yet
-        // HidingComplete still runs when the tween ends.
+        // With no swipe detected the direction is NONE; the touch handler is put back and the
+        // card stays.
         case EZDragDropEvent.Dropped: 
+            if(direction == SwipeDirection.NONE)
+            {
+                touchHandler.transform.localPosition = thOrigPos;
+                firstUpdate = true;
+                dragOffset = 0;
+                break;
+            }
             UIManager.instance.LockInput();
+            sbv.MovePileImage();
             iTween.MoveBy(gameObject, iTween.Hash("amount", 
                                                   GetVectorForDirection(direction), 
                                                   "time", 
@@ -203,9 +210,9 @@ public class IfZoomedCardBooster : IfZoomedCard {
     private void GetPosition()
     {
 
-        // Records the touch handler's position on the first frame of the drag as the zero point
-        // for later deltas.
-        if(firstUpdate)
+        // Records the touch handler's position on the first frame of the drag with a direction as
+        // the zero point for later deltas.
+        if(firstUpdate && direction != SwipeDirection.NONE)
         {
             if(direction == SwipeDirection.UP || direction == SwipeDirection.DOWN)
             {
