@@ -91,6 +91,7 @@ public class MenuBackgroundAnimation : MonoBehaviour {
 		{
 			for(int i=0;i<listRectangles.Count;i++)
 			{
+				if(listRectangles[i]!=null)
 				SetRotationPoint(listRectangles[i]);
 			}
 		}
