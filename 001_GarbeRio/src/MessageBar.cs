@@ -292,7 +292,7 @@ public class MessageBar : MonoBehaviour
 	
 	void updateBarShowing(bool value)
 	{
-		dontAutohide = false;
+		dontAutohide = value;
 		barShowing = value;
 	}
 }
