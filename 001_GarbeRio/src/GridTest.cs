@@ -31,7 +31,8 @@ public class GridTest : MonoBehaviour
 		{
 			MessageCreator._StartedAIMatchMessage(delegate(string error, InitPlayerData playerData)
 			{
-				StartGame(true, saveSlot, playerData.heroClass, playerData.level);
+				if (error == null)
+					StartGame(true, saveSlot, playerData.heroClass, playerData.level);
 			});
 		}
 		else if (SinglePlayerGame.gameStarted)

@@ -203,10 +203,10 @@ public static class MessageReplyHandler
 	private static void _StartedAIMatchReply(ConnectionRequest request)
 	{
 		StartedAIMatchReply reply;
-		InitPlayerData playerData;
+		InitPlayerData playerData = null;
 
-		// On error this logs and returns without calling the delegate, so the waiting callback
-		// never fires. The product-list and influence handlers below follow the same rule.
+		// On error this logs and still calls the delegate, passing null player data. The
+		// product-list handlers below instead log and return without calling their delegate.
 		if (request.Error == null)
 		{
 			reply = ( StartedAIMatchReply) request.ReplyMessage;
@@ -215,7 +215,6 @@ public static class MessageReplyHandler
 		else
 		{
 			Debug.LogError(request.Error);
-			return;
 		}
 
 		DelegateStartedAIMatch del = request.GetNextDelegate(typeof(DelegateStartedAIMatch)) as DelegateStartedAIMatch;
@@ -533,7 +532,6 @@ public static class MessageReplyHandler
 		else
 		{
 			Debug.LogError(request.Error);
-			return;
 		}
 		
 		del(request.Error, influence);
@@ -757,12 +755,14 @@ public static class MessageReplyHandler
 		{
 			// Add card to the opponent's hand so that it can activate
 			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
-			opponentPlayerClient.HandCards.Add(card);
 
 			if (card == null)
 			{
 				Debug.LogError("Card required to activate ability not found.");
+				return;
 			}
+
+			opponentPlayerClient.HandCards.Add(card);
 		}
 
 		// A sacrifice target id that is not on the grid sets chosenSacrifice to null.
@@ -787,12 +787,14 @@ public static class MessageReplyHandler
 		{
 			// Add card to the opponent's hand so that it can activate
 			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
-			opponentPlayerClient.HandCards.Add(card);
 
 			if (card == null)
 			{
 				Debug.LogError("Card required to activate ability not found.");
+				return;
 			}
+
+			opponentPlayerClient.HandCards.Add(card);
 		}
 
 		Card sacrificeTarget = Game.Instance.Grid.GetCardWithID(abilityActivationMessage.sacrificeTargetId);
@@ -816,12 +818,15 @@ public static class MessageReplyHandler
 		{
 			// Add card to the opponent's hand so that it can activate
 			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
-			opponentPlayerClient.HandCards.Add(card);
 
 			if (card == null || targetCard == null)
 			{
 				Debug.LogError("Information to activate ability not found.");
+				if (card == null)
+					return;
 			}
+
+			opponentPlayerClient.HandCards.Add(card);
         }
 
 		Card sacrificeTarget = Game.Instance.Grid.GetCardWithID(abilityActivationMessage.sacrificeTargetId);
