@@ -17,6 +17,11 @@ public class News
 		{
 			string result = "";
 			
+			if (_titleDictionary == null)
+			{
+				return _title;
+			}
+			
 			if (_titleDictionary.ContainsKey(Translations.CurrentLanguage))
 			{
 				_titleDictionary.TryGetValue(Translations.CurrentLanguage,
@@ -41,6 +46,11 @@ public class News
 		get
 		{
 			string result = "";
+			
+			if (_contentDictionary == null)
+			{
+				return _content;
+			}
 			
 			if (_contentDictionary.ContainsKey(Translations.CurrentLanguage))
 			{

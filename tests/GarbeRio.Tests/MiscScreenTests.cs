@@ -169,6 +169,14 @@ public class MiscScreenTests : IDisposable
 		Assert.True(RunUntil(() => GameObject.Find("NewsStatus").GetComponent<SpriteText>().Text.StartsWith("Could not load the news")));
 		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles());
 		Assert.Empty(Host.Exceptions);
+
+		// An older entry with a title and no content in any language shows untitled; the others stay.
+		lock (web.Pages) web.Pages["/news.xml"] = Encoding.UTF8.GetBytes(string.Format(NewsXml, web.URL)
+			.Replace("</news>", "<n datetime=\"2026-10-01 08:00:00\" url=\"http://127.0.0.1/old\" image=\"" + web.URL + "cup.png\" title_en_US=\"Old\"/></news>"));
+		Assert.True(Player.Press("RefreshNewsButton"));
+		Assert.True(RunUntil(() => NewsTitles().Count == 3));
+		Assert.Equal(new[] { "Winter cup", "Patch notes" }, NewsTitles().Take(2));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
