@@ -570,6 +570,7 @@ public class QuestManager : MonoBehaviour {
             foreach (int cardID in cards) {
                 showReward.AddCard(cardID);
             }
+            _unseenRewards.Clear();
         }
     }
 
@@ -581,8 +582,11 @@ public class QuestManager : MonoBehaviour {
             foreach(QuestData questData in quests) {
                 if (questData.type == (int)QuestType.DAILY) {
                     // A daily that is already known ends the whole reply handling, so the list is
-                    // left as it is and the loader icon is not hidden.
+                    // left as it is; only the timer is refreshed and the loader icon hidden.
                     if(_dailyQuests.Find(x => x.questId == questData.id) != null) {
+                        timeUntilNewDailies = minutesToNewDailies > 0 ? minutesToNewDailies : 24 * 60 + minutesToNewDailies;
+                        getQuestsLastFetch = Mathf.RoundToInt(Time.time / 60);
+                        LoaderIcon.Get().Hide(string.Empty, 0);
                         return;
                     }
 																q = new Quest(questData.id, questData.name, questData.translationKey, (QuestStatus)questData.status, (QuestType)questData.type, new List<QuestPart>(), questData.reward);
