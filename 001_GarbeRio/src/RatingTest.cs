@@ -22,15 +22,14 @@ public class RatingTest : MonoBehaviour {
 		GUILayout.BeginVertical();
 
 		GUILayout.Label("P1 Rating");
-		// double.Parse throws on text it cannot read, so an empty or partly typed field raises an
-		// exception inside OnGUI on every pass until the text is valid again.
-		p1Rating = double.Parse(GUILayout.TextField(p1Rating.ToString()));
+		// Text that cannot be read as a number leaves the previous value in place.
+		p1Rating = ParseField(GUILayout.TextField(p1Rating.ToString()), p1Rating);
 
 		GUILayout.Label("P1 RD");
-		p1RD = double.Parse(GUILayout.TextField(p1RD.ToString()));
+		p1RD = ParseField(GUILayout.TextField(p1RD.ToString()), p1RD);
 
 		GUILayout.Label("P1 Deck RD");
-		p1DeckRD = double.Parse(GUILayout.TextField(p1DeckRD.ToString()));
+		p1DeckRD = ParseField(GUILayout.TextField(p1DeckRD.ToString()), p1DeckRD);
 
 		GUILayout.EndVertical();
 
@@ -38,13 +37,13 @@ public class RatingTest : MonoBehaviour {
 		GUILayout.BeginVertical();
 
 		GUILayout.Label("P2 Rating");
-		p2Rating = double.Parse(GUILayout.TextField(p2Rating.ToString()));
+		p2Rating = ParseField(GUILayout.TextField(p2Rating.ToString()), p2Rating);
 
 		GUILayout.Label("P2 RD");
-		p2RD = double.Parse(GUILayout.TextField(p2RD.ToString()));
+		p2RD = ParseField(GUILayout.TextField(p2RD.ToString()), p2RD);
 
 		GUILayout.Label("P2 Deck RD");
-		p2DeckRD = double.Parse(GUILayout.TextField(p2DeckRD.ToString()));
+		p2DeckRD = ParseField(GUILayout.TextField(p2DeckRD.ToString()), p2DeckRD);
 
 		GUILayout.EndVertical();
 
@@ -96,6 +95,12 @@ public class RatingTest : MonoBehaviour {
 		}
 	}
 	
+	private double ParseField(string text, double current)
+	{
+		double value;
+		return double.TryParse(text, out value) ? value : current;
+	}
+
 	void RepeatCalculation(int times)
 	{
 		for(int i = 0; i < times; i++)
