@@ -140,6 +140,7 @@ public class ShopInfluenceCounter : MonoBehaviour
     /// <param name="influence">Influence value</param>
     public void SetInitialInfluence(int influence)
     { 
+        this.influence = influence;
         SetNumber(influence);
     }
     
