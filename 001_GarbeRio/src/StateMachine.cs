@@ -186,6 +186,7 @@ public class StateMachine {
 		public static void sceneUnloaded() {
 			if(stateForOnExit != null) {
 				stateForOnExit.Trigger(SM_EVENTS.OnExit);
+				stateForOnExit = null;
 			}
 		}
 
@@ -209,7 +210,7 @@ public class StateMachine {
 			int index = previousStates.FindIndex( delegate (KeyValuePair<STATES,State> X) {
 				return (X.Key == nextState && X.Value.state == nextState);
 			});
-			if( index > 0 ) {
+			if( index >= 0 ) {
 				Debug.Log("Current state exists in history, changing to "+previousStates[index].Value);
 				currentStateObject = previousStates[index].Value;
 				
