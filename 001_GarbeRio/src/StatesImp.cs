@@ -5,7 +5,6 @@ using System;
 using GarbeRio.Extraordinaries.Server;
 
 using UnityEngine;
-using System.Threading;
 
 
 using GarbeRio.GameEngine;
@@ -46,9 +45,6 @@ public class LoadingScreen : State
 			Debug.Log("loading " + StateMachine.levelToLoadAsynchronously);
 			Application.LoadLevelAsync(StateMachine.levelToLoadAsynchronously.ToString());
 			StateMachine.levelToLoadAsynchronously = STATES.Null;
-
-			// Blocks the calling thread for 3000 ms, three seconds.
-			Thread.Sleep(3000);
 		}
 		else
 		{
