@@ -37,6 +37,7 @@ public class TutorialArrowBig : MonoBehaviour {
 	public void ShowArrow(Vector3 startPoint, Vector3 endPoint)
 	{
 		visible = true;
+		_startTransform = null;
 		_startPoint = startPoint;
 		_endPoint = endPoint;
 	}
@@ -74,8 +75,9 @@ public class TutorialArrowBig : MonoBehaviour {
 			_endPoint = new Vector3(_endPoint.x, _endPoint.y, Mathf.Min(_startPoint.z, -14.0f));
 
 			var direction = _endPoint - _startPoint;
-			// Moves the start 5.4 units toward the end, so the shaft begins clear of the source.
-			_startPoint = _startPoint + direction.normalized * 5.4f;
+			// The shaft begins 5.4 units from the start toward the end, clear of the source; the
+			// start itself stays where it is.
+			Vector3 shiftedStart = _startPoint + direction.normalized * 5.4f;
 
 			float distance;
 			Vector3 followPosition = _endPoint - direction.normalized * headOffset;
@@ -89,9 +91,9 @@ public class TutorialArrowBig : MonoBehaviour {
 
 			// When the head lies behind the start, the distance is 0 and the shaft collapses, and
 			// this rests on exact equality of normalized vectors.
-			if ((transform.position - _startPoint).normalized == direction.normalized)
+			if ((transform.position - shiftedStart).normalized == direction.normalized)
 			{
-				distance = Vector3.Distance(_startPoint, transform.position);
+				distance = Vector3.Distance(shiftedStart, transform.position);
 			} else {
 				distance = 0;
 			}
@@ -115,14 +117,14 @@ public class TutorialArrowBig : MonoBehaviour {
 			if (!tweenToClear)
 			{
 				// Fades out in 0.1 s when the shaft collapses or the source leaves worldBounds.
-				if ((distance == 0) || (! worldBounds.Contains(_startTransform.position)))
+				if ((distance == 0) || (_startTransform != null && ! worldBounds.Contains(_startTransform.position)))
 				{
 					tweenToClear = true;
 					iTween.ValueTo(shaft.gameObject, iTween.Hash("from", Color.white, "to", Color.clear, "time", 0.1f, "onupdate", "UpdateShaftColor", "onupdatetarget", gameObject));
 					iTween.ValueTo(head.gameObject, iTween.Hash("from", Color.white, "to", Color.clear, "time", 0.1f, "onupdate", "UpdateHeadColor", "onupdatetarget", gameObject));
 				}
 			}
-			if( tweenToClear && distance > 0 && worldBounds.Contains(_startTransform.position))
+			if( tweenToClear && distance > 0 && (_startTransform == null || worldBounds.Contains(_startTransform.position)))
 			{
 				tweenToClear = false;
 				iTween.ValueTo(shaft.gameObject, iTween.Hash("from", Color.clear, "to", Color.white, "time", 0.1f, "onupdate", "UpdateShaftColor", "onupdatetarget", gameObject));
