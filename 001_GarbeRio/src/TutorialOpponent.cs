@@ -36,12 +36,15 @@ public class TutorialOpponent : Player {
     public bool MakeMove() {
         if (tutorialMove != null)
         {
+          // The worker hands on the move as its last act, so waiting for it to end lets the next
+          // step's thread start.
+          TutorialOpponentThread.Join();
           ExecuteMove(tutorialMove,playController);
 
         }
         
 
-        if (!finishTurn)
+        if (!finishTurn && (TutorialOpponentThread == null || !TutorialOpponentThread.IsAlive) && tutorialMove == null)
             StartTutorialOpponentThread();
         return finishTurn;
     }
