@@ -107,7 +107,8 @@ public class XPManager : MonoBehaviour {
 					yield return null;
 				}
 				
-				GainExperience();
+				if (XPGained.HasValue && XPGained.Value != 0)
+					GainExperience();
 				
 				if (showRewardView)
 				{
