@@ -195,7 +195,7 @@ public class EngineTests
 	}
 
 	// The rules under a match, in a practice game whose P1 deck is known (as a save slot's deck would
-	// make it; the saved decks are issue 7's).
+	// make it).
 	[Fact]
 	public void RulesOfDeployMoveAbilityFightLoyaltyAndTriggers()
 	{

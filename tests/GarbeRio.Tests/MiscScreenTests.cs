@@ -13,7 +13,7 @@ using UnityEngine;
 using Xunit;
 using static TestSupport;
 
-// News, leaderboards, links, options, help, analytics and ads, the debug screens (issue 12).
+// News, leaderboards, links, options, help, analytics and ads, the debug screens.
 public class MiscScreenTests : IDisposable
 {
 	GameServer server = GameServer.Start(0);
@@ -139,7 +139,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job1_NewsLoadsFromTheNewsAddressAndShowsInEnglish_AFailedFeedLeavesTheMenu()
+	public void NewsLoadsFromTheNewsAddressAndShowsInEnglish_AFailedFeedLeavesTheMenu()
 	{
 		web = new WebSite();
 		web.Pages["/news.xml"] = Encoding.UTF8.GetBytes(string.Format(NewsXml, web.URL));
@@ -180,7 +180,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job2_LeaderboardAndThePlayersRankComeFromTheServer()
+	public void LeaderboardAndThePlayersRankComeFromTheServer()
 	{
 		foreach (string a in new[] { "bea@example.org", "cid@example.org" })
 			server.Reply(MessageSerializer.serialize(new RegisterMessage { email = a, password = MessageCreator.HashString("pw") }));
@@ -210,7 +210,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job3_LinksAndPrivacyReportTheAddressTheyWouldOpen()
+	public void LinksAndPrivacyReportTheAddressTheyWouldOpen()
 	{
 		BootToMainMenu();
 		Tap("buttonMainMenuLinks");
@@ -234,7 +234,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job5_HelpListsItsTopicsAndOpensOne()
+	public void HelpListsItsTopicsAndOpensOne()
 	{
 		BootToMainMenu();
 		Tap("buttonMainMenuPlay");
@@ -260,7 +260,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job6_AnEventGoesToAnalyticsWithItsParameters_TheAdAskedForIsNotShown()
+	public void AnEventGoesToAnalyticsWithItsParameters_TheAdAskedForIsNotShown()
 	{
 		GarbeRio.GameEngine.Game.Release();
 		BootToMainMenu();
@@ -308,7 +308,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job7_LogInGUIRegistersAnUnknownAccountAndLogsIn_AWrongPasswordIsRefused()
+	public void LogInGUIRegistersAnUnknownAccountAndLogsIn_AWrongPasswordIsRefused()
 	{
 		BootToLogInGUI();
 		LogInThroughTheForm("dan@example.org", "pw5");
@@ -329,7 +329,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job7_RatingTestComputesNewRatingsFromItsFields()
+	public void RatingTestComputesNewRatingsFromItsFields()
 	{
 		// The debug screen in the first scene.
 		Boot();
@@ -361,7 +361,7 @@ public class MiscScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void Job4_TheResolutionAndAnOptionAreChosenAndKeptForTheNextStart()
+	public void TheResolutionAndAnOptionAreChosenAndKeptForTheNextStart()
 	{
 		// A tall desktop screen; the first start reports itself.
 		Screen.SetResolution(1536, 2048, false);

@@ -41,7 +41,7 @@ public class QuestTests : IDisposable
 
 	// ---- jobs ----
 
-	// 1. The quests screen lists the quest kinds; a kind opens to its quests with their progress.
+	// The quests screen lists the quest kinds; a kind opens to its quests with their progress.
 	[Fact]
 	public void QuestsScreenListsActiveAndDailyQuestsWithProgress()
 	{
@@ -88,7 +88,7 @@ public class QuestTests : IDisposable
 		return ((SpriteText)typeof(QuestListItem).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item)).Text;
 	}
 
-	// 2. In a practice match the player's own deploys count and the AI's don't; at its end the
+	// In a practice match the player's own deploys count and the AI's don't; at its end the
 	// completed quests come up one after another and each claim gives its influence.
 	[Fact]
 	public void PlayingAMatchProgressesQuestsAndClaimingGivesTheReward()
@@ -155,7 +155,7 @@ public class QuestTests : IDisposable
 		return GameObject.FindGameObjectWithTag("XPBarParent");
 	}
 
-	// 3. A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, within level 2, the
+	// A lost campaign match under a 24x multiplier gives 1200 XP: the bar fills, within level 2, the
 	// server stores it and opens level 2's reward, whose view redraws a card once and accepts the cards.
 	[Fact]
 	public void XPAfterAMatchFillsTheBarAndANewLevelShowsItsRewardCards()
@@ -207,7 +207,7 @@ public class QuestTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// 4. Offline the XP comes from the local save, and nothing is asked of the server.
+	// Offline the XP comes from the local save, and nothing is asked of the server.
 	[Fact]
 	public void OfflineXPIsKeptLocallyAndNoRewardIsAsked()
 	{
@@ -225,7 +225,7 @@ public class QuestTests : IDisposable
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// 5. Logged in, the player's experience is the server's: the main menu takes it from the user
+	// Logged in, the player's experience is the server's: the main menu takes it from the user
 	// information.
 	[Fact]
 	public void LoggedInTheExperienceComesFromTheServer()

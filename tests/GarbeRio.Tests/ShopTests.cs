@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using static TestSupport;
 
-// The shop (issue 8): its pages, boosters, single cards, starter decks, playsets and the vendor,
+// The shop: its pages, boosters, single cards, starter decks, playsets and the vendor,
 // through the shop's scripts as the ShopScreen scene holds them, against the server stand-in.
 public class ShopTests : IDisposable
 {
@@ -111,7 +111,7 @@ public class ShopTests : IDisposable
 	// ---- jobs ----
 
 	[Fact]
-	public void Job1_BrowseTheShopsPages()
+	public void BrowseTheShopsPages()
 	{
 		Boot();
 		Card owned = CardOf(c => !(c is Hero));
@@ -165,7 +165,7 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void Job2_BuyABoosterAndOpenItWithEnoughInfluenceOnly()
+	public void BuyABoosterAndOpenItWithEnoughInfluenceOnly()
 	{
 		Boot();
 		OpenShop(200);
@@ -202,7 +202,7 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void Job3_BuyASingleCardAStarterDeckAndAPlayset()
+	public void BuyASingleCardAStarterDeckAndAPlayset()
 	{
 		Boot();
 		OpenShop(5000);
@@ -245,7 +245,7 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void Job4_SellACardToTheVendorAndConvertOneToElite()
+	public void SellACardToTheVendorAndConvertOneToElite()
 	{
 		Boot();
 		Card card = CardOf(c => !(c is Hero) && c.Rarity == 1);
@@ -283,7 +283,7 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void Job5_RedeemAVoucherAGiftCodeAndAReferralCodeAnUnknownCodeIsRefused()
+	public void RedeemAVoucherAGiftCodeAndAReferralCodeAnUnknownCodeIsRefused()
 	{
 		Boot();
 		Card gift = CardOf(c => !(c is Hero) && c.CardClass != server.ReferralRewardCard);
@@ -344,7 +344,7 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void Job6_RealMoneyInfluenceIsRefusedUnlessPaidAndATicketIsKeptOnANetworkError()
+	public void RealMoneyInfluenceIsRefusedUnlessPaidAndATicketIsKeptOnANetworkError()
 	{
 		Boot();
 		OpenShop(100);
@@ -370,7 +370,7 @@ public class ShopTests : IDisposable
 
 	// The main menu's Kickstarter button: the reward comes once.
 	[Fact]
-	public void Job7_TheKickstarterRewardComesOnceAndTheWebStoreLinkOpensItsAddress()
+	public void TheKickstarterRewardComesOnceAndTheWebStoreLinkOpensItsAddress()
 	{
 		Boot();
 		OpenShop(100);

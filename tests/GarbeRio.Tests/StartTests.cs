@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static TestSupport;
 
-// The start (issue 3): scene 0, the loading screen, the menus through GlobalUIController, the language.
+// The start: scene 0, the loading screen, the menus through GlobalUIController, the language.
 public class StartTests
 {
 	static string Server()
@@ -43,7 +43,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job1_SplashStartsTheMachineLoadsCardsAndGoesToTutorialOrLogin()
+	public void SplashStartsTheMachineLoadsCardsAndGoesToTutorialOrLogin()
 	{
 		Player.Boot(Server(), NewDataFolder());
 		Assert.Equal("Splash", Application.loadedLevelName);
@@ -58,7 +58,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job2_AStateThatLoadsAsynchronouslyPassesThroughTheLoadingScreen()
+	public void AStateThatLoadsAsynchronouslyPassesThroughTheLoadingScreen()
 	{
 		Player.Boot(Server(), NewDataFolder());
 		List<string> built = new List<string>();
@@ -72,7 +72,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job3_MenusFromTheMainMenuAndBackAlongTheHistory()
+	public void MenusFromTheMainMenuAndBackAlongTheHistory()
 	{
 		Player.Boot(Server(), NewDataFolder());
 		SaveManager.SetLoginRememberMe(true);
@@ -97,7 +97,7 @@ public class StartTests
 			Go(handler, state);
 			Go("buttonPressedBack", STATES.MainMenu);
 		}
-		// These screens' own controllers (issues 7, 8) take their Back.
+		// These screens' own controllers take their Back.
 		foreach (var (handler, state) in new[] { ("buttonMainMenuLanguages", STATES.LanguageMenu), ("buttonMainMenuShop", STATES.ShopScreen), ("buttonMainMenuDeckManager", STATES.DeckManagement) })
 		{
 			BootToMainMenu();
@@ -107,7 +107,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job4_TheLanguageMenuListsTheFilesAndKeepsTheChoice()
+	public void TheLanguageMenuListsTheFilesAndKeepsTheChoice()
 	{
 		string data = NewDataFolder(), resources = NewDataFolder();
 		Directory.CreateDirectory(Path.Combine(resources, "Translations"));

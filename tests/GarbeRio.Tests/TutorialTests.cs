@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using PID = GarbeRio.GameEngine.Player.PLAYER_ID;
 
-// The tutorial (issue 11): the rules tutorials against TutorialOpponent, the tutorial's progress,
+// The tutorial: the rules tutorials against TutorialOpponent, the tutorial's progress,
 // skipping it, and the shop tutorial's free booster and elite card.
 public class TutorialTests : IDisposable
 {
@@ -265,7 +265,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job1_AFreshInstallPlaysTheFirstRulesTutorialAgainstTheScriptedOpponentThenTheNextOpens()
+	public void AFreshInstallPlaysTheFirstRulesTutorialAgainstTheScriptedOpponentThenTheNextOpens()
 	{
 		Boot();
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
@@ -292,7 +292,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job1_TheTutorialChosenInTheHelpMenuPlays()
+	public void TheTutorialChosenInTheHelpMenuPlays()
 	{
 		// The first tutorial done; the tutorial screen's Back opens the help menu.
 		Boot(TutorialManager.TutorialProgress.RULES_1);
@@ -309,7 +309,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job2_TheThreeRulesTutorialsThenTheStarterMatchWonEndTheTutorialForGood()
+	public void TheThreeRulesTutorialsThenTheStarterMatchWonEndTheTutorialForGood()
 	{
 		Boot();
 		LogIn();
@@ -359,7 +359,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job3_SkippingTheTutorialTellsTheServerAndTheLoginScreenFollowsFromThenOn()
+	public void SkippingTheTutorialTellsTheServerAndTheLoginScreenFollowsFromThenOn()
 	{
 		Boot();
 		LogIn();
@@ -386,7 +386,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job3_AfterTheFirstTutorialMatchAndALobbyMatchBackFromTheLobbyGoesToThePlayMenu()
+	public void AfterTheFirstTutorialMatchAndALobbyMatchBackFromTheLobbyGoesToThePlayMenu()
 	{
 		// A fresh install plays the first tutorial match, skips to the login and logs in; the new
 		// account chooses its starter deck.
@@ -416,7 +416,7 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
-	public void Job4_TheShopTutorialGivesTheFreeBoosterAndTheTutorialEliteCard()
+	public void TheShopTutorialGivesTheFreeBoosterAndTheTutorialEliteCard()
 	{
 		Boot();
 		LogIn();
