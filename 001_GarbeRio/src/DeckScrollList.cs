@@ -86,7 +86,7 @@ public class DeckScrollList : MonoBehaviour
 	{
 		// Decks under 30 cards get red count text; the color string is prepended so that it tints
 		// the translated text.
-		bool shouldHaveCorrectNumCards = cards >= 30;
+		bool shouldHaveCorrectNumCards = cards >= GarbeRio.GameEngine.GameConstants.MIN_NUMBER_OF_CARDS_IN_DECK;
 		string correctNumCardsText = string.Empty;
 		if (!shouldHaveCorrectNumCards)
 		{

@@ -425,7 +425,7 @@ public class EditorCardPoolEdit : EditorScrollList {
 			cardCountInDeck += 1;
 		}
 
-		return cardCount > 0 && cardCountInDeck < 3;
+		return cardCount > 0 && cardCountInDeck < GameConstants.MAX_NUMBER_OF_SAME_CARD_IN_DECK;
 	}
 
 	public override bool IsCardAvailable(GameObject cardItem) {

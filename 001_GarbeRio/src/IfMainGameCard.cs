@@ -97,7 +97,7 @@ public class IfMainGameCard : IfCard
 			// 1.00s and 1.25s give 0.25 < 0.3, so the second tap zooms. A third tap at 1.50s zooms
 			// again. Because prevTapTime starts at 0, a tap in the first 0.3s of Time.time also
 			// counts as a double tap.
-			if (Time.time - prevTapTime < 0.3f) // double-tap; 0.3s between taps
+			if (Time.time - prevTapTime < GameConstants.DOUBLE_CLICK_TIME) // double-tap; 0.3s between taps
 			{
 				MainGameUIController.Instance.ShowZoomedViewOfNonBatched(Card);
 			}

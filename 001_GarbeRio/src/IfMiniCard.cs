@@ -147,7 +147,7 @@ public class IfMiniCard : IfMainGameCard
             float y = transform.position.y;
             // Drags beyond the vertical board range, below -7.25 or above 15.25 world units, are
             // cancelled.
-            if(y < -7.25f || transform.position.y > 15.25f) 
+            if(y < GameConstants.TABLE_CARD_DRAG_LIMIT_BOTTOM || transform.position.y > GameConstants.TABLE_CARD_DRAG_LIMIT_TOP) 
             {
                 parms.dragObj.CancelDrag();
             }

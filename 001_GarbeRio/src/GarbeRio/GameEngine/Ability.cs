@@ -409,7 +409,7 @@ namespace GarbeRio.GameEngine
 
 					// Marks the shared cEffect itself, not a copy, so destroysTarget stays set on
 					// this ability for every later activation.
-					if (targetObjects != null && targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, 182))
+					if (targetObjects != null && targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, CardInfo.Name.DUPLICITY))
 					{
 						cEffect.destroysTarget = true;
 					}

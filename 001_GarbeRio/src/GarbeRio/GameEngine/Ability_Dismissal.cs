@@ -32,7 +32,7 @@ namespace GarbeRio.GameEngine
             {
                 card.Game.PlayerWithID(card.Owner).RemoveCardFromHand(card);
                 // Class 182 hit by a spell is destroyed instead of dismissed.
-                if (targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, 182))
+                if (targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, CardInfo.Name.DUPLICITY))
                 {
                     cEffect.destroysTarget = true;
                 }
@@ -49,7 +49,7 @@ namespace GarbeRio.GameEngine
             NodeStats hostStats = (hostNode.GetActiveStats() as NodeStats);
             PlayerStats stats = card.Game.PlayerWithID(target.OriginalOwner).GetPlayerStats() as PlayerStats;
 
-            if (Card.AreSameClass(target.CardClass, 182) && card is Spell)
+            if (Card.AreSameClass(target.CardClass, CardInfo.Name.DUPLICITY) && card is Spell)
             {
                 cEffect.destroysTarget = true;
                 List<Creature> destroyTargetsList = new List<Creature>();

@@ -28,7 +28,7 @@ namespace GarbeRio.GameEngine
 			if (card is Spell)
 			{
 				card.Game.PlayerWithID(card.Owner).RemoveCardFromHand(card);
-				if (targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, 182))
+				if (targetObjects.Count == 1 && Card.AreSameClass(targetObjects[0].CardClass, CardInfo.Name.DUPLICITY))
 				{
 					cEffect.destroysTarget = true;
 				}

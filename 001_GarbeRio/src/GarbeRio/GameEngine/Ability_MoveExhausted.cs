@@ -38,7 +38,7 @@ namespace GarbeRio.GameEngine
 
 			target.HostNode = targetObjects[0];
 			// Class 182 under a spell is destroyed after being placed on the node.
-			if (Card.AreSameClass(target.CardClass, 182) && card is Spell)
+			if (Card.AreSameClass(target.CardClass, CardInfo.Name.DUPLICITY) && card is Spell)
 			{
 				cEffect.destroysTarget = true;
 				List<Creature> destroyTargetsList = new List<Creature>();

@@ -63,7 +63,7 @@ namespace GarbeRio.GameEngine
             // (these checks should be totally pointless)
             if (hp <= 0 || weAreDead) {
                 // No card is returned when the owner's hand already holds 8 cards.
-                if (opponent.HandSize != 8) {
+                if (opponent.HandSize != GameConstants.MAX_HAND_SIZE) {
                     // The target's original class goes into the deck and is drawn at once, so it
                     // lands in hand.
                     opponent.AddCardToDeck(new Deck.CardInfo(target.OriginalCardClass, target.CardID));

@@ -321,7 +321,7 @@ public class Customization
         PlayerStats stats = player.GetPlayerStats() as PlayerStats;
 
         // Reaching 60 or more domination ends the game at once in favour of this player.
-        if (stats.domination >= 60)
+        if (stats.domination >= GameConstants.DOMINATION_POINTS_TO_WIN)
             game.GameOver(player.PlayerID, Game.VictoryType.Domination);
     }
 
@@ -1240,7 +1240,7 @@ public class Customization
         }
         
         // Drawing is refused once the target hand already holds 8 or more cards.
-        if (targetPlayer.HandSize >= 8)
+        if (targetPlayer.HandSize >= GameConstants.MAX_HAND_SIZE)
         {
             return false;
         }

@@ -126,9 +126,9 @@ namespace GarbeRio.GameEngine
 		public DECK_ERROR checkRestrictions()
 		{
 			// Decks under 30 cards are rejected.
-			if(cards.Count <30)
+			if(cards.Count < GameConstants.MIN_NUMBER_OF_CARDS_IN_DECK)
 				return DECK_ERROR.NOT_ENOUGH_CARDS;
-			if(cards.Count > Int32.MaxValue)
+			if(cards.Count > GameConstants.MAX_NUMBER_OF_CARDS_IN_DECK)
 				return DECK_ERROR.TOO_MANY_CARDS;
 
 			return DECK_ERROR.NONE;
