@@ -155,7 +155,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon {
 	
 	protected void UpdateRes(){
 		// Looks up the "Resource" child on every call and always shows it.
-		resourceSprite = transform.FindChild("Resource").gameObject.GetComponent<PackedSprite>() as PackedSprite;
+		resourceSprite = transform.FindChild("Resource").gameObject.GetComponent<PackedSprite>();
 		resourceSprite.Hide(false);
 	}
 	#endregion

@@ -348,7 +348,7 @@ public class DeckEditor : MonoBehaviour
         if (this.loader == null)
         {
             double iPadCameraOffsetY = Camera.main.GetComponent<iPadCameraAdjust>().PositionAdjustment();
-            GameObject instance = ((UnityEngine.GameObject)(GameObject)UnityEngine.MonoBehaviour.Instantiate(Resources.Load("Support/Loader")));
+            GameObject instance = (GameObject)Instantiate(Resources.Load("Support/Loader"));
             instance.transform.position = Camera.mainCamera.transform.position + new Vector3(0.0f, (float)iPadCameraOffsetY, 2.0f);
             this.loader = instance.GetComponent<LoaderIcon>();
             this.loader.Enable();

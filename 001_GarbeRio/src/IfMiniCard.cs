@@ -414,7 +414,7 @@ public class IfMiniCard : IfMainGameCard
     #region highlights
     public bool IsValidAbilityTargetForMode(MainGameUIController.UI_MODE mode)
     {
-        Card card = MainGameUIController.Instance.AbilityCard as Card;
+        Card card = MainGameUIController.Instance.AbilityCard;
 
         // During the first three tutorials, the tutorial controller alone decides valid targets.
         if(TutorialManager.GameStarted && TutorialManager.Instance.IsOneOfTheFirstThreeTutorials)

@@ -1998,8 +1998,8 @@ public class TutorialUIController {
 	}
 	
 	public static bool ValidateAbilityTarget(Game game, Player.PLAYER_ID playerID, Card card, object target) {
-		Creature targetCreature = (Creature)(target as Creature);
-		Node node = (Node)(target as Node);
+		Creature targetCreature = target as Creature;
+		Node node = target as Node;
 		NodeStats nodeStats = null;
 		if (node != null) {
 			nodeStats = node.GetActiveStats() as NodeStats;

@@ -42,8 +42,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_ActionFromDiscard( this );
-			return copy;
+			return new Ability_ActionFromDiscard( this );
 		}
 	}
 	#endregion

@@ -51,8 +51,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_AnimatedPortal( this );
-			return copy;
+			return new Ability_AnimatedPortal( this );
 		}
 	}
 	#endregion

@@ -28,8 +28,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_AttackTakingNoDamage( this );
-			return copy;
+			return new Ability_AttackTakingNoDamage( this );
 		}
 
 		public bool CustomFight( Creature critter, Creature defender )

@@ -41,8 +41,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_AvatarOfOsiris( this );
-			return copy;
+			return new Ability_AvatarOfOsiris( this );
 		}
 	}
 	#endregion

@@ -39,8 +39,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_Bies( this );
-			return copy;
+			return new Ability_Bies( this );
 		}
 	}
 	#endregion

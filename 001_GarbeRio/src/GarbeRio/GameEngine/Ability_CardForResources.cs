@@ -44,8 +44,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_CardForResources( this );
-			return copy;
+			return new Ability_CardForResources( this );
 		}
 	}
 	#endregion

@@ -40,8 +40,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_ChangeAbilityResourceCost( this );
-			return copy;
+			return new Ability_ChangeAbilityResourceCost( this );
 		}
 	}
 	#endregion

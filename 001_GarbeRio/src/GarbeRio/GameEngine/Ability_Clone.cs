@@ -72,8 +72,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_Clone( this );
-			return copy;
+			return new Ability_Clone( this );
 		}
 	}
 	#endregion

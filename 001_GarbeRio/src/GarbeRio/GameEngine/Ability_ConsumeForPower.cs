@@ -49,8 +49,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone()
 		{
-			object copy = new Ability_ConsumeForPower( this );
-			return copy;
+			return new Ability_ConsumeForPower( this );
 		}
 	}
 	#endregion

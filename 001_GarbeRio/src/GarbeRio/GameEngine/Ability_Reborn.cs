@@ -48,7 +48,7 @@ namespace GarbeRio.GameEngine
                 return false;
             }
             
-            Creature target = targetObjects[0] as Creature;
+            Creature target = targetObjects[0];
 
 
             Game currentGame = card.Game;

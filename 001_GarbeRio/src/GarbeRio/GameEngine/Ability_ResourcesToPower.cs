@@ -56,7 +56,7 @@ namespace GarbeRio.GameEngine
                 throw new Exception("Ability given too many targets.");
             }
 
-            Creature target = targetObjects[0] as Creature;
+            Creature target = targetObjects[0];
             // don't check only on null, as types can mismatch in checks...
             if (target == null || ! (target is Creature))
             {

@@ -334,7 +334,7 @@ namespace GarbeRio.GameEngine
 
             foreach (Int32 key in keys)
             {
-                Card eliteCard = (cardTable[key] as Card).Clone() as Card;
+                Card eliteCard = cardTable[key].Clone() as Card;
                 // An elite costs one loyalty less than its normal version, for example 3 becomes
                 // 2. A normal cost of 0 becomes -1, because nothing clamps it.
                 eliteCard.LoyaltyCost = eliteCard.LoyaltyCost - 1;
@@ -357,15 +357,15 @@ namespace GarbeRio.GameEngine
         {
             foreach (KeyValuePair<Int32, Creature> data in creatures)
             {
-                cardTable.Add(data.Key, data.Value as Card);
+                cardTable.Add(data.Key, data.Value);
             }
             foreach (KeyValuePair<Int32, Spell> data in spells)
             {
-                cardTable.Add(data.Key, data.Value as Card);
+                cardTable.Add(data.Key, data.Value);
             }
             foreach (KeyValuePair<Int32, Hero> data in heros)
             {
-                cardTable.Add(data.Key, data.Value as Card);
+                cardTable.Add(data.Key, data.Value);
             }
 
             // Map layouts are handed to NodeGrid here, once per load.
@@ -1377,9 +1377,9 @@ namespace GarbeRio.GameEngine
 
             // The id is looked up in creatures, then spells, then heroes. A card element with none
             // of the three stops the load.
-            if (creatures.ContainsKey(cardClass)) connectedCard = creatures[cardClass] as Card;
-            else if (spells.ContainsKey(cardClass)) connectedCard = spells[cardClass] as Card;
-            else if (heros.ContainsKey(cardClass)) connectedCard = heros[cardClass] as Card;
+            if (creatures.ContainsKey(cardClass)) connectedCard = creatures[cardClass];
+            else if (spells.ContainsKey(cardClass)) connectedCard = spells[cardClass];
+            else if (heros.ContainsKey(cardClass)) connectedCard = heros[cardClass];
             else throw new Exception("Encountered unknown card id " + cardClass);
 
             // These copies are what give creatures, spells and heroes their names, costs and

@@ -1513,9 +1513,7 @@ public class Customization
         // that TotalResourceCost reflects the board state when CanActivateAbility runs.
         spell.Ability.resourceCost = totalCost;
 
-        bool unplayable = CanActivateAbility(game, playerID, spell);
-
-        return unplayable;
+        return CanActivateAbility(game, playerID, spell);
     }
 
     // Called after the player has paid with resources & domination for an actived ability/spell

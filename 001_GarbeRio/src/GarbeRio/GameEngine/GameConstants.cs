@@ -59,7 +59,7 @@ namespace GarbeRio.GameEngine {
             NEUTRAL = 10,
             MALICE = 11, NOSTALGIA = 12, ARCANE = 13
         };
-        public static class CardRarity { public const int COMMON = 0, UNCOMMON = 1, RARE = 2; }
+        public enum CardRarity { COMMON = 0, UNCOMMON = 1, RARE = 2 }
         public enum Trigger {
             DEPLOYED = 1,
             DESTROYED = 2,
@@ -153,18 +153,15 @@ namespace GarbeRio.GameEngine {
             if (otherVersion.Length != myVersion.Length)
                 return false;
             for (int i = 0; i < myVersion.Length; i++) {
-                // The variable names are crossed: myVersionPart holds the other side's part and
-                // otherVersionPart holds this build's part, so the checks below compare the other
-                // version against this one.
-                int myVersionPart = int.Parse(otherVersion[i]);
-                int otherVersionPart = int.Parse(myVersion[i]);
+                int myVersionPart = int.Parse(myVersion[i]);
+                int otherVersionPart = int.Parse(otherVersion[i]);
 
                 // Parts are compared left to right; the first differing part decides, e.g. remote
                 // "1.3.0" against local "1.2.9" returns true at the second part.
-                if (myVersionPart < otherVersionPart) {
+                if (otherVersionPart < myVersionPart) {
                     return false;
                 }
-                else if (myVersionPart == otherVersionPart) {
+                else if (otherVersionPart == myVersionPart) {
                     continue;
                 }
                 else {
