@@ -1133,12 +1133,12 @@ public class AIOpponent : Player
 		List<AIMove> resultList = new List<AIMove>(8);
 		foreach (AIMove move in moves)
 		{
-			bool aux = move.RequiresResources();
-			if (aux && resourcesNeeded == true)
+			bool requiresResources = move.RequiresResources();
+			if (requiresResources && resourcesNeeded == true)
 			{
                 resultList.Add(move);
             }
-			else if (!aux && !resourcesNeeded)
+			else if (!requiresResources && !resourcesNeeded)
 			{
                 resultList.Add(move);
             }

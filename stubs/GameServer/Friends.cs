@@ -36,7 +36,7 @@ public partial class GameServer
     readonly Dictionary<int, List<ChatMessageData>> unreadChat = new Dictionary<int, List<ChatMessageData>>();
     // What each account's last friend list held, to tell its poll whether to fetch it again.
     readonly Dictionary<int, string> friendListSeen = new Dictionary<int, string>();
-    readonly Random gameCodes = new Random();
+    readonly Random gameCodeRandom = new Random();
 
     Account AccountOf(int userId)
     {
@@ -188,7 +188,7 @@ public partial class GameServer
             if (f == null || f.Status != FriendRequestStatus.Accepted) return Refuse<CreateFriendGameReply>(NotFriendsError);
         }
         FriendGames.RemoveAll(g => g.Data.senderId == account.UserId);
-        do data.gameCode = gameCodes.Next(10000, 100000); while (FriendGames.Any(g => g.Data.gameCode == data.gameCode));
+        do data.gameCode = gameCodeRandom.Next(10000, 100000); while (FriendGames.Any(g => g.Data.gameCode == data.gameCode));
         FriendGames.Add(new FriendGame { Data = data });
         return new CreateFriendGameReply { data = data };
     }

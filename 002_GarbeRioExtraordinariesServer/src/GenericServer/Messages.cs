@@ -478,7 +478,7 @@ public class MessageDeserializer {
         if (messageType == null || !typeof (Message).IsAssignableFrom (messageType))
             return null;
 
-        XmlSerializer dlxs = new XmlSerializer (messageType);
+        XmlSerializer serializer = new XmlSerializer (messageType);
         // The XML is re-encoded as UTF-8 bytes, which is why serialize rewrites the declaration to
         // utf-8. A declaration still saying utf-16 over these bytes would be rejected by the
         // reader.
@@ -490,7 +490,7 @@ public class MessageDeserializer {
         // external entities or schemas.
         settings.DtdProcessing = System.Xml.DtdProcessing.Prohibit;
         settings.XmlResolver = null;
-        Message msg= (Message) dlxs.Deserialize (System.Xml.XmlReader.Create (ms, settings));
+        Message msg= (Message) serializer.Deserialize (System.Xml.XmlReader.Create (ms, settings));
         // A reply with a non-empty error never reaches the caller as a return value. It arrives as
         // MessageErrorException with the parsed message attached. Only ReplyMessage reports an
         // error, so requests always return normally.

@@ -30,8 +30,8 @@ namespace GarbeRio.GameEngine
             // Snapshot the exhausted flag and used movement points so they can be restored if the
             // target node turns out to be unenterable.
             CreatureStats current = critter.GetActiveStats() as CreatureStats;
-            var aux1 = (critter.GetActiveStats() as CreatureStats).exhausted;
-            var aux2 = (critter.GetActiveStats() as CreatureStats).movementPointsUsed;
+            var savedExhausted = (critter.GetActiveStats() as CreatureStats).exhausted;
+            var savedMovementPointsUsed = (critter.GetActiveStats() as CreatureStats).movementPointsUsed;
 
             // The persistent stats are reset to unexhausted with zero movement used, so that
             // CanEnterNode judges the move as if the unit were fresh.
@@ -46,8 +46,8 @@ namespace GarbeRio.GameEngine
             // and revert back changes done above
             if (!Customization.CanEnterNode(critter, targetObjects[0]))
             {
-                (currentPersistent as CreatureStats).exhausted = aux1;
-                (currentPersistent as CreatureStats).movementPointsUsed = aux2;
+                (currentPersistent as CreatureStats).exhausted = savedExhausted;
+                (currentPersistent as CreatureStats).movementPointsUsed = savedMovementPointsUsed;
                 // Put the saved flags back, so that a failed activation leaves the unit exactly as
                 // it was.
                 critter.ApplyAbilityEffectReplacing(currentPersistent);

@@ -43,9 +43,9 @@ namespace GarbeRio.GameEngine
                 if (Card.AreSameClass(currentTarget.CardClass, CardInfo.Name.DUPLICITY) && card is Spell) {
 
                     cEffect.destroysTarget = true;
-                    List<Creature> xx = new List<Creature>();
-                    xx.Add(currentTarget);
-                    base.ActivateCreatureAbility(xx);
+                    List<Creature> destroyTargetsList = new List<Creature>();
+                    destroyTargetsList.Add(currentTarget);
+                    base.ActivateCreatureAbility(destroyTargetsList);
                     
                 } else {
                     // give back card to the owner

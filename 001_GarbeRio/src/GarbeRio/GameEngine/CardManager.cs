@@ -1104,10 +1104,10 @@ namespace GarbeRio.GameEngine
                     if (reader.tagName.Equals("DeployNextToFriendlies"))
                     {
                         // this is boolean and not -1 or 1
-                        Boolean foo = Convert.ToBoolean(Int32.Parse(reader.content));
+                        Boolean deployNextToFriendlies = Convert.ToBoolean(Int32.Parse(reader.content));
                         // The flag is stored as 1 or -1, not as 0 or 1. A false value in the XML
                         // becomes -1.
-                        effects.deployAdjacentFriendlies = foo ? 1 : -1;
+                        effects.deployAdjacentFriendlies = deployNextToFriendlies ? 1 : -1;
                     }
                     if (reader.tagName.Equals("NextAbilityFree"))
                     {
