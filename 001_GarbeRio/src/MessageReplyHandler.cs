@@ -632,7 +632,7 @@ public static class MessageReplyHandler
 			randomSeed = reply.randomSeed;
 			boardLayout = reply.boardLayout;
 
-			if (reply.myPlayerId == 2)
+			if (reply.myPlayerId == (int)Player.PLAYER_ID.P2)
 			{
 				myPlayerId = Player.PLAYER_ID.P2;
 			}

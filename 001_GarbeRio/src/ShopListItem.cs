@@ -232,7 +232,7 @@ public class ShopListItem : MonoBehaviour
         if (price.Value <= availableInfluence)
             text = price + " ~";
         else
-            text = "[#dc3a29]" + price.ToString() + Color.white + " ~";
+            text = GarbeRio.GameEngine.GameConstants.SHOP_CANT_AFFORD_COLOR + price.ToString() + Color.white + " ~";
 
         txtRightSide.Text = text;
     }

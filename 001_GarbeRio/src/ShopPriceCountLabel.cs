@@ -54,7 +54,7 @@ public class ShopPriceCountLabel : MonoBehaviour
 					int influence = shop.InfluenceCounter.GetInfluence();
 					// The price turns red when the player holds less influence than it costs.
 					if( influence < price )
-						color += "[#dc3a29]";
+						color += GarbeRio.GameEngine.GameConstants.SHOP_CANT_AFFORD_COLOR;
 	                // A negative price hides the label; zero is still shown.
 	                if (price >= 0) 
 					{

@@ -72,11 +72,11 @@ public class SinglePlayerGame
             // A normal loss gives a flat 50 XP, while a forfeit reports zero.
             if (!forfeit)
             {
-                XPManager._GainedXP(50);
+                XPManager._GainedXP(SPConfig.SP_XP_POINTS_FOR_DEFEAT);
             }
             else
             {
-                XPManager._GainedXP(0);
+                XPManager._GainedXP(SPConfig.SP_XP_POINTS_FOR_FORFEIT);
             }
 
         }
@@ -94,7 +94,7 @@ public class SinglePlayerGame
         // Three stars is neutral: five stars adds 50 and one star subtracts 50. A scenario bonus
         // of 2 adds another 30.
         int extraStars = (chosenEnemy.starRating - 3) * 25;
-        int scenarioRating = EnemyScenario.GetScenarioBonus((int)chosenEnemy.scenarioType) * 15;
+        int scenarioRating = EnemyScenario.GetScenarioBonus((int)chosenEnemy.scenarioType) * SPConfig.SP_SCENARIO_BONUS_EXPERIENCE_GAIN_MULTIPLIER;
 
         return startXP + extraStars + scenarioRating;
     }
@@ -164,7 +164,7 @@ public class SinglePlayerGame
         {
             return 5;
         }
-        else if (enemyLevel >= 41 && enemyLevel <= 150)
+        else if (enemyLevel >= 41 && enemyLevel <= SPConfig.SP_MAX_LEVEL)
         {
             return 5;
         }

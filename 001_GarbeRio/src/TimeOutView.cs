@@ -21,7 +21,7 @@ public class TimeOutView : MonoBehaviour
 	/// </summary>
 	public void UpdateTimeLeft(float timeLeft)
 	{
-		if (timeLeft < 12f)
+		if (timeLeft < GarbeRio.GameEngine.GameConstants.IDLE_TIME_LIMIT_WARNING_START)
 		{
 			transform.parent.GetComponentInChildren<MenuHandler>().InitializeState(MenuHandler.GAMEMENU_STATES.TIMEOUT);
 			//Show

@@ -163,7 +163,7 @@ public class XPManager : MonoBehaviour {
 	void HandleXPGain(int XP)
 	{
 		// 150 is the level cap; at the cap the bar shows no numbers.
-		if(currentLevel == 150)
+		if(currentLevel == SPConfig.SP_MAX_LEVEL)
 		{
 			XPBarXPCount.Text = string.Empty;
 			XPBar.Value = 0;
@@ -194,7 +194,7 @@ public class XPManager : MonoBehaviour {
 	
 	void SetXPBarText(int newXPvalue)
 	{
-		if(currentLevel == 150)
+		if(currentLevel == SPConfig.SP_MAX_LEVEL)
 		{
 			XPBarXPCount.Text = string.Empty;
 			XPBar.Hide(true);
@@ -281,14 +281,14 @@ public class XPManager : MonoBehaviour {
 		int newLevel = SPConfig.GetLevelWithXP(newXP);
 		
 		// At the cap, pending gains are dropped and currentXP is left unchanged.
-		if(currentLevel == 150) //if we are at max level dont do anything
+		if(currentLevel == SPConfig.SP_MAX_LEVEL) //if we are at max level dont do anything
 		{
 			XPGained = TotalXPGained = null;
 			return;
 		}
-		else if(newLevel == 150) //if gaining this xp puts us to max level, we set to max xp
+		else if(newLevel == SPConfig.SP_MAX_LEVEL) //if gaining this xp puts us to max level, we set to max xp
 		{
-			newXP = SPConfig.XPRequirement(149);
+			newXP = SPConfig.XPRequirement(SPConfig.SP_MAX_LEVEL - 1);
 			XPGained = newXP - currentXP;
 			TotalXPGained = XPGained;
 		}
@@ -325,9 +325,9 @@ public class XPManager : MonoBehaviour {
 		if(won)
 			gain = SPConfig.XpFromWinning(opponentLevel);
 		else if(vt != Game.VictoryType.Forfeit)
-			gain = 50;
+			gain = SPConfig.SP_XP_POINTS_FOR_DEFEAT;
 		else
-			gain = 0;
+			gain = SPConfig.SP_XP_POINTS_FOR_FORFEIT;
 		
 		if(gain > 0)
 			GainedXP(gain);
@@ -340,9 +340,9 @@ public class XPManager : MonoBehaviour {
 		if(won)
 			gain = SPConfig.XpFromWinning(currentLevel);
 		else if(vt != Game.VictoryType.Forfeit)
-			gain = 50;
+			gain = SPConfig.SP_XP_POINTS_FOR_DEFEAT;
 		else 
-			gain = 0;
+			gain = SPConfig.SP_XP_POINTS_FOR_FORFEIT;
 		
 		GainedXP(gain);
 		

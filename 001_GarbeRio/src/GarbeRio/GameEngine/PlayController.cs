@@ -309,7 +309,7 @@ namespace GarbeRio.GameEngine
 				#region Executing Attack
 
 				//Add in a special case for Snow Child
-				if(critter.CardClass == 182 && critter.Ability.usedThisTurn)
+				if(critter.CardClass == CardInfo.Name.DUPLICITY && critter.Ability.usedThisTurn)
 				{
 					((Ability_AttackTakingNoDamage)critter.Ability).CustomFight(critter, critterInHostNode);
 					goto Move;

@@ -142,7 +142,7 @@ namespace GarbeRio.GameEngine
 
             // The hand holds at most 8 cards; when full, or when the deck is empty, nothing is
             // drawn, but the count-changed event still fires.
-            if (deck.cards.Count > 0 && handCards.cards.Count < 8)
+            if (deck.cards.Count > 0 && handCards.cards.Count < GameConstants.MAX_HAND_SIZE)
             {
                 card = deck.cards[0];
                 deck.cards.RemoveAt(0);
@@ -259,7 +259,7 @@ namespace GarbeRio.GameEngine
 
         public virtual void MoveCardFromGraveyardToHand(Card card)
         {
-            if (graveyard.cards.Contains(card) && handCards.cards.Count < 8)
+            if (graveyard.cards.Contains(card) && handCards.cards.Count < GameConstants.MAX_HAND_SIZE)
             {
                 card.Revived();
                 graveyard.cards.Remove(card);

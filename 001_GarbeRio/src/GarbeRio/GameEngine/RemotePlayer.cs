@@ -28,7 +28,7 @@ namespace GarbeRio.GameEngine
 
         public override void MoveCardFromGraveyardToHand()
         {
-            if (handCount < 8)
+            if (handCount < GameConstants.MAX_HAND_SIZE)
             {
                 base.MoveCardFromGraveyardToHand();
                 handCount++;
@@ -40,7 +40,7 @@ namespace GarbeRio.GameEngine
         {
             // When the transmitter effect blocks the draw, the base method is called but returns
             // early, so the counters are left unchanged.
-            if (handCount < 8 && deckCount > 0)
+            if (handCount < GameConstants.MAX_HAND_SIZE && deckCount > 0)
             {
                 if (normalDraw && handCount >= 3 && game.TurnNumber > 2)
                 {
