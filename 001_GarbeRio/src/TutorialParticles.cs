@@ -26,13 +26,13 @@ public class TutorialParticles
     }
 
     /// <summary>
-    /// Despite its name, size selects the full effect preset. HANDCARD emits at 75 per second and
+    /// The particle kind selects the full effect preset. HANDCARD emits at 75 per second and
     /// all others at 200.
     /// </summary>
-    public static void SetupParticles(ParticleSystem ps,PARTICLE size)
+    public static void SetupParticles(ParticleSystem ps,PARTICLE particle)
     {
 
-        if (size == PARTICLE.HANDCARD)
+        if (particle == PARTICLE.HANDCARD)
         {
             ps.emissionRate = 75;
         }
@@ -41,7 +41,7 @@ public class TutorialParticles
             ps.emissionRate = 200;
         }
 
-        switch (size)
+        switch (particle)
         {
             // Bigger targets such as the hand card and minicard get larger, longer-lived
             // particles. Small stat icons use 1.2 with a 0.4 s lifetime.

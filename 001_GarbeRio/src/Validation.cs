@@ -38,11 +38,11 @@ public static class Validation
 			return false;	
 		}
 		
-		return _UserNameFormatInvalidCharacters(stringToTest);
+		return _UserNameFormatValidCharacters(stringToTest);
 	}
 	
 	//Letters, numbers, commas, periods, and backslash are valid.
-	public static bool _UserNameFormatInvalidCharacters(string stringToTest)
+	public static bool _UserNameFormatValidCharacters(string stringToTest)
 	{
 		// The + rejects the empty string.
 		string pattern		=	@"^[A-Za-z0-9\\.,]+$";

@@ -83,7 +83,7 @@ public class XPManager : MonoBehaviour {
 		if (!spg.gameWon.HasValue && isActiveState)
 		{
 			UpdateXP(currentXP);
-			SetXBBarLevelText(currentLevel);
+			SetXPBarLevelText(currentLevel);
 		}
 		
 		//Wait for a response from server if XPGained is set.
@@ -235,7 +235,7 @@ public class XPManager : MonoBehaviour {
 		}
 	}
 	
-	void SetXBBarLevelText(int level)
+	void SetXPBarLevelText(int level)
 	{
 		if (XPBarPlayerLevel != null)
 			XPBarPlayerLevel.Text = Translations.GetString(1381, level);
@@ -364,7 +364,7 @@ public class XPManager : MonoBehaviour {
 			{
 				UpdateXP(currentXP);
 			}
-			SetXBBarLevelText(currentLevel);
+			SetXPBarLevelText(currentLevel);
 		
 			// Scenarios are cleared only after a won game that produced XP.
 			if (spg.gameWon == true)
@@ -373,7 +373,7 @@ public class XPManager : MonoBehaviour {
 		else
 		{
 			UpdateXP(currentXP);
-			SetXBBarLevelText(currentLevel);
+			SetXPBarLevelText(currentLevel);
 		}
 		
 		XPGained = TotalXPGained = null;
@@ -478,7 +478,7 @@ public class XPManager : MonoBehaviour {
 			
 			if (isActiveState)
 				UpdateXP(currentXP);
-			SetXBBarLevelText(currentLevel);
+			SetXPBarLevelText(currentLevel);
 			// During a match the rewards stay queued instead of being shown.
 			if (StateMachine.currentState != STATES.MainGame)
 				Instance.ShowRewardView();
@@ -530,7 +530,7 @@ public class XPManager : MonoBehaviour {
 		if (isActiveState)
 		{
 			UpdateXP(currentXP);
-			SetXBBarLevelText(currentLevel);
+			SetXPBarLevelText(currentLevel);
 		}
 	}
 }

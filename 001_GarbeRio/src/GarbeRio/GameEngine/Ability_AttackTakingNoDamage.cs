@@ -75,19 +75,19 @@ namespace GarbeRio.GameEngine
 						// Only the NOT_OVER branch calls CreatureFinishedAttack; ATTACKER_WINS
 						// falls through to the final CheckData and returns true.
 						Customization.CreatureFinishedAttack( critter );
-						return card.Game.PlayController.RW(true);
+						return card.Game.PlayController.RecordMove(true);
 					}
 					else if( fightResult == Customization.FIGHT_RESULT.DEFENDER_WINS )
 					{
 						defender.Trigger( GameConstants.Trigger.KILLED_ENEMY );
 						defender.Trigger( GameConstants.Trigger.FIGHT_OVER );
-						return card.Game.PlayController.RW(true);
+						return card.Game.PlayController.RecordMove(true);
 					}
 					else // both die
 					{
 						critter.Trigger( GameConstants.Trigger.KILLED_ENEMY );
 						defender.Trigger( GameConstants.Trigger.KILLED_ENEMY );
-						return card.Game.PlayController.RW(true);
+						return card.Game.PlayController.RecordMove(true);
 					}
 				}
 				else

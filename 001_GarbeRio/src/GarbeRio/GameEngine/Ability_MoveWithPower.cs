@@ -132,21 +132,21 @@ namespace GarbeRio.GameEngine
 
                         // In a fight that is not over, both units stay where they are and the
                         // attacker is marked as having finished its attack, so no move happens.
-                        return card.Game.PlayController.RW();
+                        return card.Game.PlayController.RecordMove();
                     } else if (fightResult == Customization.FIGHT_RESULT.DEFENDER_WINS) {
                         // defender won the fight
                         defender.Trigger(GameConstants.Trigger.KILLED_ENEMY);
 
                         defender.Trigger(GameConstants.Trigger.FIGHT_OVER);
                         
-                        return card.Game.PlayController.RW();
+                        return card.Game.PlayController.RecordMove();
                     } else {
                         critter.Trigger(GameConstants.Trigger.KILLED_ENEMY);
                         defender.Trigger(GameConstants.Trigger.KILLED_ENEMY);
                         
                         // no shot result, return
 
-                        return card.Game.PlayController.RW();
+                        return card.Game.PlayController.RecordMove();
                     }
                 }
             } else {
@@ -174,7 +174,7 @@ namespace GarbeRio.GameEngine
             critter.
                 WasDeployed = false;
 
-            return card.Game.PlayController.RW();
+            return card.Game.PlayController.RecordMove();
 
 
         }

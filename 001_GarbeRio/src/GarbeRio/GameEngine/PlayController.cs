@@ -146,7 +146,7 @@ namespace GarbeRio.GameEngine
 			// validation in the client layer.
 			if (critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
 			{				
-				return RW(false);
+				return RecordMove(false);
 			}
 							
 			Customization.DEPLOYABLE_REASON reason;
@@ -154,14 +154,14 @@ namespace GarbeRio.GameEngine
 
 			if (!okToDeploy)
 			{
-				return RW(false);
+				return RecordMove(false);
 			}
 
 			//Check to see if we need to pay anything to deploy creature
 			okToDeploy = Customization.PlayerDeploysCreature(game, playerID, critter, toNode, true, reason);
 			if (!okToDeploy)
 			{
-				return RW(false);			
+				return RecordMove(false);			
 			}
 			
 			//Assume its OK to deploy if we got this far
@@ -207,10 +207,10 @@ namespace GarbeRio.GameEngine
 				}
 				
 				DeployCreature(critter, toNode, playerID, reason);
-				return RW(true);
+				return RecordMove(true);
 			}
 		
-			return RW(false);
+			return RecordMove(false);
 		}
 		
 		public virtual bool DeployCreature(Creature critter, Node toNode, Player.PLAYER_ID playerID, Customization.DEPLOYABLE_REASON reason = Customization.DEPLOYABLE_REASON.NONE)
@@ -253,10 +253,10 @@ namespace GarbeRio.GameEngine
 			if (CreatureDeployed != null)
 			{				
 				CreatureDeployed(playerID, critter);
-				return RW (true);
+				return RecordMove (true);
 			}
 			
-			return RW (false);
+			return RecordMove (false);
 		}
 
 		public virtual bool MoveCreature(Player.PLAYER_ID playerID, Creature critter, Node toNode)
@@ -264,7 +264,7 @@ namespace GarbeRio.GameEngine
 			// Can't enter nodes that are marked by EntryDeniedNodeEffects.
 			if (!Customization.CanEnterNode(critter, toNode))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 
 			// Leaving an inertia well costs 2 resources, paid as an additive -2 effect; the
@@ -276,7 +276,7 @@ namespace GarbeRio.GameEngine
 				{
 					//Check to see if they have enough resources
 					if(((PlayerStats)game.PlayerWithID(playerID).GetPlayerStats()).resources < 2)
-						return RW(false);
+						return RecordMove(false);
 					
 					//Otherwise pay 2 resources instead
 					PlayerEffect effect = new PlayerEffect();
@@ -293,7 +293,7 @@ namespace GarbeRio.GameEngine
 			// validation in the client layer.
 			if (critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
 			{				
-				return RW (false);
+				return RecordMove (false);
 			}
 				
 			//If the node is occupied, see if its us or them.
@@ -301,7 +301,7 @@ namespace GarbeRio.GameEngine
 			if (critterInHostNode != null && critterInHostNode.Owner == playerID)
 			{
 				//Can't attack our own critters...ask player to activate their ability
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (critterInHostNode != null)
@@ -355,7 +355,7 @@ namespace GarbeRio.GameEngine
 						Customization.CreatureFinishedAttack(critter);
 						critter.CheckData();
 						critterInHostNode.CheckData();
-						return RW (true);
+						return RecordMove (true);
 					}
 					else if (result == Customization.FIGHT_RESULT.DEFENDER_WINS)
 					{						
@@ -363,7 +363,7 @@ namespace GarbeRio.GameEngine
 						critterInHostNode.Trigger (GameConstants.Trigger.FIGHT_OVER);
 						critter.CheckData();
 						critterInHostNode.CheckData();
-						return RW(true);
+						return RecordMove(true);
 					}
 					else //DRAW
 					{						
@@ -371,7 +371,7 @@ namespace GarbeRio.GameEngine
 						critterInHostNode.Trigger (GameConstants.Trigger.KILLED_ENEMY);
 						critter.CheckData();
 						critterInHostNode.CheckData();
-						return RW(true);
+						return RecordMove(true);
 					}
 				}
 				#endregion //Executing attack
@@ -399,14 +399,14 @@ namespace GarbeRio.GameEngine
 			
 			// Any move clears WasDeployed, including one that ended in a fight.
 			critter.WasDeployed = false;
-			return RW (true);
+			return RecordMove (true);
 		}
 
 		public virtual bool EndTurn(Player.PLAYER_ID playerID)
 		{
 			if (game.PlayerIDWithTurn != playerID)
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			//Relay the end of turn event to all the cards in the grid
@@ -419,7 +419,7 @@ namespace GarbeRio.GameEngine
 			stats.nonOptionalDeployment = null;
 					
 			game.ChangeTurn();
-			return RW (true);
+			return RecordMove (true);
 		}
 		
 		public virtual void Forfeit(Player.PLAYER_ID player)
@@ -437,12 +437,12 @@ namespace GarbeRio.GameEngine
 		{
 			if (card.Owner != playerID || playerID != game.PlayerIDWithTurn)
 			{				
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (!Customization.CanActivateAbility(game, playerID, card))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			// Dont wait for the return as Abilities that need more than the 
@@ -450,9 +450,9 @@ namespace GarbeRio.GameEngine
 			// prepare function is completed.
 			if (!card.PrepareForAbilityActivation())
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
-			return RW (card.Ability.Activate());
+			return RecordMove (card.Ability.Activate());
 		}
 		
 		public virtual bool ActivateAbilityWithTargetNode(Player.PLAYER_ID playerID, Card card, Node target)
@@ -461,17 +461,17 @@ namespace GarbeRio.GameEngine
 			// validation in the client layer.
 			if (card.Owner != playerID || playerID != game.PlayerIDWithTurn)
 			{				
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (!Customization.CanActivateAbility(game, playerID, card))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (!Customization.ValidateAbilityTarget(game, playerID, card, target))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			List<Node> targetList = new List<Node>();
@@ -483,9 +483,9 @@ namespace GarbeRio.GameEngine
 			// prepare function is completed.
 			if (!card.PrepareForAbilityActivation())
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
-			return RW (card.Ability.ActivateNodeAbility(targetList));
+			return RecordMove (card.Ability.ActivateNodeAbility(targetList));
 		}
 		
 		public virtual bool ActivateAbilityWithTargetCreature(Player.PLAYER_ID playerID, Card card, Creature target)
@@ -494,17 +494,17 @@ namespace GarbeRio.GameEngine
 			// validation in the client layer.
 			if (card.Owner != playerID || playerID != game.PlayerIDWithTurn)
 			{				
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (!Customization.CanActivateAbility(game, playerID, card))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			if (!Customization.ValidateAbilityTarget(game, playerID, card, target))
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
 			
 			List<Creature> targetList = new List<Creature>();
@@ -516,9 +516,9 @@ namespace GarbeRio.GameEngine
 			// prepare function is completed.
 			if (!card.PrepareForAbilityActivation())
 			{
-				return RW (false);
+				return RecordMove (false);
 			}
-			return RW (card.Ability.ActivateCreatureAbility(targetList));
+			return RecordMove (card.Ability.ActivateCreatureAbility(targetList));
 		}
 
 		/// <summary>
@@ -593,7 +593,7 @@ namespace GarbeRio.GameEngine
 		/// Every successful call is passed through here so Customization.PlayerMadeMove runs once
 		/// per accepted move; a false result is returned unchanged and records nothing.
 		/// </summary>
-		public bool RW(bool returnValue = true)
+		public bool RecordMove(bool returnValue = true)
 		{
 			if (returnValue)
 			{

@@ -695,10 +695,10 @@ namespace GarbeRio.GameEngine
                 playController.DiscardCards(playerID, discard);
             }
 
-            int discardHand = pe.removeDiscardedCards;
-            if (discardHand > 0)
+            int removeDiscarded = pe.removeDiscardedCards;
+            if (removeDiscarded > 0)
             {
-                playController.RemoveCardsFromGraveyard(playerID, discardHand);
+                playController.RemoveCardsFromGraveyard(playerID, removeDiscarded);
             }
 
             int drawnCards = pe.drawCards;
