@@ -20,6 +20,7 @@ public class TutorialUIController {
 	private bool abilityHax = false;
 	private GarbeRio.GameEngine.Card freeEliteCard;
 	public bool abilityButtonAnimate;
+	private bool matchHandlers; // The match events were subscribed, so ReleaseHandlers removes them.
 	public string handCardHax = string.Empty;
 	private GarbeRio.GameEngine.GameConstants.Faction fac = GarbeRio.GameEngine.GameConstants.Faction.MYSTICS;
 	public string limitedMiniCard = string.Empty;
@@ -33,6 +34,7 @@ public class TutorialUIController {
 	/// </summary>
 	private TutorialUIController() {
 		if (TutorialManager.GameStarted) {
+			matchHandlers = true;
 			_bird = MainGameUIController.Instance.TutorialBird;
 			_arrow = MainGameUIController.Instance.TutorialArrow;
 			_arrowBig = MainGameUIController.Instance.TutorialArrowBig;
@@ -66,7 +68,7 @@ public class TutorialUIController {
 	/// equal by target and method. Singletons that are null are skipped.
 	/// </summary>
 	private void ReleaseHandlers() {
-		if (TutorialManager.GameStarted) {
+		if (matchHandlers) {
 			if (Game.Instance != null) {
 				Game.Instance.TurnChangedEvent -= new Action<Player.PLAYER_ID>(TurnChangedHandler);
 				Game.Instance.GameOverEvent -= GameOverHandler;
