@@ -39,12 +39,12 @@ public delegate void DelegateGetUserID(string error, int userId);
 /// Arguments are bound by position, and several neighbouring ints and doubles share a type.
 /// Reordering them still compiles but swaps values.
 /// </summary>
-public delegate void DelegateGetUserInformation(string error, int idUser, string email, string username, double rating, double ratingsDeviation, int wins, int losses, int influence, int SPexperienc, string referralCode, List<RewardCards> rewardCards);
+public delegate void DelegateGetUserInformation(string error, int idUser, string email, string username, double rating, double ratingsDeviation, int wins, int losses, int influence, int SPexperience, string referralCode, List<RewardCards> rewardCards);
 public delegate void DelegateGetUsername(string error, string username);
 public delegate void DelegateGetVendorPrices(string error, VendorPrices vendorPrices);
 public delegate void DelegateGetWebStoreUrl(string error, string url);
 public delegate void DelegateGiveKickstarterReward(string error);
-public delegate void DelegateInitPlayer(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int gridType, int randomSeed, string boardLayout);
+public delegate void DelegateInitPlayer(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int initTurn, int randomSeed, string boardLayout);
 public delegate void DelegateLoaderCancel();
 /// <summary>
 /// Used by XPManager.UpdateMultiplier; on error the multiplier keeps its previous value.

@@ -555,12 +555,12 @@ public class QuestManager : MonoBehaviour {
             List<int> cards = new List<int>();
             // Rewards are merged into one popup, with the influence summed and each card listed
             // separately, for example 50 and 25 influence become 75.
-            foreach (QuestRewardData question in _unseenRewards) {
-                if (question.influence > 0) {
-                    influence += question.influence;
+            foreach (QuestRewardData reward in _unseenRewards) {
+                if (reward.influence > 0) {
+                    influence += reward.influence;
                 }
-                if (question.cardId > 0) {
-                    cards.Add(question.cardId);
+                if (reward.cardId > 0) {
+                    cards.Add(reward.cardId);
                 }
             }
             RewardPopup showReward = RewardPopup._Create();

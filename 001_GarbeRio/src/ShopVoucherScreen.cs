@@ -90,14 +90,14 @@ public class ShopVoucherScreen : MonoBehaviour {
         setReferrerInProgress = true;
 
 		string referralCode = tfReferrer.Text;
-		bool validVoucher = Validation._ReferralCodeFormat(referralCode);
+		bool validReferralCode = Validation._ReferralCodeFormat(referralCode);
 		
 		// Entering your own referral code is refused before any server call.
 		if (referralCode == MainSupport.referralCode) {
 			SimplePopup p = SimplePopup._PopupSmall();
 			p.Initialize(Translations.GetString(1708), Translations.GetString(1714), true, -35);
             setReferrerInProgress = false;
-		} else if(validVoucher) {
+		} else if(validReferralCode) {
 			MessageCreator._SetReferrer(SetReferrerReply, referralCode);
 		}
 		else {

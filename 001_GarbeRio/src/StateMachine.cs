@@ -68,7 +68,7 @@ public class StateMachine {
 
             // The server names the sides, heroes, players (name and level), seed and board; the match
             // scene comes after, and the poll runs while the opponent plays.
-            MessageCreator._InitPlayer(delegate(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int gridType, int randomSeed, string boardLayout) {
+            MessageCreator._InitPlayer(delegate(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerId, int initTurn, int randomSeed, string boardLayout) {
                 Player.PLAYER_ID opponentId = Game.OpponentOfPlayerID(playerId);
                 game.SetPlayerForID(new Player(playerId, game, remote), playerId);
                 game.SetPlayerForID(new RemotePlayer(opponentId, game, remote, playerData[(int)opponentId - 1].deckSize), opponentId);

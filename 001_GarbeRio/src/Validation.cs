@@ -9,9 +9,9 @@ public static class Validation
 	/// </summary>
 	public static bool _RegexValidation(string pattern, string stringToTest, RegexOptions options)
 	{
-		Regex emailRegex = new Regex(pattern, options);	
-		Match emailMatch = emailRegex.Match(stringToTest);
-		return (emailMatch.Success);
+		Regex regex = new Regex(pattern, options);	
+		Match match = regex.Match(stringToTest);
+		return (match.Success);
 	}
 	
 	public static bool _RegexIgnoreCase(string pattern, string stringToTest)
