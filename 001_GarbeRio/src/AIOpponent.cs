@@ -548,7 +548,7 @@ public class AIOpponent : Player
             return;
 		}
 
-		if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Creature)
+		if (card.Ability.GetTargetingType() == Ability.TargetingType.Creature)
 		{
 			List<Creature> targets = FindAbilityCreatureTargets(card);
 			foreach (Creature target in targets)
@@ -559,7 +559,7 @@ public class AIOpponent : Player
 				}
 			}
 		}
-		else if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Node)
+		else if (card.Ability.GetTargetingType() == Ability.TargetingType.Node)
 		{
 			List<Node> targets = FindAbilityNodeTargets(card);
 			foreach (Node target in targets)
@@ -857,7 +857,7 @@ public class AIOpponent : Player
             return;
 		}
 
-		if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Creature)
+		if (card.Ability.GetTargetingType() == Ability.TargetingType.Creature)
 		{
 			List<Creature> targets = FindAbilityCreatureTargets(card);
 			foreach (Creature target in targets)
@@ -868,7 +868,7 @@ public class AIOpponent : Player
 				}
 			}
 		}
-		else if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Node)
+		else if (card.Ability.GetTargetingType() == Ability.TargetingType.Node)
 		{
 			List<Node> targets = FindAbilityNodeTargets(card);
 			foreach (Node target in targets)
@@ -895,7 +895,7 @@ public class AIOpponent : Player
 		Ability ability = heroCard.Ability;
 		if (Customization.HeroCanActivateAbility(heroCard) && Customization.CanActivateAbility(game, PlayerID, heroCard))
 		{
-			if (ability.RequiresTargeting2() == Ability.TargetingType.Creature)
+			if (ability.GetTargetingType() == Ability.TargetingType.Creature)
 			{
 				List<Creature> targets = FindAbilityCreatureTargets(heroCard);
 				foreach (Creature target in targets)
@@ -906,7 +906,7 @@ public class AIOpponent : Player
 					}
                 }
 			}
-			else if (ability.RequiresTargeting2() == Ability.TargetingType.Node)
+			else if (ability.GetTargetingType() == Ability.TargetingType.Node)
 			{
 				List<Node> targets = FindAbilityNodeTargets(heroCard);
 				foreach (Node target in targets)

@@ -391,7 +391,7 @@ public class MainGameUIController : MonoBehaviour {
 
 	private bool TargetsNodes() {
 		return UIMode == UI_MODE.SACRIFICE_ADJ_EMPTY_NODE_SELECTION
-			|| AbilityCard.Ability.RequiresTargeting2() == Ability.TargetingType.Node;
+			|| AbilityCard.Ability.GetTargetingType() == Ability.TargetingType.Node;
 	}
 
 	private bool UseAbilityOn(Node node) {

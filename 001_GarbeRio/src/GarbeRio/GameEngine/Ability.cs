@@ -784,24 +784,24 @@ namespace GarbeRio.GameEngine
 
         public bool     RequiresTargeting()
         {
-            return RequiresTargeting2() != TargetingType.None;
+            return GetTargetingType() != TargetingType.None;
         }
 
         public bool     RequiresTargeting(TARGET target)
         {
-            return RequiresTargeting2(target) != TargetingType.None;
+            return GetTargetingType(target) != TargetingType.None;
         }
 
-        public TargetingType  RequiresTargeting2()
+        public TargetingType  GetTargetingType()
         {
-            return RequiresTargeting2(targetType);
+            return GetTargetingType(targetType);
         }
 
         /// <summary>
         /// Types that return None here resolve at once in Activate. Creature or Node makes Activate
         /// stop and raise TargetingRequiredEvent.
         /// </summary>
-        public TargetingType  RequiresTargeting2(TARGET target)
+        public TargetingType  GetTargetingType(TARGET target)
         {
             if( target == TARGET.ANY_CREATURE
                 || target == TARGET.FRIENDLY_CREATURE
