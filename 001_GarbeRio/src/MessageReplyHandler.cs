@@ -717,7 +717,7 @@ public static class MessageReplyHandler
 		Node node = Game.Instance.Grid.GetNode(cardDeployMessage.coordinate.x, cardDeployMessage.coordinate.y);
 		// A fresh copy of the card is created from its class and id and owned by the opponent. The
 		// local client does not know the opponent's hand.
-		Card card = CardManager.GetCopyOfCard(Game.Instance, cardDeployMessage.card.cardClass, (int) cardDeployMessage.card.id, opponentPlayerId);
+		Card card = CardManager.GetCopyOfCard(Game.Instance, cardDeployMessage.card.cardClass, cardDeployMessage.card.id, opponentPlayerId);
 
 		// The card goes into the opponent's hand before DeployCreature runs, so the deploy starts
 		// from the hand the same way a local deploy would.
@@ -754,7 +754,7 @@ public static class MessageReplyHandler
 		if (card == null)
 		{
 			// Add card to the opponent's hand so that it can activate
-			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
+			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, abilityActivationMessage.card.id, opponentPlayerId);
 
 			if (card == null)
 			{
@@ -786,7 +786,7 @@ public static class MessageReplyHandler
 		if (card == null)
 		{
 			// Add card to the opponent's hand so that it can activate
-			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
+			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, abilityActivationMessage.card.id, opponentPlayerId);
 
 			if (card == null)
 			{
@@ -817,7 +817,7 @@ public static class MessageReplyHandler
 		if (card == null || targetCard == null)
 		{
 			// Add card to the opponent's hand so that it can activate
-			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, (int) abilityActivationMessage.card.id, opponentPlayerId);
+			card = CardManager.GetCopyOfCard(Game.Instance, abilityActivationMessage.card.cardClass, abilityActivationMessage.card.id, opponentPlayerId);
 
 			if (card == null || targetCard == null)
 			{

@@ -146,8 +146,8 @@ public class RegisterMenu : MonoBehaviour
 			{
 				// While a loader icon or default deck selection is on screen, Enter is ignored so
 				// registration is not invoked twice or behind another dialog.
-				LoaderIcon loader = UnityEngine.Object.FindObjectOfType<LoaderIcon>() as LoaderIcon;
-				DefaultDeckSelection defaultDeckSelection = UnityEngine.Object.FindObjectOfType<DefaultDeckSelection>() as DefaultDeckSelection;
+				LoaderIcon loader = UnityEngine.Object.FindObjectOfType<LoaderIcon>();
+				DefaultDeckSelection defaultDeckSelection = UnityEngine.Object.FindObjectOfType<DefaultDeckSelection>();
 				if(loader != null || defaultDeckSelection != null)
 					return;
 				_registerButton.scriptWithMethodToInvoke.Invoke(_registerButton.methodToInvoke, 0);

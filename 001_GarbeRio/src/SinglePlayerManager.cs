@@ -201,7 +201,7 @@ public class SinglePlayerManager : MonoBehaviour
 			
 			GameObject spawnedHeroMini = CardToPrefab.GetMiniCardInstanceForMenus(heroes[indexInHeroArray], false, true);
 
-			((EnemyTab)enemyTabs[slot]).Init(scenarioType, chosenHero, level, indexInHeroArray, spawnedHeroMini);
+			enemyTabs[slot].Init(scenarioType, chosenHero, level, indexInHeroArray, spawnedHeroMini);
 			
 			//now have the singleplayergame instance keep track of instances of these scenarios
 			spg.currentScenarios[slot] = enemyTabs[slot].scenario;
@@ -210,7 +210,7 @@ public class SinglePlayerManager : MonoBehaviour
 		{
 			EnemyScenario scen = spg.currentScenarios[slot];
 			
-			((EnemyTab)enemyTabs[slot]).Init(scen, heroGameObjects[scen.heroIndex]);
+			enemyTabs[slot].Init(scen, heroGameObjects[scen.heroIndex]);
 		}
 
 		slot = slot + 1;

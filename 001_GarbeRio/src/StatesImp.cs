@@ -130,7 +130,7 @@ public class MainMenu : State
 
 		// Back first closes the news view if shown; offline play then resets the session and
 		// returns to login without a confirmation popup.
-		MainMenuManager mainMenu = UnityEngine.Object.FindObjectOfType<MainMenuManager>() as MainMenuManager;
+		MainMenuManager mainMenu = UnityEngine.Object.FindObjectOfType<MainMenuManager>();
 
 		if (mainMenu.NewsView.Visible) {
 			mainMenu.NewsView.Hide();

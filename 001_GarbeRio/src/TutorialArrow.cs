@@ -94,7 +94,7 @@ public class TutorialArrow : MonoBehaviour {
 				"easetype", iTween.EaseType.easeInQuad,
 				"oncomplete", "BounceBack"));
 			
-			yield return new WaitForSeconds((float)0.85);
+			yield return new WaitForSeconds(0.85f);
 		}
 	}
 	

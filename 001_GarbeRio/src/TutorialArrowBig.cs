@@ -86,7 +86,7 @@ public class TutorialArrowBig : MonoBehaviour {
 
 			// Atan2(x, y) measures from +Y and is negated for the Z rotation, so a direction of
 			// (1,0) gives 90 and a rotation of -90.
-			float r = (Mathf.Atan2(direction.x, direction.y) * 180 / (float)Mathf.PI);
+			float r = (Mathf.Atan2(direction.x, direction.y) * 180 / Mathf.PI);
 			transform.rotation = Quaternion.Euler(0.0f,0.0f,-r);
 
 			// When the head lies behind the start, the distance is 0 and the shaft collapses, and

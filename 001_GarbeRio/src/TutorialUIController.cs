@@ -960,7 +960,7 @@ public class TutorialUIController {
 			// Joins the texts newest first with a blank line between them: ["B", "A"] gives
 			// "B\n\nA". Adding to the null start gives just the first text. An empty buffer passes
 			// null.
-			bString = bString + (i > 0 ? "\n\n" : string.Empty) + (string)birdTexts[i];
+			bString = bString + (i > 0 ? "\n\n" : string.Empty) + birdTexts[i];
 		}
 		if(_bird == null)
 			_bird = MainGameUIController.Instance.TutorialBird;
@@ -1765,8 +1765,8 @@ public class TutorialUIController {
 	/// </summary>
 	private void ResetMovedGameObjects(object data) {
 		foreach (KeyValuePair<GameObject, Vector3> go in movedObjects) {
-			GameObject obj = go.Key as GameObject;
-			Vector3 pos = (Vector3)go.Value;
+			GameObject obj = go.Key;
+			Vector3 pos = go.Value;
 
 			if(obj != null)
 				obj.transform.position = pos;
@@ -1795,8 +1795,8 @@ public class TutorialUIController {
 			// Going on with the enumeration would throw.
 			foreach (KeyValuePair<GameObject, Vector3> go in movedObjects) {
 				if (go.Key==(GameObject)data) {
-					GameObject obj = go.Key as GameObject;
-					Vector3 pos = (Vector3)go.Value;
+					GameObject obj = go.Key;
+					Vector3 pos = go.Value;
 					if (obj==null) {
 						return;
 					}
