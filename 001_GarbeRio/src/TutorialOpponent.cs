@@ -44,7 +44,7 @@ public class TutorialOpponent : Player {
         }
         
 
-        if (!finishTurn && (TutorialOpponentThread == null || !TutorialOpponentThread.IsAlive) && tutorialMove == null)
+        if (!finishTurn && (TutorialOpponentThread == null || !TutorialOpponentThread.IsAlive))
             StartTutorialOpponentThread();
         return finishTurn;
     }
