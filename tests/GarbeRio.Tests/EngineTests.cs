@@ -233,9 +233,13 @@ public class EngineTests
 		Node far = game.Grid.GetAllNodes().First(n => game.Grid.GetDistanceBetweenNodes(own, n) == 2 && n.Card == null && (n.GetActiveStats() as NodeStats).inactive != true);
 		Assert.False(pc.MoveCreature(PID.P1, c33, far));
 		Assert.True(pc.MoveCreature(PID.P1, c33, game.Grid.AdjacentNodesTo(own).First(n => Customization.CanEnterNode(c33, n))));
-		// 34's passive ability fires when it is deployed: strength 3 becomes 4.
+		// 34's passive ability fires when it is deployed: strength 3 becomes 4. The deploy is one
+		// move for the effects that last a number of moves (a next card free: 1 becomes 0).
+		PlayerStats stats = (PlayerStats)p1.GetPlayerStats();
+		stats.nextCardFree = 1;
 		Assert.True(pc.DeployCreature(PID.P1, c34, own));
 		Assert.Equal(4, (int)(c34.GetActiveStats() as CreatureStats).strength);
+		Assert.Equal(0, stats.nextCardFree);
 
 		// Fights: strength 4 and 2 hit points against 1 and 1, and equals.
 		Creature strong = (Creature)CardManager.GetCopyOfCard(game, 35, 50000, PID.P1);

@@ -206,8 +206,9 @@ namespace GarbeRio.GameEngine
 						stats.nonOptionalDeployment = null;
 				}
 				
+				// The inner deploy records the move, so it is recorded once.
 				DeployCreature(critter, toNode, playerID, reason);
-				return RecordMove(true);
+				return true;
 			}
 		
 			return RecordMove(false);
