@@ -268,9 +268,23 @@ namespace GarbeRio.GameEngine
 				return RecordMove (false);
 			}
 
-			// Leaving an inertia well costs 2 resources, paid as an additive -2 effect; the
-			// payment happens before the ownership and turn check below, so it is charged even if
-			// the move is then refused.
+			// Setup some error checking (AI could potentially get past the
+			// validation in the client layer.
+			if (critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
+			{				
+				return RecordMove (false);
+			}
+				
+			//If the node is occupied, see if its us or them.
+			Creature critterInHostNode = toNode.Card;
+			if (critterInHostNode != null && critterInHostNode.Owner == playerID)
+			{
+				//Can't attack our own critters...ask player to activate their ability
+				return RecordMove (false);
+			}
+			
+			// Leaving an inertia well costs 2 resources, paid as an additive -2 effect once the
+			// checks above have accepted the move.
 			foreach(NodeEffect nodeEffect in critter.HostNode.DynNodeEffects)
 			{
 				if(nodeEffect.nodeEffectID == NodeEffect.inertiaWellEffect)
@@ -290,21 +304,6 @@ namespace GarbeRio.GameEngine
 				}
 			}
 						
-			// Setup some error checking (AI could potentially get past the
-			// validation in the client layer.
-			if (critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
-			{				
-				return RecordMove (false);
-			}
-				
-			//If the node is occupied, see if its us or them.
-			Creature critterInHostNode = toNode.Card;
-			if (critterInHostNode != null && critterInHostNode.Owner == playerID)
-			{
-				//Can't attack our own critters...ask player to activate their ability
-				return RecordMove (false);
-			}
-			
 			if (critterInHostNode != null)
 			{					
 				#region Executing Attack
