@@ -196,10 +196,9 @@ public class MenuHandler : MonoBehaviour
 		if (CurrentState == GAMEMENU_STATES.TIMEOUT)
 			return;
 		
-		// Only a real menu is recorded; if nothing was open, stateBeforeTimeout keeps its earlier
-		// value.
+		// The open menu, or NONE when nothing was open, is what TimeOutPrevented returns to.
+		this.stateBeforeTimeout = CurrentState;
 		if (CurrentState != GAMEMENU_STATES.NONE){
-			this.stateBeforeTimeout = CurrentState;
 			Uninitialize(false);
 		}
 		

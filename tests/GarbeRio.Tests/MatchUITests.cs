@@ -294,6 +294,17 @@ public class MatchUITests
 		// the time back.
 		Host.RunFrames((int)((GameConstants.IDLE_TIME_LIMIT - 10f) / Host.FrameTime));
 		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menus.CurrentState);
+		// Paused then, the timeout asks over the pause menu, and its button gives that menu back;
+		// asked again once the menu is closed, it gives play back.
+		Assert.True(Button("PauseButton").Tap());
+		Host.RunFrames(50);
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menus.CurrentState);
+		Assert.True(Button("StillPlayingButton").Tap());
+		Host.RunFrames(50);
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.PAUSEMENU, menus.CurrentState);
+		Assert.True(Button("menuBackButton").Tap());
+		Host.RunFrames((int)((GameConstants.IDLE_TIME_LIMIT - 10f) / Host.FrameTime));
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menus.CurrentState);
 		Assert.True(Button("StillPlayingButton").Tap());
 		Assert.Equal(MenuHandler.GAMEMENU_STATES.NONE, menus.CurrentState);
 		Host.RunFrames((int)(60f / Host.FrameTime));
