@@ -233,6 +233,7 @@ namespace GarbeRio.GameEngine
                 || targetType == TARGET.ANY_ADJACENT_NODE	
                 || targetType == TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD
                 || targetType == TARGET.ADJACENT_NODE_OR_ENEMY_CREATURE
+                || targetType == TARGET.ADJACENT_NODE_OR_FRIENDLY_CREATURE
                 || targetType == TARGET.ADJACENT_NODE_OR_ANY_CREATURE
                 )
 		    {
@@ -823,6 +824,7 @@ namespace GarbeRio.GameEngine
                     || target == TARGET.ANY_ADJACENT_NODE  
                     || target == TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD
                     || target == TARGET.ADJACENT_NODE_OR_ENEMY_CREATURE
+                    || target == TARGET.ADJACENT_NODE_OR_FRIENDLY_CREATURE
                     || target == TARGET.ADJACENT_NODE_OR_ANY_CREATURE
                 )
             {

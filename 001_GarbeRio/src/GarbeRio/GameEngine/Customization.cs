@@ -1841,8 +1841,10 @@ public class Customization
                 break;
 
             case Ability.TARGET.ADJACENT_NODE_OR_ENEMY_CREATURE:
+            case Ability.TARGET.ADJACENT_NODE_OR_FRIENDLY_CREATURE:
                 // A creature target is resolved to its tile. The tile must be adjacent, must not
-                // be a stronghold, and must not hold one of the caster's own cards.
+                // be a stronghold, and must not hold a card of the side the type leaves out (the
+                // caster's own for the enemy type, the opponent's for the friendly type).
                 if (targetCreature != null)
                     targetNode = targetCreature.HostNode;
                 
@@ -1851,7 +1853,7 @@ public class Customization
                     return false;
                 if (targetNode is Stronghold)
                     return false;
-                if (targetNode.Card != null && targetNode.Card.Owner == card.Owner )
+                if (targetNode.Card != null && (targetNode.Card.Owner == card.Owner) != (card.Ability.targetType == Ability.TARGET.ADJACENT_NODE_OR_FRIENDLY_CREATURE))
                     return false;
 
                 distance = game.Grid.GetDistanceBetweenNodes((card as Creature).HostNode,
