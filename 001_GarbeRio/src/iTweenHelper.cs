@@ -33,7 +33,7 @@ public partial class iTweenHelper : MonoBehaviour
 	
 	public static void TweenToColor( GameObject go, UnityEngine.Color fromColor, UnityEngine.Color toColor, float time, float delay, bool includeChildren )
 	{
-		iTweenHelper helper = iTweenHelper.GetHelper( go, time );
+		iTweenHelper helper = iTweenHelper.GetHelper( go, time + delay );
 		helper.fadeTime = time;
 		helper.delay = delay;
 		helper.fromColor = fromColor;
@@ -134,6 +134,7 @@ public partial class iTweenHelper : MonoBehaviour
 			"onupdate", "UpdateColor", 
 			"from", fromColor, "to", toColor, 
 			"time", fadeTime, 
+			"delay", delay, 
 			"easetype", iTween.EaseType.linear
 			)
 		);
